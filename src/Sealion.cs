@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// A tap swims around with one of two random sounds.
+/// </summary>
+public class Sealion : PleIQCharacter
+{
+	string[] anims = new string[] {"swim_around"};
+
+	protected override void Start()
+	{
+		base.Start();
+		clips = new AudioClip[2];
+		clips[0] = ABManager.GetInstance().GetAsset<AudioClip>("prefabs/experiences/sealion", "sealion_sound_1");
+		clips[1] = ABManager.GetInstance().GetAsset<AudioClip>("prefabs/experiences/sealion", "sealion_sound_2");
+	}
+
+	void OnMouseDown()
+	{
+		anim.SetTrigger(anims[Random.Range(0, anims.Length)]);
+		// The clip is picked on each tap, so nothing is assigned in Start.
+		sounds[0].clip = clips[Random.Range(0, clips.Length)];
+		sounds[0].Play();
+	}
+}

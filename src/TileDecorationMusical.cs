@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Land tile with no behaviour of its own.
+/// </summary>
+public class TileDecorationMusical : TileLand
+{
+    void Start()
+    {
+    }
+}
