@@ -1,0 +1,64 @@
+// Stand-in for the engine's Resources: data files from <output>/Resources as TextAssets; art that does not exist comes back as a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine.Host;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var key = (path, systemTypeInstance);
+            if (cache.TryGetValue(key, out var hit) && hit) return hit;
+            var asset = Make(path, systemTypeInstance);
+            if (asset != null) cache[key] = asset;
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(Object)) return new T[0];
+            var dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)
+                .Select(f => Load<T>(Path.GetRelativePath(Root, Path.ChangeExtension(f, null)).Replace('\\', '/')))
+                .Where(a => a != null).ToArray();
+        }
+
+        static Object Make(string path, Type type)
+        {
+            var last = path.Substring(path.LastIndexOf('/') + 1);
+            if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                var file = DataFile(path);
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = last };
+                return null;
+            }
+            if (type.IsAbstract) return null;
+            if (type == typeof(GameObject)) return new GameObject(last, true);
+            if (typeof(Component).IsAssignableFrom(type))
+                return new GameObject(last, true, type == typeof(RectTransform)).AddComponent(type);
+            var placeholder = (Object)Activator.CreateInstance(type, true);
+            placeholder.name = last;
+            if (placeholder is ScriptableObject) SceneFields.FillAsset(placeholder);
+            return placeholder;
+        }
+
+        static string DataFile(string path)
+        {
+            var full = Path.Combine(Root, path);
+            var dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            var name = Path.GetFileName(full);
+            return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name && !f.EndsWith(".meta"));
+        }
+    }
+}

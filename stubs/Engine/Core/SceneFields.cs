@@ -1,0 +1,90 @@
+// Stand-in for the engine's scene loader: serialized fields of scene objects still null get what a blank scene would give them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Host
+{
+    public static class SceneFields
+    {
+        const int MaxDepth = 3;
+
+        public static void Fill(GameObject root)
+        {
+            bool was = World.building;
+            World.building = true;
+            try { FillTree(root, 0); }
+            finally { World.building = was; }
+            if (!was) World.RunDeferred();
+        }
+
+        // A blank ScriptableObject asset: lists, arrays, strings and plain classes as the engine would load them.
+        internal static void FillAsset(Object asset) => FillObject(asset, null, 1);
+
+        static void FillTree(GameObject root, int depth)
+        {
+            foreach (var t in World.Subtree(root.transform))
+                foreach (var c in t.gameObject.components.ToArray())
+                    if (c.GetType().Assembly != Serial.Engine) FillObject(c, c.gameObject, depth);
+        }
+
+        static void FillObject(object target, GameObject owner, int depth)
+        {
+            foreach (var f in Serial.Fields(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                try
+                {
+                    var v = Make(f.FieldType, f.Name, owner, depth);
+                    if (v != null) f.SetValue(target, v);
+                }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        static object Make(Type type, string fieldName, GameObject owner, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (Serial.ElementType(type) != null) return Serial.NewList(type, 0);
+            if (Serial.IsPlainSerializable(type))
+            {
+                if (depth >= MaxDepth || type.GetConstructor(Type.EmptyTypes) == null && !type.IsValueType) return null;
+                var v = Activator.CreateInstance(type, true);
+                FillObject(v, owner, depth + 1);
+                return v;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (owner == null) return null;
+                if (type != typeof(GameObject))
+                {
+                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).Take(2).ToList();
+                    if (same.Count == 1) return same[0];
+                }
+                if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
+                var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
+                child.transform.SetParent(owner.transform, false);
+                if (type == typeof(GameObject)) return child;
+                if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
+                var comp = child.AddComponent(type);
+                if (comp.GetType().Assembly != Serial.Engine) FillObject(comp, child, depth + 1);
+                return comp;
+            }
+            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var asset = (Object)Activator.CreateInstance(type);
+                asset.name = fieldName;
+                if (asset is ScriptableObject && depth < MaxDepth) FillObject(asset, owner, depth + 1);
+                return asset;
+            }
+            return null;
+        }
+
+        static IEnumerable<GameObject> SceneObjects(GameObject owner)
+        {
+            var handle = owner.transform.root.gameObject.sceneHandle;
+            return World.objects.Where(g => !g.destroyed && g.transform.root.gameObject.sceneHandle == handle).ToArray();
+        }
+    }
+}
