@@ -105,7 +105,7 @@ namespace UnityEngine.Host
             }
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || !Serial.IsPlainSerializable(t) || depth > 7) return v;
-            var n = Activator.CreateInstance(t, true);
+            var n = Serial.New(t);
             foreach (var f in Serial.Fields(t)) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
             return n;
         }

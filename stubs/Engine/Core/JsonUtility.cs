@@ -29,7 +29,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             if (!Serial.IsPlainSerializable(type) && !typeof(Object).IsAssignableFrom(type))
                 throw new ArgumentException("JSON must represent an object type.");
-            var obj = Activator.CreateInstance(type, true);
+            var obj = Serial.New(type);
             Fill(obj, Parser.Parse(json) as Dictionary<string, object> ?? throw new ArgumentException("JSON must represent an object type."));
             return obj;
         }
@@ -79,7 +79,7 @@ namespace UnityEngine
             }
             if (Serial.IsPlainSerializable(type) && v is Dictionary<string, object> dict)
             {
-                var obj = existing ?? Activator.CreateInstance(type, true);
+                var obj = existing ?? Serial.New(type);
                 Fill(obj, dict);
                 return obj;
             }
@@ -126,7 +126,7 @@ namespace UnityEngine
             else if (type == typeof(char)) WriteString(sb, v.ToString());
             else if (type.IsPrimitive) sb.Append(System.Convert.ToString(v, Inv));
             else if (typeof(Object).IsAssignableFrom(type)) sb.Append("{\"instanceID\":").Append(v is Object o && o ? o.GetInstanceID() : 0).Append('}');
-            else WriteObject(sb, v ?? Activator.CreateInstance(type, true), pretty, depth);
+            else WriteObject(sb, v ?? Serial.New(type), pretty, depth);
         }
 
         static void WriteString(StringBuilder sb, string s)

@@ -49,8 +49,8 @@ namespace UnityEngine.Host
             if (Serial.ElementType(type) != null) return Serial.NewList(type, 0);
             if (Serial.IsPlainSerializable(type))
             {
-                if (depth >= MaxDepth || type.GetConstructor(Type.EmptyTypes) == null && !type.IsValueType) return null;
-                var v = Activator.CreateInstance(type, true);
+                if (depth >= MaxDepth) return null;
+                var v = Serial.New(type);
                 FillObject(v, owner, depth + 1);
                 return v;
             }

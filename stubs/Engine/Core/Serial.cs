@@ -45,6 +45,11 @@ namespace UnityEngine.Host
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsPlainSerializable(t);
         }
 
+        // A new instance the way the engine's deserializer makes one: the parameterless constructor if any, else a blank object.
+        internal static object New(Type t) =>
+            t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
         internal static IList NewList(Type listType, int count) =>
             listType.IsArray ? Array.CreateInstance(listType.GetElementType(), count) : (IList)Activator.CreateInstance(listType);
     }
