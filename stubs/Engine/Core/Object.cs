@@ -42,6 +42,7 @@ namespace UnityEngine
             World.pendingDestroy.Add((obj, Time.time + t));
         }
         public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => World.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;

@@ -43,7 +43,8 @@ namespace UnityEngine
                 return null;
             }
             if (type.IsAbstract) return null;
-            if (type == typeof(GameObject)) return new GameObject(last, true);
+            // Untyped loads are prefabs or art; a blank prefab serves the callers that keep the result as an Object or GameObject.
+            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true);
             if (typeof(Component).IsAssignableFrom(type))
                 return new GameObject(last, true, type == typeof(RectTransform)).AddComponent(type);
             var placeholder = (Object)Activator.CreateInstance(type, true);
