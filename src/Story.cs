@@ -891,9 +891,7 @@ public class Story : MonoBehaviour {
 	}
 	
 	string reverseString(string s) {
-		char[] cs = s.ToCharArray();
-		System.Array.Reverse(cs);
-		return new string(cs);
+		return LocalizedText.ReverseString(s);
 	}
 
 	internal string lineTransform(string text) {
