@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A pixel canvas drawn on the CPU. Strokes stamp the pen along the pointer's path into pixels (w*h,
-/// row by row from the bottom, as Texture2D.SetPixels32 reads them). With a tester (the template's opaque
+/// row by row from the bottom, as Texture2D.SetPixels32 reads them); stroke points are given across the
+/// canvas from 0 to 1, as DynamicTracing's patterns and DDrawingArea.Screen2Canvas give them. With a tester (the template's opaque
 /// pixels) a stroke that leaves the shape sets err, and getEval is the covered share of the shape.
 /// </summary>
 public class DCanvas {
@@ -39,6 +40,7 @@ public class DCanvas {
 	}
 
 	public void BeginStrokeF (Vector2 p) {
+		p = ToPixels (p);
 		last = p;
 		Stamp (p, false);
 	}
@@ -48,6 +50,7 @@ public class DCanvas {
 	}
 
 	public void BeginBrushStrokeF (Vector2 p) {
+		p = ToPixels (p);
 		ink = 1f;
 		last = p;
 		Stamp (p, true);
@@ -57,7 +60,12 @@ public class DCanvas {
 		Line (p, true);
 	}
 
+	Vector2 ToPixels (Vector2 p) {
+		return new Vector2 (p.x * width, p.y * height);
+	}
+
 	void Line (Vector2 p, bool brush) {
+		p = ToPixels (p);
 		float dist = Vector2.Distance (last, p);
 		int steps = Mathf.Max (1, Mathf.CeilToInt (dist));
 		Vector2 from = last;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>Maps the pointer on screen to the pixels of a canvas the size the RectTransform shows on screen.</summary>
+/// <summary>
+/// A canvas the pixel size the RectTransform shows on screen; Screen2Canvas maps the pointer across it from 0 to 1.
+/// </summary>
 public class DDrawingArea {
 
 	public int canvasWidth;
@@ -15,6 +17,6 @@ public class DDrawingArea {
 	}
 
 	public Vector2 Screen2Canvas (Vector3 screenPos) {
-		return new Vector2 (screenPos.x - corners[0].x, screenPos.y - corners[0].y);
+		return new Vector2 ((screenPos.x - corners[0].x) / canvasWidth, (screenPos.y - corners[0].y) / canvasHeight);
 	}
 }
