@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 
-public enum ComponentType { SpriteRenderer, AudioClip, Image, GameObject}
 public class LoadResourceAsAssetBundle : MonoBehaviour {
 
     public ComponentType componentType;

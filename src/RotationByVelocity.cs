@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum Axis
-{
-	X,
-	Y,
-	Z
-}
-
 /// <summary>
 /// Spins the object about one axis in proportion to speed, from the rigidbody's Z velocity or from
 /// a movement script.

@@ -6,10 +6,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using UnityEngine;
 
-public enum SafeLogType {
-  FMT_JSON,
-  FMT_BINARY
-}
 /// <summary>
 /// Stores a whole list in one file; every call rewrites the file in full.
 /// </summary>

@@ -446,7 +446,7 @@ public class UIPassportGrid : MonoBehaviour
                     PassportHandlerInfo infoHandler = storiesToBuild[indexStory];
 
                     //BOOK ACTIVITY    
-                    GameObject bookStory = Instantiate(passportBookStory) as GameObject;
+                    GameObject bookStory = Instantiate(this.passportBookStory) as GameObject;
                     bookStory.transform.SetParent(rowStory.transform, false);
 
                     rect = bookStory.GetComponent<RectTransform>();
