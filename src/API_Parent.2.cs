@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using System;
 using System.Collections.Generic;
-using CI.HttpClient;
 using UnityEngine;
 using SimpleJSON;
 using UnityEngine.UI;

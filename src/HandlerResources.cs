@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using welvelor.unity.extension;
 
 public class HandlerResources : MonoBehaviour{
 	public static HandlerResources instance;

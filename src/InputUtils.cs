@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using welvelor.unity.extension;
 
 public class InputUtils
 {

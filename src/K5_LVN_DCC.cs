@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DesignPattern;
 using TMPro;
 using Debug = UnityEngine.Debug;
 using UnityEngine;

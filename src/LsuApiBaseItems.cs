@@ -1,5 +1,4 @@
 using UnityEngine;
-using CI.HttpClient;
 using SimpleJSON;
 using UnityEngine.Networking;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CI.HttpClient;
 using SimpleJSON;
 using UnityEngine.Networking;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UIEnum;
 
 /// <summary>
 /// Drives the free-play entry: sizes its buttons, plays the companion intro and builds the built-in

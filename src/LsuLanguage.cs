@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UIEnum;
 
 /// <summary>
 /// Keeps the main and second language rows in sync with DataManager and PlayerPrefs and enables

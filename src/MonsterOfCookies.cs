@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using VirtualFileSystem;
 
 /// <summary>
 /// Plays an idle loop and, while idle, fires a random burp or hungry reaction every 7 to 19

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using welvelor.unity.extension;
 
 public class OrientationMan : MonoBehaviour {
 

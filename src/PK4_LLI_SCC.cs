@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talteto;
-using Pleiq;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

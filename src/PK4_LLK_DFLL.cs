@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using Spine;
 using System.Linq;
-using Spine.Unity;
 
 /// <summary>
 /// Lowercase letter activity: one random letter set per level, the child fills each letter by

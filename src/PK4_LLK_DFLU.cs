@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using Spine;
 using System.Linq;
 
 /// <summary>

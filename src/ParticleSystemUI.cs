@@ -1,4 +1,3 @@
-using Com.LuisPedroFonseca.ProCamera2D;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;

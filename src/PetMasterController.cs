@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using VirtualFileSystem;
 
 /// <summary>
 /// Once given a pet, turns the character toward it and plays a calling gesture and voice line every

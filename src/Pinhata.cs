@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using VirtualFileSystem;
 
 /// <summary>
 /// A piñata tapped through raycasts; when taps are allowed, it breaks on the eleventh, drops its

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using System;
 using System.Collections.Generic;
-using ExtendedSerialization;
 using Random = UnityEngine.Random;
 using UnityEngine.TextCore;
 

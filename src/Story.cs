@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using SimpleJSON;
 using TMPro;
 using ArabicSupport;
-using UDD;
 
 public class Story : MonoBehaviour {
 	public UIStory ui;

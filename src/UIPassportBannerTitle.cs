@@ -1,6 +1,5 @@
 using Firebase.Analytics;
 using UnityEngine.SceneManagement;
-using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;

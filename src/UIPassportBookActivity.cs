@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;

@@ -2,7 +2,6 @@ using Firebase.Analytics;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;

@@ -3,17 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
-using DataModel;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Events;
-using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI.Extensions;
-using PathologicalGames;
 using UnityEngine.EventSystems;
 
 public class ViewManager : MonoBehaviour

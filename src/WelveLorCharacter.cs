@@ -1,5 +1,4 @@
 using UnityEngine;
-using Animancer;
 
 public class WelveLorCharacter : MonoBehaviour
 {
