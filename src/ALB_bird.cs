@@ -85,7 +85,7 @@ public class ALB_bird : MonoBehaviour
 					// While a follower is held, the hint plays at most once every 4 seconds.
 					if(notLeaderTouchDelay < Time.time){
 						notLeaderTouchDelay = Time.time + 4f;
-						S2G9_GME_ALB.instance.anvWelveLor.Message("companion_wrong_pick_albatross", 3);
+						S2G9_GME_ALB.instance.anvPleIQ.Message("companion_wrong_pick_albatross", 3);
 					}
 				}
 				transform.position = Vector3.Lerp(transform.position, initialPosition, Time.deltaTime*2.5f);
@@ -127,7 +127,7 @@ public class ALB_bird : MonoBehaviour
 		// This fires on every multiple of three, such as 3, 6 and 9. A climb from -4 to -3 also
 		// fires, because -3 % 3 is 0.
 		if(S2G9_GME_ALB.instance.score % 3 == 0){
-			S2G9_GME_ALB.instance.anvWelveLor.PlayCongratsSound();
+			S2G9_GME_ALB.instance.anvPleIQ.PlayCongratsSound();
 		}
 		S2G9_GME_ALB.instance.PlayCorrect();
 		if(faceShock!=null)

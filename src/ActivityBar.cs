@@ -90,7 +90,7 @@ public class ActivityBar : MonoBehaviour
 
         rectBarRange.sizeDelta = new Vector2(widthBar, heightBar);
 
-        if (ViewManager.instance.GetOrientation() == ActivityManager.ORIENTATION.PORTRAIT)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
         {
             float margin = 6F;
             float buttonSize = 38F;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Taps move the airplane from idle to flight, then make it turn while in flight.
 /// </summary>
-public class Airplane : PleIQCharacter
+public class Airplane : WelveLorCharacter
 {
 	/// <summary>
 	/// Full path hashes, so the layer and state names must match the Animator exactly.

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Taps play a random trigger from anims with its sound.
 /// </summary>
-public class Bat : PleIQCharacter
+public class Bat : WelveLorCharacter
 {
 	string[] anims = new string[] {"jump"};
 	string[] audioClipsPath = new string[] {"AssetBundle/Experiences/Models/penguin/Sounds/penguin_1"};

@@ -36,7 +36,7 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
 
         // The child image is inset by 5 units on each side in portrait and outset by 5 in
         // landscape.
-        if (ViewManager.instance.GetOrientation() == ViewManager.Orientation.Landscape)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.landscape)
         {
             m_rectTransform.offsetMin = new Vector2(-5, m_rectTransform.offsetMin.y);
             m_rectTransform.offsetMax = new Vector2(5, m_rectTransform.offsetMax.y);

@@ -455,10 +455,10 @@ public class Challenge_VIS_NAT_Home_Adopt_1 : MonoBehaviour
             locations.Add(t);
         
         // Shuffling locations and pets separately gives each pet a different spot every round.
-        locations.Shuffle();
+        MathUtils.Shuffle(locations);
 
         //Pets
-        lostPets.Shuffle();
+        MathUtils.Shuffle(lostPets);
 
         int i = 0;
         // The list holds more pets than are needed. Only the first petsToFind entries of the
@@ -615,7 +615,7 @@ public class Challenge_VIS_NAT_Home_Adopt_1 : MonoBehaviour
             soundsVfs.Get<AudioClip>("companion_home_adopt_select_best_option") });
 
         // The shuffle works on the pet's own array, so the new order stays for later rounds.
-        lostPet.questions.Shuffle();
+        MathUtils.Shuffle(lostPet.questions);
 
         foreach (LostPetQuestion q in lostPet.questions)
         {

@@ -299,7 +299,7 @@ public class CharCamera : MonoBehaviour {
 		}
 	}
 
-	public void FollowOverride(float move, float rotate){
+	public void FollowOverride(float move, float rotate = 0){
 		smoothTimeMove = move;
 		smoothTimeRotate = rotate;
 	}

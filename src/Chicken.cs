@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle makes the chicken jump; idle clucks play at random.
 /// </summary>
-public class Chicken : PleIQCharacter {
+public class Chicken : WelveLorCharacter {
 
 	int idle = Animator.StringToHash("Chicken State.chicken_idle");
 	int walking = Animator.StringToHash("Chicken State.chicken_walking");

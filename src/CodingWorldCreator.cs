@@ -96,7 +96,7 @@ public class CodingWorldCreator : MonoBehaviour
         do
         {
             valid = true;
-            directions.DisorderOptions();
+            ActivityManager.DisorderOptions(directions);
             tilesInstanceSequence.Clear();
             // Rejects a move that the next move immediately undoes, e.g. "U" then "D". The loop
             // stops at Length - 1 because the last move has no follower. This check is

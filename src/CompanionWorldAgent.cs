@@ -76,7 +76,7 @@ public class CompanionWorldAgent : MonoBehaviour {
 
 	float timeoutToFindTileStartPosition;
 	public void SetPositionCompanion(){
-		if (CompanionWorldCore.instance.m_loadWord.debugLoadWorld != DebugLoadWorld.None) {
+		if (CompanionWorldCore.instance.m_loadWord.debugLoadWorld != WorldConstants.WORLD.None) {
 			return;
 		}
 		Debug.Log ("<world><ai> >> SetPositionCompanion()");

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// Tap flow: OnMouseDown only arms the animation from idle; Update then waits for the hands-up
 /// state, so the sound plays once per tap that started in idle.
 /// </summary>
-public class Crab : PleIQCharacter {
+public class Crab : WelveLorCharacter {
     #region Private Variables
     //animations
     int idle = Animator.StringToHash("Crab State.crab_idle");

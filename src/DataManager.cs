@@ -8,6 +8,7 @@ using ArabicSupport;
 using Firebase;
 using Firebase.Messaging;
 using MiniJSON;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;

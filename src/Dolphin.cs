@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle makes the dolphin jump front or side at random.
 /// </summary>
-public class Dolphin : PleIQCharacter
+public class Dolphin : WelveLorCharacter
 {
 
 	int dolphinIdle = Animator.StringToHash("Dolphin State.dolphin_idle");

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle raises the elephant, with sounds for rising and for returning to idle.
 /// </summary>
-public class Elephant : PleIQCharacter
+public class Elephant : WelveLorCharacter
 {
 	int elephantIdle = Animator.StringToHash("Elephant State.elephant_idle");
 	int elephantJump = Animator.StringToHash("Elephant State.elephant_up");

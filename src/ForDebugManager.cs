@@ -48,13 +48,13 @@ public class ForDebugManager : MonoBehaviour
 		_scrollRect.scrollSensitivity = 100;
 		PlayerPrefs.DeleteKey("forced_lang_main");
 		PlayerPrefs.DeleteKey("forced_lang_ext");
-		if (FORCE_LANG_MAIN != DataManager.LANGUAGE.NONE)
+		if (FORCE_LANG_MAIN != DataManager.LANGUAGE._null)
 		{
 			DataManager.lang_base = FORCE_LANG_MAIN;
 			DataManager.lang = FORCE_LANG_MAIN;
 			PlayerPrefs.SetString("forced_lang_main", FORCE_LANG_MAIN.ToString());
 		}
-		if (FORCE_LANG_OPT != DataManager.LANGUAGE.NONE)
+		if (FORCE_LANG_OPT != DataManager.LANGUAGE._null)
 		{
 			DataManager.lang_ext = FORCE_LANG_OPT;
 			PlayerPrefs.SetString("forced_lang_ext", FORCE_LANG_OPT.ToString());

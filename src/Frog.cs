@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap plays jump or eat_fly at random with the first clip.
 /// </summary>
-public class Frog : PleIQCharacter
+public class Frog : WelveLorCharacter
 {
 	string[] anims = new string[] {"jump", "eat_fly"};
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle makes the giraffe drink; idle sounds play at random.
 /// </summary>
-public class Giraffe : PleIQCharacter {
+public class Giraffe : WelveLorCharacter {
 
 	int idle = Animator.StringToHash("Giraffe State.giraffe_idle");
 	int walking = Animator.StringToHash("Giraffe State.giraffe_walking");

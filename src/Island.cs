@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle sets off the palm animation with its sound.
 /// </summary>
-public class Island : PleIQCharacter {
+public class Island : WelveLorCharacter {
 
 	int islandIdle = Animator.StringToHash("Island State.island_idle");
 	int islandPalm = Animator.StringToHash("Island State.island_palm");

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap picks one of three animations; each plays its own clip once on entry.
 /// </summary>
-public class Jaguar : PleIQCharacter {
+public class Jaguar : WelveLorCharacter {
 	
 	int jaguarLegInHead = Animator.StringToHash("Jaguar State.jaguar_leg_in_head");
 	int jaguarUp = Animator.StringToHash("Jaguar State.jaguar_up");

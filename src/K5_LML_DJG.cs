@@ -305,7 +305,7 @@ public class K5_LML_DJG : LearningActivity {
 
 		// The progress bar is sized after PrepareOptionsToPlay trims the list, so the total equals
 		// the number of rounds. For example, musicGenresToPlay 6 with 8 genres gives 6 rounds.
-		ActivityManager.instance.bar.SetInfo(options.Count, modeTester:false);
+		ActivityManager.instance.bar.SetInfo(options.Count, lost:false);
 
 		ActivityManager.instance.LoadInfoIntelligenceSimulate(INFO_INTELLIGENCE_SIMULATE);
 		ActivityManager.instance.InitAttemps(INFO_INTELLIGENCE_SIMULATE);

@@ -205,9 +205,9 @@ public class K5_LML_IST : LearningActivity
         GameObject backgroundModel = GameObject.Instantiate(vfs.Get<GameObject>("music_theatre"), Vector3.zero, Quaternion.Euler(0, 180, 0), world);
         musicTheatreController = backgroundModel.GetComponent<MusicTheatreController>();
 
-        // On an unknown orientation, the floor, base and backstage are widened threefold on x. The
+        // In landscape, the floor, base and backstage are widened threefold on x. The
         // other axes are kept.
-        if (ViewManager.instance.GetOrientation() == ScreenOrientation.Unknown)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.landscape)
         {
             foreach (Transform rootTransform in backgroundModel.transform)
             {

@@ -128,7 +128,7 @@ public class K6_GME_LBR: MonoBehaviour
         {
             // Repeats a random instruction roughly every 23 to 24 seconds of unpaused play.
             nextRandomInst = Random.Range(23f, 24f);
-            audioSource.clip = randomIntruction.PeekRandom();
+            audioSource.clip = MathUtils.PeekRandom(randomIntruction);
             audioSource.Play();
             ViewManager.instance.bannerCompanion.SetDobleLineSize(DataManager.instance.GetTextActivities(audioSource.clip.name));
             ViewManager.instance.bannerCompanion.ShowMessage(audioSource.clip.length + 1.5f);

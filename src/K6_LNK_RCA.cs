@@ -72,38 +72,38 @@ public class K6_LNK_RCA : LearningActivity
 
     private WasteOnAnimal[] wasteOnCrab = new WasteOnAnimal[3]
     {
-        new WasteOnAnimal(PleIQCharacter.CharacterId.crab, WasteId.DIAPER, crabBodyPath, new Vector3(-0.175f, -0.142f, 0.009f), Vector3.one * 0.24f, new Vector3(0.303f, -9.65f, -62.536f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.crab, WasteId.PLASTIC_BAG, crabRArm, new Vector3(-0.291f, 0.074f, 0.354f), Vector3.one * 0.1f, new Vector3(35.2f, 25.37f, -151.87f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.crab, WasteId.SANDAL, crabLArm, Vector3.zero, Vector3.one * 0.15f,Vector3.zero),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.crab, WasteId.DIAPER, crabBodyPath, new Vector3(-0.175f, -0.142f, 0.009f), Vector3.one * 0.24f, new Vector3(0.303f, -9.65f, -62.536f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.crab, WasteId.PLASTIC_BAG, crabRArm, new Vector3(-0.291f, 0.074f, 0.354f), Vector3.one * 0.1f, new Vector3(35.2f, 25.37f, -151.87f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.crab, WasteId.SANDAL, crabLArm, Vector3.zero, Vector3.one * 0.15f,Vector3.zero),
     };
 
     private WasteOnAnimal[] wasteOnShark = new WasteOnAnimal[2]
     {
-        new WasteOnAnimal(PleIQCharacter.CharacterId.shark, WasteId.BICYCLE_RING, sharkJawsPath, new Vector3(-0.3067f, -0.0054f, -0.0796f), Vector3.one * 0.03318f, new Vector3(24.008f, -129.52f, 6.474f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.shark, WasteId.PLASTIC_FISH_NET, sharkJawsPath, new Vector3(-0.473f, 0.037f, -0.19f), Vector3.one *  0.05f, new Vector3(-7.335f, -103.36f, 7.483f))
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.shark, WasteId.BICYCLE_RING, sharkJawsPath, new Vector3(-0.3067f, -0.0054f, -0.0796f), Vector3.one * 0.03318f, new Vector3(24.008f, -129.52f, 6.474f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.shark, WasteId.PLASTIC_FISH_NET, sharkJawsPath, new Vector3(-0.473f, 0.037f, -0.19f), Vector3.one *  0.05f, new Vector3(-7.335f, -103.36f, 7.483f))
     };
 
     private WasteOnAnimal[] wasteOnTurtle = new WasteOnAnimal[4]
     {
-        new WasteOnAnimal(PleIQCharacter.CharacterId.turtle, WasteId.DIAPER, turtleChestPath, new Vector3(-0.0719f, -0.064f, -0.0021f), Vector3.one * 0.065f, new Vector3(5.674f, 3.674f, 56.653f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.turtle, WasteId.PLASTIC_BAG, turtleChestPath, new Vector3(-0.191f, -0.0332f, 0.009f), new Vector3(0.05f, 0.05f, 0.0586f), new Vector3(81.569f, -89.514f, -180.16f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.turtle, WasteId.PLASTIC_BAG, turtleRFinPath, new Vector3(-0.0008f, -0.195f, 0.1049f), new Vector3(0.05f, 0.05f, 0.0586f), new Vector3(42.2f, 237f, -30.15f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.turtle, WasteId.SANDAL, turtleRFinPath, new Vector3(-0.0813f, -0.0202f, 0.067f), Vector3.one * 0.03f, new Vector3(-11.743f, 179.332f, -0.12f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.turtle, WasteId.DIAPER, turtleChestPath, new Vector3(-0.0719f, -0.064f, -0.0021f), Vector3.one * 0.065f, new Vector3(5.674f, 3.674f, 56.653f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.turtle, WasteId.PLASTIC_BAG, turtleChestPath, new Vector3(-0.191f, -0.0332f, 0.009f), new Vector3(0.05f, 0.05f, 0.0586f), new Vector3(81.569f, -89.514f, -180.16f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.turtle, WasteId.PLASTIC_BAG, turtleRFinPath, new Vector3(-0.0008f, -0.195f, 0.1049f), new Vector3(0.05f, 0.05f, 0.0586f), new Vector3(42.2f, 237f, -30.15f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.turtle, WasteId.SANDAL, turtleRFinPath, new Vector3(-0.0813f, -0.0202f, 0.067f), Vector3.one * 0.03f, new Vector3(-11.743f, 179.332f, -0.12f)),
     };
     
     private WasteOnAnimal[] wasteOnFish = new WasteOnAnimal[2]
     {
-        new WasteOnAnimal(PleIQCharacter.CharacterId.fish, WasteId.DIAPER, fishSpinePath, new Vector3(-0.014f, 0.065f, -0.007f), new Vector3(0.12f, 0.14f, 0.15f), new Vector3(-3.751f, -8.408f, 121.4f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.fish, WasteId.PLASTIC_BAG, fishHeadPath, new Vector3(0.263f, 0.001f, -0.061f), new Vector3(0.12f, 0.1f, 0.2f), new Vector3(-122.7f, -188.85f, 90.843f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.fish, WasteId.DIAPER, fishSpinePath, new Vector3(-0.014f, 0.065f, -0.007f), new Vector3(0.12f, 0.14f, 0.15f), new Vector3(-3.751f, -8.408f, 121.4f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.fish, WasteId.PLASTIC_BAG, fishHeadPath, new Vector3(0.263f, 0.001f, -0.061f), new Vector3(0.12f, 0.1f, 0.2f), new Vector3(-122.7f, -188.85f, 90.843f)),
     };
 
     
     private WasteOnAnimal[] wasteOnOctopus = new WasteOnAnimal[4]
     {
-        new WasteOnAnimal(PleIQCharacter.CharacterId.octopus, WasteId.DIAPER, octopusTentacleRA2, new Vector3(0.011f, 0.034f, -0.007f), Vector3.one * 0.07f, new Vector3(-28.487f, 10.833f, -21.346f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.octopus, WasteId.PLASTIC_BAG, octopusTentacleLA2, new Vector3(-0.061f, -0.143f, 0.009f), Vector3.one * 0.05f, new Vector3(17.541f, -13.01f, 41.358f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.octopus, WasteId.SANDAL, octopusTentacleLB8, new Vector3(0.035f, -0.026f, -0.071f), Vector3.one * 0.05f, new Vector3(-35.87f, 5.843f, 22.709f)),
-        new WasteOnAnimal(PleIQCharacter.CharacterId.octopus, WasteId.BICYCLE_RING, octopusTentacleRB7, new Vector3(-0.013f, -0.011f, 0.12f), Vector3.one * 0.05f, new Vector3(0.12f, 8.45f, -91.49f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.octopus, WasteId.DIAPER, octopusTentacleRA2, new Vector3(0.011f, 0.034f, -0.007f), Vector3.one * 0.07f, new Vector3(-28.487f, 10.833f, -21.346f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.octopus, WasteId.PLASTIC_BAG, octopusTentacleLA2, new Vector3(-0.061f, -0.143f, 0.009f), Vector3.one * 0.05f, new Vector3(17.541f, -13.01f, 41.358f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.octopus, WasteId.SANDAL, octopusTentacleLB8, new Vector3(0.035f, -0.026f, -0.071f), Vector3.one * 0.05f, new Vector3(-35.87f, 5.843f, 22.709f)),
+        new WasteOnAnimal(WelveLorCharacter.CharacterId.octopus, WasteId.BICYCLE_RING, octopusTentacleRB7, new Vector3(-0.013f, -0.011f, 0.12f), Vector3.one * 0.05f, new Vector3(0.12f, 8.45f, -91.49f)),
     };
 
     #region WASTE_PATHS

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap plays roar or sit; only roar has a sound.
 /// </summary>
-public class Lion : PleIQCharacter
+public class Lion : WelveLorCharacter
 {
 	string[] anims = new string[] { "roar", "sit" };
 

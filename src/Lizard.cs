@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap flicks the tongue with its sound.
 /// </summary>
-public class Lizard : PleIQCharacter
+public class Lizard : WelveLorCharacter
 {
 	string[] anims = new string[] { "tongue" };
 

@@ -3,16 +3,16 @@ using static WorldConstants;
 
 /// <summary>
 /// Loads the world chosen in DataManager, or the one picked in debugLoadWorld when that is not
-/// NULL.
+/// None.
 /// </summary>
 public class LoadWord : MonoBehaviour
 {
-    public WORLD debugLoadWorld = WORLD.NULL;
+    public WORLD debugLoadWorld = WORLD.None;
     public World world;
     void Start()
     {
         string worldToLoad  = DataManager.instance.worldToLoad ;
-        if (debugLoadWorld != WORLD.NULL)
+        if (debugLoadWorld != WORLD.None)
         {
             // The debug choice in the inspector wins over the logged-in user's world.
             worldToLoad = debugLoadWorld.ToString();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SimpleJSON;
 
 public class LsuApiLogin : MonoBehaviour
 {

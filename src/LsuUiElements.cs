@@ -211,7 +211,7 @@ public class LsuUiElements : MonoBehaviour
         }
     }
 
-    public void ShowPreviews(bool show)
+    public void ShowPreviews(bool show = true)
     {
         if (show)
         {

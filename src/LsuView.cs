@@ -154,7 +154,7 @@ public class LsuView : MonoBehaviour
     /// n must be a valid index into the current mode's view list, except in subscription mode,
     /// where an index past the end is only logged. Even a fast hide disables input on the view.
     /// </summary>
-    public void HideView(int n, bool hideFast = false)
+    public void HideView(int n = 0, bool hideFast = false)
     {
         Debug.Log("<view><move> - HideView: " + n + " in " + currentModeView);
 

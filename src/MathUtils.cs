@@ -156,7 +156,7 @@ public class MathUtils {
 	/// the scaled offset of that centre from the parent. Requires a parent and at least one
 	/// renderer; with none, the extents are zero.
 	/// </summary>
-	public static void FixObjectIntoSphere(GameObject o, float objectSize) {
+	public static void FixObjectIntoSphere(GameObject o, float objectSize = 0.3f) {
 		o.transform.localPosition = Vector3.zero;
 		Bounds bounds = new Bounds();
 		bool boundsAssigned = false;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap jumps with one of two random sounds.
 /// </summary>
-public class Monkey : PleIQCharacter
+public class Monkey : WelveLorCharacter
 {
 	string[] anims = new string[] { "jump" };
 

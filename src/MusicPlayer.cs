@@ -22,7 +22,7 @@ public class MusicPlayer : MonoBehaviour
     /// A volume of 0 means "use the volume the AudioSource had at Start". Any running play or fade
     /// is stopped, so only the last call controls the source.
     /// </summary>
-    public void PlayClipForSeconds(AudioClip clip, int seconds, float volume)
+    public void PlayClipForSeconds(AudioClip clip, int seconds, float volume = 0f)
     {
         audioSource.volume = volume.Equals(0) ? initVolume : volume;
         audioSource.clip = clip;

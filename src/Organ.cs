@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Builds eight playable keys from named child objects and gives each a note clip.
 /// </summary>
-public class Organ : PleIQCharacter
+public class Organ : WelveLorCharacter
 {
 
 	void Start ()

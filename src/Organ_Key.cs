@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A key that springs down while held and back up when released.
 /// </summary>
-public class Organ_Key : PleIQCharacter
+public class Organ_Key : WelveLorCharacter
 {
 	public float Ks = 0.4f;
 	public float Kd = 0.1f;

@@ -154,7 +154,7 @@ public class PK3_LKV_TVL : LearningActivity
 
             SetMsgInstruction();
             
-            idCharacter = DataManager.instance.GetPleIQCharacterByLetter(currentOption);
+            idCharacter = DataManager.instance.GetWelveLorCharacterByLetter(currentOption);
 
             string worldLangName = DataManager.instance.GetTextNameCharacter(idCharacter);
             worldBar.SetWorld(worldLangName.ToLower(), currentOption.ToString().ToLower());

@@ -156,7 +156,7 @@ public class PK3_LKV_TVU : LearningActivity
 
             // idCharacter is set here and is later read by PutWordlObject3D and SetSoundWord, so
             // those must run after this.
-            idCharacter = DataManager.instance.GetPleIQCharacterByLetter(currentOption);
+            idCharacter = DataManager.instance.GetWelveLorCharacterByLetter(currentOption);
             string natName = DataManager.instance.GetTextNameCharacter(idCharacter);
             worldBar.SetWorld(natName.ToUpper(), currentOption.ToString());
         }

@@ -107,7 +107,7 @@ public class PK3_LLV_DVL : LearningActivity
             blocker.SetActive(true);
             StartCoroutine(PlayHelpMeDrawLetter());
 
-            idCharacter = DataManager.instance.GetPleIQCharacterByLetter(currentOption);
+            idCharacter = DataManager.instance.GetWelveLorCharacterByLetter(currentOption);
             string name = DataManager.instance.GetTextNameCharacter(idCharacter);
             worldBar.SetWorld(name.ToLower(), currentOption.ToString());
             PutWordlObject3D();

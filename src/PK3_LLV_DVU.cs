@@ -83,7 +83,7 @@ public class PK3_LLV_DVU : LearningActivity
             worldBar.SetPosition(new Vector2(0, -GetComponent<RectTransform>().rect.height * 25 / 100));
 
         // In horizontal orientation the word animation grows only to half scale.
-        if (ViewManager.instance.GetOrientation() == ORIENTATION.HORIZONTAL)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.landscape)
             animWord.scaleSizeTarget = 0.5f;
         ActivityManager.instance.PrepareCongratsCompanion();
 
@@ -147,7 +147,7 @@ public class PK3_LLV_DVU : LearningActivity
             blocker.SetActive(true);
             StartCoroutine(PlayHelpMePeelingLetter());
 
-            idCharacter = DataManager.instance.GetPleIQCharacterByLetter(currentOption);
+            idCharacter = DataManager.instance.GetWelveLorCharacterByLetter(currentOption);
             string name = DataManager.instance.GetTextNameCharacter(idCharacter);
             worldBar.SetWorld(name.ToUpper(), currentOption.ToString());
             PutWordlObject3D();

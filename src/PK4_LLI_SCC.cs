@@ -66,7 +66,7 @@ public class PK4_LLI_SCC : LearningActivity
 
     public GameObject UIOptions;
 
-    PleiqMultipleCircleButtons pleiqMultipleCircleButtons;
+    WelvelorMultipleCircleButtons pleiqMultipleCircleButtons;
 
     #endregion
 
@@ -115,7 +115,7 @@ public class PK4_LLI_SCC : LearningActivity
         avatarProfile = companion.GetComponent<AvatarProfile>();
         companionBehavior = companion.GetComponent<CompanionBehavior>();
 
-        pleiqMultipleCircleButtons = UIOptions.GetComponent<PleiqMultipleCircleButtons>();
+        pleiqMultipleCircleButtons = UIOptions.GetComponent<WelvelorMultipleCircleButtons>();
 
         // The companion must already be active, because Awake reads its components.
         SetCompanionForTheActivity();//Important that Companion be enabled with attribute: SetActive(true);
@@ -292,13 +292,13 @@ public class PK4_LLI_SCC : LearningActivity
 
         ShowOptions(true);
 
-        List<PleiqUIButton> buttons = pleiqMultipleCircleButtons.CreateButtons(currentEnvironment.buttonOptions.Length);
+        List<WelvelorUIButton> buttons = pleiqMultipleCircleButtons.CreateButtons(currentEnvironment.buttonOptions.Length);
         // The environment's button order is shuffled in place before buttons are filled, so button
         // i gets option i after the shuffle.
         ActivityManager.DisorderOptions(currentEnvironment.buttonOptions);
         for (int i = 0; i < currentEnvironment.buttonOptions.Length; i++)
         {
-            PleiqUIButton button = buttons[i];
+            WelvelorUIButton button = buttons[i];
             button.PrepareButton(currentEnvironment.buttonOptions[i]);
 
             // Buttons may be reused from earlier rounds, so old listeners are removed before new
@@ -314,7 +314,7 @@ public class PK4_LLI_SCC : LearningActivity
                 {
                     button.PlayButtonName();
                     currentEnvironment.SetCorrectAnswerEnvironment();
-                    PleiqUIButton actualButton = PleiqButtonOptions.buttonOptions[currentOption];
+                    WelvelorUIButton actualButton = WelvelorButtonOptions.buttonOptions[currentOption];
                     Debug.Log(" - Correct in: " + actualButton.id + " for " + actualButton.cardOwner);
                     ActivityManager.instance.SetOptionInCard(true, actualButton.cardOwner, actualButton.id, false);
                     ActivityManager.instance.AddAttempt(actualButton.cardOwner, actualButton.id, true);
@@ -335,7 +335,7 @@ public class PK4_LLI_SCC : LearningActivity
                 button.GetButton().onClick.AddListener(() =>
                 {
                     // The attempt is logged against the correct option's card, not the tapped one.
-                    PleiqUIButton actualButton = PleiqButtonOptions.buttonOptions[currentOption];
+                    WelvelorUIButton actualButton = WelvelorButtonOptions.buttonOptions[currentOption];
                     Debug.Log(" - Wrong in: " + actualButton.id + " for " + actualButton.cardOwner);
                     ActivityManager.instance.SetOptionInCard(false,actualButton.cardOwner, actualButton.id, false);
                     ActivityManager.instance.AddAttempt(actualButton.cardOwner, actualButton.id, false);
@@ -349,7 +349,7 @@ public class PK4_LLI_SCC : LearningActivity
         pleiqMultipleCircleButtons.ActivateChildren();
     }
 
-    public IEnumerator CorrectOption(float delay, PleiqUIButton button)
+    public IEnumerator CorrectOption(float delay, WelvelorUIButton button)
     {
         yield return new WaitForSeconds(delay);
         pleiqMultipleCircleButtons.AnimateChildWithCheckmark(button);
@@ -370,7 +370,7 @@ public class PK4_LLI_SCC : LearningActivity
         }
     }
 
-    public IEnumerator WrongOption(float delay, PleiqUIButton button)
+    public IEnumerator WrongOption(float delay, WelvelorUIButton button)
     {
         yield return new WaitForSeconds(delay);
         button.PlayButtonName();

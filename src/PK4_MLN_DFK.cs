@@ -603,7 +603,7 @@ public class PK4_MLN_DFK : LearningActivity  {
 					stickers[number] = cs.gameObject;
 					number++;
 					cs.transform.GetComponentInChildren<Text>().text = number.ToString();
-					if (ViewManager.instance.GetOrientation() == Orientation.VERTICAL)
+					if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
 						cs.transform.localScale = Vector3.one / 2;
 					SetNumberAudio(number);
 					companion.Say(audioSource.clip);

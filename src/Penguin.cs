@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap jumps with its sound.
 /// </summary>
-public class Penguin : PleIQCharacter
+public class Penguin : WelveLorCharacter
 {
 	string[] anims = new string[] {"jump"};
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PlayCompanionMessageOnClick : MonoBehaviour
 {
-    public PleIQMessageType messageType;
+    public WelveLorMessageType messageType;
 
     public string id;
     string message;
@@ -24,22 +24,22 @@ public class PlayCompanionMessageOnClick : MonoBehaviour
         // message null.
         switch (messageType)
         {
-            case PleIQMessageType.ACTIVITY:
+            case WelveLorMessageType.ACTIVITY:
                 message = DataManager.instance.GetTextActivities(id);
                 break;
-            case PleIQMessageType.UI:
+            case WelveLorMessageType.UI:
                 message = DataManager.instance.GetTextUI(id);
                 break;
-            case PleIQMessageType.WORD:
+            case WelveLorMessageType.WORD:
                 message = DataManager.instance.GetTextWords(id);
                 break;
-            case PleIQMessageType.COMPANION:
+            case WelveLorMessageType.COMPANION:
                 message = DataManager.instance.GetTextCompanion(id);
                 break;
-            case PleIQMessageType.PET:
+            case WelveLorMessageType.PET:
                 message = DataManager.instance.GetTextPetCatalog(id);
                 break;
-            case PleIQMessageType.CHARACTER_NAME:
+            case WelveLorMessageType.CHARACTER_NAME:
                 message = DataManager.instance.GetTextNameCharacter(id);
                 break;
         }

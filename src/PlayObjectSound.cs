@@ -11,7 +11,7 @@ public class PlayObjectSound : MonoBehaviour
     public AudioClip sounClipOnTouch;
     public bool incrementCoins = true;
 
-    public WorldConstants.WORLD forceAudioLoadFrom = WorldConstants.WORLD.NONE;
+    public WorldConstants.WORLD forceAudioLoadFrom = WorldConstants.WORLD.None;
     
     private int coinAmount = 0;
     private GameObject coin;
@@ -95,7 +95,7 @@ public class PlayObjectSound : MonoBehaviour
         }
         else
         {
-            string nameWorldSelected = forceAudioLoadFrom == WorldConstants.WORLD.NONE ? World._instance.nameWorld : forceAudioLoadFrom.ToString();
+            string nameWorldSelected = forceAudioLoadFrom == WorldConstants.WORLD.None ? World._instance.nameWorld : forceAudioLoadFrom.ToString();
             string path = "World/Sounds/" + nameWorldSelected + "/" + DataManager.lang.ToString() + "/" + originalName;
 
             // The clip is reloaded only when world or language changes the path.

@@ -268,7 +268,7 @@ public class RUN_Notes : MonoBehaviour
             // when the score is 0, 7 or 14.
             if (K5_GME_RUN.instance.score % 7 == 0)
             {
-                K5_GME_RUN.instance.runPleIQ.PlayCongratsSound();
+                K5_GME_RUN.instance.runWelveLor.PlayCongratsSound();
             }
             K5_GME_RUN.instance.score++;
             K5_GME_RUN.lastNote = note;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap picks a short or long jump and one of two sounds at random.
 /// </summary>
-public class Rabbit : PleIQCharacter
+public class Rabbit : WelveLorCharacter
 {
 	string[] anims = new string[] { "jump_short", "jump_long" };
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap plays the eat animation with its chewing sound.
 /// </summary>
-public class Rhino : PleIQCharacter
+public class Rhino : WelveLorCharacter
 {
 	string[] anims = new string[] {"eat"};
 

@@ -117,7 +117,7 @@ public static class SceneUtils {
     /// <summary>
     /// Depth-first search including parent itself; returns the first exact name match or null.
     /// </summary>
-    public static Transform GetObject(Transform parent, string name)
+    public static Transform GetObject(this Transform parent, string name)
     {
         // if we found the object, then return our current
         // transform in the recursion stack

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A tap swims around with one of two random sounds.
 /// </summary>
-public class Sealion : PleIQCharacter
+public class Sealion : WelveLorCharacter
 {
 	string[] anims = new string[] {"swim_around"};
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A tap in idle makes the tiger attack; idle sounds play at random.
 /// </summary>
-public class Tiger : PleIQCharacter {
+public class Tiger : WelveLorCharacter {
 
 	int idle = Animator.StringToHash("Tiger State.tiger_idle");
 	int walking = Animator.StringToHash("Tiger State.tiger_walking");

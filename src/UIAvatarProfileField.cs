@@ -10,7 +10,7 @@ public class UIAvatarProfileField : MonoBehaviour
     public void SetAvatarColorBackground(string name)
     {
         // Here the color is looked up by name, not by hex.
-        WelveLorColor pleiqcolor = ViewManager.GetWelveLorColorAvatar(name);
+        WelveLorColor pleiqcolor = ViewManager.GetPleIQColorAvatar(name);
         this.color = pleiqcolor;
         backgroundColor.GetComponent<Image>().color = pleiqcolor.color;
     }

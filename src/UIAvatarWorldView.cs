@@ -49,7 +49,7 @@ public class UIAvatarWorldView : MonoBehaviour
         else
         {
             ViewManager.SetColorsAvatars();
-            WelveLorColor pleiqcolor = ViewManager.GetWelveLorColorAvatar(colorId);
+            WelveLorColor pleiqcolor = ViewManager.GetPleIQColorAvatar(colorId);
             this.color = pleiqcolor;
             // An unknown color name keeps the current background.
             if (backgroundColor != null && pleiqcolor != null)

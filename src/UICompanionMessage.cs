@@ -77,7 +77,7 @@ public class UICompanionMessage : MonoBehaviour {
         // Requires an AnimateScaleUpDown on this same object; portrait shrinks the target scale,
         // more on non-mobile platforms.
         AnimateScaleUpDown ass = GetComponent<AnimateScaleUpDown> ();
-        if (ViewManager.instance.GetOrientation () == ViewManager.ORIENTATION.PORTRAIT) {
+        if (ViewManager.instance.GetOrientation () == ViewManager.ORIENTATION_SCREEN.portrait) {
             if (Application.platform.Equals (RuntimePlatform.Android) || Application.platform.Equals (RuntimePlatform.IPhonePlayer)) {
                 ass.scaleSizeTarget = 0.5f;
             } else {

@@ -180,13 +180,13 @@ public class UIHandMove : MonoBehaviour {
         HideHand ();
     }
 
-    public IEnumerator ShowHandHint(int t){
+    public IEnumerator ShowHandHint(int t = 0){
         showed = true;
         yield return new WaitForSeconds (t);
         MoveHandToTarget ();
     }
 
-    public IEnumerator ShowHandHintDrag(int t){
+    public IEnumerator ShowHandHintDrag(int t = 0){
         showed = true;
         yield return new WaitForSeconds (t);
         MoveHandToFirstTarget ();

@@ -76,7 +76,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 			camera.gameObject.transform.position = new Vector3( 0f , .2f , 0.08f );
 		}
 		else
-		if (ViewManager.instance.GetOrientation()==ScreenOrientation.Portrait)
+		if (ViewManager.instance.GetOrientation()==ViewManager.ORIENTATION_SCREEN.portrait)
 		{
 			camera.gameObject.transform.position = new Vector3(0f,.5f,0.08f);
 		}

@@ -60,7 +60,7 @@ public class UINPCMessage : MonoBehaviour
         SetContainer();
 
         float w = DataManager.instance.width;
-        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION.V)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
         {
 
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)

@@ -97,7 +97,7 @@ public class UIPetSelectorView : MonoBehaviour
     {
         Debug.Log("<uipetselector> = CallUpdatePetsChildByNew()");
         buttonContinue.EnableLoader(true);
-        StartCoroutine(DataManager.CheckInternet(conection: (isConnected) => {
+        StartCoroutine(DataManager.CheckInternet(false, (isConnected) => {
             if (isConnected == true)
             {
                 if (!API.disconnect)

@@ -170,7 +170,7 @@ public class UIPreviewActivities : MonoBehaviour
         CleanColumns();
     }
 
-    public void EnableAlphaPreview(bool enable)
+    public void EnableAlphaPreview(bool enable = true)
     {
         foreach (UIPreviewActivitiesColum c in columns)
         {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class UIProfileAvatarSelected : MonoBehaviour
 {
-    public UIChildAvatarFace avatar;
+    public UIAvatarProfileField avatar;
     public Text              textName;
     public Text              textYear;
 

@@ -83,7 +83,7 @@ public class UIStory : MonoBehaviour {
 		Debug.Log("<story> - barh: " + barBottom.GetComponent<RectTransform>().rect.height.ToString());
 		// Vertical orientation puts picture and text side by side, each half the canvas width;
 		// otherwise the picture is stacked above the text.
-		if(ViewManager.instance.GetOrientation() == MainManager.Orientation.VERTICAL)
+		if(ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
 		{
 			wImgPage = wCanvas / 2;
 			// Picture keeps a 5:4 ratio, e.g. 800 wide gives 640 high.

@@ -125,7 +125,7 @@ public class UIStoryQuestion : MonoBehaviour {
         // Landscape options are 80% of the width with a 5.5:1 ratio; vertical ones are a third of
         // the width at 6:1.
         float hOption = wOption / 5.5f;
-		if(ViewManager.instance.GetOrientation() == MainManager.Orientation.VERTICAL)
+		if(ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
 		{
 			wOption = DataManager.instance.width / 3f;
 			hOption = wOption / 6f;

@@ -35,7 +35,7 @@ public class UIStoryQuestionMulti : MonoBehaviour {
 
 	void Awake()
 	{
-		if(ViewManager.instance.GetOrientation() == MainManager.Orientation.VERTICAL)
+		if(ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.portrait)
 		{
 			// In vertical orientation a quarter of the width is padded on each side, leaving the
 			// options the middle half.

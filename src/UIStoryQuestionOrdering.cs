@@ -261,7 +261,7 @@ public class UIStoryQuestionOrdering : MonoBehaviour
     {
         // In landscape, the options row is inset by a quarter of the width on each side and the
         // cards row by an eighth.
-        if (ViewManager.instance.GetOrientation() == ScreenOrientation.Landscape)
+        if (ViewManager.instance.GetOrientation() == ViewManager.ORIENTATION_SCREEN.landscape)
         {
             float gap = DataManager.instance.width / 4f;
             optionsContainer.offsetMin = new Vector2(gap, optionsContainer.offsetMin.y);

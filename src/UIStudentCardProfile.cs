@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class UIStudentCardProfile : MonoBehaviour
 {
     [Header("TOP PART")]
-    public UIChildAvatarFace avatar;
+    public UIAvatarProfileField avatar;
     public Text name;
     public Text age;
     public Image border;

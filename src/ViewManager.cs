@@ -243,8 +243,8 @@ public class ViewManager : MonoBehaviour
     public static Color interpersonalColor;
 
     // 6 color avatars
-    public static PleIQColor yellowa, green, orange, red, blue, purple, pink, grey, dark_grey, green_light, red_light;
-    public static List<PleIQColor> colorListAvatars;
+    public static WelveLorColor yellowa, green, orange, red, blue, purple, pink, grey, dark_grey, green_light, red_light;
+    public static List<WelveLorColor> colorListAvatars;
 
 
     /// <summary>
@@ -461,17 +461,17 @@ public class ViewManager : MonoBehaviour
     {
         if (yellowa == null)
         {
-            yellowa = new PleIQColor("yellow", new Color());
-            green = new PleIQColor("green", new Color());
-            orange = new PleIQColor("orange", new Color());
-            red = new PleIQColor("red", new Color());
-            blue = new PleIQColor("blue", new Color());
-            purple = new PleIQColor("purple", new Color());
-            pink = new PleIQColor("pink", new Color());
-            grey = new PleIQColor("grey", new Color());
-            dark_grey = new PleIQColor("dark_grey", new Color());
-            green_light = new PleIQColor("green_light", new Color());
-            red_light = new PleIQColor("red_light", new Color());
+            yellowa = new WelveLorColor("yellow", new Color());
+            green = new WelveLorColor("green", new Color());
+            orange = new WelveLorColor("orange", new Color());
+            red = new WelveLorColor("red", new Color());
+            blue = new WelveLorColor("blue", new Color());
+            purple = new WelveLorColor("purple", new Color());
+            pink = new WelveLorColor("pink", new Color());
+            grey = new WelveLorColor("grey", new Color());
+            dark_grey = new WelveLorColor("dark_grey", new Color());
+            green_light = new WelveLorColor("green_light", new Color());
+            red_light = new WelveLorColor("red_light", new Color());
 
             ColorUtility.TryParseHtmlString("#F7CE0DFF", out yellowa.color);
             ColorUtility.TryParseHtmlString("#16CC90FF", out green.color);
@@ -486,7 +486,7 @@ public class ViewManager : MonoBehaviour
             ColorUtility.TryParseHtmlString("#16CC923A", out green_light.color);
             ColorUtility.TryParseHtmlString("#F92F4A3A", out red_light.color);
 
-            colorListAvatars = new List<PleIQColor>();
+            colorListAvatars = new List<WelveLorColor>();
             colorListAvatars.Add(yellowa);
             colorListAvatars.Add(green);
             colorListAvatars.Add(orange);
@@ -499,7 +499,7 @@ public class ViewManager : MonoBehaviour
     /// Only the six selectable avatar colors are found by name; "red", "grey" and the others return
     /// null.
     /// </summary>
-    static public PleIQColor GetPleIQColorAvatar(string name)
+    static public WelveLorColor GetPleIQColorAvatar(string name)
     {
         switch (name)
         {
@@ -657,7 +657,7 @@ public class ViewManager : MonoBehaviour
     #endregion
 
 
-    public void ActiveCanvasGroup(CanvasGroup cg, bool act)
+    public void ActiveCanvasGroup(CanvasGroup cg, bool act = true)
     {
         if(act)
         {
@@ -944,7 +944,7 @@ public class ViewManager : MonoBehaviour
     float wWES;
     float hHES;
 
-    public void ShowWindowAdviceExpiredSession(bool show)
+    public void ShowWindowAdviceExpiredSession(bool show = true)
     {
         Debug.Log("<windows><login> - ShowWindowAdviceExpiredSessio() " + show);
         if (show)
@@ -1161,7 +1161,7 @@ public class ViewManager : MonoBehaviour
     [Header("WINDOWS MAINTENANCE")]
     public UIWindowsMaintenance uIWindowsMaintenance;
 
-    public void ShowWindowMaintenance(bool show)
+    public void ShowWindowMaintenance(bool show = true)
     {
         Debug.Log("<ui><windows> - ShowWindowMaintenance() " + show);
         if (show)
@@ -1435,7 +1435,7 @@ public class ViewManager : MonoBehaviour
         string part2 = "";
 
         part1= DataManager.instance.GetTextUI("ui_after_free_trial_p1_android");
-        if(UIButtonSubscriptionDH.planSelected == DataManager.SUBSCRIPTION_TYPE.YEARLY)
+        if(UIButtonSubscriptionDH.planSelected == planMode.Annually)
         {
             price = IAPManager.instance.GetPrice(IAPManager.productIDSubsAnually);
             part2= DataManager.instance.GetTextUI("ui_after_free_trial_yearly_p2");

@@ -10,7 +10,7 @@ public class WasteOnAnimal
    
 
     // Animal Id
-    public PleIQCharacter.CharacterId animalId;
+    public WelveLorCharacter.CharacterId animalId;
     // Body Part Name
     public string bodyPartName;
     // Waste Id
@@ -24,7 +24,7 @@ public class WasteOnAnimal
     /// </summary>
     public Vector3 localRotation;
 
-    public WasteOnAnimal(PleIQCharacter.CharacterId animalId, WasteId wasteId, string bodyPartName, Vector3 localPosition, Vector3 localScale, Vector3 localRotation)
+    public WasteOnAnimal(WelveLorCharacter.CharacterId animalId, WasteId wasteId, string bodyPartName, Vector3 localPosition, Vector3 localScale, Vector3 localRotation)
     {
         this.animalId  = animalId;
         this.wasteId = wasteId;
