@@ -62,13 +62,32 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
-        // Stand-ins in this assembly (scene loads, web requests, resources) finish their operation with this.
+        static readonly List<(AsyncOperation op, Func<bool> done)> watched = new List<(AsyncOperation, Func<bool>)>();
+
+        // Stand-ins in this assembly finish an operation with SetDone, or with FinishWhen(condition), which the loop
+        // checks at the start of every frame (so a request done on another thread completes on the main loop).
+        internal void FinishWhen(Func<bool> done) => watched.Add((this, done));
+        internal static void Poll()
+        {
+            foreach (var w in watched.ToArray())
+            {
+                bool done;
+                try { done = w.done(); }
+                catch (Exception e) { Debug.LogException(e); done = true; }
+                if (!done) continue;
+                watched.Remove(w);
+                w.op.SetDone();
+            }
+        }
+        internal static void ClearWatched() => watched.Clear();
+
         internal void SetDone()
         {
             if (doneFlag) return;
             doneFlag = true;
             progress = 1f;
-            completed?.Invoke(this);
+            try { completed?.Invoke(this); }
+            catch (Exception e) { Debug.LogException(e); }
         }
     }
 }

@@ -20,6 +20,7 @@ namespace UnityEngine.Host
         public static void Step()
         {
             Time.Advance();
+            AsyncOperation.Poll();
             var scripts = Scripts();
             foreach (var mb in scripts)
                 if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Messages.Send(mb, "Start", null); }
@@ -53,6 +54,8 @@ namespace UnityEngine.Host
             Time.Reset();
             SceneManager.Reset();
             Input.Reset();
+            AsyncOperation.ClearWatched();
+            Debug.unityLogger.logEnabled = true;
             QuitRequested = false;
             Errors.Clear();
             OpenedURLs.Clear();
