@@ -24,7 +24,13 @@ namespace UnityEngine.Host
             var scripts = Scripts();
             foreach (var mb in scripts)
                 if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Messages.Send(mb, "Start", null); }
-            if (Time.timeScale > 0) Phase(scripts, "FixedUpdate");
+            Time.inFixedStep = true;
+            while (Time.fixedDeltaTime > 0 && Time.fixedTime + Time.fixedDeltaTime <= Time.gameTime + 1e-6)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                Phase(scripts, "FixedUpdate");
+            }
+            Time.inFixedStep = false;
             Phase(scripts, "Update");
             Coroutines.Run(false);
             Invokes.Run();

@@ -69,3 +69,18 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    // The desktop player has no on-screen keyboard.
+    public static class TouchScreenKeyboard
+    {
+        public static bool visible => false;
+        public static Rect area => new Rect(0, 0, 0, 0);
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+    }
+}

@@ -78,7 +78,7 @@ namespace UnityEngine
                 if (!go || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (var c in go.components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
+                    if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
             }
             return found.ToArray();
         }

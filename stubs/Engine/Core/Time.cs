@@ -4,11 +4,13 @@ namespace UnityEngine
     public static class Time
     {
         internal const float Frame = 1f / 60f;
-        internal static double gameTime, realtime, levelLoad;
+        internal static double gameTime, realtime, levelLoad, fixedTime;
+        internal static bool inFixedStep;
+        static float frameDelta;
 
         public static float time => (float)gameTime;
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
+        // Inside FixedUpdate deltaTime is the fixed step, as in the engine.
+        public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledTime => (float)realtime;
         public static float realtimeSinceStartup => (float)realtime;
         public static float timeSinceLevelLoad => (float)(gameTime - levelLoad);
@@ -19,16 +21,16 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = Frame;
-            deltaTime = Frame * timeScale;
+            frameDelta = Frame * timeScale;
             realtime += Frame;
-            gameTime += deltaTime;
+            gameTime += frameDelta;
         }
 
         internal static void Reset()
         {
-            gameTime = realtime = levelLoad = 0;
-            deltaTime = unscaledDeltaTime = 0;
+            gameTime = realtime = levelLoad = fixedTime = 0;
+            frameDelta = 0;
+            inFixedStep = false;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;

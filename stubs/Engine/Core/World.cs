@@ -49,22 +49,18 @@ namespace UnityEngine.Host
             foreach (var mb in list) Wake(mb);
         }
 
-        // activeInHierarchy of go (and so of its subtree) flipped.
+        // activeInHierarchy of go flipped: its scripts and those of its active children get Awake/OnEnable or OnDisable, parents first.
         internal static void ActivationChanged(GameObject go, bool nowActive)
         {
             if (go.isAsset || building) return;
-            foreach (var t in Subtree(go.transform))
+            foreach (var mb in Scripts(go))
             {
-                var g = t.gameObject;
-                if (g != go && !g.activeSelf) continue;
-                if (g.activeInHierarchy != nowActive) continue;
-                foreach (var mb in Scripts(g))
-                {
-                    if (nowActive) Wake(mb);
-                    else if (mb.awoken && mb.enabled) Messages.Call(mb, "OnDisable");
-                }
-                if (!nowActive) Coroutines.StopAll(g);
+                if (nowActive) Wake(mb);
+                else if (mb.awoken && mb.enabled) Messages.Call(mb, "OnDisable");
             }
+            if (!nowActive) Coroutines.StopAll(go);
+            foreach (var child in go.transform.children.ToArray())
+                if (child.gameObject.activeSelf) ActivationChanged(child.gameObject, nowActive);
         }
 
         internal static void EnabledChanged(Behaviour b)
