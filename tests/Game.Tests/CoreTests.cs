@@ -122,4 +122,18 @@ public class CoreTests
         Assert.Equal(3, partial.month);
         Assert.Empty(partial.coins);
     }
+
+    [Fact]
+    public void SafeLogKeepsJsonEntriesAcrossLoads()
+    {
+        EngineLoop.Reset();
+        var file = System.IO.Path.Combine(Application.persistentDataPath, "core_test_log.json");
+        System.IO.File.Delete(file);
+        new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).AddEntry(new InventoryItem { id = "hat", quantity = 2 });
+        new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).AddEntry(new InventoryItem { id = "ball", quantity = 1 });
+
+        var items = new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).Load();
+        Assert.Equal(new[] { "hat", "ball" }, items.ConvertAll(i => i.id));
+        Assert.Equal(2, items[0].quantity);
+    }
 }

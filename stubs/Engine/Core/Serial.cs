@@ -31,7 +31,7 @@ namespace UnityEngine.Host
         }
 
         internal static bool IsPlainSerializable(Type t) =>
-            !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.IsGenericType
+            !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t.Assembly != typeof(object).Assembly
             && (t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == Engine))
             && !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t);
 
