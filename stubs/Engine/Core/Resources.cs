@@ -36,20 +36,21 @@ namespace UnityEngine
         static Object Make(string path, Type type)
         {
             var last = path.Substring(path.LastIndexOf('/') + 1);
-            if (type.IsAssignableFrom(typeof(TextAsset)))
-            {
-                var file = DataFile(path);
-                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = last };
-                return null;
-            }
-            if (type.IsAbstract) return null;
+            var file = DataFile(path);
+            if (type.IsAssignableFrom(typeof(TextAsset)) && file != null) return new TextAsset(File.ReadAllBytes(file)) { name = last };
+            if (type == typeof(TextAsset) || type.IsAbstract) return null;
             // Untyped loads are prefabs or art; a blank prefab serves the callers that keep the result as an Object or GameObject.
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true);
             if (typeof(Component).IsAssignableFrom(type))
                 return new GameObject(last, true, type == typeof(RectTransform)).AddComponent(type);
             var placeholder = (Object)Activator.CreateInstance(type, true);
             placeholder.name = last;
-            if (placeholder is ScriptableObject) SceneFields.FillAsset(placeholder);
+            if (placeholder is ScriptableObject)
+            {
+                SceneFields.FillAsset(placeholder);
+                // A data asset shipped as a JSON file holds its serialized fields.
+                if (file != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), placeholder);
+            }
             return placeholder;
         }
 
