@@ -1,0 +1,86 @@
+// The host's scene table, standing in for the engine's scene files: the root objects of each scene and the game's
+// classes on them, as the code reaches them (GameObject.Find("Canvas"), singletons, GetComponent on the same object).
+// Serialized fields are then filled by the engine stand-in's blank-scene rules.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        public static void Build(string scene)
+        {
+            Root("Main Camera", "Camera", "AudioListener").tag = "MainCamera";
+            Root("EventSystem", "UnityEngine.EventSystems.EventSystem");
+            switch (scene)
+            {
+                case "MainApp":
+                    Root("DataManager", "DataManager", "API_School", "SimpleJSON.API_Parent", "API_Child",
+                        "API_Intelligence", "API_Concept", "API_Pet", "API_Item", "WelveLorScreenTimer",
+                        "DynamicLink", "SpecialEventsManager", "ABCWorldAnalytics");
+                    Root("ViewManager", "ViewManager");
+                    Root("UIMain", "UIMain");
+                    Root("ChildrenManager", "ChildrenManager");
+                    Root("ActivityManager", "ActivityManager");
+                    Root("WorldManager", "WorldManager");
+                    Root("HandlerResources", "HandlerResources");
+                    Root("AudioManager", "AudioManager");
+                    Root("IAPManager", "IAPManager");
+                    Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
+                    UI("Canvas", "MainApp", "VideoIntro");
+                    break;
+                case "Loader":
+                    UI("Canvas", "Loader", "LoadingCompanionManager");
+                    break;
+                case "Synchronization":
+                    UI("Canvas", "Synchronization");
+                    break;
+                case "LoginSignUpAccount":
+                    var canvas = UI("Canvas", "LsuManager", "LsuBar", "LsuCloud", "LsuCompanion", "LsuCountry",
+                        "LsuFreeMode", "LsuInputs", "LsuKeyboard", "LsuLanguage", "LsuLogin", "LsuRegister",
+                        "LsuSubscription", "LsuUiElements", "LsuUserData", "LsuView", "LsuStart", "LsuCampaign");
+                    UI("Api", "LsuApiBaseItems", "LsuApiIntelligences", "LsuApiLanguage", "LsuApiLogin",
+                        "LsuApiPassword", "LsuApiSchool", "LsuApiUser").transform.SetParent(canvas.transform, false);
+                    break;
+                case "MenuHouses":
+                    UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    break;
+                case "World":
+                case "WorldAR":
+                case "Tutorial":
+                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant");
+                    UI("Canvas", "UIWorldView");
+                    break;
+                case "NewActivityCompleted":
+                    UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    break;
+                default:
+                    // PetView and its variants, stories and activities: the game class named like the scene.
+                    var type = Game.GetType(scene.StartsWith("PetView") ? "UIPetView" : scene);
+                    if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type))
+                        UI("Canvas", type.FullName);
+                    else
+                        Debug.LogError("<player> no scene named " + scene);
+                    break;
+            }
+        }
+
+        static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
+
+        static GameObject UI(string name, params string[] classes) =>
+            new GameObject(name, new[] { typeof(RectTransform) }.Concat(Types(new[] { "Canvas" }.Concat(classes))).ToArray());
+
+        /// <summary>The game's classes (and the engine's) by name; a class that is not built is reported and left out.</summary>
+        static Type[] Types(IEnumerable<string> classes) => classes.Select(c =>
+        {
+            var t = Game.GetType(c) ?? typeof(GameObject).Assembly.GetType(c) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + c);
+            if (t == null) Debug.LogError("<player> class not in the build: " + c);
+            return t;
+        }).Where(t => t != null).ToArray();
+
+        static readonly Assembly Game = typeof(ArabicSupport.ArabicFixer).Assembly;
+    }
+}
