@@ -58,10 +58,6 @@ namespace UnityEngine
     {
         bool doneFlag;
         public bool isDone => doneFlag;
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
         static readonly List<(AsyncOperation op, Func<bool> done)> watched = new List<(AsyncOperation, Func<bool>)>();
 
         // Stand-ins in this assembly finish an operation with SetDone, or with FinishWhen(condition), which the loop
@@ -85,9 +81,6 @@ namespace UnityEngine
         {
             if (doneFlag) return;
             doneFlag = true;
-            progress = 1f;
-            try { completed?.Invoke(this); }
-            catch (Exception e) { Debug.LogException(e); }
         }
     }
 }
@@ -190,8 +183,6 @@ namespace UnityEngine.Host
             list.Add(new Entry { owner = owner, method = method, at = Time.gameTime + Math.Max(0f, time), rate = rate });
         internal static void Cancel(MonoBehaviour owner, string method) =>
             list.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
-        internal static bool Any(MonoBehaviour owner, string method) =>
-            list.Exists(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
         internal static void Clear() => list.Clear();
 
         internal static void Run()

@@ -12,10 +12,7 @@ namespace UnityEngine.SceneManagement
         readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
         public string name => SceneManager.NameOf(handle);
-        public int buildIndex => Array.IndexOf(EngineLoop.SceneNames, name);
-        public bool isLoaded => handle == World.activeScene || handle == SceneManager.DontDestroyHandle;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() =>
+        internal GameObject[] GetRootGameObjects() =>
             RootsOf(handle);
         static GameObject[] RootsOf(int h) => World.objects.Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
@@ -39,10 +36,8 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(World.activeScene);
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
         public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(EngineLoop.SceneNames[sceneBuildIndex]);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             pendingName = sceneName;
