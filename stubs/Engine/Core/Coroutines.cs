@@ -112,7 +112,14 @@ namespace UnityEngine.Host
             bool more;
             try { more = co.routine.MoveNext(); }
             catch (Exception e) { Debug.LogException(e, co.owner); more = false; }
-            if (!more || co.done) { Finish(co); return; }
+            if (!more || co.done)
+            {
+                Finish(co);
+                // Coroutines waiting for this one go on in the same frame, as in the engine.
+                foreach (var waiting in running.FindAll(c => c.waitFor == co))
+                    if (waiting.owner != null && waiting.owner.gameObject.activeInHierarchy) Advance(waiting);
+                return;
+            }
             switch (co.routine.Current)
             {
                 case WaitForSeconds w: co.resumeAt = Time.gameTime + w.seconds; break;

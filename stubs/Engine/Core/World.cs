@@ -46,7 +46,7 @@ namespace UnityEngine.Host
         {
             var list = deferred.ToArray();
             deferred.Clear();
-            foreach (var mb in list) Wake(mb);
+            foreach (var mb in list) if (!mb.awoken) Wake(mb);
         }
 
         // activeInHierarchy of go flipped: its scripts and those of its active children get Awake/OnEnable or OnDisable, parents first.
