@@ -136,4 +136,17 @@ public class CoreTests
         Assert.Equal(new[] { "hat", "ball" }, items.ConvertAll(i => i.id));
         Assert.Equal(2, items[0].quantity);
     }
+
+    [Fact]
+    public void AScriptThatThrowsIsLoggedAndTheFrameGoesOn()
+    {
+        EngineLoop.Reset();
+        new GameObject("Joystick").AddComponent<Joystick>();
+        var rotator = new GameObject("Wheel").AddComponent<Rotator>();
+        rotator.axis = Vector3.up;
+        rotator.speed = 60f;
+        Assert.Contains(EngineLoop.Errors, e => e.Contains("NullReferenceException"));
+        EngineLoop.Run(30);
+        Assert.InRange(rotator.transform.eulerAngles.y, 29.5f, 30.5f);
+    }
 }
