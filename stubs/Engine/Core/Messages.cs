@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Host
@@ -17,7 +18,8 @@ namespace UnityEngine.Host
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) list.Add(m);
-            return cache[(type, name)] = list.ToArray();
+            // Parameterless overloads first: lifecycle messages and SendMessage without a value call those.
+            return cache[(type, name)] = list.OrderBy(m => m.GetParameters().Length).ToArray();
         }
 
         internal static object Call(Object mb, string name) => Call(mb, name, null, out _);
@@ -26,10 +28,12 @@ namespace UnityEngine.Host
         internal static object Call(Object mb, string name, object arg, out bool found)
         {
             found = false;
-            foreach (var m in Find(mb.GetType(), name))
+            var methods = Find(mb.GetType(), name);
+            foreach (var m in methods)
             {
                 var ps = m.GetParameters();
                 object[] args;
+                if (ps.Length == 0 && arg != null && Array.Exists(methods, o => o.GetParameters().Length == 1 && o.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) continue;
                 if (ps.Length == 0) args = null;
                 else if (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)) args = new[] { arg };
                 else if (arg == null && ps[0].HasDefaultValue) args = new[] { ps[0].DefaultValue };
