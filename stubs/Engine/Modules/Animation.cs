@@ -100,6 +100,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateName = currentState };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
         public void SetLayerWeight(int layerIndex, float weight) { }
+        public void StopPlayback() { }
     }
 
     public class AnimationState

@@ -81,6 +81,7 @@ namespace UnityEngine
 
         public bool isPlaying => playing && (looping || Now < playStart + duration + startLifetime);
         public int particleCount => Alive().Count;
+        public bool IsAlive(bool withChildren) => isPlaying || particleCount > 0 || withChildren && Children().Any(c => c.IsAlive(false));
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
