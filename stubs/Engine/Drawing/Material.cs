@@ -9,6 +9,8 @@ namespace UnityEngine
 
         public static Shader Find(string name) => new Shader { name = name };
 
+        public bool isSupported => true;
+
         public static int PropertyToID(string name)
         {
             lock (Ids)

@@ -95,7 +95,21 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
+        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+
         public Mesh sharedMesh { get; set; }
+
+        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
+        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out var w) ? w : 0f;
+
+        // Snapshot of the shared mesh's vertices (no skinning is simulated).
+        public void BakeMesh(Mesh mesh)
+        {
+            mesh.Clear();
+            if (sharedMesh == null) return;
+            mesh.vertices = sharedMesh.vertices;
+            mesh.triangles = sharedMesh.triangles;
+        }
 
         protected override Mesh LocalMesh() => sharedMesh;
     }
@@ -106,6 +120,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
         public bool flipY { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
 
         public override Bounds bounds => sprite != null ? TransformBounds(sprite.bounds) : new Bounds(transform.position, Vector3.zero);
     }
@@ -128,6 +143,7 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public bool useWorldSpace { get; set; } = true;
+        public int numCapVertices { get; set; }
     }
 
     public class TrailRenderer : Renderer
@@ -136,6 +152,7 @@ namespace UnityEngine
         public float minVertexDistance { get; set; } = 0.1f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
 
