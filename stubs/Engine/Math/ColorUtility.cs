@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
-            color = new Color(0f, 0f, 0f, 1f);
+            color = default;
             if (string.IsNullOrEmpty(htmlString)) return false;
             string hex;
             if (htmlString[0] == '#') hex = htmlString.Substring(1);
