@@ -64,6 +64,11 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         public bool HasProperty(string name) => colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name);
+        public string[] shaderKeywords
+        {
+            get { var a = new string[keywords.Count]; keywords.CopyTo(a); return a; }
+            set { keywords.Clear(); foreach (var k in value ?? new string[0]) keywords.Add(k); }
+        }
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
         public bool SetPass(int pass) => true;

@@ -1,6 +1,7 @@
 // Stand-in for the engine's Renderer family (Mesh/SkinnedMesh/Sprite/Line/Trail renderers): state only, nothing draws.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -14,6 +15,10 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; } = true;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+        public bool allowOcclusionWhenDynamic { get; set; } = true;
 
         Material[] Slots
         {
