@@ -1,0 +1,79 @@
+// Stand-in for the engine's UI graphics (UnityEngine.UI Graphic, MaskableGraphic, Image, RawImage, Text and its
+// TextGenerator) and the Font asset: they hold what is set; nothing is drawn or laid out.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public class Font : Object
+    {
+        public Material material { get; set; }
+    }
+
+    public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4 }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+        public virtual bool raycastTarget { get; set; } = true;
+        public virtual Material material { get; set; }
+        public RectTransform rectTransform => transform as RectTransform;
+
+        // Fades the rendered alpha only, not color, as in the engine; nothing is rendered here.
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get => activeSprite ?? sprite; set => activeSprite = value; }
+        public Type type { get; set; }
+        public bool preserveAspect { get; set; }
+        public float alphaHitTestMinimumThreshold { get; set; }
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+
+        Sprite activeSprite;
+        float fill = 1f;
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+    }
+
+    // Nothing is laid out, so no glyph quads are generated; a best-fit text is taken to fit at its largest size.
+    public class TextGenerator
+    {
+        readonly Text owner;
+
+        public TextGenerator(Text owner) { this.owner = owner; }
+
+        public IList<UIVertex> verts => new UIVertex[0];
+        public int vertexCount => 0;
+        public int fontSizeUsedForBestFit => owner.resizeTextForBestFit ? owner.resizeTextMaxSize : owner.fontSize;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
+        public TextAnchor alignment { get; set; }
+        public bool resizeTextForBestFit { get; set; }
+        public int resizeTextMinSize { get; set; } = 10;
+        public int resizeTextMaxSize { get; set; } = 40;
+        public TextGenerator cachedTextGenerator => new TextGenerator(this);
+    }
+}

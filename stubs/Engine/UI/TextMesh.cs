@@ -1,0 +1,14 @@
+// Stand-in for the engine's TextMesh (3D text): holds its text, font and anchor; nothing is drawn.
+namespace UnityEngine
+{
+    public enum TextAlignment { Left, Center, Right }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; }
+        public Font font { get; set; }
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+        public int fontSize { get; set; }
+    }
+}
