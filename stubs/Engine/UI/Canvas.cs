@@ -2,7 +2,7 @@
 // RectTransformUtility (screen points against a rect's plane, a null camera meaning an overlay canvas in screen pixels).
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0 }
 
     public class Canvas : Behaviour
     {

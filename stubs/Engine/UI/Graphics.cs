@@ -18,23 +18,20 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public virtual bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
+        public bool raycastTarget { get; set; } = true;
+        public Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
 
         // Fades the rendered alpha only, not color, as in the engine; nothing is rendered here.
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite { get; set; }
         public Sprite overrideSprite { get => activeSprite ?? sprite; set => activeSprite = value; }
-        public Type type { get; set; }
         public bool preserveAspect { get; set; }
         public float alphaHitTestMinimumThreshold { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
@@ -67,13 +64,14 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public virtual string text { get; set; } = "";
-        public Font font { get; set; }
+        public string text { get => content; set => content = value ?? ""; }
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
         public bool resizeTextForBestFit { get; set; }
         public int resizeTextMinSize { get; set; } = 10;
         public int resizeTextMaxSize { get; set; } = 40;
         public TextGenerator cachedTextGenerator => new TextGenerator(this);
+
+        string content = "";
     }
 }

@@ -44,7 +44,7 @@ namespace UnityEngine.UI
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { HeightControlsWidth = 2 }
 
         public AspectMode aspectMode { get; set; }
         public float aspectRatio { get; set; } = 1f;

@@ -26,10 +26,9 @@ namespace UnityEngine.UI
             pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
             colorMultiplier = 1f
         };
-        public Image image { get; set; }
 
         // As in the engine: interactable only while the control and every CanvasGroup above it allow interaction.
-        public virtual bool IsInteractable()
+        internal bool IsInteractable()
         {
             if (!interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
@@ -82,7 +81,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard = 0, Password = 7 }
 
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's TextMesh (3D text): holds its text, font and anchor; nothing is drawn.
 namespace UnityEngine
 {
-    public enum TextAlignment { Left, Center, Right }
+    public enum TextAlignment { Center = 1 }
 
     public class TextMesh : Component
     {
