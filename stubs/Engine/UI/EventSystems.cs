@@ -36,13 +36,16 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; private set; }
+        static EventSystem active;
+
+        // A destroyed EventSystem compares equal to null, so it is no longer current.
+        public static EventSystem current => active == null ? null : active;
 
         public GameObject currentSelectedGameObject { get; internal set; }
 
-        void OnEnable() { current = this; }
+        void OnEnable() { active = this; }
 
-        void OnDisable() { if (current == this) current = null; }
+        void OnDisable() { if (active == this) active = null; }
 
         // No graphic has a place on screen here, so the pointer is over no UI object and raycasts find nothing.
         public bool IsPointerOverGameObject() { return false; }
