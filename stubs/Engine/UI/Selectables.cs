@@ -27,6 +27,11 @@ namespace UnityEngine.UI
             colorMultiplier = 1f
         };
 
+        // The engine takes the Graphic on the control's own object when none was assigned.
+        public Image image { get => targetImage != null ? targetImage : GetComponent<Image>(); set => targetImage = value; }
+
+        Image targetImage;
+
         // As in the engine: interactable only while the control and every CanvasGroup above it allow interaction.
         internal bool IsInteractable()
         {

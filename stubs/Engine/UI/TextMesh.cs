@@ -1,4 +1,4 @@
-// Stand-in for the engine's TextMesh (3D text): holds its text, font and anchor; nothing is drawn.
+// Stand-in for the engine's TextMesh (3D text): holds its text, font, size, colour and alignment; nothing is drawn.
 namespace UnityEngine
 {
     public enum TextAlignment { Center = 1 }
@@ -10,5 +10,6 @@ namespace UnityEngine
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
         public int fontSize { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 }
