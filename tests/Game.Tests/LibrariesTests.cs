@@ -1,4 +1,6 @@
 using ArabicSupport;
+using UnityEngine;
+using UnityEngine.Host;
 using Xunit;
 
 public class LibrariesTests
@@ -6,6 +8,7 @@ public class LibrariesTests
     [Fact]
     public void ArabicFixer_ShapesLettersByNeighboursAndReversesForDisplay()
     {
+        EngineLoop.Reset();
         // سلام: initial sin, lam-alef final ligature, isolated mim; reversed for display.
         Assert.Equal("\uFEE1\uFEFC\uFEB3", ArabicFixer.Fix("\u0633\u0644\u0627\u0645"));
     }
@@ -13,6 +16,7 @@ public class LibrariesTests
     [Fact]
     public void ArabicFixer_MedialFormsHinduDigitsAndLatinRuns()
     {
+        EngineLoop.Reset();
         // بيت 12 ok: initial ba, medial ya, final ta; digits become Hindu digits and keep their reading order.
         Assert.Equal("ok \u0661\u0662 \uFE96\uFEF4\uFE91", ArabicFixer.Fix("\u0628\u064A\u062A 12 ok"));
         Assert.Equal("ok 12 \uFE96\uFEF4\uFE91", ArabicFixer.Fix("\u0628\u064A\u062A 12 ok", false, false));
@@ -21,9 +25,34 @@ public class LibrariesTests
     [Fact]
     public void ArabicFixer_DropsTashkeelUnlessShown()
     {
+        EngineLoop.Reset();
         // كَتَبَ
         string word = "\u0643\u064E\u062A\u064E\u0628\u064E";
         Assert.Equal("\uFE90\uFE98\uFEDB", ArabicFixer.Fix(word, false, false));
         Assert.Equal("\u064E\uFE90\u064E\uFE98\u064E\uFEDB", ArabicFixer.Fix(word, true, false));
+    }
+
+    [Fact]
+    public void LoadingDogRunFollowsItsPathFacingAheadAndLoops()
+    {
+        EngineLoop.Reset();
+        var go = new GameObject("Dog");
+        go.SetActive(false);
+        var dog = go.AddComponent<LoadingDogRun>();
+        dog.path = new[] { Point(0, 0, 0), Point(10, 0, 0), Point(10, 0, 10) };
+        go.SetActive(true);
+        EngineLoop.Run(210);    // half of the 7 s lap: the middle point
+        Assert.InRange(Vector3.Distance(dog.transform.position, new Vector3(10, 0, 0)), 0f, 0.5f);
+        EngineLoop.Run(150);    // on the second leg, heading +z
+        Assert.True(dog.transform.forward.z > 0.9f);
+        EngineLoop.Run(75);     // the lap ended and a new one began near the start
+        Assert.True(dog.transform.position.x < 6f && dog.transform.position.z < 1f);
+    }
+
+    static Transform Point(float x, float y, float z)
+    {
+        var point = new GameObject("Point").transform;
+        point.position = new Vector3(x, y, z);
+        return point;
     }
 }
