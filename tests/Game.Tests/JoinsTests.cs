@@ -30,4 +30,24 @@ public class JoinsTests
         Assert.InRange(first, 0, 2);
         Assert.NotEqual(first, anim.GetInteger("id"));
     }
+
+    [Fact]
+    public void MusicPlayerCalledWithoutVolumePlaysAtItsStartVolumeThenFadesOut()
+    {
+        EngineLoop.Reset();
+        var go = new GameObject("theatre");
+        var player = go.AddComponent<MusicPlayer>();
+        player.audioSource = go.AddComponent<AudioSource>();
+        player.audioSource.volume = 0.6f;
+        EngineLoop.Step();
+
+        player.PlayClipForSeconds(new AudioClip { name = "genre" }, 3, 0.85f);
+        Assert.Equal(0.85f, player.audioSource.volume);
+        player.PlayClipForSeconds(new AudioClip { name = "violin" }, 1);
+        Assert.Equal(0.6f, player.audioSource.volume);
+        EngineLoop.Run(50);
+        Assert.Equal(0.6f, player.audioSource.volume);
+        Assert.True(EngineLoop.RunUntil(() => player.audioSource.volume <= 0f, 60));
+        Assert.Equal("violin", player.audioSource.clip.name);
+    }
 }
