@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using SimpleJSON;
 using TMPro;
 using ArabicSupport;
-using UDD;
 
 public class Story : MonoBehaviour {
 	public UIStory ui;
@@ -891,9 +890,7 @@ public class Story : MonoBehaviour {
 	}
 	
 	string reverseString(string s) {
-		char[] cs = s.ToCharArray();
-		System.Array.Reverse(cs);
-		return new string(cs);
+		return LocalizedText.ReverseString(s);
 	}
 
 	internal string lineTransform(string text) {
