@@ -36,13 +36,16 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        static EventSystem active;
+
+        // A destroyed EventSystem compares equal to null, so it is no longer current.
+        public static EventSystem current => active == null ? null : active;
 
         public GameObject currentSelectedGameObject { get; internal set; }
 
-        void OnEnable() { current = this; }
+        void OnEnable() { active = this; }
 
-        void OnDisable() { if (current == this) current = null; }
+        void OnDisable() { if (active == this) active = null; }
 
         // No graphic has a place on screen here, so the pointer is over no UI object and raycasts find nothing.
         public bool IsPointerOverGameObject() { return false; }
@@ -52,7 +55,7 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { }
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerDown = 2 }
 
     public class EventTrigger : MonoBehaviour, IPointerDownHandler
     {
@@ -60,7 +63,7 @@ namespace UnityEngine.EventSystems
 
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
