@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Put on an explosion effect: the object destroys itself once none of its particle systems is alive.
+/// Put on an explosion effect: the object destroys itself once none of its particle systems plays or has particles left.
 /// </summary>
 public class Explosion : MonoBehaviour
 {
@@ -16,7 +16,7 @@ public class Explosion : MonoBehaviour
     {
         foreach (ParticleSystem system in systems)
         {
-            if (system.IsAlive(false))
+            if (system.isPlaying || system.particleCount > 0)
                 return;
         }
 
