@@ -84,4 +84,93 @@ public class ComponentsTests
         EngineLoop.Run(10);
         Assert.Equal(1, calls);
     }
+
+    [Fact]
+    public void TotemFiresOnceWhenItsActivatorEntersItsTrigger()
+    {
+        EngineLoop.Reset();
+        var totem = new GameObject("totem").AddComponent<TotemController>();
+        totem.SetColliderValues(new Vector3(4, 8, 4), Vector3.zero);
+        var companion = new GameObject("companion");
+        var wheel = new GameObject("wheel").AddComponent<BoxCollider>();
+        wheel.transform.SetParent(companion.transform);
+        var dog = new GameObject("dog").AddComponent<BoxCollider>();
+        int activations = 0;
+        totem.actionOnTriggerEnter = () => activations++;
+        totem.activator = companion;
+
+        Assert.True(totem.GetComponent<BoxCollider>().isTrigger);
+        totem.SendMessage("OnTriggerEnter", dog);
+        Assert.Equal(0, activations);
+        totem.SendMessage("OnTriggerEnter", wheel);
+        totem.SendMessage("OnTriggerEnter", wheel);
+        Assert.Equal(1, activations);
+    }
+
+    static EmotionShape3D Shape(FaceExpression expression)
+    {
+        var shape = new GameObject("emotion").AddComponent<EmotionShape3D>();
+        shape.expression = expression;
+        return shape;
+    }
+
+    [Fact]
+    public void RoboticArmJudgesACaughtShapeByTheEmotionTypeAsked()
+    {
+        EngineLoop.Reset();
+        var arm = new GameObject("robot");
+        var finger = new GameObject("finger").AddComponent<BoxCollider>();
+        finger.transform.SetParent(arm.transform);
+        var robot = arm.AddComponent<RoboticArmController>();
+        robot.enabled = false;
+        GameObject correct = null, wrong = null;
+        robot.correctSelection = o => correct = o;
+        robot.wrongSelection = o => wrong = o;
+        robot.emotionType = EmotionType.NEGATIVE;
+        var sad = Shape(FaceExpression.SAD);
+        var surprised = Shape(FaceExpression.SURPRISED);
+
+        robot.SendMessage("OnTriggerEnter", sad.gameObject.AddComponent<SphereCollider>());
+        Assert.Null(correct);
+
+        robot.enabled = true;
+        robot.ActivateFingersColliders(true);
+        robot.SendMessage("OnTriggerEnter", sad.GetComponent<Collider>());
+        Assert.Same(sad.gameObject, correct);
+        Assert.False(finger.enabled);
+        robot.SendMessage("OnTriggerEnter", surprised.gameObject.AddComponent<SphereCollider>());
+        Assert.Same(surprised.gameObject, wrong);
+    }
+
+    [Fact]
+    public void PetFindsItsSoundsByName()
+    {
+        EngineLoop.Reset();
+        var pet = new GameObject("dog").AddComponent<PetRealistic>();
+        var bark = new AudioClip { name = "bark" };
+        var info = new AudioClip { name = "pet_info_dog" };
+        pet.GetComponent<SoundsHandler>().sounds.AddRange(new[] { info, bark });
+
+        Assert.Same(bark, pet.GetSound("bark"));
+        Assert.Same(info, pet.GetSound("pet_info_dog"));
+        Assert.Null(pet.GetSound("meow"));
+    }
+
+    [Fact]
+    public void ExplosionRemovesItselfWhenItsParticlesEnd()
+    {
+        EngineLoop.Reset();
+        var expl = new GameObject("Explosion");
+        var sparks = new GameObject("sparks").AddComponent<ParticleSystem>();
+        sparks.transform.SetParent(expl.transform);
+        var main = sparks.main;
+        main.loop = false;
+        main.duration = 0.5f;
+        sparks.Play();
+        expl.AddComponent<Explosion>();
+
+        EngineLoop.Run(10);
+        Assert.True(expl != null);
+        Assert.True(EngineLoop.RunUntil(() => expl == null, 60 * 10));
+    }
 }
