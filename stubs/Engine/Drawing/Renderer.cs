@@ -1,6 +1,7 @@
 // Stand-in for the engine's Renderer family (Mesh/SkinnedMesh/Sprite/Line/Trail renderers): state only, nothing draws.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -14,6 +15,10 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; } = true;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+        public bool allowOcclusionWhenDynamic { get; set; } = true;
 
         Material[] Slots
         {
@@ -95,7 +100,21 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
+        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+
         public Mesh sharedMesh { get; set; }
+
+        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
+        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out var w) ? w : 0f;
+
+        // Snapshot of the shared mesh's vertices (no skinning is simulated).
+        public void BakeMesh(Mesh mesh)
+        {
+            mesh.Clear();
+            if (sharedMesh == null) return;
+            mesh.vertices = sharedMesh.vertices;
+            mesh.triangles = sharedMesh.triangles;
+        }
 
         protected override Mesh LocalMesh() => sharedMesh;
     }
@@ -106,6 +125,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
         public bool flipY { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
 
         public override Bounds bounds => sprite != null ? TransformBounds(sprite.bounds) : new Bounds(transform.position, Vector3.zero);
     }
@@ -128,6 +148,7 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public bool useWorldSpace { get; set; } = true;
+        public int numCapVertices { get; set; }
     }
 
     public class TrailRenderer : Renderer
@@ -136,6 +157,7 @@ namespace UnityEngine
         public float minVertexDistance { get; set; } = 0.1f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
 
