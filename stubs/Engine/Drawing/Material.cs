@@ -5,20 +5,9 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        static readonly Dictionary<string, int> Ids = new Dictionary<string, int>();
-
         public static Shader Find(string name) => new Shader { name = name };
 
         public bool isSupported => true;
-
-        public static int PropertyToID(string name)
-        {
-            lock (Ids)
-            {
-                if (!Ids.TryGetValue(name, out int id)) { id = Ids.Count + 1; Ids[name] = id; }
-                return id;
-            }
-        }
     }
 
     public class Material : Object
@@ -62,15 +51,12 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) => scales[name] = value;
         public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out var v) ? v : Vector2.one;
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
-        public bool HasProperty(string name) => colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name);
         public string[] shaderKeywords
         {
             get { var a = new string[keywords.Count]; keywords.CopyTo(a); return a; }
             set { keywords.Clear(); foreach (var k in value ?? new string[0]) keywords.Add(k); }
         }
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
         public bool SetPass(int pass) => true;
     }
 }

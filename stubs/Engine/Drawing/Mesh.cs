@@ -29,15 +29,13 @@ namespace UnityEngine
             bounds = new Bounds();
         }
 
-        public void RecalculateBounds()
+        void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
             var b = new Bounds(m_Vertices[0], Vector3.zero);
             foreach (var v in m_Vertices) b.Encapsulate(v);
             bounds = b;
         }
-
-        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component

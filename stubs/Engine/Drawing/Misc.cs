@@ -29,17 +29,6 @@ namespace UnityEngine
         }
 
         public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 
     public struct BoundingSphere
@@ -73,7 +62,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
+        public static void SetRenderTarget(RenderTexture rt) { }
     }
 
     public struct WebCamDevice
@@ -88,13 +77,11 @@ namespace UnityEngine
         public WebCamTexture() { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight)
         {
-            this.deviceName = deviceName;
             width = requestedWidth;
             height = requestedHeight;
         }
 
         public static WebCamDevice[] devices => new WebCamDevice[0];
-        public string deviceName { get; set; }
         public bool isPlaying { get; private set; }
         public bool videoVerticallyMirrored => false;
         public int videoRotationAngle => 0;

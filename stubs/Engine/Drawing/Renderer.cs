@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
@@ -35,12 +34,6 @@ namespace UnityEngine
             set { if (Slots.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get => (Material[])Slots.Clone();
-            set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-        }
-
         // As in the engine, reading material gives this renderer its own copies of its materials.
         public Material material
         {
@@ -51,7 +44,7 @@ namespace UnityEngine
         public Material[] materials
         {
             get { Instance(); return (Material[])Slots.Clone(); }
-            set { sharedMaterials = value; m_Instanced = true; }
+            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_Instanced = true; }
         }
 
         void Instance()
@@ -123,8 +116,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
 
         public override Bounds bounds => sprite != null ? TransformBounds(sprite.bounds) : new Bounds(transform.position, Vector3.zero);

@@ -60,20 +60,11 @@ namespace UnityEngine
             pixels[y * w + x] = color;
         }
 
-        public Color[] GetPixels()
-        {
-            var r = new Color[pixels.Length];
-            for (int i = 0; i < r.Length; i++) r[i] = pixels[i];
-            return r;
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("Texture2D.SetPixels: array size does not match texture size");
             for (int i = 0; i < colors.Length; i++) pixels[i] = colors[i];
         }
-
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 
         public void SetPixels32(Color32[] colors)
         {
@@ -84,18 +75,6 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            Init(width, height);
-            return true;
-        }
-
-        public bool Reinitialize(int width, int height)
-        {
-            Init(width, height);
-            return true;
-        }
 
         public byte[] EncodeToPNG() => Png.Encode(pixels, w, h);
 
@@ -124,8 +103,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public static RenderTexture active { get; set; }
-
         public bool Create() => true;
         public void Release() { }
     }

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
 
         // Float range is inclusive of both ends; int range excludes max (as in the engine).
         public static float Range(float minInclusive, float maxInclusive) =>
