@@ -1,6 +1,7 @@
 using ArabicSupport;
 using UnityEngine;
 using UnityEngine.Host;
+using UnityEngine.UI;
 using Xunit;
 
 public class LibrariesTests
@@ -47,6 +48,30 @@ public class LibrariesTests
         Assert.True(dog.transform.forward.z > 0.9f);
         EngineLoop.Run(75);     // the lap ended and a new one began near the start
         Assert.True(dog.transform.position.x < 6f && dog.transform.position.z < 1f);
+    }
+
+    [Fact]
+    public void ParticleSystemUIFadesItsParticlesOutWithLeanTween()
+    {
+        EngineLoop.Reset();
+        var canvas = new GameObject("Canvas", typeof(RectTransform));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(100, 100);   // lifetime 1 s
+        var burst = new GameObject("Burst", typeof(RectTransform));
+        burst.transform.SetParent(canvas.transform);
+        burst.SetActive(false);
+        var system = burst.AddComponent<ParticleSystemUI>();
+        system.startOnAwake = true;
+        system.amount = 2;
+        system.colors = new[] { Color.red };
+        var template = new GameObject("Particle", typeof(RectTransform), typeof(Image), typeof(UIParticleFX));
+        template.transform.SetParent(burst.transform);
+        burst.SetActive(true);
+        EngineLoop.Run(31);
+        var images = burst.GetComponentsInChildren<Image>();
+        Assert.Equal(2, images.Length);
+        Assert.InRange(images[0].color.a, 0.4f, 0.6f);
+        EngineLoop.Run(31);
+        Assert.Equal(new Color(1, 1, 1, 0), images[1].color);
     }
 
     static Transform Point(float x, float y, float z)

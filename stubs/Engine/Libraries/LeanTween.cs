@@ -71,7 +71,7 @@ public class LeanTween
     {
         Transform tr = target.transform;
         Vector3 from = Vector3.zero;
-        return Add(target, time, () => from = tr.position, t => tr.position = from + (to - from) * t);
+        return Add(target, time, () => from = tr.position, t => tr.position = from * (1f - t) + to * t);
     }
 
     // Follows the target transform while it moves.
@@ -79,7 +79,7 @@ public class LeanTween
     {
         Transform tr = target.transform;
         Vector3 from = Vector3.zero;
-        return Add(target, time, () => from = tr.position, t => tr.position = from + (to.position - from) * t);
+        return Add(target, time, () => from = tr.position, t => tr.position = from * (1f - t) + to.position * t);
     }
 
     public static LTDescr moveX(GameObject target, float to, float time)
@@ -87,7 +87,7 @@ public class LeanTween
         Transform tr = target.transform;
         float from = 0f;
         return Add(target, time, () => from = tr.position.x,
-            t => { Vector3 p = tr.position; p.x = from + (to - from) * t; tr.position = p; });
+            t => { Vector3 p = tr.position; p.x = from * (1f - t) + to * t; tr.position = p; });
     }
 
     public static LTDescr moveLocalY(GameObject target, float to, float time)
@@ -95,34 +95,34 @@ public class LeanTween
         Transform tr = target.transform;
         float from = 0f;
         return Add(target, time, () => from = tr.localPosition.y,
-            t => { Vector3 p = tr.localPosition; p.y = from + (to - from) * t; tr.localPosition = p; });
+            t => { Vector3 p = tr.localPosition; p.y = from * (1f - t) + to * t; tr.localPosition = p; });
     }
 
     public static LTDescr rotate(GameObject target, Vector3 to, float time)
     {
         Transform tr = target.transform;
         Vector3 from = Vector3.zero;
-        return Add(target, time, () => from = tr.eulerAngles, t => tr.eulerAngles = from + (to - from) * t);
+        return Add(target, time, () => from = tr.eulerAngles, t => tr.eulerAngles = from * (1f - t) + to * t);
     }
 
     public static LTDescr rotateLocal(GameObject target, Vector3 to, float time)
     {
         Transform tr = target.transform;
         Vector3 from = Vector3.zero;
-        return Add(target, time, () => from = tr.localEulerAngles, t => tr.localEulerAngles = from + (to - from) * t);
+        return Add(target, time, () => from = tr.localEulerAngles, t => tr.localEulerAngles = from * (1f - t) + to * t);
     }
 
     public static LTDescr scale(GameObject target, Vector3 to, float time)
     {
         Transform tr = target.transform;
         Vector3 from = Vector3.zero;
-        return Add(target, time, () => from = tr.localScale, t => tr.localScale = from + (to - from) * t);
+        return Add(target, time, () => from = tr.localScale, t => tr.localScale = from * (1f - t) + to * t);
     }
 
     public static LTDescr alphaCanvas(CanvasGroup group, float to, float time)
     {
         float from = 0f;
-        return Add(group.gameObject, time, () => from = group.alpha, t => group.alpha = from + (to - from) * t);
+        return Add(group.gameObject, time, () => from = group.alpha, t => group.alpha = from * (1f - t) + to * t);
     }
 
     // Tweens the colour of the UI graphic on the rect's object.
@@ -130,7 +130,7 @@ public class LeanTween
     {
         Graphic graphic = rect.GetComponent<Graphic>();
         Color from = Color.white;
-        return Add(rect.gameObject, time, () => from = graphic.color, t => graphic.color = from + (to - from) * t);
+        return Add(rect.gameObject, time, () => from = graphic.color, t => graphic.color = from * (1f - t) + to * t);
     }
 }
 

@@ -226,7 +226,7 @@ public class iTween : MonoBehaviour
             case Kind.Move:
                 if (method == "by")
                 {
-                    Vector3 offset = from + (to - from) * t;
+                    Vector3 offset = from * (1f - t) + to * t;
                     tr.position += tr.rotation * (offset - lastOffset);
                     lastOffset = offset;
                 }
@@ -237,26 +237,26 @@ public class iTween : MonoBehaviour
                 }
                 else
                 {
-                    tr.position = from + (to - from) * t;
+                    tr.position = from * (1f - t) + to * t;
                     if (orientToPath) Orient(to - tr.position);
                 }
                 break;
             case Kind.Rotate:
             {
-                Vector3 offset = from + (to - from) * t;
+                Vector3 offset = from * (1f - t) + to * t;
                 tr.localRotation = tr.localRotation * Quaternion.Euler(offset - lastOffset);
                 lastOffset = offset;
                 break;
             }
             case Kind.Scale:
-                tr.localScale = from + (to - from) * t;
+                tr.localScale = from * (1f - t) + to * t;
                 break;
             case Kind.Value:
                 object value = valueFrom switch
                 {
-                    Color c => c + ((Color)valueTo - c) * t,
-                    Vector2 v2 => v2 + ((Vector2)valueTo - v2) * t,
-                    Vector3 v3 => v3 + ((Vector3)valueTo - v3) * t,
+                    Color c => c * (1f - t) + (Color)valueTo * t,
+                    Vector2 v2 => v2 * (1f - t) + (Vector2)valueTo * t,
+                    Vector3 v3 => v3 * (1f - t) + (Vector3)valueTo * t,
                     _ => (object)(Convert.ToSingle(valueFrom) + (Convert.ToSingle(valueTo) - Convert.ToSingle(valueFrom)) * t),
                 };
                 Send("onupdate", value);
