@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Talteto
 {
-    [RequireComponent(typeof(Camera))]
     public class GradientSkyCamera : GradientSkyCommon
     {
         Mesh mesh;
