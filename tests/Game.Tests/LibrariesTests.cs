@@ -1,5 +1,6 @@
 using ArabicSupport;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
@@ -72,6 +73,27 @@ public class LibrariesTests
         Assert.InRange(images[0].color.a, 0.4f, 0.6f);
         EngineLoop.Run(31);
         Assert.Equal(new Color(1, 1, 1, 0), images[1].color);
+    }
+
+    [Fact]
+    public void PetCameraWalkerWalksAheadOnDoubleClickThenStopsItsTweens()
+    {
+        EngineLoop.Reset();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var walker = camera.gameObject.AddComponent<PetCameraWalker>();
+        walker.walkTime = 1f;
+        walker.walkBounceEffect = true;
+        EngineLoop.Step();
+        Input.mousePosition = new Vector3(300, 200, 0);
+        foreach (bool pressed in new[] { true, false, true, false })
+        {
+            Input.SetMouseButton(0, pressed);
+            EngineLoop.Step();
+        }
+        Assert.Equal(1, iTween.Count(walker.gameObject));    // the bounce; one, though asked for every frame
+        Assert.True(EngineLoop.RunUntil(() => iTween.Count(walker.gameObject) == 0, 600));
+        Assert.InRange(walker.transform.position.z, 1.5f, 2f);
     }
 
     static Transform Point(float x, float y, float z)
