@@ -1,5 +1,7 @@
+using BrideLor.DeepLink;
 using UnityEngine;
 using UnityEngine.Host;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Game classes that build on the engine core alone, driven by the loop the way the game runs them.
@@ -148,5 +150,32 @@ public class CoreTests
         Assert.Contains(EngineLoop.Errors, e => e.Contains("NullReferenceException"));
         EngineLoop.Run(30);
         Assert.InRange(rotator.transform.eulerAngles.y, 29.5f, 30.5f);
+    }
+
+    [Fact]
+    public void DeepLinkListenerAtTheRootOutlivesASceneLoad()
+    {
+        EngineLoop.Reset();
+        EngineLoop.SceneBuilder = name =>
+        {
+            if (name != "MainApp") return;
+            new GameObject("DeepLink").AddComponent<DeepLinkListener>();
+            var panel = new GameObject("Panel");
+            new GameObject("NestedLink").AddComponent<DeepLinkListener>().transform.SetParent(panel.transform);
+        };
+        SceneManager.LoadScene("MainApp");
+        EngineLoop.Run(2);
+        var root = GameObject.Find("DeepLink").GetComponent<DeepLinkListener>();
+        var nested = GameObject.Find("NestedLink").GetComponent<DeepLinkListener>();
+        string opened = null;
+        root.urlOpenedEvent.AddListener(url => opened = url);
+
+        SceneManager.LoadScene("MenuHouses");
+        EngineLoop.Step();
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        Assert.True(root != null);
+        Assert.True(nested == null);
+        root.SendMessage("URLOpened", "app://open?child=7");
+        Assert.Equal("app://open?child=7", opened);
     }
 }
