@@ -84,6 +84,8 @@ namespace UnityEngine.Host
         {
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             if (v is IList list && Serial.ElementType(v.GetType()) != null) return Copy(list, map, 0);
+            // Serializable classes (a button's click event, ...) are the clone's own, as the engine copies them.
+            if (v != null && !v.GetType().IsValueType && Serial.IsPlainSerializable(v.GetType())) return Copy(v, map, 0);
             return v;
         }
 
@@ -104,9 +106,14 @@ namespace UnityEngine.Host
                     return copy;
             }
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || !Serial.IsPlainSerializable(t) || depth > 7) return v;
+            if (t.IsValueType || !Serial.IsPlainSerializable(t) || depth > 7) return v;
             var n = Serial.New(t);
-            foreach (var f in Serial.Fields(t)) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
+            if (t.Assembly != Serial.Engine)
+                foreach (var f in Serial.Fields(t)) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
+            else // an engine class keeps its state in private fields
+                for (var b = t; b != null && b != typeof(object); b = b.BaseType)
+                    foreach (var f in b.GetFields(Declared))
+                        if (!f.IsInitOnly) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
             return n;
         }
     }
