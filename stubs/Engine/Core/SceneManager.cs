@@ -5,20 +5,18 @@ using UnityEngine.Host;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
         public string name => SceneManager.NameOf(handle);
-        internal GameObject[] GetRootGameObjects() =>
-            RootsOf(handle);
-        static GameObject[] RootsOf(int h) => World.objects.Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-        public override bool Equals(object o) => o is Scene s && s.handle == handle;
-        public override int GetHashCode() => handle;
+        internal GameObject[] GetRootGameObjects()
+        {
+            int h = handle;
+            return World.objects.Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
+        }
     }
 
     public static class SceneManager
