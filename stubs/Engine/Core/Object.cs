@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            World.pendingDestroy.Add((obj, Time.time + t));
+            World.pendingDestroy.Add((obj, Time.gameTime + t));
         }
         public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => World.DestroyNow(obj);

@@ -8,7 +8,7 @@ namespace UnityEngine.Host
     internal static class World
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
+        internal static readonly List<(Object obj, double time)> pendingDestroy = new List<(Object, double)>();
         internal static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
         internal static bool building;
         internal static int activeScene = 1;
@@ -93,8 +93,8 @@ namespace UnityEngine.Host
 
         internal static void EndOfFrameDestroy()
         {
-            var due = pendingDestroy.Where(p => p.time <= Time.time).ToList();
-            pendingDestroy.RemoveAll(p => p.time <= Time.time);
+            var due = pendingDestroy.Where(p => p.time <= Time.gameTime + 1e-5).ToList();
+            pendingDestroy.RemoveAll(p => p.time <= Time.gameTime + 1e-5);
             foreach (var p in due) DestroyNow(p.obj);
         }
 
