@@ -178,4 +178,20 @@ public class CoreTests
         root.SendMessage("URLOpened", "app://open?child=7");
         Assert.Equal("app://open?child=7", opened);
     }
+
+    [Fact]
+    public void ExecDelayedRunsAfterItsDelayUnlessItsBehaviourGoesFirst()
+    {
+        EngineLoop.Reset();
+        var kept = new GameObject("Kept").AddComponent<Rotator>();
+        var gone = new GameObject("Gone").AddComponent<Rotator>();
+        int ran = 0;
+        kept.ExecDelayed(() => ran++, 0.5f);
+        gone.ExecDelayed(() => ran += 10, 0.5f);
+        Object.Destroy(gone.gameObject);
+        EngineLoop.Run(29);
+        Assert.Equal(0, ran);
+        EngineLoop.Run(2);
+        Assert.Equal(1, ran);
+    }
 }
