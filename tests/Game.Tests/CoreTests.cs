@@ -1,5 +1,7 @@
+using BrideLor.DeepLink;
 using UnityEngine;
 using UnityEngine.Host;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Game classes that build on the engine core alone, driven by the loop the way the game runs them.
@@ -148,5 +150,48 @@ public class CoreTests
         Assert.Contains(EngineLoop.Errors, e => e.Contains("NullReferenceException"));
         EngineLoop.Run(30);
         Assert.InRange(rotator.transform.eulerAngles.y, 29.5f, 30.5f);
+    }
+
+    [Fact]
+    public void DeepLinkListenerAtTheRootOutlivesASceneLoad()
+    {
+        EngineLoop.Reset();
+        EngineLoop.SceneBuilder = name =>
+        {
+            if (name != "MainApp") return;
+            new GameObject("DeepLink").AddComponent<DeepLinkListener>();
+            var panel = new GameObject("Panel");
+            new GameObject("NestedLink").AddComponent<DeepLinkListener>().transform.SetParent(panel.transform);
+        };
+        SceneManager.LoadScene("MainApp");
+        EngineLoop.Run(2);
+        var root = GameObject.Find("DeepLink").GetComponent<DeepLinkListener>();
+        var nested = GameObject.Find("NestedLink").GetComponent<DeepLinkListener>();
+        string opened = null;
+        root.urlOpenedEvent.AddListener(url => opened = url);
+
+        SceneManager.LoadScene("MenuHouses");
+        EngineLoop.Step();
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        Assert.True(root != null);
+        Assert.True(nested == null);
+        root.SendMessage("URLOpened", "app://open?child=7");
+        Assert.Equal("app://open?child=7", opened);
+    }
+
+    [Fact]
+    public void ExecDelayedRunsAfterItsDelayUnlessItsBehaviourGoesFirst()
+    {
+        EngineLoop.Reset();
+        var kept = new GameObject("Kept").AddComponent<Rotator>();
+        var gone = new GameObject("Gone").AddComponent<Rotator>();
+        int ran = 0;
+        kept.ExecDelayed(() => ran++, 0.5f);
+        gone.ExecDelayed(() => ran += 10, 0.5f);
+        Object.Destroy(gone.gameObject);
+        EngineLoop.Run(29);
+        Assert.Equal(0, ran);
+        EngineLoop.Run(2);
+        Assert.Equal(1, ran);
     }
 }
