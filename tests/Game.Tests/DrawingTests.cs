@@ -106,4 +106,27 @@ public class DrawingTests
         canvas.NextStrokeF(new Vector2(0.9f, 0.8f));
         Assert.True(canvas.err);
     }
+
+    [Fact]
+    public void ImageDownloadCachesThePictureAsPngAndShowsIt()
+    {
+        EngineLoop.Reset();
+        var picture = new Texture2D(3, 2);
+        picture.SetPixel(0, 0, Color.red);
+        picture.SetPixel(2, 1, new Color(0f, 0f, 1f, 0.5f));
+        var view = new GameObject("view").AddComponent<Image>();
+        var download = new GameObject("download").AddComponent<UIImageDownload>();
+        download.imageView = view;
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Resources/");
+
+        download.SaveTextureToFile(picture, "drawing-test.png");
+        download.LoadTextureFromFile("drawing-test.png");
+
+        Texture2D shown = view.sprite.texture;
+        Assert.Equal(3, shown.width);
+        Assert.Equal(2, shown.height);
+        Assert.Equal(new Rect(0, 0, 3, 2), view.sprite.rect);
+        Assert.Equal((Color32)Color.red, (Color32)shown.GetPixel(0, 0));
+        Assert.Equal(new Color32(0, 0, 255, 128), (Color32)shown.GetPixel(2, 1));
+    }
 }
