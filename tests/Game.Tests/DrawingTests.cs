@@ -129,4 +129,23 @@ public class DrawingTests
         Assert.Equal((Color32)Color.red, (Color32)shown.GetPixel(0, 0));
         Assert.Equal(new Color32(0, 0, 255, 128), (Color32)shown.GetPixel(2, 1));
     }
+
+    [Fact]
+    public void DraggedObjectFollowsTheCursorOnItsCameraFacingPlane()
+    {
+        EngineLoop.Reset();
+        var cam = MainCamera(new Vector3(0f, 0f, -10f), Quaternion.identity);
+        var drag = new GameObject("slime").AddComponent<Drag3DSimple>();
+        drag.perspectiveProjection = true;
+        EngineLoop.Step();
+
+        // The cursor at the screen's right edge, half way up.
+        Input.mousePosition = new Vector3(1920f, 540f, 0f);
+        drag.gameObject.SendMessage("OnMouseDrag");
+
+        Vector3 p = drag.transform.position;
+        Assert.Equal(10f * Mathf.Tan(30f * Mathf.Deg2Rad) * cam.aspect, p.x, 3);
+        Assert.Equal(0f, p.y, 3);
+        Assert.Equal(0f, p.z, 3);
+    }
 }
