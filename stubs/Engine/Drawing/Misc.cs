@@ -1,5 +1,6 @@
 // Stand-in for the engine's Light, LayerMask, GL, Graphics, BoundingSphere, GraphicsBuffer and WebCamTexture: state only, nothing draws.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,16 +20,23 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
-        // Layer names as a blank project has them; user layers get no names.
-        static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // The built-in layers; the game's own layer names (its project settings are not here) get user layers 8-31 as first asked for.
+        static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
         public static int NameToLayer(string layerName)
         {
-            for (int i = 0; i < Names.Length; i++) if (Names[i].Length > 0 && Names[i] == layerName) return i;
-            return -1;
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (Names)
+            {
+                int i = Names.IndexOf(layerName);
+                if (i >= 0) return i;
+                if (Names.Count >= 32) return -1;
+                Names.Add(layerName);
+                return Names.Count - 1;
+            }
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
+        public static string LayerToName(int layer) { lock (Names) return layer >= 0 && layer < Names.Count ? Names[layer] : ""; }
     }
 
     public struct BoundingSphere
