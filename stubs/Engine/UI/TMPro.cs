@@ -51,11 +51,11 @@ namespace TMPro
         string content = "";
         Color current = Color.white;
 
-        public string text { get => content; set { content = value ?? ""; info.stale = true; } }
+        public string text { get => content; set { if (content == (value ?? "")) return; content = value ?? ""; info.stale = true; } }
         public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
         public float lineSpacing { get; set; }
-        public override Color color { get => current; set { current = value; info.stale = true; } }
+        public override Color color { get => current; set { if (current == value) return; current = value; info.stale = true; } }
 
         // The mesh is regenerated before it is next read after the text or colour changed, as the package does on render.
         public TMP_TextInfo textInfo { get { if (info.stale) ForceMeshUpdate(); return info; } }
