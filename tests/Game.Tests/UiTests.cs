@@ -94,4 +94,20 @@ public class UiTests
         Assert.Same(button, pressed);
         Assert.Equal(1.2f, button.transform.localScale.x, 3);
     }
+
+    [Fact]
+    public void DraggedCardFollowsThePointerAndEasesBackToItsSlotWhenReleased()
+    {
+        var card = Scene<UICardOrderSequence>(root =>
+            new GameObject("Card", typeof(RectTransform), typeof(UICardOrderSequence)).transform.SetParent(root.transform, false));
+        var pointer = new PointerEventData(EventSystem.current) { position = new Vector2(300, 200) };
+        ExecuteEvents.Execute(card.gameObject, pointer, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(card.gameObject, pointer, ExecuteEvents.dragHandler);
+        EngineLoop.Run(10);
+        Assert.True(Vector3.Distance(new Vector3(300, 200, 0), card.transform.position) < 0.01f);
+
+        ExecuteEvents.Execute(card.gameObject, pointer, ExecuteEvents.pointerUpHandler);
+        EngineLoop.Run(120);
+        Assert.True(card.transform.localPosition.magnitude < 1f);
+    }
 }
