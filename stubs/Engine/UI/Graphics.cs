@@ -19,11 +19,15 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
+        // Without its own material a graphic uses the engine's one shared default UI material.
+        public Material material { get => own != null ? own : shared ??= new Material(); set => own = value; }
         public RectTransform rectTransform => transform as RectTransform;
 
         // Fades the rendered alpha only, not color, as in the engine; nothing is rendered here.
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
+
+        static Material shared;
+        Material own;
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -31,7 +35,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => activeSprite ?? sprite; set => activeSprite = value; }
+        public Sprite overrideSprite { get => activeSprite != null ? activeSprite : sprite; set => activeSprite = value; }
         public bool preserveAspect { get; set; }
         public float alphaHitTestMinimumThreshold { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }

@@ -42,7 +42,7 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
+        public void Select()
         {
             if (EventSystem.current != null) EventSystem.current.currentSelectedGameObject = gameObject;
         }
@@ -55,7 +55,7 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
         }
@@ -118,7 +118,7 @@ namespace UnityEngine.UI
 
         public void ActivateInputField() { }
 
-        public virtual void OnDeselect(BaseEventData eventData) { }
+        public void OnDeselect(BaseEventData eventData) { }
     }
 
     public class Dropdown : Selectable
@@ -135,7 +135,7 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
 
         public DropdownEvent onValueChanged { get; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public List<OptionData> options { get; } = new List<OptionData>();
         public int value
         {
             get => current;
