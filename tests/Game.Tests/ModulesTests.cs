@@ -32,30 +32,18 @@ public class ModulesTests
     }
 
     [Fact]
-    public void WolfHowlsWhenItsAnimatorEntersTheHowlState()
+    public void RandomBlinkerTriggersABlinkWithinItsInterval()
     {
         EngineLoop.Reset();
-        var go = new GameObject("Wolf");
-        var animator = go.AddComponent<Animator>();
-        go.AddComponent<AudioSource>();
-        go.AddComponent<AudioSource>();
-        var wolf = go.AddComponent<Wolf>();
-        wolf.anim = animator;
-        wolf.sounds = go.GetComponents<AudioSource>();
-        wolf.clips = new[] { Clip("howl", 1) };
+        var go = new GameObject("Eyes");
+        var blinker = go.AddComponent<RandomBlinker>();
+        blinker.animator = go.AddComponent<Animator>();
 
-        animator.Play("Wolf State.wolf_idle");
-        EngineLoop.Step();
-        go.SendMessage("OnMouseDown");
-        Assert.True(animator.GetBool("howl"));
-
-        animator.Play("Wolf State.wolf_howl");
-        EngineLoop.Step();
-        Assert.False(animator.GetBool("howl"));
-        Assert.Same(wolf.clips[0], wolf.sounds[1].clip);
-        Assert.True(wolf.sounds[1].isPlaying);
-        EngineLoop.Run(61);
-        Assert.False(wolf.sounds[1].isPlaying);
+        EngineLoop.Run(85);
+        Assert.False(blinker.animator.GetBool("blink"));
+        Assert.True(EngineLoop.RunUntil(() => blinker.animator.GetBool("blink"), 160));
+        Assert.InRange(Time.time, 1.5f, 4.05f);
+        Assert.Equal(AnimatorControllerParameterType.Trigger, Assert.Single(blinker.animator.parameters).type);
     }
 
     [Fact]
@@ -66,17 +54,18 @@ public class ModulesTests
         var sparks = new GameObject("Sparks");
         sparks.transform.SetParent(explosion.transform);
         var ps = sparks.AddComponent<ParticleSystem>();
-        var main = ps.main;
-        main.loop = false;
-        main.duration = 1f;
-        ps.Play();
-        ps.Emit(10);
         explosion.AddComponent<Explosion>();
+        explosion.GetComponentInChildren<ParticleSystem>().Play();
+        ps.Emit(10);
 
-        EngineLoop.Run(300);
+        EngineLoop.Run(60);
+        ps.Stop();
+        EngineLoop.Run(180);
         Assert.True(explosion != null);
+        Assert.Equal(10, ps.particleCount);
+        // Emitted particles live the default five seconds after the system stops emitting.
         Assert.True(EngineLoop.RunUntil(() => explosion == null, 120));
-        Assert.InRange(Time.time, 5.9f, 6.1f);
+        Assert.InRange(Time.time, 4.95f, 5.1f);
     }
 
     [Fact]

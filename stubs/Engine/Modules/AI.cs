@@ -1,7 +1,7 @@
 // Stand-in for the engine's navigation (UnityEngine.AI): the whole ground counts as walkable, agents walk straight to their destination.
 namespace UnityEngine.AI
 {
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+    public enum ObstacleAvoidanceType { LowQualityObstacleAvoidance = 1, HighQualityObstacleAvoidance = 4 }
 
     public struct NavMeshBuildSettings
     {
@@ -35,7 +35,6 @@ namespace UnityEngine.AI
         public bool isOnNavMesh => isActiveAndEnabled;
         public bool hasPath => pathSet;
         public bool isStopped { get => stopped; set => stopped = value; }
-        public Vector3 destination { get => pathSet ? target : transform.position; set => SetDestination(value); }
         public float remainingDistance => pathSet ? Vector3.Distance(transform.position, target) : 0f;
         public Vector3 desiredVelocity => pathSet && !stopped && remainingDistance > stoppingDistance ? (target - transform.position).normalized * speed : Vector3.zero;
 

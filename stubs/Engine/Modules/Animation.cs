@@ -1,11 +1,11 @@
-// Stand-in for the engine's animation module: animators keep parameters and the state last played; nothing moves.
+// Stand-in for the engine's animation module: animators keep their parameters and the state last played (no controller runs), legacy animations time their states; gradients evaluate for real.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Default = 0, PingPong = 4 }
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     public class RuntimeAnimatorController : Object
@@ -22,19 +22,18 @@ namespace UnityEngine
 
     public class AnimatorControllerParameter
     {
-        public string name;
+        internal string name;
         public AnimatorControllerParameterType type;
         public float defaultFloat;
         public int defaultInt;
         public bool defaultBool;
-        public int nameHash => Animator.StringToHash(name);
     }
 
+    // No controller runs: the state is the one last named to Animator.Play ("Layer.State", or a state of "Base Layer").
     public struct AnimatorStateInfo
     {
         internal string stateName;
         public int fullPathHash => stateName == null ? 0 : Animator.StringToHash(FullName);
-        public int shortNameHash => stateName == null ? 0 : Animator.StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
         public int nameHash => fullPathHash;
         public bool IsName(string name) => stateName != null && (name == FullName || name == stateName.Substring(stateName.LastIndexOf('.') + 1));
         string FullName => stateName.Contains('.') ? stateName : "Base Layer." + stateName;
@@ -45,11 +44,11 @@ namespace UnityEngine
         public AnimationClip clip => null;
     }
 
+    // Keeps the parameters the game sets (the parameter list holds those set so far) and the state last played.
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, AnimatorControllerParameter> parameterTable = new Dictionary<int, AnimatorControllerParameter>();
-        readonly Dictionary<int, object> values = new Dictionary<int, object>();
-        readonly Dictionary<int, string> stateNames = new Dictionary<int, string>();
+        readonly Dictionary<string, AnimatorControllerParameter> parameterTable = new Dictionary<string, AnimatorControllerParameter>();
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
         string currentState;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -71,32 +70,20 @@ namespace UnityEngine
 
         void Set(string name, AnimatorControllerParameterType type, object value)
         {
-            int id = StringToHash(name);
-            if (!parameterTable.ContainsKey(id)) parameterTable[id] = new AnimatorControllerParameter { name = name, type = type };
-            values[id] = value;
+            if (!parameterTable.ContainsKey(name)) parameterTable[name] = new AnimatorControllerParameter { name = name, type = type };
+            values[name] = value;
         }
-        void Set(int id, object value) => values[id] = value;
-        T Get<T>(int id) => values.TryGetValue(id, out var v) && v is T t ? t : default;
+        T Get<T>(string name) => values.TryGetValue(name, out var v) && v is T t ? t : default;
 
         public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value);
-        public void SetBool(int id, bool value) => Set(id, value);
-        public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
+        public bool GetBool(string name) => Get<bool>(name);
         public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
-        public void SetInteger(int id, int value) => Set(id, value);
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
+        public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
-        public void SetFloat(int id, float value) => Set(id, value);
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
         public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, true);
-        public void SetTrigger(int id) => Set(id, true);
         public void ResetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, false);
-        public void ResetTrigger(int id) => Set(id, false);
 
         public void Play(string stateName) => currentState = stateName;
-        public void Play(string stateName, int layer) => currentState = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateName = currentState };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
         public void SetLayerWeight(int layerIndex, float weight) { }
@@ -110,6 +97,8 @@ namespace UnityEngine
         double lastSeen;
         internal bool playing;
 
+        internal readonly string name;
+
         internal AnimationState(Animation owner, string name, AnimationClip clip)
         {
             this.owner = owner;
@@ -117,7 +106,6 @@ namespace UnityEngine
             this.clip = clip;
         }
 
-        public string name { get; }
         public AnimationClip clip { get; }
         public float length => 0f;
         public float speed { get; set; } = 1f;
@@ -138,8 +126,7 @@ namespace UnityEngine
             {
                 if (!playing) return false;
                 var mode = wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode;
-                if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) return true;
-                return time < length;
+                return mode == WrapMode.PingPong || time < length;
             }
         }
 
@@ -209,21 +196,19 @@ namespace UnityEngine
     {
         public Color color;
         public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
     }
 
     public struct GradientAlphaKey
     {
         public float alpha;
         public float time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
     [Serializable]
     public class Gradient
     {
-        GradientColorKey[] colors = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        GradientAlphaKey[] alphas = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+        GradientColorKey[] colors = { new GradientColorKey { color = Color.white, time = 0f }, new GradientColorKey { color = Color.white, time = 1f } };
+        GradientAlphaKey[] alphas = { new GradientAlphaKey { alpha = 1f, time = 0f }, new GradientAlphaKey { alpha = 1f, time = 1f } };
 
         public GradientColorKey[] colorKeys { get => (GradientColorKey[])colors.Clone(); set => colors = value.OrderBy(k => k.time).ToArray(); }
         public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])alphas.Clone(); set => alphas = value.OrderBy(k => k.time).ToArray(); }

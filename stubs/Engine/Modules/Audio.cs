@@ -4,10 +4,10 @@ using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum AudioRolloffMode { Linear = 1 }
+    public enum AudioDataLoadState { Loaded = 2 }
+    public enum AudioType { MPEG = 13 }
+    public enum FFTWindow { Rectangular }
 
     public class AudioClip : Object
     {
@@ -99,8 +99,7 @@ namespace UnityEngine
             startTime = Now + delay;
             stopTime = double.MaxValue;
         }
-        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
+        public void PlayOneShot(AudioClip oneShot)
         {
             if (oneShot == null) return;
             oneShotEnd = Math.Max(oneShotEnd, Now + oneShot.length / Math.Max(Math.Abs(pitch), 0.0001f));

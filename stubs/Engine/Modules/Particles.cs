@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
+    public enum ParticleSystemSimulationSpace { Local = 0 }
 
     public struct ParticleCollisionEvent
     {
@@ -30,25 +30,24 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            public float constant;
-            public MinMaxCurve(float constant) { this.constant = constant; }
+            internal float constant;
+            internal MinMaxCurve(float constant) { this.constant = constant; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
+            internal Color color;
+            internal MinMaxGradient(Color color) { this.color = color; }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
 
         public struct Particle
         {
             internal double birth;
-            public float startLifetime { get; set; }
+            internal float lifetime;
             public float startSize { get; set; }
             public Color32 startColor { get; set; }
-            public Vector3 position { get; set; }
         }
 
         public struct MainModule
@@ -81,20 +80,19 @@ namespace UnityEngine
 
         public bool isPlaying => playing && (looping || Now < playStart + duration + startLifetime);
         public int particleCount => Alive().Count;
-        public bool IsAlive(bool withChildren) => isPlaying || particleCount > 0 || withChildren && Children().Any(c => c.IsAlive(false));
 
-        public void Play() => Play(true);
-        public void Play(bool withChildren)
+        // As in the engine, playing or stopping a system does the same to the systems below it.
+        public void Play()
         {
-            if (!isPlaying) playStart = Now;
-            playing = true;
-            if (withChildren) foreach (var c in Children()) c.Play(false);
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>())
+            {
+                if (!ps.isPlaying) ps.playStart = Now;
+                ps.playing = true;
+            }
         }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
+        public void Stop()
         {
-            playing = false;
-            if (withChildren) foreach (var c in Children()) c.Stop(false);
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>()) ps.playing = false;
         }
         public void Clear() => alive.Clear();
 
@@ -102,7 +100,7 @@ namespace UnityEngine
         {
             var list = Alive();
             for (int i = 0; i < count && list.Count < maxCount; i++)
-                list.Add(new Particle { birth = Now, startLifetime = startLifetime, startSize = startSize, startColor = startColorSetting.color, position = transform.position });
+                list.Add(new Particle { birth = Now, lifetime = startLifetime, startSize = startSize, startColor = startColorSetting.color });
         }
 
         public int GetParticles(Particle[] particles)
@@ -126,10 +124,8 @@ namespace UnityEngine
 
         List<Particle> Alive()
         {
-            alive.RemoveAll(p => Now - p.birth >= p.startLifetime);
+            alive.RemoveAll(p => Now - p.birth >= p.lifetime);
             return alive;
         }
-
-        IEnumerable<ParticleSystem> Children() => GetComponentsInChildren<ParticleSystem>().Where(c => c != this);
     }
 }

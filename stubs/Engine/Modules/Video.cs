@@ -3,7 +3,7 @@ namespace UnityEngine.Video
 {
     public sealed class VideoClip : Object
     {
-        public double length { get; internal set; }
+        internal double length { get; set; }
     }
 
     public sealed class VideoPlayer : Behaviour

@@ -19,7 +19,7 @@ namespace UnityEngine.SubsystemsImplementation
 
 namespace UnityEngine.XR
 {
-    public enum TrackingOriginModeFlags { Unknown = 0, Device = 1, Floor = 2, TrackingReference = 4, Unbounded = 8 }
+    public enum TrackingOriginModeFlags { Unknown = 0 }
 
     public class XRInputSubsystemDescriptor
     {
