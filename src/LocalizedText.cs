@@ -1,3 +1,5 @@
+using ArabicSupport;
+
 /// <summary>
 /// Prepares text for display in the current language: Arabic is reshaped with ArabicFixer and, where the
 /// text is drawn left to right, reversed.
