@@ -30,6 +30,7 @@ namespace Player
             Start(server);
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene: " + scene.name);
             EngineLoop.RunUntil(() => false, frames);
+            foreach (var error in EngineLoop.Errors) Console.WriteLine("error: " + error);
             Console.WriteLine(EngineLoop.QuitRequested ? "quit" : $"frame limit ({frames}) reached in scene {SceneManager.GetActiveScene().name}");
             local?.Stop();
             return 0;

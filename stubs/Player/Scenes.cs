@@ -13,7 +13,7 @@ namespace Player
     {
         public static void Build(string scene)
         {
-            Root("Main Camera", "Camera", "AudioListener").tag = "MainCamera";
+            Root("Main Camera", "Camera").tag = "MainCamera";
             Root("EventSystem", "UnityEngine.EventSystems.EventSystem");
             switch (scene)
             {

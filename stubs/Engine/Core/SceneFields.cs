@@ -34,6 +34,8 @@ namespace UnityEngine.Host
             foreach (var f in Serial.Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null) continue;
+                // A reference hidden from the inspector is never set in a scene: the game assigns it at run time.
+                if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && f.IsDefined(typeof(HideInInspector), false)) continue;
                 try
                 {
                     var v = Make(f.FieldType, f.Name, owner, depth);
