@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine.Host;
+
+/// <summary>
+/// What the tests share: one game server stand-in for the whole run, and a clean engine with a fresh data
+/// folder for each test, the game's requests sent to that server as the Player sends them.
+/// </summary>
+public static class GameHost
+{
+    static GameServer.Server server;
+
+    public static GameServer.Server Server
+    {
+        get
+        {
+            if (server == null)
+            {
+                server = new GameServer.Server();
+                server.Start();
+            }
+            return server;
+        }
+    }
+
+    public static void Fresh()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", Server.Url);
+    }
+
+    /// <summary>Starts the game from MainApp, as the Player does.</summary>
+    public static void StartGame()
+    {
+        Fresh();
+        Player.Program.Start(Server.Url);
+    }
+}
