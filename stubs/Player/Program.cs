@@ -41,6 +41,7 @@ namespace Player
         {
             Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", serverUrl);
             EngineLoop.SceneBuilder = Scenes.Build;
+            UnityEngine.Host.SceneFields.LeaveUnset = Scenes.OwnScene;
             EngineLoop.SceneNames = new[] { "LoginSignUpAccount", "MainApp", "MenuHouses", "Tutorial", "World", "Loader", "Synchronization", "NewActivityCompleted", "PetView", "PetView_BAK", "PetViewArCore", "PetViewArFallback", "PetViewArKit", "PetViewVR", "WorldAR" };
             SceneManager.LoadScene("MainApp");
         }

@@ -21,7 +21,7 @@ namespace Player
                     Root("DataManager", "DataManager", "API_School", "SimpleJSON.API_Parent", "API_Child",
                         "API_Intelligence", "API_Concept", "API_Pet", "API_Item", "WelveLorScreenTimer",
                         "DynamicLink", "SpecialEventsManager", "ABCWorldAnalytics");
-                    Root("ViewManager", "ViewManager");
+                    UI("ViewManager", "ViewManager");
                     Root("UIMain", "UIMain");
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
@@ -70,8 +70,19 @@ namespace Player
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
 
-        static GameObject UI(string name, params string[] classes) =>
-            new GameObject(name, new[] { typeof(RectTransform) }.Concat(Types(new[] { "Canvas" }.Concat(classes))).ToArray());
+        /// <summary>A screen-space canvas the size of the screen.</summary>
+        static GameObject UI(string name, params string[] classes)
+        {
+            var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(Types(new[] { "Canvas" }.Concat(classes))).ToArray());
+            ((RectTransform)go.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            return go;
+        }
+
+        /// <summary>The classes that run a scene of their own: a reference to one elsewhere stays unset, as in the scene files.</summary>
+        public static bool OwnScene(Type type) => SceneClasses.Contains(type.FullName);
+
+        static readonly HashSet<string> SceneClasses = new HashSet<string> { "MainApp", "VideoIntro", "Loader", "Synchronization", "LsuManager",
+            "UIMenuHouses", "World", "UIWorldView", "CompanionWorldCore", "CompanionWorldOnBoarding", "ActivityCompletedController", "NewActivityLevelCompleted", "UIPetView", "Story" };
 
         /// <summary>The game's classes (and the engine's) by name; a class that is not built is reported and left out.</summary>
         static Type[] Types(IEnumerable<string> classes) => classes.Select(c =>

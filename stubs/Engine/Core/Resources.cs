@@ -25,7 +25,8 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(Object)) return new T[0];
+            // Art that does not exist: one blank placeholder stands for the folder's assets.
+            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(Object)) return new[] { Load<T>(path) };
             var dir = Path.Combine(Root, path);
             if (!Directory.Exists(dir)) return new T[0];
             return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)

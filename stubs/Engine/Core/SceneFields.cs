@@ -8,7 +8,9 @@ namespace UnityEngine.Host
 {
     public static class SceneFields
     {
-        const int MaxDepth = 3;
+        const int MaxDepth = 5;
+        // Set by the host: component types that belong to a scene of their own, so no blank one is made elsewhere.
+        public static Func<Type, bool> LeaveUnset;
 
         public static void Fill(GameObject root)
         {
@@ -34,6 +36,7 @@ namespace UnityEngine.Host
             foreach (var f in Serial.Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null) continue;
+                if (LeaveUnset != null && LeaveUnset(f.FieldType)) continue;
                 // A reference hidden from the inspector is never set in a scene: the game assigns it at run time.
                 if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && f.IsDefined(typeof(HideInInspector), false)) continue;
                 try
@@ -59,6 +62,12 @@ namespace UnityEngine.Host
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 if (owner == null) return null;
+                // A prefab field refers to an asset, not to an object of the scene: a blank prefab.
+                if (fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !type.IsAbstract && type != typeof(Transform))
+                {
+                    var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform);
+                    return type == typeof(GameObject) ? prefab : typeof(Transform).IsAssignableFrom(type) ? prefab.transform : (object)prefab.AddComponent(type);
+                }
                 if (type != typeof(GameObject))
                 {
                     var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).Take(2).ToList();
@@ -67,6 +76,8 @@ namespace UnityEngine.Host
                 if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
                 child.transform.SetParent(owner.transform, false);
+                // A blank UI element fills its parent.
+                if (child.transform is RectTransform rt) { rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one; rt.sizeDelta = Vector2.zero; }
                 if (type == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
                 var comp = child.AddComponent(type);
