@@ -42,7 +42,10 @@ namespace UnityEngine
             var lines = Values().Select(kv =>
                 (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Enc(kv.Key) + "\t"
                 + Enc(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
-            File.WriteAllLines(FilePath, lines);
+            // Written beside the file and moved over it, so a reader (or another player on the same folder) never sees half a file.
+            var tmp = FilePath + "." + Environment.ProcessId + ".tmp";
+            File.WriteAllLines(tmp, lines);
+            File.Move(tmp, FilePath, true);
         }
 
         static void Set(string key, object value) { Values()[key] = value; Save(); }
