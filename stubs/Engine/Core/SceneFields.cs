@@ -36,14 +36,14 @@ namespace UnityEngine.Host
                 if (f.GetValue(target) != null) continue;
                 try
                 {
-                    var v = Make(f.FieldType, f.Name, owner, depth);
+                    var v = Make(f.FieldType, f.Name, owner, depth, target);
                     if (v != null) f.SetValue(target, v);
                 }
                 catch (Exception e) { Debug.LogException(e); }
             }
         }
 
-        static object Make(Type type, string fieldName, GameObject owner, int depth)
+        static object Make(Type type, string fieldName, GameObject owner, int depth, object self)
         {
             if (type == typeof(string)) return "";
             if (Serial.ElementType(type) != null) return Serial.NewList(type, 0);
@@ -59,7 +59,7 @@ namespace UnityEngine.Host
                 if (owner == null) return null;
                 if (type != typeof(GameObject))
                 {
-                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).Take(2).ToList();
+                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
