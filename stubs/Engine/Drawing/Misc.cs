@@ -1,5 +1,6 @@
 // Stand-in for the engine's Light, LayerMask, GL, Graphics, BoundingSphere, GraphicsBuffer and WebCamTexture: state only, nothing draws.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,27 +20,23 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
-        // Layer names as a blank project has them; user layers get no names.
-        static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // The built-in layers; the game's own layer names (its project settings are not here) get user layers 8-31 as first asked for.
+        static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
         public static int NameToLayer(string layerName)
         {
-            for (int i = 0; i < Names.Length; i++) if (Names[i].Length > 0 && Names[i] == layerName) return i;
-            return -1;
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (Names)
             {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
+                int i = Names.IndexOf(layerName);
+                if (i >= 0) return i;
+                if (Names.Count >= 32) return -1;
+                Names.Add(layerName);
+                return Names.Count - 1;
             }
-            return mask;
         }
+
+        public static string LayerToName(int layer) { lock (Names) return layer >= 0 && layer < Names.Count ? Names[layer] : ""; }
     }
 
     public struct BoundingSphere
@@ -73,7 +70,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
+        public static void SetRenderTarget(RenderTexture rt) { }
     }
 
     public struct WebCamDevice
@@ -88,13 +85,11 @@ namespace UnityEngine
         public WebCamTexture() { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight)
         {
-            this.deviceName = deviceName;
             width = requestedWidth;
             height = requestedHeight;
         }
 
         public static WebCamDevice[] devices => new WebCamDevice[0];
-        public string deviceName { get; set; }
         public bool isPlaying { get; private set; }
         public bool videoVerticallyMirrored => false;
         public int videoRotationAngle => 0;
