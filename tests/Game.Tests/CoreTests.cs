@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BrideLor.DeepLink;
 using UnityEngine;
 using UnityEngine.Host;
@@ -193,5 +194,36 @@ public class CoreTests
         Assert.Equal(0, ran);
         EngineLoop.Run(2);
         Assert.Equal(1, ran);
+    }
+
+    [Fact]
+    public void OrientationChoiceIsSavedAndMarkedOnTheNextVisit()
+    {
+        GameHost.Fresh();
+        var first = OrientationField();
+        EngineLoop.Step();
+        Assert.False(first.checkmarks[0].circleActived.activeSelf);
+        first.Touch(1);
+        Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+
+        EngineLoop.Reset();
+        var second = OrientationField();
+        EngineLoop.Step();
+        Assert.True(second.checkmarks[0].circleActived.activeSelf);
+        Assert.False(second.checkmarks[1].circleActived.activeSelf);
+    }
+
+    static UIAccountFieldCheckmarkOrientation OrientationField()
+    {
+        var field = new GameObject("Orientation").AddComponent<UIAccountFieldCheckmarkOrientation>();
+        field.checkmarks = new List<UICircleCheckmark>();
+        for (int n = 1; n <= 2; n++)
+        {
+            var check = new GameObject("Option" + n).AddComponent<UICircleCheckmark>();
+            check.numOption = n;
+            check.circleActived = new GameObject("Circle" + n);
+            field.checkmarks.Add(check);
+        }
+        return field;
     }
 }
