@@ -1,5 +1,7 @@
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.Host;
+using UnityEngine.UI;
 using Xunit;
 
 // Game classes that use sound, animation, physics, particles and native calls, driven by the loop.
@@ -99,5 +101,51 @@ public class ModulesTests
         Assert.False(DeepLinkHandler.needReview);
         Assert.Null(DeepLinkHandler.tokenRecovery);
         Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void DrawingActivityTakesTheBrushColourFromItsPaletteGradient()
+    {
+        EngineLoop.Reset();
+        var go = new GameObject("K5_GME_DAR");
+        go.SetActive(false);
+        var activity = go.AddComponent<K5_GME_DAR>();
+        activity.colorPalette = new Gradient();
+        activity.colorPalette.SetKeys(
+            new[] { new GradientColorKey { color = Color.red, time = 0f }, new GradientColorKey { color = Color.blue, time = 0.5f } },
+            new[] { new GradientAlphaKey { alpha = 1f, time = 0f } });
+        activity.colorHandle = new GameObject("Handle").AddComponent<Image>();
+        var slider = new GameObject("Slider").AddComponent<Slider>();
+
+        slider.value = 0.125f;
+        activity.SetColor(slider);
+        Assert.Equal(new Color(0.75f, 0f, 0.25f, 1f), activity.colorHandle.color);
+        slider.value = 0.9f;
+        activity.SetColor(slider);
+        Assert.Equal(Color.blue, activity.colorHandle.color);
+        activity.SetColor();
+        Assert.Equal(Color.blue, activity.colorHandle.color);
+    }
+
+    [Fact]
+    public void CharacterWalksToItsTargetOnTheNavMeshAndStops()
+    {
+        EngineLoop.Reset();
+        var go = new GameObject("Character");
+        var agent = go.AddComponent<NavMeshAgent>();
+        var mover = go.AddComponent<CharacterMovementSimple>();
+        mover.speed = 1f;
+        CharacterMovementSimple arrived = null;
+        mover.movementFinished = m => arrived = m;
+        EngineLoop.Step();
+
+        mover.WalkTo(new Vector3(7f, 2f, 0f));
+        Assert.True(mover.isMoving());
+        Assert.True(EngineLoop.RunUntil(() => arrived != null, 600));
+        // The agent walks 3.5 units a second; the game counts it arrived within 0.1 of the target.
+        Assert.InRange(Time.time, 1.95f, 2f);
+        Assert.InRange(go.transform.position.x, 6.9f, 7f);
+        Assert.True(agent.isStopped);
+        Assert.False(mover.isMoving());
     }
 }
