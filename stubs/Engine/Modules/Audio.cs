@@ -115,6 +115,11 @@ namespace UnityEngine
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => Array.Clear(samples, 0, samples.Length);
     }
 
+    // The main camera's listener in the host's scenes; it holds nothing.
+    public sealed class AudioListener : Behaviour
+    {
+    }
+
     public static class AudioSettings
     {
         // The audio clock runs with the engine's unscaled game time.
