@@ -55,10 +55,11 @@ namespace UnityEngine.AI
         void Update()
         {
             if (!pathSet || stopped) return;
+            // Walks straight on, braking to a halt at the stopping distance.
             Vector3 to = target - transform.position;
-            float step = speed * Time.deltaTime;
-            if (to.magnitude <= step) transform.position = target;
-            else transform.position += to.normalized * step;
+            float left = to.magnitude - stoppingDistance, step = speed * Time.deltaTime;
+            if (left <= 0f) return;
+            transform.position += to.normalized * Mathf.Min(step, left);
         }
     }
 }

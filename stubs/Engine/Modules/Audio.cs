@@ -143,7 +143,7 @@ namespace UnityEngine
         public static int GetPosition(string deviceName)
         {
             if (recording == null || recording.samples == 0) return 0;
-            return 1 + (int)(clock.Elapsed.TotalSeconds * recording.frequency) % recording.samples;
+            return (int)(clock.Elapsed.TotalSeconds * recording.frequency + 1) % recording.samples;
         }
     }
 }
