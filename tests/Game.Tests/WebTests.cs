@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using SimpleJSON; // the game keeps API_Parent in this namespace
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
@@ -75,6 +76,153 @@ public class WebTests
             var source = tts.GetComponent<AudioSource>();
             Assert.NotNull(source.clip);
             Assert.Equal(1.5f, source.pitch);
+        }
+    }
+
+    // The game's data manager with its API components, signed in with a token, as the scene holds them.
+    static DataManager SignedIn()
+    {
+        var go = new GameObject("DataManager");
+        var dm = go.AddComponent<DataManager>();
+        dm.apiParent = go.AddComponent<API_Parent>();
+        dm.apiChild = go.AddComponent<API_Child>();
+        dm.openUser = new OpenUser { token = new TokenDTO { tokenType = "Bearer", accessToken = "tok-1" } };
+        return dm;
+    }
+
+    [Fact]
+    public void SignUpCredentialsReachTheServerAndTheAnswersTokenIsRead()
+    {
+        EngineLoop.Reset();
+        using (var server = new Listener())
+        {
+            server.Body = "{\"accessToken\":\"tok-2\",\"tokenType\":\"Bearer\",\"parent\":{\"parentId\":7,\"school\":null}}";
+            var dm = SignedIn();
+            int code = -1;
+            var request = dm.apiParent.PUT_Parent_Credentials("ana@example.org", "secret");
+            dm.apiParent.StartCoroutine(dm.apiParent.WFR_PUT_Parent_Credentials(request, c => code = c));
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(1, code);
+            Assert.StartsWith("PUT /parent/signup/credentials |  | application/json | {\"email\":\"ana@example.org\",\"password\":\"secret\"", server.Seen[0]);
+            Assert.Equal("tok-2", dm.openUser.token.accessToken);
+            Assert.Equal("Bearer", dm.openUser.token.tokenType);
+        }
+    }
+
+    [Theory]
+    [InlineData(401, 41)]
+    [InlineData(503, 503)]
+    [InlineData(403, 0)]
+    public void ChildrenErrorStatusesMapToTheGamesCodes(int status, int expected)
+    {
+        EngineLoop.Reset();
+        using (var server = new Listener())
+        {
+            server.Status = status;
+            var dm = SignedIn();
+            int code = -1;
+            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(expected, code);
+        }
+    }
+
+    [Fact]
+    public void AnExistingAccountAnswerGivesTheSignUpCode()
+    {
+        EngineLoop.Reset();
+        using (var server = new Listener())
+        {
+            server.Status = 422;
+            var dm = SignedIn();
+            int code = -1;
+            dm.apiParent.StartCoroutine(dm.apiParent.WFR_PUT_Parent_Credentials(dm.apiParent.PUT_Parent_Credentials("a@b.c", "x"), c => code = c));
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(22, code);
+            Assert.Equal("tok-1", dm.openUser.token.accessToken);
+        }
+    }
+
+    [Fact]
+    public void AnUnreachableServerGivesTheNetworkFailureCode()
+    {
+        EngineLoop.Reset();
+        string closed;
+        using (var server = new Listener())
+            closed = server.Url;
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", closed);
+        try
+        {
+            var dm = SignedIn();
+            int code = -1;
+            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(0, code);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", null);
+        }
+    }
+
+    [Fact]
+    public void ChildrenAreFetchedWithTheTokenAndParsedIntoTheGamesClasses()
+    {
+        EngineLoop.Reset();
+        using (var server = new Listener())
+        {
+            server.Body = "[{\"childId\":3,\"name\":\"Ana Maria\",\"age\":5,\"coins\":40,\"primaryLanguage\":{\"languageId\":2,\"isoCode\":\"ES\"}," +
+                          "\"childPreferences\":[{\"childPreferenceId\":9,\"intelligence\":{\"intelligenceId\":4,\"slug\":\"music\"}}],\"pets\":[],\"items\":[]}]";
+            var dm = SignedIn();
+            int code = -1;
+            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(1, code);
+            Assert.StartsWith("GET /child | Bearer tok-1 |", server.Seen[0]);
+            var child = API_Child.childrenParse[0];
+            Assert.Equal("Ana", child.GetFirtsName());
+            Assert.Equal("ES", child.primaryLanguage.isoCode);
+            Assert.Equal("music", child.childPreferences[0].intelligence.slug);
+        }
+    }
+
+    [Fact]
+    public void ConsumingAnItemSendsItsBodyOnDelete()
+    {
+        EngineLoop.Reset();
+        using (var server = new Listener())
+        {
+            var dm = SignedIn();
+            var child = new OpenChild { childId = 3 };
+            var item = new OpenItemCatalog { itemCatalogId = 12, name = "apple" };
+            int code = -1;
+            dm.apiChild.WFR(dm.apiChild.DELETE_Consume_Item(child, item), c => code = c);
+            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+            Assert.Equal(1, code);
+            Assert.StartsWith("DELETE /child/items | Bearer tok-1 | application/json | {\"childId\":3,\"items\":[{\"itemCatalog\":{", server.Seen[0]);
+            Assert.Contains("\"itemCatalogId\":12", server.Seen[0]);
+            Assert.EndsWith("\"itemId\":-1,\"quantity\":1}]}", server.Seen[0]);
+        }
+    }
+
+    [Fact]
+    public void CountryNamesAreReadFromTheLanguageFile()
+    {
+        EngineLoop.Reset();
+        string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "I18N");
+        Directory.CreateDirectory(dir);
+        string file = Path.Combine(dir, "web_test_countries.json");
+        File.WriteAllText(file, "{\"textUCountriesName\":[{\"CL\":\"Chile\",\"BR\":\"Brasil\",\"n\":3}]}");
+        try
+        {
+            var dm = SignedIn();
+            dm.LoadI18NTextCountriesName("web_test_countries");
+            Assert.Equal("Chile", dm.GetTextCountryName("CL"));
+            Assert.Equal("<NF [PE]>", dm.GetTextCountryName("PE"));
+        }
+        finally
+        {
+            File.Delete(file);
         }
     }
 }
