@@ -234,7 +234,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONString : JSONNode
+    internal class JSONString : JSONNode
     {
         private readonly string data;
 
@@ -254,7 +254,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONNumber : JSONNode
+    internal class JSONNumber : JSONNode
     {
         private readonly double data;
 
@@ -279,7 +279,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONBool : JSONNode
+    internal class JSONBool : JSONNode
     {
         private readonly bool data;
 
@@ -304,7 +304,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONNull : JSONNode
+    internal class JSONNull : JSONNode
     {
         public override string Value
         {

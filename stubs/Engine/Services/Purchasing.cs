@@ -7,9 +7,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        Subscription = 2
     }
 
     public enum PurchaseProcessingResult
@@ -20,21 +18,14 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        ExistingPurchasePending = 1,
+        ProductUnavailable = 2,
+        PaymentDeclined = 5
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable = 1
     }
 
     public interface IStoreListener
@@ -49,7 +40,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
 
@@ -72,30 +62,22 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            storeSpecificId = id;
-            this.type = type;
         }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
         public string isoCurrencyCode { get; }
         public decimal localizedPrice { get; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        internal ProductMetadata(string priceString, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
             this.localizedPrice = localizedPrice;
         }
@@ -106,7 +88,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase { get; }
-        public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
 
         public bool hasReceipt
@@ -129,11 +110,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(List<Product> list)
         {
             this.list = list;
-        }
-
-        public Product[] all
-        {
-            get { return list.ToArray(); }
         }
 
         public Product WithID(string id)
@@ -163,7 +139,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -194,7 +170,7 @@ namespace UnityEngine.Purchasing
                 decimal price;
                 bool known = TestStore.Prices.TryGetValue(def.id, out price);
                 string priceString = known ? price.ToString("0.00", CultureInfo.InvariantCulture) + " " + TestStore.CurrencyCode : "";
-                var metadata = new ProductMetadata(priceString, known ? def.id : "", "", known ? TestStore.CurrencyCode : "", known ? price : 0m);
+                var metadata = new ProductMetadata(priceString, known ? TestStore.CurrencyCode : "", known ? price : 0m);
                 products.Add(new Product(def, metadata, known));
             }
             var controller = new StoreController(listener, new ProductCollection(products));
@@ -218,11 +194,6 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId));
-        }
-
         // The answer comes on a later frame: declined while the store is unpaid, else ProcessPurchase with a receipt.
         public void InitiatePurchase(Product product)
         {
@@ -242,9 +213,8 @@ namespace UnityEngine.Purchasing
                 }
                 else
                 {
-                    product.transactionID = Guid.NewGuid().ToString("N");
-                    product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + product.transactionID +
-                                      "\",\"Payload\":\"" + product.transactionID + "\"}";
+                    string transaction = Guid.NewGuid().ToString("N");
+                    product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + transaction + "\",\"Payload\":\"" + transaction + "\"}";
                     if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
                         pending.Add(product);
                 }
@@ -280,7 +250,16 @@ namespace UnityEngine.Purchasing
             var now = new List<Action>(queue);
             queue.Clear();
             foreach (var action in now)
-                action();
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
     }
 }
