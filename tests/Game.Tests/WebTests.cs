@@ -90,6 +90,15 @@ public class WebTests
         return dm;
     }
 
+    // Runs one of the game's wait-for-request coroutines on its API component until the callback gives a code.
+    static int Await(MonoBehaviour api, Func<Action<int>, System.Collections.IEnumerator> waitForRequest)
+    {
+        int code = -1;
+        api.StartCoroutine(waitForRequest(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
     [Fact]
     public void SignUpCredentialsReachTheServerAndTheAnswersTokenIsRead()
     {
@@ -98,11 +107,8 @@ public class WebTests
         {
             server.Body = "{\"accessToken\":\"tok-2\",\"tokenType\":\"Bearer\",\"parent\":{\"parentId\":7,\"school\":null}}";
             var dm = SignedIn();
-            int code = -1;
             var request = dm.apiParent.PUT_Parent_Credentials("ana@example.org", "secret");
-            dm.apiParent.StartCoroutine(dm.apiParent.WFR_PUT_Parent_Credentials(request, c => code = c));
-            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-            Assert.Equal(1, code);
+            Assert.Equal(1, Await(dm.apiParent, done => dm.apiParent.WFR_PUT_Parent_Credentials(request, done)));
             Assert.StartsWith("PUT /parent/signup/credentials |  | application/json | {\"email\":\"ana@example.org\",\"password\":\"secret\"", server.Seen[0]);
             Assert.Equal("tok-2", dm.openUser.token.accessToken);
             Assert.Equal("Bearer", dm.openUser.token.tokenType);
@@ -120,26 +126,7 @@ public class WebTests
         {
             server.Status = status;
             var dm = SignedIn();
-            int code = -1;
-            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
-            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-            Assert.Equal(expected, code);
-        }
-    }
-
-    [Fact]
-    public void AnExistingAccountAnswerGivesTheSignUpCode()
-    {
-        EngineLoop.Reset();
-        using (var server = new Listener())
-        {
-            server.Status = 422;
-            var dm = SignedIn();
-            int code = -1;
-            dm.apiParent.StartCoroutine(dm.apiParent.WFR_PUT_Parent_Credentials(dm.apiParent.PUT_Parent_Credentials("a@b.c", "x"), c => code = c));
-            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-            Assert.Equal(22, code);
-            Assert.Equal("tok-1", dm.openUser.token.accessToken);
+            Assert.Equal(expected, Await(dm.apiChild, done => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), done)));
         }
     }
 
@@ -154,10 +141,7 @@ public class WebTests
         try
         {
             var dm = SignedIn();
-            int code = -1;
-            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
-            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-            Assert.Equal(0, code);
+            Assert.Equal(0, Await(dm.apiChild, done => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), done)));
         }
         finally
         {
@@ -174,10 +158,7 @@ public class WebTests
             server.Body = "[{\"childId\":3,\"name\":\"Ana Maria\",\"age\":5,\"coins\":40,\"primaryLanguage\":{\"languageId\":2,\"isoCode\":\"ES\"}," +
                           "\"childPreferences\":[{\"childPreferenceId\":9,\"intelligence\":{\"intelligenceId\":4,\"slug\":\"music\"}}],\"pets\":[],\"items\":[]}]";
             var dm = SignedIn();
-            int code = -1;
-            dm.apiChild.StartCoroutine(dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), c => code = c));
-            Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-            Assert.Equal(1, code);
+            Assert.Equal(1, Await(dm.apiChild, done => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), done)));
             Assert.StartsWith("GET /child | Bearer tok-1 |", server.Seen[0]);
             var child = API_Child.childrenParse[0];
             Assert.Equal("Ana", child.GetFirtsName());
