@@ -1,5 +1,7 @@
+using BrideLor.DeepLink;
 using UnityEngine;
 using UnityEngine.Host;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Game classes that build on the engine core alone, driven by the loop the way the game runs them.
@@ -135,5 +137,61 @@ public class CoreTests
         var items = new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).Load();
         Assert.Equal(new[] { "hat", "ball" }, items.ConvertAll(i => i.id));
         Assert.Equal(2, items[0].quantity);
+    }
+
+    [Fact]
+    public void AScriptThatThrowsIsLoggedAndTheFrameGoesOn()
+    {
+        EngineLoop.Reset();
+        new GameObject("Joystick").AddComponent<Joystick>();
+        var rotator = new GameObject("Wheel").AddComponent<Rotator>();
+        rotator.axis = Vector3.up;
+        rotator.speed = 60f;
+        Assert.Contains(EngineLoop.Errors, e => e.Contains("NullReferenceException"));
+        EngineLoop.Run(30);
+        Assert.InRange(rotator.transform.eulerAngles.y, 29.5f, 30.5f);
+    }
+
+    [Fact]
+    public void DeepLinkListenerAtTheRootOutlivesASceneLoad()
+    {
+        EngineLoop.Reset();
+        EngineLoop.SceneBuilder = name =>
+        {
+            if (name != "MainApp") return;
+            new GameObject("DeepLink").AddComponent<DeepLinkListener>();
+            var panel = new GameObject("Panel");
+            new GameObject("NestedLink").AddComponent<DeepLinkListener>().transform.SetParent(panel.transform);
+        };
+        SceneManager.LoadScene("MainApp");
+        EngineLoop.Run(2);
+        var root = GameObject.Find("DeepLink").GetComponent<DeepLinkListener>();
+        var nested = GameObject.Find("NestedLink").GetComponent<DeepLinkListener>();
+        string opened = null;
+        root.urlOpenedEvent.AddListener(url => opened = url);
+
+        SceneManager.LoadScene("MenuHouses");
+        EngineLoop.Step();
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        Assert.True(root != null);
+        Assert.True(nested == null);
+        root.SendMessage("URLOpened", "app://open?child=7");
+        Assert.Equal("app://open?child=7", opened);
+    }
+
+    [Fact]
+    public void ExecDelayedRunsAfterItsDelayUnlessItsBehaviourGoesFirst()
+    {
+        EngineLoop.Reset();
+        var kept = new GameObject("Kept").AddComponent<Rotator>();
+        var gone = new GameObject("Gone").AddComponent<Rotator>();
+        int ran = 0;
+        kept.ExecDelayed(() => ran++, 0.5f);
+        gone.ExecDelayed(() => ran += 10, 0.5f);
+        Object.Destroy(gone.gameObject);
+        EngineLoop.Run(29);
+        Assert.Equal(0, ran);
+        EngineLoop.Run(2);
+        Assert.Equal(1, ran);
     }
 }
