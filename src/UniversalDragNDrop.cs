@@ -5,9 +5,10 @@ using UnityEngine.EventSystems;
 /// A UI label dragged with the pointer. On release it sends OnDrop to its own object (the drop handler the
 /// prefab carries) and goes back to its home position.
 /// </summary>
-public class UniversalDragNDrop : MonoBehaviour, IDragHandler, IEndDragHandler
+public class UniversalDragNDrop : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     Vector3 initialPosition;
+    Vector3 grabOffset;
 
     void Start()
     {
@@ -22,9 +23,14 @@ public class UniversalDragNDrop : MonoBehaviour, IDragHandler, IEndDragHandler
         initialPosition = transform.position;
     }
 
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        grabOffset = transform.position - (Vector3)eventData.position;
+    }
+
     public void OnDrag(PointerEventData eventData)
     {
-        transform.position += (Vector3)eventData.delta;
+        transform.position = (Vector3)eventData.position + grabOffset;
     }
 
     public void OnEndDrag(PointerEventData eventData)
