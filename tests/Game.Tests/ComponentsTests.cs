@@ -173,4 +173,125 @@ public class ComponentsTests
         Assert.True(expl != null);
         Assert.True(EngineLoop.RunUntil(() => expl == null, 60 * 10));
     }
+
+    [Fact]
+    public void FadstroyFadesItsObjectThenRemovesItAfterItsSeconds()
+    {
+        EngineLoop.Reset();
+        var cap = new GameObject("capsule");
+        var material = cap.AddComponent<MeshRenderer>().material = new Material();
+        var fade = cap.AddComponent<Fadstroy>();
+
+        fade.Kill(1f);
+        EngineLoop.Run(30);
+        Assert.True(cap != null);
+        Assert.InRange(cap.GetComponent<MeshRenderer>().material.color.a, 0.3f, 0.7f);
+        EngineLoop.Run(35);
+        Assert.True(cap == null);
+    }
+
+    [Fact]
+    public void TouchWaveGrowsAndGoes()
+    {
+        EngineLoop.Reset();
+        var wave = new GameObject("TouchWave");
+        wave.AddComponent<TouchWave>();
+        EngineLoop.Run(20);
+        Assert.True(wave.transform.localScale.x > 1.5f);
+        EngineLoop.Run(40);
+        Assert.True(wave == null);
+    }
+
+    [Fact]
+    public void WordBannerHighlightsTheLetterWhateverItsCase()
+    {
+        EngineLoop.Reset();
+        var banner = new GameObject("worldBar").AddComponent<RectTransform>().gameObject;
+        var bar = banner.AddComponent<WorldByLetter>();
+        bar.word = new GameObject("text").AddComponent<UnityEngine.UI.Text>();
+        bar.letterColor = Color.red;
+
+        bar.SetWorld("ANA", "a");
+        bar.SetPosition(new Vector2(0, -200));
+        Assert.Equal("<color=#FF0000>A</color>N<color=#FF0000>A</color>", bar.word.text);
+        Assert.Equal(new Vector2(0, -200), banner.GetComponent<RectTransform>().anchoredPosition);
+    }
+
+    [Fact]
+    public void AnswerButtonGrowsInBeatsRestsAndLeavesAnimated()
+    {
+        EngineLoop.Reset();
+        var button = new GameObject("button").AddComponent<ButtonBasicsAnimations.ButtonBasicsAnimations>();
+        EngineLoop.Step();
+        Assert.True(button.transform.localScale.x < 0.5f);
+        EngineLoop.Run(40);
+        Assert.True(EngineLoop.RunUntil(() => button.transform.localScale.x > 1.02f, 60));
+
+        button.SetIdleStatic();
+        Assert.Equal(Vector3.one, button.transform.localScale);
+        button.SetIdleHeartbeat();
+        button.DestroyAnimated();
+        Assert.True(EngineLoop.RunUntil(() => button == null, 60));
+    }
+
+    [Fact]
+    public void DraggedLabelGoesHomeAfterItsDrop()
+    {
+        EngineLoop.Reset();
+        var label = new GameObject("HEAD").AddComponent<RectTransform>();
+        var drag = label.gameObject.AddComponent<UniversalDragNDrop>();
+        label.position = new Vector3(100, 50, 0);
+        drag.SetInitialPositionCurrent();
+        var e = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(110, 60) };
+
+        drag.OnBeginDrag(e);
+        e.position = new Vector2(300, 400);
+        drag.OnDrag(e);
+        Assert.Equal(new Vector3(290, 390, 0), label.position);
+        drag.OnEndDrag(e);
+        Assert.Equal(new Vector3(100, 50, 0), label.position);
+    }
+
+    [Fact]
+    public void BoundedPieceStaysInsideItsBox()
+    {
+        EngineLoop.Reset();
+        MainCamera();
+        var box = new GameObject("limitBox").AddComponent<BoxDomain>();
+        box.size = new Vector3(1, 1, 1);
+        var piece = new GameObject("piece").AddComponent<BoundedDrag>();
+        piece.limit = box;
+
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        piece.SendMessage("OnMouseDown");
+        Input.mousePosition = new Vector3(Screen.width, Screen.height / 2f, 0);
+        EngineLoop.Step();
+        Assert.Equal(1f, piece.transform.position.x, 3);
+        piece.SendMessage("OnMouseUp");
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        EngineLoop.Step();
+        Assert.Equal(1f, piece.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void SmallFarResidueKeepsATouchableSphere()
+    {
+        EngineLoop.Reset();
+        MainCamera();
+        var residue = new GameObject("bottle");
+        residue.transform.position = new Vector3(0, 0, 20);
+        var hl = new GameObject("highlight");
+        hl.transform.SetParent(residue.transform);
+        var ssc = residue.AddComponent<SSSCollider>();
+        ssc.hl = hl;
+        ssc.min_radius = 0.3f;
+        var sphere = residue.AddComponent<SphereCollider>();
+        sphere.radius = 0.5f;
+        hl.transform.localScale = Vector3.one;
+
+        EngineLoop.Step();
+        float needed = 0.3f * 30 * Mathf.Tan(30 * Mathf.Deg2Rad);
+        Assert.Equal(needed, sphere.radius, 3);
+        Assert.Equal(needed / 0.5f, hl.transform.localScale.x, 3);
+    }
 }
