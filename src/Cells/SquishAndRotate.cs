@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Cells
 {
     /// <summary>
-    /// Turns a cell's body about the view axis at rotationSpeedAngle degrees per second and squishes it in
-    /// a slow wobble. The body is the child with a MeshRenderer and no number, so the cell's own scale,
-    /// which CollisionDetector and Mover use for its size, is left alone.
+    /// Turns a cell about the view axis at rotationSpeedAngle degrees per second, keeping its number
+    /// upright. A body child (a MeshRenderer without the number) also squishes in a slow wobble; the cell's
+    /// own scale is left alone, since CollisionDetector and Mover read it as the cell's size.
     /// </summary>
     public class SquishAndRotate : MonoBehaviour
     {
@@ -19,24 +19,25 @@ namespace Cells
 
         void Start()
         {
-            body = transform;
             foreach (MeshRenderer r in GetComponentsInChildren<MeshRenderer>())
             {
                 if (r.transform != transform && r.GetComponent<TextMesh>() == null)
                 {
                     body = r.transform;
+                    bodyScale = body.localScale;
                     break;
                 }
             }
-            bodyScale = body.localScale;
             phase = Random.Range(0f, Mathf.PI * 2);
         }
 
         void Update()
         {
-            body.Rotate(0, 0, rotationSpeedAngle * Time.deltaTime);
+            transform.Rotate(0, 0, rotationSpeedAngle * Time.deltaTime);
+            foreach (TextMesh number in GetComponentsInChildren<TextMesh>())
+                number.transform.rotation = Quaternion.identity;
 
-            if (body != transform)
+            if (body != null)
             {
                 float s = Mathf.Sin(Time.time * squishSpeed + phase) * squish;
                 body.localScale = new Vector3(bodyScale.x * (1 + s), bodyScale.y * (1 - s), bodyScale.z);

@@ -294,4 +294,20 @@ public class ComponentsTests
         Assert.Equal(needed, sphere.radius, 3);
         Assert.Equal(needed / 0.5f, hl.transform.localScale.x, 3);
     }
+
+    [Fact]
+    public void CellTurnsButKeepsItsNumberUpright()
+    {
+        EngineLoop.Reset();
+        var cell = new GameObject("cell");
+        var number = new GameObject("number").AddComponent<TextMesh>();
+        number.transform.SetParent(cell.transform);
+        var spin = cell.AddComponent<Cells.SquishAndRotate>();
+        spin.rotationSpeedAngle = 60;
+
+        EngineLoop.Run(60);
+        Assert.Equal(60f, cell.transform.eulerAngles.z, 1);
+        Assert.Equal(Quaternion.identity, number.transform.rotation);
+        Assert.Equal(Vector3.one, cell.transform.localScale);
+    }
 }
