@@ -310,4 +310,23 @@ public class ComponentsTests
         Assert.Equal(Quaternion.identity, number.transform.rotation);
         Assert.Equal(Vector3.one, cell.transform.localScale);
     }
+
+    [Fact]
+    public void ToolFollowsThePointerNoFasterThanItsLimit()
+    {
+        EngineLoop.Reset();
+        var cam = MainCamera();
+        var tool = new GameObject("shovel").AddComponent<SimpleDrag>();
+        tool.limit = 5f;
+        EngineLoop.Step();
+
+        Input.mousePosition = cam.WorldToScreenPoint(Vector3.zero);
+        Input.SetMouseButton(0, true);
+        EngineLoop.Step();
+        Input.mousePosition = cam.WorldToScreenPoint(new Vector3(4, 0, 0));
+        EngineLoop.Run(30);
+        Assert.Equal(2.5f, tool.transform.position.x, 1);
+        EngineLoop.Run(30);
+        Assert.Equal(4f, tool.transform.position.x, 2);
+    }
 }
