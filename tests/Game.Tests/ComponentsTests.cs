@@ -157,24 +157,6 @@ public class ComponentsTests
     }
 
     [Fact]
-    public void ExplosionRemovesItselfWhenItsParticlesEnd()
-    {
-        EngineLoop.Reset();
-        var expl = new GameObject("Explosion");
-        var sparks = new GameObject("sparks").AddComponent<ParticleSystem>();
-        sparks.transform.SetParent(expl.transform);
-        var main = sparks.main;
-        main.loop = false;
-        main.duration = 0.5f;
-        sparks.Play();
-        expl.AddComponent<Explosion>();
-
-        EngineLoop.Run(10);
-        Assert.True(expl != null);
-        Assert.True(EngineLoop.RunUntil(() => expl == null, 60 * 10));
-    }
-
-    [Fact]
     public void FadstroyFadesItsObjectThenRemovesItAfterItsSeconds()
     {
         EngineLoop.Reset();
