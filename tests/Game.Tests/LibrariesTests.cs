@@ -96,6 +96,38 @@ public class LibrariesTests
         Assert.InRange(walker.transform.position.z, 1.5f, 2f);
     }
 
+    [Fact]
+    public void UINPCMessageSlidesUpWithITweenThenDownAndItsCompletionPutsItAtTheBottom()
+    {
+        EngineLoop.Reset();
+        new GameObject("DataManager").AddComponent<DataManager>();
+        var screen = new GameObject("CanvasGeneralElementsApp").AddComponent<RectTransform>();
+        screen.sizeDelta = new Vector2(900, 1600);
+        new GameObject("ViewManager").AddComponent<ViewManager>().canvasGeneralElementsApp = screen.gameObject;
+        var go = new GameObject("NPCMessage", typeof(RectTransform));
+        go.SetActive(false);
+        var message = go.AddComponent<UINPCMessage>();
+        message.contRect = new GameObject("Container").AddComponent<RectTransform>();
+        message.canvasGroup = go.AddComponent<CanvasGroup>();
+        message.bannerMessage = new GameObject("Banner").AddComponent<RectTransform>();
+        message.textMessage = new GameObject("Text").AddComponent<Text>();
+        message.textRect = message.textMessage.rectTransform;
+        message.imageBanner = new GameObject("BannerImage").AddComponent<FreeModifier>();
+        message.triangleLeft = new GameObject("Left");
+        message.triangleRight = new GameObject("Right");
+        go.SetActive(true);
+        EngineLoop.Step();
+
+        message.ShowMessage(0.5f);
+        EngineLoop.Run(25);     // the 0.4 s slide up
+        var rect = (RectTransform)message.transform;
+        Assert.Equal(new Vector2(0, message.contRect.rect.height * 1.1f), rect.anchoredPosition);
+        message.contRect.anchoredPosition = new Vector2(0, 50);
+        Assert.True(EngineLoop.RunUntil(() => message.contRect.anchoredPosition == Vector2.zero, 120));
+        Assert.Equal(Vector2.zero, rect.anchoredPosition);
+        Assert.False(message.msgDisplayed);
+    }
+
     static Transform Point(float x, float y, float z)
     {
         var point = new GameObject("Point").transform;
