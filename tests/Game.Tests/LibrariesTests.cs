@@ -25,13 +25,13 @@ public class LibrariesTests
     }
 
     [Fact]
-    public void ArabicFixer_DropsTashkeelUnlessShown()
+    public void ArabicFixer_DropsTashkeelUnlessShownAndKeepsMarksAfterTheirLetters()
     {
         EngineLoop.Reset();
         // كَتَبَ
         string word = "\u0643\u064E\u062A\u064E\u0628\u064E";
         Assert.Equal("\uFE90\uFE98\uFEDB", ArabicFixer.Fix(word, false, false));
-        Assert.Equal("\u064E\uFE90\u064E\uFE98\u064E\uFEDB", ArabicFixer.Fix(word, true, false));
+        Assert.Equal("\uFE90\u064E\uFE98\u064E\uFEDB\u064E", ArabicFixer.Fix(word, true, false));
     }
 
     [Fact]

@@ -72,6 +72,7 @@ namespace ArabicSupport
         const char Shadda = '\u0651';
 
         static bool IsTashkeel(char c) => (c >= '\u064B' && c <= '\u0652') || c == '\u0670';
+        static bool IsMark(char c) => IsTashkeel(c) || (c >= '\uFC5E' && c <= '\uFC63');
         static bool JoinsNext(char c) => c == Tatweel || (Forms.TryGetValue(c, out var f) && f[2] != '\0');
         static bool JoinsPrevious(char c) => c == Tatweel || (Forms.TryGetValue(c, out var f) && f[1] != '\0');
         static bool IsArabic(char c) => (c >= '\u0600' && c <= '\u06FF') || (c >= '\uFB50' && c <= '\uFEFC');
@@ -103,7 +104,7 @@ namespace ArabicSupport
         static char Neighbour(List<char> s, int i, int step)
         {
             for (int j = i + step; j >= 0 && j < s.Count; j += step)
-                if (!IsTashkeel(s[j]) && !(s[j] >= '\uFC5E' && s[j] <= '\uFC63')) return s[j];
+                if (!IsMark(s[j])) return s[j];
             return '\0';
         }
 
@@ -150,6 +151,8 @@ namespace ArabicSupport
                         || (end + 2 < s.Count && ".,:/".IndexOf(s[end + 1]) >= 0 && IsDigit(s[end + 2]))))
                         end++;
                 }
+                // Marks stay after the letter they sit on.
+                while (end + 1 < s.Count && IsMark(s[end + 1])) end++;
                 var run = new StringBuilder();
                 for (int j = i; j <= end; j++) run.Append(s[j]);
                 runs.Add(run.ToString());
