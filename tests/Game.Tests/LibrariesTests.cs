@@ -128,6 +128,25 @@ public class LibrariesTests
         Assert.False(message.msgDisplayed);
     }
 
+    [Fact]
+    public void UIWorldViewZoomIntroZoomsTheCameraInDownToItsMinimum()
+    {
+        EngineLoop.Reset();
+        var camera = new GameObject("Main Camera").AddComponent<Camera>();
+        var zoom = camera.gameObject.AddComponent<Lean.Touch.LeanCameraZoom>();
+        var intro = new GameObject("Intro");
+        intro.SetActive(false);
+        intro.AddComponent<UIWorldViewZoomIntro>().leanZoom = zoom;
+        intro.GetComponent<UIWorldViewZoomIntro>().speed = 30f;
+        intro.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(zoom.ZoomMax, camera.fieldOfView);
+        EngineLoop.Run(60);
+        Assert.InRange(camera.fieldOfView, zoom.ZoomMax - 31f, zoom.ZoomMax - 29f);
+        EngineLoop.Run(120);
+        Assert.Equal(zoom.ZoomMin, camera.fieldOfView);
+    }
+
     static Transform Point(float x, float y, float z)
     {
         var point = new GameObject("Point").transform;
