@@ -40,6 +40,11 @@ namespace Player
         public static void Start(string serverUrl)
         {
             Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", serverUrl);
+            // The store's product list, as its console would hold it: the game's four subscriptions.
+            UnityEngine.Purchasing.TestStore.Prices[IAPManager.productIDSubsMonthly] = 4.99m;
+            UnityEngine.Purchasing.TestStore.Prices[IAPManager.productIDSubsAnually] = 39.99m;
+            UnityEngine.Purchasing.TestStore.Prices[IAPManager.productIDSubsMonthlyProDiscount] = 2.99m;
+            UnityEngine.Purchasing.TestStore.Prices[IAPManager.productIDSubsAnuallyProDiscount] = 23.99m;
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.Host.SceneFields.LeaveUnset = Scenes.OwnScene;
             EngineLoop.SceneNames = new[] { "LoginSignUpAccount", "MainApp", "MenuHouses", "Tutorial", "World", "Loader", "Synchronization", "NewActivityCompleted", "PetView", "PetView_BAK", "PetViewArCore", "PetViewArFallback", "PetViewArKit", "PetViewVR", "WorldAR" };

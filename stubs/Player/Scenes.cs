@@ -18,10 +18,15 @@ namespace Player
             switch (scene)
             {
                 case "MainApp":
-                    Root("DataManager", "DataManager", "API_School", "SimpleJSON.API_Parent", "API_Child",
+                    var data = Root("DataManager", "DataManager", "API_School", "SimpleJSON.API_Parent", "API_Child",
                         "API_Intelligence", "API_Concept", "API_Pet", "API_Item", "WelveLorScreenTimer",
                         "DynamicLink", "SpecialEventsManager", "ABCWorldAnalytics");
-                    UI("ViewManager", "ViewManager");
+                    // Scene data: the blank session is a family's, not a school's.
+                    UnityEngine.Host.SceneFields.Fill(data);
+                    data.GetComponent<DataManager>().openUser.parent.accessLevel = "null";
+                    var view = UI("ViewManager", "ViewManager");
+                    UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
+                    UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     Root("UIMain", "UIMain");
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
@@ -44,6 +49,10 @@ namespace Player
                         "LsuSubscription", "LsuUiElements", "LsuUserData", "LsuView", "LsuStart", "LsuCampaign");
                     UI("Api", "LsuApiBaseItems", "LsuApiIntelligences", "LsuApiLanguage", "LsuApiLogin",
                         "LsuApiPassword", "LsuApiSchool", "LsuApiUser").transform.SetParent(canvas.transform, false);
+                    // The screen's views, options and buttons: twelve blank ones in each list.
+                    UnityEngine.Host.SceneFields.Fill(canvas);
+                    UnityEngine.Host.SceneFields.FillLists(canvas, 12);
+                    UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
                     break;
                 case "MenuHouses":
                     UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool dontDestroy;
         internal int sceneHandle;
         bool active = true;
+        internal bool sceneBuilt;
+        internal bool placeholder;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -29,6 +31,7 @@ namespace UnityEngine
             tr.gameObject = this;
             components.Add(tr);
             if (!asset) World.Register(this);
+            sceneBuilt = World.building && !asset;
         }
 
         public Transform transform => (Transform)components[0];
@@ -66,7 +69,19 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(Type type)
+        {
+            var found = components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+            // An object of a scene built without its scene file carries the engine components its scripts ask for,
+            // and a blank placeholder for a missing prefab carries whatever components its users ask for.
+            if (found == null && (placeholder || sceneBuilt && type.Assembly == typeof(GameObject).Assembly) && typeof(Component).IsAssignableFrom(type)
+                && !type.IsAbstract && !typeof(Transform).IsAssignableFrom(type))
+            {
+                found = AddComponent(type);
+                SceneFields.FillAsset(found);
+            }
+            return found;
+        }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => transform.GetComponentInChildren<T>(includeInactive);

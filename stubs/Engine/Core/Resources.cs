@@ -41,7 +41,7 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(TextAsset)) && file != null) return new TextAsset(File.ReadAllBytes(file)) { name = last };
             if (type == typeof(TextAsset) || type.IsAbstract) return null;
             // Untyped loads are prefabs or art; a blank prefab serves the callers that keep the result as an Object or GameObject.
-            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true);
+            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true) { placeholder = true };
             if (typeof(Component).IsAssignableFrom(type))
                 return new GameObject(last, true, type == typeof(RectTransform)).AddComponent(type);
             var placeholder = (Object)Activator.CreateInstance(type, true);

@@ -8,7 +8,7 @@ namespace UnityEngine.Host
 {
     public static class SceneFields
     {
-        const int MaxDepth = 5;
+        const int MaxDepth = 8;
         // Set by the host: component types that belong to a scene of their own, so no blank one is made elsewhere.
         public static Func<Type, bool> LeaveUnset;
 
@@ -29,6 +29,28 @@ namespace UnityEngine.Host
             foreach (var t in World.Subtree(root.transform))
                 foreach (var c in t.gameObject.components.ToArray())
                     if (c.GetType().Assembly != Serial.Engine) FillObject(c, c.gameObject, depth);
+        }
+
+        // For the host's scene table: the lists of scene objects on the root's scripts (views, options, ...) hold count blank elements.
+        public static void FillLists(GameObject root, int count)
+        {
+            foreach (var c in root.components.ToArray())
+            {
+                if (c.GetType().Assembly == Serial.Engine) continue;
+                foreach (var f in Serial.Fields(c.GetType()))
+                {
+                    var e = Serial.ElementType(f.FieldType);
+                    var list = f.GetValue(c) as IList;
+                    if (e == null || (e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e)) || (list != null && list.Count > 0)) continue;
+                    list = Serial.NewList(f.FieldType, f.FieldType.IsArray ? count : 0);
+                    for (int i = 0; i < count; i++)
+                    {
+                        var v = Make(e, f.Name + i, c.gameObject, 1, c);
+                        if (f.FieldType.IsArray) list[i] = v; else list.Add(v);
+                    }
+                    f.SetValue(c, list);
+                }
+            }
         }
 
         static void FillObject(object target, GameObject owner, int depth)
@@ -81,7 +103,9 @@ namespace UnityEngine.Host
                 if (type == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
                 var comp = child.AddComponent(type);
-                if (comp.GetType().Assembly != Serial.Engine) FillObject(comp, child, depth + 1);
+                // The component and the ones it requires get their serialized fields.
+                foreach (var c in child.components.ToArray())
+                    if (c.GetType().Assembly != Serial.Engine) FillObject(c, child, depth + 1);
                 return comp;
             }
             if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)

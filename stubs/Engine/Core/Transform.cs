@@ -93,7 +93,13 @@ namespace UnityEngine
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
+        public Transform GetChild(int index)
+        {
+            // An object of a scene built without its scene file has the children its scripts ask for: blank ones.
+            while (gameObject.sceneBuilt && index >= children.Count && index >= 0)
+                new GameObject("child" + children.Count, false, this is RectTransform) { sceneBuilt = true }.transform.SetParent(this, false);
+            return children[index];
+        }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);

@@ -94,7 +94,22 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
         public ContentType contentType { get; set; }
         public Graphic placeholder { get; set; }
-        public Text textComponent { get; set; }
+        Text m_TextComponent;
+        // An input field of a scene built without its scene file shows its text in a blank Text child.
+        public Text textComponent
+        {
+            get
+            {
+                if (m_TextComponent == null && gameObject.sceneBuilt)
+                {
+                    var child = new GameObject("Text", typeof(RectTransform));
+                    child.transform.SetParent(transform, false);
+                    m_TextComponent = child.AddComponent<Text>();
+                }
+                return m_TextComponent;
+            }
+            set { m_TextComponent = value; }
+        }
         public string text
         {
             get => current;
