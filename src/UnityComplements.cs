@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -9,55 +10,40 @@ public static class UnityComplements {
 
 	public static IEnumerator ScaleAnim (this Transform t, Vector3 to, float duration, LERP_TYPE lerpType) {
 		Vector3 from = t.localScale;
-		for (float time = 0; time < duration; time += Time.deltaTime) {
-			t.localScale = Vector3.LerpUnclamped (from, to, LerpUtils.Lerp (time / duration, lerpType));
-			yield return null;
-		}
-		t.localScale = to;
+		return Animate (duration, lerpType, k => t.localScale = Vector3.LerpUnclamped (from, to, k));
 	}
 
 	public static IEnumerator WorldPositionAnim (this Transform t, Vector3 to, float duration, LERP_TYPE lerpType) {
 		Vector3 from = t.position;
-		for (float time = 0; time < duration; time += Time.deltaTime) {
-			t.position = Vector3.LerpUnclamped (from, to, LerpUtils.Lerp (time / duration, lerpType));
-			yield return null;
-		}
-		t.position = to;
+		return Animate (duration, lerpType, k => t.position = Vector3.LerpUnclamped (from, to, k));
 	}
 
 	public static IEnumerator LocalPositionAnim (this Transform t, Vector3 to, float duration, LERP_TYPE lerpType) {
 		Vector3 from = t.localPosition;
-		for (float time = 0; time < duration; time += Time.deltaTime) {
-			t.localPosition = Vector3.LerpUnclamped (from, to, LerpUtils.Lerp (time / duration, lerpType));
-			yield return null;
-		}
-		t.localPosition = to;
+		return Animate (duration, lerpType, k => t.localPosition = Vector3.LerpUnclamped (from, to, k));
 	}
 
 	public static IEnumerator LocalRotationAnim (this Transform t, Quaternion to, float duration, LERP_TYPE lerpType) {
 		Quaternion from = t.localRotation;
-		for (float time = 0; time < duration; time += Time.deltaTime) {
-			t.localRotation = Quaternion.Slerp (from, to, LerpUtils.Lerp (time / duration, lerpType));
-			yield return null;
-		}
-		t.localRotation = to;
+		return Animate (duration, lerpType, k => t.localRotation = Quaternion.Slerp (from, to, k));
 	}
 
 	public static IEnumerator CanvasGroupAlphaAnim (this CanvasGroup group, float alpha, float duration, LERP_TYPE lerpType) {
 		float from = group.alpha;
-		for (float time = 0; time < duration; time += Time.deltaTime) {
-			group.alpha = Mathf.Lerp (from, alpha, LerpUtils.Lerp (time / duration, lerpType));
-			yield return null;
-		}
-		group.alpha = alpha;
+		return Animate (duration, lerpType, k => group.alpha = Mathf.Lerp (from, alpha, k));
 	}
 
 	public static IEnumerator MaterialColorAnim (this Material material, Color to, string property, float duration) {
 		Color from = material.GetColor (property);
+		return Animate (duration, LERP_TYPE.LINEAR, k => material.SetColor (property, Color.Lerp (from, to, k)));
+	}
+
+	/// <summary>Calls set with the eased progress each frame, and with 1 at the end.</summary>
+	static IEnumerator Animate (float duration, LERP_TYPE lerpType, Action<float> set) {
 		for (float time = 0; time < duration; time += Time.deltaTime) {
-			material.SetColor (property, Color.Lerp (from, to, time / duration));
+			set (LerpUtils.Lerp (time / duration, lerpType));
 			yield return null;
 		}
-		material.SetColor (property, to);
+		set (1f);
 	}
 }
