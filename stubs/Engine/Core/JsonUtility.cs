@@ -95,7 +95,7 @@ namespace UnityEngine
                 if (!first) sb.Append(',');
                 first = false;
                 if (pretty) sb.Append('\n').Append(' ', 4 * (depth + 1));
-                WriteString(sb, f.Name);
+                SimpleJSON.JSONNode.WriteString(sb, f.Name);
                 sb.Append(pretty ? ": " : ":");
                 WriteValue(sb, f.GetValue(obj), f.FieldType, pretty, depth + 1);
             }
@@ -118,34 +118,15 @@ namespace UnityEngine
                     }
                 sb.Append(']');
             }
-            else if (type == typeof(string)) WriteString(sb, (string)v ?? "");
+            else if (type == typeof(string)) SimpleJSON.JSONNode.WriteString(sb, (string)v ?? "");
             else if (type == typeof(bool)) sb.Append((bool)v ? "true" : "false");
             else if (type.IsEnum) sb.Append(System.Convert.ToInt64(v, Inv).ToString(Inv));
             else if (type == typeof(float)) sb.Append(((float)v).ToString("R", Inv));
             else if (type == typeof(double)) sb.Append(((double)v).ToString("R", Inv));
-            else if (type == typeof(char)) WriteString(sb, v.ToString());
+            else if (type == typeof(char)) SimpleJSON.JSONNode.WriteString(sb, v.ToString());
             else if (type.IsPrimitive) sb.Append(System.Convert.ToString(v, Inv));
             else if (typeof(Object).IsAssignableFrom(type)) sb.Append("{\"instanceID\":").Append(v is Object o && o ? o.GetInstanceID() : 0).Append('}');
             else WriteObject(sb, v ?? Serial.New(type), pretty, depth);
-        }
-
-        static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (var c in s)
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else sb.Append(c);
-                        break;
-                }
-            sb.Append('"');
         }
 
         sealed class Num { public string text; }

@@ -43,7 +43,7 @@ namespace MiniJSON
             }
             else if (value is string s)
             {
-                WriteString(sb, s);
+                SimpleJSON.JSONNode.WriteString(sb, s);
             }
             else if (value is bool b)
             {
@@ -58,7 +58,7 @@ namespace MiniJSON
                     if (!first)
                         sb.Append(',');
                     first = false;
-                    WriteString(sb, e.Key.ToString());
+                    SimpleJSON.JSONNode.WriteString(sb, e.Key.ToString());
                     sb.Append(':');
                     Write(sb, e.Value);
                 }
@@ -77,7 +77,7 @@ namespace MiniJSON
             }
             else if (value is char c)
             {
-                WriteString(sb, c.ToString());
+                SimpleJSON.JSONNode.WriteString(sb, c.ToString());
             }
             else if (value is float f)
             {
@@ -94,33 +94,8 @@ namespace MiniJSON
             }
             else
             {
-                WriteString(sb, value.ToString());
+                SimpleJSON.JSONNode.WriteString(sb, value.ToString());
             }
-        }
-
-        private static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ' || c > '~')
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else
-                            sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
         }
 
         private class Parser
