@@ -311,4 +311,89 @@ public class ComponentsTests
         EngineLoop.Run(30);
         Assert.Equal(4f, tool.transform.position.x, 2);
     }
+
+    static OptionTextual Option(bool correct)
+    {
+        var go = new GameObject("option");
+        go.AddComponent<UnityEngine.UI.Image>();
+        go.AddComponent<UnityEngine.UI.Button>();
+        var option = go.AddComponent<OptionTextual>();
+        option.correct = correct;
+        return option;
+    }
+
+    [Fact]
+    public void OptionTextualReportsItsAnswerToTheQuizAndShowsItSelected()
+    {
+        EngineLoop.Reset();
+        var options = new[] { Option(false), Option(true) };
+        OptionTextual answered = null;
+        foreach (var option in options)
+        {
+            var op = option;
+            option.onSelect = () => { answered = op; return op.correct; };
+            option.ResetState();
+        }
+        var click = new UnityEngine.EventSystems.PointerEventData(null);
+
+        options[0].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Same(options[0], answered);
+        Assert.Equal(options[0].normalColor, options[0].GetComponent<UnityEngine.UI.Image>().color);
+
+        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Same(options[1], answered);
+        Assert.Equal(options[1].selectedColor, options[1].GetComponent<UnityEngine.UI.Image>().color);
+
+        options[1].GetComponent<UnityEngine.UI.Button>().enabled = false;
+        answered = null;
+        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Null(answered);
+    }
+
+    [Fact]
+    public void SixthPieceJoinsForTheLaterLevels()
+    {
+        EngineLoop.Reset();
+        var pieces = new GameObject("ElementsToDrag").AddComponent<ElementsToDrag>();
+        for (int i = 0; i < 6; i++)
+        {
+            var piece = new GameObject("piece" + i);
+            piece.transform.SetParent(pieces.transform);
+            piece.SetActive(i < 5);
+        }
+
+        pieces.Enable6thElement();
+        Assert.True(pieces.transform.GetChild(5).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PaletteOffersTheDrawingsColoursAndLocksOnTheRightOne()
+    {
+        EngineLoop.Reset();
+        var palette = new GameObject("palette").AddComponent<K5_LVN_DCC_Scripts.ColorPalette>();
+        palette.audioSource = palette.gameObject.AddComponent<AudioSource>();
+        palette.colors = new K5_LVN_DCC_Scripts.ColorButton[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var go = new GameObject("colour" + i);
+            go.transform.SetParent(palette.transform);
+            go.AddComponent<UnityEngine.UI.Image>();
+            go.AddComponent<UnityEngine.UI.Button>();
+            palette.colors[i] = go.AddComponent<K5_LVN_DCC_Scripts.ColorButton>();
+        }
+        int right = 0, wrong = 0;
+
+        palette.LoadNamesColorsPalette();
+
+        palette.GeneratePalette(2, 2, new[] { 3, 2 }, () => right++, () => wrong++);
+        Assert.Equal("colour2", K5_LVN_DCC_Scripts.ColorButton.audioNameCorrectOption.name);
+        Assert.False(palette.colors[0].gameObject.activeSelf);
+        Assert.Equal(0, palette.colors[3].transform.GetSiblingIndex());
+        var click = new UnityEngine.EventSystems.PointerEventData(null);
+        palette.colors[3].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Equal(1, wrong);
+        palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Equal(1, right);
+    }
 }
