@@ -314,40 +314,12 @@ public class ComponentsTests
 
     static OptionTextual Option(bool correct)
     {
-        var go = new GameObject("option");
+        var go = new GameObject("option").AddComponent<RectTransform>().gameObject;
         go.AddComponent<UnityEngine.UI.Image>();
         go.AddComponent<UnityEngine.UI.Button>();
         var option = go.AddComponent<OptionTextual>();
         option.correct = correct;
         return option;
-    }
-
-    [Fact]
-    public void OptionTextualReportsItsAnswerToTheQuizAndShowsItSelected()
-    {
-        EngineLoop.Reset();
-        var options = new[] { Option(false), Option(true) };
-        OptionTextual answered = null;
-        foreach (var option in options)
-        {
-            var op = option;
-            option.onSelect = () => { answered = op; return op.correct; };
-            option.ResetState();
-        }
-        var click = new UnityEngine.EventSystems.PointerEventData(null);
-
-        options[0].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
-        Assert.Same(options[0], answered);
-        Assert.Equal(options[0].normalColor, options[0].GetComponent<UnityEngine.UI.Image>().color);
-
-        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
-        Assert.Same(options[1], answered);
-        Assert.Equal(options[1].selectedColor, options[1].GetComponent<UnityEngine.UI.Image>().color);
-
-        options[1].GetComponent<UnityEngine.UI.Button>().enabled = false;
-        answered = null;
-        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
-        Assert.Null(answered);
     }
 
     [Fact]
@@ -395,5 +367,49 @@ public class ComponentsTests
         palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
         palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
         Assert.Equal(1, right);
+    }
+
+    [Fact]
+    public void StoryQuestionHearsTheAnswerItsOptionsReport()
+    {
+        EngineLoop.Reset();
+        new GameObject("DataManager").AddComponent<DataManager>();
+        var canvas = new GameObject("CanvasGeneralElementsApp").AddComponent<RectTransform>();
+        canvas.sizeDelta = new Vector2(1600, 900);
+        var view = new GameObject("ViewManager").AddComponent<ViewManager>();
+        view.canvasGeneralElementsApp = canvas.gameObject;
+        view.bannerCompanion = new GameObject("banner").AddComponent<UICompanionMessage>();
+        SceneFields.Fill(view.bannerCompanion.gameObject);
+        var q = new GameObject("question").AddComponent<UIStoryQuestion>();
+        q.optionsContainer = new GameObject("options").AddComponent<RectTransform>();
+        q.audioSource = q.gameObject.AddComponent<AudioSource>();
+        q.audioRight = q.gameObject.AddComponent<AudioSource>();
+        q.audioWrong = q.gameObject.AddComponent<AudioSource>();
+        q.optionPrefab = Option(false);
+        q.optionPrefab.text = new GameObject("text").AddComponent<UnityEngine.UI.Text>();
+        q.optionPrefab.letterOption = new GameObject("letter").AddComponent<UnityEngine.UI.Text>();
+        q.optionPrefab.text.transform.SetParent(q.optionPrefab.transform);
+        q.optionPrefab.letterOption.transform.SetParent(q.optionPrefab.transform);
+        int right = 0, wrong = 0;
+        q.onRightAnswer = () => right++;
+        q.onWrongAnswer = () => wrong++;
+
+        q.NewQuestion("Who ate the cake?", new AudioClip { name = "question" });
+        q.AddOption("the cat", null, new AudioClip { name = "cat" });
+        q.AddOption("the dog", null, new AudioClip { name = "dog" }, true);
+        q.ShowOptions();
+        var options = q.optionsContainer.GetComponentsInChildren<OptionTextual>(true);
+        Assert.Equal("B", options[1].letterOption.text);
+        var click = new UnityEngine.EventSystems.PointerEventData(null);
+        Assert.True(EngineLoop.RunUntil(() => options[1].GetComponent<UnityEngine.UI.Button>().enabled, 300));
+
+        options[0].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        EngineLoop.Run(60);
+        Assert.Equal(1, wrong);
+        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        EngineLoop.Run(60);
+        Assert.Equal(1, right);
+        Assert.Equal(options[1].selectedColor, options[1].GetComponent<UnityEngine.UI.Image>().color);
+        Assert.False(options[0].GetComponent<UnityEngine.UI.Button>().enabled);
     }
 }
