@@ -1,0 +1,132 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The game's own classes written for the build (issues 9, 10, 12, 13), each through the game code that uses it.
+public class OwnClassesTests
+{
+    // A 100x100 drawing area on screen from (0,0); the template's opaque part is the band of rows 50-59.
+    static T Area<T>() where T : MonoBehaviour
+    {
+        GameHost.Fresh();
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        var root = new GameObject("Drawing");
+        root.SetActive(false);
+        var drawer = root.AddComponent<T>();
+        var rect = new GameObject("image", typeof(RectTransform), typeof(RawImage)).GetComponent<RectTransform>();
+        typeof(T).GetField("image").SetValue(drawer, rect.GetComponent<RawImage>());
+        SceneFields.Fill(root);
+        rect.sizeDelta = new Vector2(100, 100);
+        rect.position = new Vector3(50, 50, 0);
+        root.SetActive(true);
+        return drawer;
+    }
+
+    static Texture2D Band()
+    {
+        var t = new Texture2D(10, 10);
+        var px = new Color32[100];
+        for (int i = 50; i < 60; i++) px[i] = new Color32(0, 0, 0, 255);
+        t.SetPixels32(px);
+        return t;
+    }
+
+    static void Drag(float y0, float x1, float y1)
+    {
+        Input.mousePosition = new Vector3(2, y0, 0);
+        Input.SetMouseButton(0, true);
+        EngineLoop.Step();
+        for (int i = 1; i <= 20; i++)
+        {
+            Input.mousePosition = Vector3.Lerp(new Vector3(2, y0, 0), new Vector3(x1, y1, 0), i / 20f);
+            EngineLoop.Step();
+        }
+        Input.SetMouseButton(0, false);
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void DrawerCompletesAStrokeCoveringItsTemplate()
+    {
+        var drawer = Area<Drawer>();
+        bool done = false, error = false;
+        drawer.onDrawingComplete = () => done = true;
+        drawer.onError = () => error = true;
+        EngineLoop.Step();
+        drawer.StartDrawing(Band(), new Texture2D(10, 10));
+        Drag(54.5f, 98, 54.5f);
+        Assert.False(error);
+        Assert.True(done);
+    }
+
+    [Fact]
+    public void DrawerFlagsAStrokeLeavingItsTemplate()
+    {
+        var drawer = Area<Drawer>();
+        bool done = false, error = false;
+        drawer.onDrawingComplete = () => done = true;
+        drawer.onError = () => error = true;
+        EngineLoop.Step();
+        drawer.StartDrawing(Band(), new Texture2D(10, 10));
+        Drag(54.5f, 50, 95);
+        Assert.True(error);
+        Assert.False(done);
+    }
+
+    [Fact]
+    public void PaintActivityUndoRestoresTheCanvasBeforeTheStroke()
+    {
+        var drawer = Area<BrushDrawer>();
+        EngineLoop.Step();
+        var go = new GameObject("K5_GME_PMC");
+        go.SetActive(false);
+        var activity = go.AddComponent<K5_GME_PMC>();
+        activity.drawer = drawer;
+        Input.mousePosition = new Vector3(20, 20, 0);
+        drawer.OnPointerDown(null);
+        Drag(20, 80, 80);
+        Assert.True(drawer.progress > 0f);
+        activity.Undo();
+        Assert.Equal(0f, drawer.progress);
+        activity.Redo();
+        Assert.True(drawer.progress > 0f);
+    }
+
+    [Fact]
+    public void RecyclerCompanionIsBusyWhileACommandRunsAndIdleAfter()
+    {
+        GameHost.Fresh();
+        var go = new GameObject("companion", typeof(Animator));
+        var companion = go.AddComponent<RecyclerCompanion>();
+        companion.time_raise = 0.5f;
+        EngineLoop.Step();
+        Assert.False(companion.isBussy());
+        bool raised = false;
+        companion.RaiseTrash(() => raised = true);
+        Assert.True(companion.isBussy());
+        Assert.True(EngineLoop.RunUntil(() => raised, 60));
+        Assert.False(companion.isBussy());
+    }
+
+    [Fact]
+    public void LocalizedTextShapesAndReversesArabicOnly()
+    {
+        DataManager.lang = DataManager.LANGUAGE.AR;
+        string shaped = LocalizedText.Prepare("سلام");
+        Assert.NotEqual("سلام", shaped);
+        Assert.Equal(LocalizedText.ReverseString(shaped), LocalizedText.PrepareReversed("سلام"));
+        DataManager.lang = DataManager.LANGUAGE.EN;
+        Assert.Equal("hello", LocalizedText.PrepareReversed("hello"));
+    }
+
+    [Fact]
+    public void ProbeStart()
+    {
+        GameHost.StartGame();
+        EngineLoop.Run(600);
+        Assert.Equal("x", SceneManager.GetActiveScene().name);
+    }
+}
