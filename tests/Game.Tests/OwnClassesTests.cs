@@ -122,6 +122,80 @@ public class OwnClassesTests
         Assert.Equal("hello", LocalizedText.PrepareReversed("hello"));
     }
 
+    // The game started from MainApp; the general canvas is screen-sized, as the scene's Canvas is.
+    static void Started()
+    {
+        GameHost.StartGame();
+        EngineLoop.Step();
+        var canvas = new GameObject("CanvasGeneralElementsApp").AddComponent<RectTransform>();
+        canvas.sizeDelta = new Vector2(1600, 900);
+        ViewManager.instance.canvasGeneralElementsApp = canvas.gameObject;
+    }
+
+    [Fact]
+    public void LoadSceneGoesThroughTheLoaderToTheScene()
+    {
+        Started();
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Loader", 5));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 60));
+    }
+
+    [Fact]
+    public void CallLoaderActivityEndsInTheActivityWhoseArtFallsBackToPlaceholders()
+    {
+        Started();
+        ActivityManager.activityToPlay = "PK3_LKV_TVL";
+        var passport = ViewManager.instance.contWindowsPassport.gameObject;
+        passport.AddComponent<UIPassportGrid>().createdActivitiesGrid = true;
+        SceneFields.Fill(passport);
+        ViewManager.instance.wWP = 1;
+        ViewManager.instance.CallLoaderActivity();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Synchronization", 10));
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PK3_LKV_TVL>() != null, 600));
+        EngineLoop.Step();
+        var vfs = (VFS)typeof(PK3_LKV_TVL).GetField("vfs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Object.FindObjectOfType<PK3_LKV_TVL>());
+        Assert.Equal("activity_kin_template_letter_lowercase_a", vfs.Get<Texture2D>("activity_kin_template_letter_lowercase_a").name);
+    }
+
+    [Fact]
+    public void DataManagerLoadsTheTextsOfEachLanguage()
+    {
+        Started();
+        var data = DataManager.instance;
+        foreach (System.Action set in new System.Action[] { data.SetES, data.SetEN, data.SetAR, data.SetPT })
+        {
+            set();
+            Assert.True(DataManager.isTextAppReady);
+            Assert.DoesNotContain("NF", data.GetTextUI("ui_add"));
+        }
+    }
+
+    [Fact]
+    public void DataManagerSavesTheUserFileEncryptedAndReadsItBack()
+    {
+        Started();
+        var data = DataManager.instance;
+        data.openUser.token = new TokenDTO { accessToken = "secret-token-1" };
+        data.SaveOpenUserData();
+        string file = Path.Combine(data.DIR_ROOT, "open_user_data.json");
+        Assert.DoesNotContain("secret-token-1", File.ReadAllText(file));
+        data.openUser = null;
+        data.LoadOpenUserData();
+        Assert.Equal("secret-token-1", data.openUser.token.accessToken);
+    }
+
+    [Fact]
+    public void WorldFileLoadsIntoTheWorldWithItsLands()
+    {
+        Started();
+        var world = new GameObject("World").AddComponent<World>();
+        world.LoadWorldFile(DataManager.instance.GetFileWorldByIntelligence("LIN"));
+        Assert.Equal("LIN", world.worldData.intelligence);
+        Assert.NotEmpty(world.worldData.lands);
+        Assert.NotEmpty(world.worldData.lands[0].tilesBasic);
+    }
+
     [Fact]
     public void ProbeStart()
     {
