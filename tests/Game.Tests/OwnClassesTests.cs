@@ -196,6 +196,95 @@ public class OwnClassesTests
         Assert.NotEmpty(world.worldData.lands[0].tilesBasic);
     }
 
+    // Runs one of the game's API calls as its screens do and gives its result code.
+    static int Call(System.Func<System.Action<int>, System.Collections.IEnumerator> call)
+    {
+        int code = -1;
+        DataManager.instance.StartCoroutine(call(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
+    static void LogIn(string email)
+    {
+        var api = DataManager.instance.apiParent;
+        Call(a => api.WFR_PUT_Parent_Credentials(api.PUT_Parent_Credentials(email, "pass-1234"), a));
+        Assert.Equal(1, Call(a => api.WFR_POST_Parent_Login(api.POST_Parent_Login(email, "pass-1234"), a)));
+        var inte = DataManager.instance.apiInte;
+        Assert.Equal(1, Call(a => inte.WFR_GET_Intelligences(inte.GET_Intelligences(), a)));
+        DataManager.instance.SaveInfoBasentelligencesData();
+        DataManager.instance.SetUserLogged(true);
+    }
+
+    static T Screen<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var screen = go.AddComponent<T>();
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        return screen;
+    }
+
+    [Fact]
+    public void ParentsGateRefusesAChildsBirthYearAndOpensForAnAdults()
+    {
+        Started();
+        var menu = Screen<UIMenuHouses>();
+        var access = ViewManager.instance.uIParentsAccess;
+        for (int i = 0; i < 4; i++)
+        {
+            var digit = new GameObject("digit").AddComponent<UIButtonNumberAccessViewer>();
+            digit.number = new GameObject("number").AddComponent<Text>();
+            digit.backgroud = digit.gameObject.AddComponent<Image>();
+            access.accessMatrix.listNumberViewer.Add(digit);
+        }
+        EngineLoop.Step();
+        foreach (int year in new[] { System.DateTime.Now.Year - 10, System.DateTime.Now.Year - 40 })
+        {
+            menu.ShowAccessParent();
+            foreach (char d in year.ToString())
+                access.accessMatrix.AddNumber(d - '0');
+            access.TouchButtonContinue();
+            Assert.Equal(year < System.DateTime.Now.Year - 20, UIMenuHouses.parentsAreaOpened);
+        }
+    }
+
+    [Fact]
+    public void ChildAddedAndEditedInTheParentsAreaComesBackFromTheServer()
+    {
+        Started();
+        LogIn("ana@example.org");
+        var section = Screen<UIParentsSection>();
+        section.ageChild = 5;
+        section.colorSelected = Color.red;
+        section.goalsSelected.Add(DataManager.instance.apiInte.intelligencesInfoBase[0].slug);
+        section.TouchAddChild("Ana");
+        var parent = DataManager.instance.openUser.parent;
+        Assert.True(EngineLoop.RunUntil(() => parent.children.Exists(c => c.name == "Ana"), 600));
+
+        ChildrenManager.instance.currentOpenChild = parent.children.Find(c => c.name == "Ana");
+        section.ageChild = 7;
+        section.TouchSaveChild();
+        Assert.True(EngineLoop.RunUntil(() => ChildrenManager.instance.currentOpenChild.age == 7, 600));
+
+        LogIn("ana@example.org");
+        var child = DataManager.instance.openUser.parent.children.Find(c => c.name == "Ana");
+        Assert.Equal(7, child.age);
+        Assert.Equal("FF0000", child.colorAvatar);
+        Assert.Equal(section.goalsSelected[0], child.childPreferences[0].intelligence.slug);
+    }
+
+    [Fact]
+    public void LoggingOutInTheParentsAreaLeavesTheGameLoggedOut()
+    {
+        Started();
+        LogIn("leo@example.org");
+        Screen<UIParentsSection>().TouchLogout();
+        Assert.True(EngineLoop.RunUntil(() => !DataManager.instance.UserLogged(), 600));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 600));
+    }
+
     [Fact]
     public void ProbeStart()
     {
