@@ -216,9 +216,11 @@ public class OwnClassesTests
         DataManager.instance.SetUserLogged(true);
     }
 
+    // A screen of the game; kept across scene loads, as MainApp's own start may move on meanwhile.
     static T Screen<T>() where T : MonoBehaviour
     {
         var go = new GameObject(typeof(T).Name);
+        Object.DontDestroyOnLoad(go);
         go.SetActive(false);
         var screen = go.AddComponent<T>();
         SceneFields.Fill(go);
@@ -283,13 +285,5 @@ public class OwnClassesTests
         Screen<UIParentsSection>().TouchLogout();
         Assert.True(EngineLoop.RunUntil(() => !DataManager.instance.UserLogged(), 600));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 600));
-    }
-
-    [Fact]
-    public void ProbeStart()
-    {
-        GameHost.StartGame();
-        EngineLoop.Run(600);
-        Assert.Equal("x", SceneManager.GetActiveScene().name);
     }
 }
