@@ -286,4 +286,52 @@ public class OwnClassesTests
         Assert.True(EngineLoop.RunUntil(() => !DataManager.instance.UserLogged(), 600));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 600));
     }
+
+    // A land "L0" of three tiles on the floor, in the current world, as the world scene builds it.
+    static Land LandOfTiles()
+    {
+        var land = new GameObject("L0").AddComponent<Land>();
+        Object.DontDestroyOnLoad(land.gameObject);
+        land.id = "L0";
+        for (int i = 0; i < 3; i++)
+        {
+            var tile = new GameObject("tile" + i, typeof(BoxCollider)).AddComponent<TileLand>();
+            tile.canDisplayCoin = true;
+            tile.transform.SetParent(land.transform, false);
+            tile.transform.localPosition = new Vector3(i * 2, 0, 0);
+        }
+        WorldManager.instance.landsInWorld = new System.Collections.Generic.List<Land> { land };
+        return land;
+    }
+
+    [Fact]
+    public void EggsGeneratedInAWorldAreSavedAndFoundAgainAfterAReload()
+    {
+        Started();
+        var events = DataManager.instance.specialEvents;
+        DataManager.instance.GetFileWorldByIntelligence("LIN");
+        ChildrenManager.instance.currentOpenChild = new OpenChild { childId = 42 };
+        var egg = new GameObject("egg", typeof(SphereCollider)).AddComponent<TileEgg>();
+        egg.colliderEgg = egg.GetComponent<Collider>();
+        egg.enabled = false;
+        Object.DontDestroyOnLoad(egg.gameObject);
+        WorldManager.instance.egg = egg.gameObject;
+        var land = LandOfTiles();
+
+        events.ReviewEggsInWorld();
+        Assert.True(EngineLoop.RunUntil(() => land.eggsGenerated != null && land.eggsGenerated.Count == 5, 600));
+        foreach (var e in land.eggsGenerated) // what TileEgg.Start records; the stand-in's physics has no floor to keep eggs alive
+            e.GetComponent<TileEgg>().originalPos = e.transform.localPosition;
+        events.PersistCurrentEggsInWorld();
+        var saved = land.eggsGenerated.ConvertAll(e => e.transform.localPosition);
+        Object.Destroy(land.gameObject);
+        EngineLoop.Step();
+
+        events.eggsInWorld = null;
+        events.ReviewEggsInWorld();
+        Assert.True(events.generateEggsByFile);
+        land = LandOfTiles();
+        Assert.True(EngineLoop.RunUntil(() => land.eggsGenerated != null && land.eggsGenerated.Count == 5, 60));
+        Assert.Equal(saved, land.eggsGenerated.ConvertAll(e => e.transform.localPosition));
+    }
 }
