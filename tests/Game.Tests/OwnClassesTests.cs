@@ -334,4 +334,30 @@ public class OwnClassesTests
         Assert.True(EngineLoop.RunUntil(() => land.eggsGenerated != null && land.eggsGenerated.Count == 5, 60));
         Assert.Equal(saved, land.eggsGenerated.ConvertAll(e => e.transform.localPosition));
     }
+
+    static AvatarProfile Avatar()
+    {
+        var go = new GameObject("Avatar");
+        Object.DontDestroyOnLoad(go);
+        go.SetActive(false);
+        go.AddComponent<AvatarBodyParts>();
+        var avatar = go.AddComponent<AvatarProfile>();
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        EngineLoop.Step();
+        return avatar;
+    }
+
+    [Fact]
+    public void AvatarColourSurvivesTheProfilesSaveAndLoad()
+    {
+        Started();
+        LogIn("avatar@example.org");
+        ChildrenManager.instance.currentOpenChild = new OpenChild { childId = 7, colorAvatar = "00FF00" };
+        var first = Avatar();
+        Assert.Equal(Color.green, first.bodyColor);
+        first.SetBodyColor(Color.blue, true);
+        Object.Destroy(first.gameObject);
+        Assert.Equal(Color.blue, Avatar().bodyColor);
+    }
 }
