@@ -92,11 +92,12 @@ namespace UnityEngine.Host
                 }
                 if (type != typeof(GameObject))
                 {
-                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
+                    var same = SceneObjects(owner).Where(g => !g.blank).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
+                child.blank = true;
                 child.transform.SetParent(owner.transform, false);
                 // A blank UI element fills its parent.
                 if (child.transform is RectTransform rt) { rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one; rt.sizeDelta = Vector2.zero; }
