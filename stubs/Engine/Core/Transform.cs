@@ -97,7 +97,7 @@ namespace UnityEngine
         {
             // An object of a scene built without its scene file has the children its scripts ask for: blank ones.
             while (gameObject.sceneBuilt && index >= children.Count && index >= 0)
-                new GameObject("child" + children.Count, false, this is RectTransform) { sceneBuilt = true }.transform.SetParent(this, false);
+                new GameObject("child" + children.Count, false, this is RectTransform) { sceneBuilt = true, blank = true }.transform.SetParent(this, false);
             return children[index];
         }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
