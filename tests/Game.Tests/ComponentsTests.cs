@@ -311,4 +311,105 @@ public class ComponentsTests
         EngineLoop.Run(30);
         Assert.Equal(4f, tool.transform.position.x, 2);
     }
+
+    static OptionTextual Option(bool correct)
+    {
+        var go = new GameObject("option").AddComponent<RectTransform>().gameObject;
+        go.AddComponent<UnityEngine.UI.Image>();
+        go.AddComponent<UnityEngine.UI.Button>();
+        var option = go.AddComponent<OptionTextual>();
+        option.correct = correct;
+        return option;
+    }
+
+    [Fact]
+    public void SixthPieceJoinsForTheLaterLevels()
+    {
+        EngineLoop.Reset();
+        var pieces = new GameObject("ElementsToDrag").AddComponent<ElementsToDrag>();
+        for (int i = 0; i < 6; i++)
+        {
+            var piece = new GameObject("piece" + i);
+            piece.transform.SetParent(pieces.transform);
+            piece.SetActive(i < 5);
+        }
+
+        pieces.Enable6thElement();
+        Assert.True(pieces.transform.GetChild(5).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PaletteOffersTheDrawingsColoursAndLocksOnTheRightOne()
+    {
+        EngineLoop.Reset();
+        var palette = new GameObject("palette").AddComponent<K5_LVN_DCC_Scripts.ColorPalette>();
+        palette.audioSource = palette.gameObject.AddComponent<AudioSource>();
+        palette.colors = new K5_LVN_DCC_Scripts.ColorButton[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var go = new GameObject("colour" + i);
+            go.transform.SetParent(palette.transform);
+            go.AddComponent<UnityEngine.UI.Image>();
+            go.AddComponent<UnityEngine.UI.Button>();
+            palette.colors[i] = go.AddComponent<K5_LVN_DCC_Scripts.ColorButton>();
+        }
+        int right = 0, wrong = 0;
+
+        palette.LoadNamesColorsPalette();
+
+        palette.GeneratePalette(2, 2, new[] { 3, 2 }, () => right++, () => wrong++);
+        Assert.Equal("colour2", K5_LVN_DCC_Scripts.ColorButton.audioNameCorrectOption.name);
+        Assert.False(palette.colors[0].gameObject.activeSelf);
+        Assert.Equal(0, palette.colors[3].transform.GetSiblingIndex());
+        var click = new UnityEngine.EventSystems.PointerEventData(null);
+        palette.colors[3].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Equal(1, wrong);
+        palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        palette.colors[2].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        Assert.Equal(1, right);
+    }
+
+    [Fact]
+    public void StoryQuestionHearsTheAnswerItsOptionsReport()
+    {
+        EngineLoop.Reset();
+        new GameObject("DataManager").AddComponent<DataManager>();
+        var canvas = new GameObject("CanvasGeneralElementsApp").AddComponent<RectTransform>();
+        canvas.sizeDelta = new Vector2(1600, 900);
+        var view = new GameObject("ViewManager").AddComponent<ViewManager>();
+        view.canvasGeneralElementsApp = canvas.gameObject;
+        view.bannerCompanion = new GameObject("banner").AddComponent<UICompanionMessage>();
+        SceneFields.Fill(view.bannerCompanion.gameObject);
+        var q = new GameObject("question").AddComponent<UIStoryQuestion>();
+        q.optionsContainer = new GameObject("options").AddComponent<RectTransform>();
+        q.audioSource = q.gameObject.AddComponent<AudioSource>();
+        q.audioRight = q.gameObject.AddComponent<AudioSource>();
+        q.audioWrong = q.gameObject.AddComponent<AudioSource>();
+        q.optionPrefab = Option(false);
+        q.optionPrefab.text = new GameObject("text").AddComponent<UnityEngine.UI.Text>();
+        q.optionPrefab.letterOption = new GameObject("letter").AddComponent<UnityEngine.UI.Text>();
+        q.optionPrefab.text.transform.SetParent(q.optionPrefab.transform);
+        q.optionPrefab.letterOption.transform.SetParent(q.optionPrefab.transform);
+        int right = 0, wrong = 0;
+        q.onRightAnswer = () => right++;
+        q.onWrongAnswer = () => wrong++;
+
+        q.NewQuestion("Who ate the cake?", new AudioClip { name = "question" });
+        q.AddOption("the cat", null, new AudioClip { name = "cat" });
+        q.AddOption("the dog", null, new AudioClip { name = "dog" }, true);
+        q.ShowOptions();
+        var options = q.optionsContainer.GetComponentsInChildren<OptionTextual>(true);
+        Assert.Equal("B", options[1].letterOption.text);
+        var click = new UnityEngine.EventSystems.PointerEventData(null);
+        Assert.True(EngineLoop.RunUntil(() => options[1].GetComponent<UnityEngine.UI.Button>().enabled, 300));
+
+        options[0].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        EngineLoop.Run(60);
+        Assert.Equal(1, wrong);
+        options[1].GetComponent<UnityEngine.UI.Button>().OnPointerClick(click);
+        EngineLoop.Run(60);
+        Assert.Equal(1, right);
+        Assert.Equal(options[1].selectedColor, options[1].GetComponent<UnityEngine.UI.Image>().color);
+        Assert.False(options[0].GetComponent<UnityEngine.UI.Button>().enabled);
+    }
 }
