@@ -36,6 +36,10 @@ namespace Player
                     Root("IAPManager", "IAPManager");
                     Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
                     UI("Canvas", "MainApp", "VideoIntro");
+                    // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
+                    UnityEngine.Host.SceneFields.Fill(view);
+                    UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
+                    view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "Loader":
                     UI("Canvas", "Loader", "LoadingCompanionManager");
@@ -53,6 +57,14 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(canvas);
                     UnityEngine.Host.SceneFields.FillLists(canvas, 12);
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
+                    // The language views offer the game's four languages; the code inputs carry their input look.
+                    var languages = canvas.GetComponent<LsuLanguage>();
+                    foreach (var options in new[] { languages.languageOptionsNative, languages.languageOptionsExtra })
+                    {
+                        options.RemoveRange(4, options.Count - 4);
+                        for (int i = 0; i < 4; i++) options[i].optionLang = (DataManager.LANGUAGE)(i + 1);
+                    }
+                    canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "MenuHouses":
                     UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");

@@ -26,6 +26,7 @@ public class AccountJobsTests
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
+        UICloudMessages.lastMsg = null;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
     }
 
@@ -50,6 +51,13 @@ public class AccountJobsTests
         EngineLoop.Reset();
         Clean();
         Player.Program.Start(GameHost.Server.Url);
+    }
+
+    // A click as the event system delivers it: an exception in the handler is logged and the screen goes on.
+    static void Touch(Action handler)
+    {
+        try { handler(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     static int Call(Func<Action<int>, IEnumerator> wfr)
@@ -179,14 +187,20 @@ public class AccountJobsTests
         Assert.Equal(1, Lsu.lsuView.indexView);
     }
 
+    // A parent with a subscription logged in on the login view, in the houses menu.
+    static void LoggedIn(string mail)
+    {
+        FirstRun();
+        Account(mail);
+        Subscribe(mail, "receipt-" + mail);
+        LogIn(mail, "secret1");
+        Reach(() => Scene == "MenuHouses", 3000);
+    }
+
     [Fact]
     public void J6_LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
     {
-        FirstRun();
-        Account("login@home.test");
-        Subscribe("login@home.test", "receipt-login-1");
-        LogIn("login@home.test", "secret1");
-        Reach(() => Scene == "MenuHouses", 3000);
+        LoggedIn("login@home.test");
         Assert.True(Dm.UserLogged());
         Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
     }
@@ -215,5 +229,192 @@ public class AccountJobsTests
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
         Assert.Null(Dm.openUser.token);
+    }
+
+    // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
+    [Fact]
+    public void J2_StoredCountryOffersTheOperatorsPhoneSubscription()
+    {
+        Clean();
+        GameHost.Fresh();
+        PlayerPrefs.SetString("COUNTRY", "NO");
+        Player.Program.Start(GameHost.Server.Url);
+        Reach(Offered, 3000);
+        Assert.Equal("NO", DataManager.COUNTRY_APP);
+        Assert.True(Lsu.lsuSubscription.rectButtonSubscribePhone.gameObject.activeSelf);
+        Lsu.lsuCountry.TouchSubscribeCountry();
+        Assert.Contains("operator_no", Assert.Single(EngineLoop.OpenedURLs));
+    }
+
+    // The buy window a logged parent with an expired subscription sees after logging in.
+    static UIWindowsBuySubscription ExpiredParentSeesTheBuyWindow(string mail)
+    {
+        FirstRun();
+        Account(mail);
+        Dm.openUser.parent.subscription.type = "expired";
+        Lsu.lsuView.GoToPlayAnim();
+        Assert.Equal(1f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
+        return ViewManager.instance.uIWindowsBuySubscription;
+    }
+
+    static void TypeCode(UIWindowsBuySubscription window, string code)
+    {
+        window.TouchCode();
+        window.inputSerial.text = "";
+        foreach (char c in code)
+        {
+            window.inputSerial.text += c;
+            window.ReviewSerial(window.inputSerial);
+        }
+    }
+
+    [Fact]
+    public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
+    {
+        var window = ExpiredParentSeesTheBuyWindow("code@home.test");
+        GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
+        TypeCode(window, "abcdefghi");
+        Assert.Equal("ABC-DEF-GHI", window.inputSerial.text);
+        window.TouchButtonContinueCode();
+        Reach(() => Scene == "MenuHouses", 3000);
+        Assert.Equal("activation_code", Dm.openUser.parent.subscription.source);
+        Assert.True(Dm.HaveSubscriptionActived());
+    }
+
+    [Fact]
+    public void J4_UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
+    {
+        var window = ExpiredParentSeesTheBuyWindow("nocode@home.test");
+        TypeCode(window, "zzzyyyxxx");
+        window.TouchButtonContinueCode();
+        Reach(() => window.textAdviceCode.text != "", 600);
+        Assert.Equal(Dm.GetTextUI("ui_code_not_exist"), window.textAdviceCode.text);
+        Assert.Equal(200, Dm.HaveSubscriptionActivedCodeNumber());
+    }
+
+    [Fact]
+    public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
+    {
+        ExpiredParentSeesTheBuyWindow("renew@home.test");
+        TestStore.Paid = true;
+        try
+        {
+            ViewManager.instance.BuyNewSubscription();
+            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
+        }
+        finally { TestStore.Paid = false; }
+        // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
+        Assert.True(Dm.HaveSubscriptionActived());
+        Assert.Equal("android", Dm.openUser.parent.subscription.source);
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.False(Dm.HaveSubscriptionActived());
+    }
+
+    [Fact]
+    public void J9_NotBuyingLogsOutToTheLoginScreen()
+    {
+        ExpiredParentSeesTheBuyWindow("later@home.test");
+        ViewManager.instance.MakeLogoutAfterNotBuy();
+        Assert.Equal(0f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
+        Assert.False(Dm.UserLogged());
+        Reach(() => Scene == "Loader", 10);
+        Reach(Offered, 3000);
+    }
+
+    [Fact]
+    public void J5_ParentSignsUpThroughTheViewsAndPlays()
+    {
+        FirstRun();
+        TestStore.Paid = true;
+        try
+        {
+            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
+            Reach(() => Lsu.lsuView.indexView == 1, 60);
+        }
+        finally { TestStore.Paid = false; }
+        GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
+        var r = Lsu.lsuRegister;
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@home.test";
+        r.inputPassword.field.text = "secret1";
+        r.ReviewEmail(); r.ReviewEmailConfirm(); r.ReviewPassword();
+        r.TouchButtonContinue();
+        Reach(() => Lsu.lsuView.indexView == 2, 600);
+        r.inputFirstNameParent.field.text = "Eva"; r.ReviewFirstNameParent();
+        r.inputLastNameParent.field.text = "Silva"; r.ReviewLastNameParent();
+        r.inputDateParent.field.text = "1990"; r.ReviewDateParent();
+        Touch(r.TouchButtonContinue); // the language view asks for I18N/pleiq_<lang>, not in Resources
+        r.TouchButtonContinue(); // languages as chosen
+        Assert.Equal(4, Lsu.lsuView.indexView);
+        r.inputNameChild.field.text = "Ana"; r.ReviewNameChild();
+        r.ageOptions[3].age = 6; r.ageOptions[3].SetModeSelected();
+        r.TouchButtonContinue();
+        r.goalsSelected.Add(1); r.ReviewGoalsChild();
+        r.TouchButtonContinue();
+        Assert.Equal(6, Lsu.lsuView.indexView);
+        r.TouchButtonContinue();
+        Reach(() => Lsu.lsuView.indexView == 7, 600);
+        r.TouchButtonContinue();
+        Reach(() => Scene == "MenuHouses", 3000);
+        Assert.True(Dm.UserLogged());
+        Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.True(Dm.HaveSubscriptionActived());
+        Assert.Equal(1990, Dm.openUser.parent.yearOfBirth);
+    }
+
+    [Fact]
+    public void J5_ExistingAccountIsNotCreatedAgain()
+    {
+        FirstRun();
+        Account("twice@home.test");
+        Lsu.lsuView.currentModeView = LsuView.modeView.SIGN_UP;
+        Lsu.lsuView.indexView = 0;
+        Lsu.lsuView.MoveForwardView();
+        var r = Lsu.lsuRegister;
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@home.test";
+        r.inputPassword.field.text = "secret1";
+        r.TouchButtonContinue();
+        Reach(() => UICloudMessages.lastMsg == CloudMsgSignUp.sign_up_companion_account_ready_created.ToString(), 600);
+        Assert.Equal(1, Lsu.lsuView.indexView);
+    }
+
+    [Fact]
+    public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
+    {
+        FirstRun();
+        Account("forgot@home.test");
+        Lsu.lsuLogin.TouchSingIn();
+        Lsu.lsuLogin.TouchForgetPassword();
+        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@home.test";
+        Lsu.lsuLogin.ReviewLoginEmailRecover();
+        Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
+        Reach(() => Lsu.lsuView.indexView == 3, 600);
+        Assert.Equal(CloudMsgLogin.login_done_review_email.ToString(), UICloudMessages.lastMsg);
+        // The mail's link with a token the server never gave: no new-password view.
+        UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
+        Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
+        Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
+        DeepLinkHandler.isChangingPassword = false;
+    }
+
+    [Fact]
+    public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
+    {
+        LoggedIn("edit@home.test");
+        var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
+        section.TouchSaveParent("Eve", "Stone", 1985);
+        EngineLoop.Run(30);
+        Dm.openUser.parent.firstName = "";
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.Equal("Eve", Dm.openUser.parent.firstName);
+        section.TouchLogout();
+        Reach(Offered, 3000);
+        Assert.False(Dm.UserLogged());
+        LogIn("edit@home.test", "secret1");
+        Reach(() => Scene == "MenuHouses", 3000);
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection.TouchDeleteAccount();
+        Reach(Offered, 3000);
+        LogIn("edit@home.test", "secret1");
+        Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
     }
 }
