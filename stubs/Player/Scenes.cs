@@ -55,12 +55,27 @@ namespace Player
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
                     break;
                 case "MenuHouses":
-                    UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    // The ten houses of the carousel and their texts.
+                    UnityEngine.Host.SceneFields.Fill(houses);
+                    UnityEngine.Host.SceneFields.FillLists(houses, 10);
+                    var menu = houses.GetComponent<UIMenuHouses>();
+                    menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
+                    menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
+                    var swipe = houses.GetComponent<UIMenuHousesSwipe>();
+                    swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
+                    foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
+                    UnityEngine.Host.SceneFields.Fill(houses);
                     break;
                 case "World":
                 case "WorldAR":
                 case "Tutorial":
-                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant");
+                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant", "HintSystemManager");
+                    // The companion: CompanionWorldCore finds its parts on its own object.
+                    Root("Companion", "Rigidbody", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
+                        "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
+                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
+                    GameObject.Find("Main Camera").AddComponent<CharCamera>();
                     UI("Canvas", "UIWorldView");
                     break;
                 case "NewActivityCompleted":

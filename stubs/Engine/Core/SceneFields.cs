@@ -58,7 +58,6 @@ namespace UnityEngine.Host
             foreach (var f in Serial.Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null) continue;
-                if (LeaveUnset != null && LeaveUnset(f.FieldType)) continue;
                 // A reference hidden from the inspector is never set in a scene: the game assigns it at run time.
                 if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && f.IsDefined(typeof(HideInInspector), false)) continue;
                 try
@@ -95,6 +94,7 @@ namespace UnityEngine.Host
                     var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
+                if (LeaveUnset != null && LeaveUnset(type)) return null;
                 if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
                 child.transform.SetParent(owner.transform, false);
