@@ -27,6 +27,17 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
+                    UnityEngine.Host.SceneFields.Fill(view);
+                    // The passport window, its grid and the rows, banners and books it copies (inactive templates).
+                    var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
+                    foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
+                        ("passportBanner", "UIPassportBannerTitle"), ("passportBookActivity", "UIPassportBookActivity"), ("passportBookStory", "UIPassportBookStory") })
+                    {
+                        var template = UI(field, cls);
+                        template.transform.SetParent(passport.transform, false);
+                        template.SetActive(false);
+                        typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
+                    }
                     Root("UIMain", "UIMain");
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
