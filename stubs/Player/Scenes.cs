@@ -38,7 +38,11 @@ namespace Player
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
                     }
-                    Root("UIMain", "UIMain");
+                    // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
+                    // world, arrow in the pet view).
+                    var hud = UI("UIMain", "UIMain");
+                    hud.transform.SetParent(view.transform, false);
+                    UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
                     Root("WorldManager", "WorldManager");
@@ -70,6 +74,10 @@ namespace Player
                     // The ten houses of the carousel and their texts.
                     UnityEngine.Host.SceneFields.Fill(houses);
                     UnityEngine.Host.SceneFields.FillLists(houses, 10);
+                    // The daily reward window's six single-day cards.
+                    var rewards = houses.GetComponent<DailyRewardsManager>().m_uICanvasDailyReward;
+                    UnityEngine.Host.SceneFields.FillLists(rewards.gameObject, 6);
+                    rewards.cardCompound.imgsChests.AddRange(new[] { new Sprite(), new Sprite() });
                     var menu = houses.GetComponent<UIMenuHouses>();
                     menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
                     menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
@@ -90,7 +98,14 @@ namespace Player
                     UI("Canvas", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
-                    UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    var done = UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    // The celebrating companion and one sky.
+                    UnityEngine.Host.SceneFields.Fill(done);
+                    var finish = done.GetComponent<ActivityCompletedController>();
+                    finish.companion.AddComponent<CompanionBehavior>();
+                    GameObject.Find("Main Camera").AddComponent<Talteto.GradientSkyCamera>();
+                    finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
+                    UnityEngine.Host.SceneFields.Fill(done);
                     break;
                 default:
                     // PetView and its variants, stories and activities: the game class named like the scene.

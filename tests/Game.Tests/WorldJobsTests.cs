@@ -78,23 +78,131 @@ public class WorldJobsTests
         portal.GetComponent<TilePortal>().StartCoroutine(portal.GetComponent<TilePortal>().GoToSite());
     }
 
-    [Fact]
-    public void Explore()
+    static System.Text.Json.Nodes.JsonNode ServerJson(string path) => System.Text.Json.Nodes.JsonNode.Parse(ServerGet(path));
+
+    static int ChildId => ChildrenManager.instance.currentOpenChild.childId;
+
+    // The learning activities the server holds for the child in English, by slug.
+    static System.Text.Json.Nodes.JsonNode ServerActivity(string slug) =>
+        ServerJson($"/intelligence/EN/child/{ChildId}/la")["learningActivities"].AsArray().FirstOrDefault(a => (string)a["slug"] == slug);
+
+    static int ServerCoins() =>
+        (int)ServerJson("/parent/" + dm.openUser.parent.parentId)["children"].AsArray().First(c => (int)c["childId"] == ChildId)["coins"];
+
+    static void PlayWorld()
     {
-        ParentMenu("world@home.test");
         UIMenuHousesButtonPlay.instance.Touch();
         Assert.True(Reach("World", 600));
         EngineLoop.Run(120);
-        EnterPortal("PK3_LLV_DVU");
-        bool ok = Reach("PK3_LLV_DVU", 900);
+    }
+
+    // The child walks into the activity's portal and plays it: one answer recorded per question.
+    static void PlayActivity(string slug, params bool[] answers)
+    {
+        EnterPortal(slug);
+        Assert.True(Reach(slug, 900));
         EngineLoop.Run(60);
-        output.WriteLine("scene " + Scene); foreach (var e in EngineLoop.Errors) output.WriteLine(e);
-        ActivityManager.instance.AddAttempt("card", "concept", true);
+        foreach (bool right in answers) ActivityManager.instance.AddAttempt("U1", "concept_" + slug, right);
+    }
+
+    [Fact]
+    public void HousesMenuPlayOpensTheChosenWorld()
+    {
+        FreeModeMenu();
+        Assert.Equal("LIN", UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().keyHouseSwipe);
+        PlayWorld();
+        Assert.Equal("PK_LIN_World", dm.worldToLoad);
+        Assert.Equal(UIMenuHousesSwipe.indexSwipe, PlayerPrefs.GetInt(DataManager.INDEX_WORLD_OPEN));
+    }
+
+    [Fact]
+    public void FreeModeUnlocksOnlyTheLinguisticHouse()
+    {
+        FreeModeMenu();
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(1);
+        Assert.Equal("PK_MAT_World", dm.worldToLoad);
+        UIMenuHousesButtonPlay.instance.Touch();
+        EngineLoop.Run(120);
+        Assert.Equal("MenuHouses", Scene);
+        Assert.Equal(UIWindowsInfoActivation.INFO_FROM.BUTTON_PLAY, UIWindowsInfoActivation.currentInfoFrom);
+    }
+
+    [Fact]
+    public void WorldCreatesTheLandsOfItsFileAndSendsCoinsEveryFive()
+    {
+        ParentMenu("coins@home.test");
+        PlayWorld();
+        Assert.Equal("PK_LIN_World", World._instance.worldData.id);
+        Assert.True(WorldManager.instance.worldCreated);
+        Assert.Equal(World._instance.worldData.lands.Count, WorldManager.instance.landsInWorld.Count);
+        int before = ServerCoins();
+        for (int i = 0; i < 4; i++) ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        EngineLoop.Run(60);
+        Assert.Equal(before, ServerCoins());
+        ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        EngineLoop.Run(60);
+        Assert.Equal(before + 5, ServerCoins());
+    }
+
+    [Fact]
+    public void PortalLeadsThroughLoaderAndSynchronizationToTheActivityWhoseFinishSendsTheAttempt()
+    {
+        ParentMenu("portal@home.test");
+        PlayWorld();
+        var passed = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
+        PlayActivity("PK3_LLV_DVU", true, false);
+        Assert.Equal(new[] { "Loader", "Synchronization", "PK3_LLV_DVU" }, passed);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<PK3_LLV_DVU>());
+        Assert.Equal("PK3_LLV_DVU", ActivityManager.activityToPlay);
         ActivityManager.instance.DisplayFinishView();
-        ok &= Reach("NewActivityCompleted", 900);
-        EngineLoop.Run(300);
-        foreach (var e in EngineLoop.Errors) output.WriteLine(e);
-        output.WriteLine(ServerGet($"/intelligence/EN/child/{ChildrenManager.instance.currentOpenChild.childId}/la"));
-        Assert.True(ok, Scene);
+        Assert.True(Reach("NewActivityCompleted"));
+        EngineLoop.Run(120);
+        var la = ServerActivity("PK3_LLV_DVU");
+        Assert.NotNull(la);
+        Assert.Equal(0.5, (double)la["performance"], 3);
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+    }
+
+    [Fact]
+    public void AttemptThatFailsToSendIsQueuedAndSentLater()
+    {
+        ParentMenu("queue@home.test");
+        PlayWorld();
+        PlayActivity("PK3_LLV_DVU", true);
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", "http://127.0.0.1:9");
+        try
+        {
+            ActivityManager.instance.DisplayFinishView();
+            Assert.True(Reach("NewActivityCompleted"));
+            Assert.True(EngineLoop.RunUntil(() => dm.logsAttemps?.Count > 0, 600));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url); }
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.DIR_ROOT, DataManager.NAME_USER_LOGS_ATTEMPT_FILE)));
+        Assert.Null(ServerActivity("PK3_LLV_DVU"));
+        dm.CallLogAttempts(dm.logsAttemps[0]);
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
+    }
+
+    [Fact]
+    public void QuittingEarlySendsTheAnswersAndGoesBackToTheWorld()
+    {
+        ParentMenu("quit@home.test");
+        PlayWorld();
+        PlayActivity("PK3_LLV_DVU", true);
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_ACTIVITY);
+        Assert.True(Reach("World"));
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
+        Assert.Equal(0, (int)ServerActivity("PK3_LLV_DVU")["completed"]);
+    }
+
+    [Fact]
+    public void BackButtonLeavesTheWorldForTheHousesMenu()
+    {
+        FreeModeMenu();
+        PlayWorld();
+        UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+        Assert.True(Reach("MenuHouses"));
     }
 }

@@ -27,7 +27,8 @@ namespace UnityEngine
             // The game reads some plain-text answers with FromJson<string>: the text comes back as it is.
             if (type == typeof(string)) return json;
             if (string.IsNullOrEmpty(json)) return null;
-            if (!Serial.IsPlainSerializable(type) && !typeof(Object).IsAssignableFrom(type))
+            // The top-level type needs no [Serializable] (only nested ones do), as in the engine.
+            if (type.IsPrimitive || type.IsEnum || type.IsAbstract || Serial.ElementType(type) != null)
                 throw new ArgumentException("JSON must represent an object type.");
             var obj = Serial.New(type);
             Fill(obj, Parser.Parse(json) as Dictionary<string, object> ?? throw new ArgumentException("JSON must represent an object type."));
