@@ -205,4 +205,38 @@ public class WorldJobsTests
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
         Assert.True(Reach("MenuHouses"));
     }
+
+    // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
+    // every story: loading it creates its class, and the engine runs its Awake and Start.
+    [Fact]
+    public void EverySceneActivityAndStoryIsInTheSceneTable()
+    {
+        FreeModeMenu();
+        var game = typeof(ActivityManager).Assembly;
+        var scenes = Enum.GetNames(typeof(ViewManager.SCENE)).Select(s => (scene: s, story: (string)null, cls: s switch
+        {
+            "LoginSignUpAccount" => "LsuManager", "MenuHouses" => "UIMenuHouses", "World" or "WorldAR" or "Tutorial" => "World",
+            "NewActivityCompleted" => "NewActivityLevelCompleted", _ when s.StartsWith("PetView") => "UIPetView", _ => s,
+        })).ToList();
+        var activities = ActivityManager.instance.pkActivities.Values.SelectMany(a => a).Where(a => game.GetType(a) != null).ToList();
+        scenes.AddRange(activities.Select(a => (a, (string)null, a)));
+        var stories = ActivityManager.instance.storiesIndex.Values.SelectMany(a => a).ToList();
+        scenes.AddRange(stories.Select(id => ("Story", id, "Story")));
+        var throwing = new List<string>();
+        foreach (var (scene, story, cls) in scenes)
+        {
+            EngineLoop.Errors.Clear();
+            Story.idStory = story;
+            ActivityManager.activityToPlay = story == null ? scene : "Story";
+            SceneManager.LoadScene(scene);
+            EngineLoop.Step();
+            var find = typeof(UnityEngine.Object).GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(game.GetType(cls));
+            Assert.True(find.Invoke(null, null) != null, scene + " has no " + cls);
+            EngineLoop.Run(2);
+            if (EngineLoop.Errors.Any(e => e.Contains($" {cls}.Awake(") || e.Contains($" {cls}.Start(") || e.Contains($" {cls}.<Start>") || e.Contains($" {cls}.Start()+")))
+                throwing.Add(story ?? scene);
+        }
+        output.WriteLine($"{scenes.Count} scenes ({activities.Count} activities, {stories.Count} stories); Awake/Start throw from blank scene data in {throwing.Count}: {string.Join(", ", throwing)}");
+        Assert.True(activities.Count >= 40 && stories.Count == 8);
+    }
 }
