@@ -27,6 +27,11 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
+                    // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
+                    // world, arrow in the pet view).
+                    var hud = UI("UIMain", "UIMain");
+                    hud.transform.SetParent(view.transform, false);
+                    UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     UnityEngine.Host.SceneFields.Fill(view);
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
@@ -38,11 +43,6 @@ namespace Player
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
                     }
-                    // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
-                    // world, arrow in the pet view).
-                    var hud = UI("UIMain", "UIMain");
-                    hud.transform.SetParent(view.transform, false);
-                    UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
                     Root("WorldManager", "WorldManager");
@@ -52,7 +52,6 @@ namespace Player
                     Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
                     UI("Canvas", "MainApp", "VideoIntro");
                     // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
-                    UnityEngine.Host.SceneFields.Fill(view);
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
                     view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
@@ -83,6 +82,7 @@ namespace Player
                     break;
                 case "MenuHouses":
                     var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    UI("ButtonPlay", "UIMenuHousesButtonPlay").transform.SetParent(houses.transform, false);
                     // The ten houses of the carousel and their texts.
                     UnityEngine.Host.SceneFields.Fill(houses);
                     UnityEngine.Host.SceneFields.FillLists(houses, 10);
