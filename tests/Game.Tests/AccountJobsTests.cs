@@ -271,7 +271,7 @@ public class AccountJobsTests
     [Fact]
     public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
     {
-        var window = ExpiredParentSeesTheBuyWindow("code@home.test");
+        var window = ExpiredParentSeesTheBuyWindow("activation@home.test");
         GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
         TypeCode(window, "abcdefghi");
         Assert.Equal("ABC-DEF-GHI", window.inputSerial.text);
@@ -366,12 +366,12 @@ public class AccountJobsTests
     public void J5_ExistingAccountIsNotCreatedAgain()
     {
         FirstRun();
-        Account("twice@home.test");
+        Account("again@home.test");
         Lsu.lsuView.currentModeView = LsuView.modeView.SIGN_UP;
         Lsu.lsuView.indexView = 0;
         Lsu.lsuView.MoveForwardView();
         var r = Lsu.lsuRegister;
-        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@home.test";
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "again@home.test";
         r.inputPassword.field.text = "secret1";
         r.TouchButtonContinue();
         Reach(() => UICloudMessages.lastMsg == CloudMsgSignUp.sign_up_companion_account_ready_created.ToString(), 600);
