@@ -66,9 +66,26 @@ namespace Player
                 case "NewActivityCompleted":
                     UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
                     break;
+                case "PetView":
+                case "PetViewVR":
+                case "PetViewAR":
+                    var pet = UI("Canvas", "UIPetView").GetComponent<UIPetView>();
+                    // The view's prefabs (pet avatars, store cards and rows, item options): blank prefabs.
+                    foreach (var f in new[] { "uiPetAvatar", "rowContainer", "uiPetItemStore", "uiPetItemStoreFill", "uiPetItemActived", "objUIPetItemOption", "uiItemInvObj", "rowContItemsInv" })
+                        typeof(UIPetView).GetField(f).SetValue(pet, Resources.Load<GameObject>("Pets/UI/" + f));
+                    // The bottom bar: the play, hunger and energy indicators.
+                    pet.optionsBar = new[] { UIPetValueIndicator.INDICATOR.PLAY, UIPetValueIndicator.INDICATOR.HUNGRY, UIPetValueIndicator.INDICATOR.SLEEP }.Select(i =>
+                    {
+                        var bar = UI(i.ToString(), "UIPetOptionBar", "UIPetValueIndicator");
+                        bar.transform.SetParent(pet.transform, false);
+                        bar.GetComponent<UIPetValueIndicator>().valueIndicator = i;
+                        bar.GetComponent<UIPetOptionBar>().mainScript = pet;
+                        return bar.GetComponent<UIPetOptionBar>();
+                    }).ToArray();
+                    break;
                 default:
-                    // PetView and its variants, stories and activities: the game class named like the scene.
-                    var type = Game.GetType(scene.StartsWith("PetView") ? "UIPetView" : scene);
+                    // Stories and activities: the game class named like the scene.
+                    var type = Game.GetType(scene);
                     if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type))
                         UI("Canvas", type.FullName);
                     else

@@ -42,7 +42,7 @@ namespace UnityEngine.Host
 
         static GameObject CloneTree(Transform src, Dictionary<Object, Object> map, List<Component> created)
         {
-            var go = new GameObject(src.name, false, src is RectTransform);
+            var go = new GameObject(src.name, false, src is RectTransform) { placeholder = src.gameObject.placeholder };
             map[src.gameObject] = go;
             map[src] = go.transform;
             go.tag = src.gameObject.tag;

@@ -75,8 +75,9 @@ namespace UnityEngine
             // An object of a scene built without its scene file carries the engine components its scripts ask for,
             // and a blank placeholder for a missing prefab carries whatever components its users ask for.
             if (found == null && (placeholder || sceneBuilt && type.Assembly == typeof(GameObject).Assembly) && typeof(Component).IsAssignableFrom(type)
-                && !type.IsAbstract && !typeof(Transform).IsAssignableFrom(type))
+                && !type.IsAbstract && (!typeof(Transform).IsAssignableFrom(type) || placeholder && type == typeof(RectTransform)))
             {
+                if (placeholder && !isAsset) return SceneFields.Carry(this, type);
                 found = AddComponent(type);
                 SceneFields.FillAsset(found);
             }

@@ -43,7 +43,7 @@ namespace UnityEngine
             // Untyped loads are prefabs or art; a blank prefab serves the callers that keep the result as an Object or GameObject.
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true) { placeholder = true };
             if (typeof(Component).IsAssignableFrom(type))
-                return new GameObject(last, true, type == typeof(RectTransform)).AddComponent(type);
+                return new GameObject(last, true, type == typeof(RectTransform)) { placeholder = true }.AddComponent(type);
             var placeholder = (Object)Activator.CreateInstance(type, true);
             placeholder.name = last;
             if (placeholder is ScriptableObject)

@@ -24,6 +24,18 @@ namespace UnityEngine.Host
         // A blank ScriptableObject asset: lists, arrays, strings and plain classes as the engine would load them.
         internal static void FillAsset(Object asset) => FillObject(asset, null, 1);
 
+        // A component carried by a live copy of a blank prefab: its fields filled as a blank scene's before its Awake.
+        internal static Component Carry(GameObject go, Type type)
+        {
+            bool was = World.building;
+            World.building = true;
+            Component c;
+            try { c = go.AddComponent(type); FillObject(c, go, 1); }
+            finally { World.building = was; }
+            if (!was) World.RunDeferred();
+            return c;
+        }
+
         static void FillTree(GameObject root, int depth)
         {
             foreach (var t in World.Subtree(root.transform))

@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs J17-J27: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
+public class PetParentJobsTests
+{
+    static DataManager dm => DataManager.instance;
+    static ChildrenManager cm => ChildrenManager.instance;
+
+    static int Call(Func<Action<int>, IEnumerator> wfr)
+    {
+        int code = -1;
+        dm.StartCoroutine(wfr(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
+    // The game started; a parent signed up through the game's API classes with the given children; the first child open.
+    static void Family(string mail, params string[] children)
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        GameHost.StartGame();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
+        var p = dm.apiParent;
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), a)));
+        Assert.Equal(1, Call(a => p.WFR_GET_Languages(p.GET_Languages(), a)));
+        dm.childDTO = new ChildDTO { name = children[0], age = 6, gender = "F", colorAvatar = "16CC92", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
+        var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), a)));
+        for (int i = 1; i < children.Length; i++)
+        {
+            var c = new OpenChild { name = children[i], age = 7, gender = "M", primaryLanguage = new Language("EN"), secondaryLanguage = new Language("ES") };
+            Assert.Equal(1, Call(a => dm.apiChild.WFR_POST_Child(dm.apiChild.POST_Child(c, dm.openUser.parent.parentId), a)));
+            dm.openUser.parent.children.Add(API_Child.childParse);
+        }
+        dm.SetUserLogged(true);
+        cm.SetFirstOpenChildUser();
+    }
+
+    static T Screen<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var screen = go.AddComponent<T>();
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        return screen;
+    }
+
+    static void NoException() => Assert.True(!EngineLoop.Errors.Exists(e => e.StartsWith("Exception")), string.Join("\n", EngineLoop.Errors));
+
+    static OpenChild ServerChild()
+    {
+        Assert.Equal(1, Call(a => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), a)));
+        return API_Child.childrenParse.Find(c => c.childId == cm.currentOpenChild.childId);
+    }
+
+    [Fact]
+    public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
+    {
+        Family("adopt@home.test", "Ana");
+        var selector = Screen<UIPetSelectorView>();
+        cm.currentPetSelected = "pet_cat_1";
+        selector.TouchButtonContinue();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        EngineLoop.Run(300);
+        Assert.Equal("pet_cat_1", cm.currentOpenPet.petType.name);
+        var pets = ServerChild().pets;
+        Assert.Equal(2, pets.Count);
+        Assert.True(pets.Find(x => x.petType.name == "pet_cat_1").active);
+        NoException();
+    }
+
+    [Fact]
+    public void J25_ChosenChildProfileIsOpenedAgainById()
+    {
+        Family("kids@home.test", "Ana", "Bruno");
+        var children = dm.openUser.parent.children;
+        Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
+        Assert.Equal(children[0].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
+        Assert.Equal("Bruno", cm.GetOpenChildById(children[1].childId.ToString()).name);
+        Assert.Null(cm.GetOpenChildById("999999"));
+    }
+}
