@@ -28,7 +28,8 @@ namespace Player
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     Root("UIMain", "UIMain");
-                    Root("ChildrenManager", "ChildrenManager");
+                    // The pet catalog is the game's asset, not a blank one.
+                    Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
                     Root("WorldManager", "WorldManager");
                     Root("HandlerResources", "HandlerResources");
@@ -70,9 +71,10 @@ namespace Player
                 case "PetViewVR":
                 case "PetViewAR":
                     var pet = UI("Canvas", "UIPetView").GetComponent<UIPetView>();
-                    // The view's prefabs (pet avatars, store cards and rows, item options): blank prefabs.
+                    // The view's prefabs (pet avatars, store cards and rows, item options) are blank; its catalog is the game's.
                     foreach (var f in new[] { "uiPetAvatar", "rowContainer", "uiPetItemStore", "uiPetItemStoreFill", "uiPetItemActived", "objUIPetItemOption", "uiItemInvObj", "rowContItemsInv" })
                         typeof(UIPetView).GetField(f).SetValue(pet, Resources.Load<GameObject>("Pets/UI/" + f));
+                    pet.catalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     // The bottom bar: the play, hunger and energy indicators.
                     pet.optionsBar = new[] { UIPetValueIndicator.INDICATOR.PLAY, UIPetValueIndicator.INDICATOR.HUNGRY, UIPetValueIndicator.INDICATOR.SLEEP }.Select(i =>
                     {

@@ -77,6 +77,64 @@ public class PetParentJobsTests
         NoException();
     }
 
+    // The family's child adopts a cat (with the item catalog the sign-up chain saves) and is in the pet view.
+    static UIPetView PetHome(string mail)
+    {
+        Family(mail, "Ana");
+        Assert.Equal(1, Call(a => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), a)));
+        dm.SaveInfoBaseItemsData();
+        cm.currentPetSelected = "pet_cat_1";
+        Screen<UIPetSelectorView>().TouchButtonContinue();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        EngineLoop.Run(60);
+        return UnityEngine.Object.FindObjectOfType<UIPetView>();
+    }
+
+    static UIPetItemStore Card(UIPetView view, string item) =>
+        Array.Find(view.listPetItemStore.GetComponentsInChildren<UIPetItemStore>(true), c => c.itemCatalog.name == item);
+
+    [Fact]
+    public void J19_ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
+    {
+        var view = PetHome("shop@home.test");
+        for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
+        EngineLoop.Run(120);
+        view.BuildStoreView();
+        Card(view, "other_dog_collar").DisplayWindows();
+        Assert.Equal(1f, view.cgWindowsNotCoin.alpha);
+        Card(view, "food_all_apple").DisplayWindows();
+        view.BuyPetItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenChild.coins == 15, 600));
+        Assert.True(cm.HaveItemInInventory("food_all_apple"));
+        var child = ServerChild();
+        Assert.Equal(15, child.coins);
+        Assert.Equal("food_all_apple", Assert.Single(child.items).itemCatalog.name);
+        NoException();
+    }
+
+    [Fact]
+    public void J18_PetGetsHungryOverTimeAndFoodFeedsItOnTheServer()
+    {
+        var view = PetHome("feed@home.test");
+        EngineLoop.Run(160 * 60 + 60);
+        Assert.Equal(99f, cm.currentOpenPet.hungry);
+        Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
+        for (int i = 0; i < 2; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
+        EngineLoop.Run(120);
+        view.BuildStoreView();
+        Card(view, "food_all_apple").DisplayWindows();
+        view.BuyPetItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.HaveItemInInventory("food_all_apple"), 600));
+        UIPetItemOption.currentItem = "food_all_apple";
+        view.uIPetValueIndicators[1].DoneItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenPet.hungry == 100f, 600));
+        EngineLoop.Run(120);
+        var child = ServerChild();
+        Assert.Equal(100f, child.pets.Find(p => p.active).hungry);
+        Assert.DoesNotContain(child.items, i => i.quantity > 0);
+        NoException();
+    }
+
     [Fact]
     public void J25_ChosenChildProfileIsOpenedAgainById()
     {
