@@ -25,13 +25,13 @@ public class LibrariesTests
     }
 
     [Fact]
-    public void ArabicFixer_DropsTashkeelUnlessShown()
+    public void ArabicFixer_DropsTashkeelUnlessShownAndKeepsMarksAfterTheirLetters()
     {
         EngineLoop.Reset();
         // كَتَبَ
         string word = "\u0643\u064E\u062A\u064E\u0628\u064E";
         Assert.Equal("\uFE90\uFE98\uFEDB", ArabicFixer.Fix(word, false, false));
-        Assert.Equal("\u064E\uFE90\u064E\uFE98\u064E\uFEDB", ArabicFixer.Fix(word, true, false));
+        Assert.Equal("\uFE90\u064E\uFE98\u064E\uFEDB\u064E", ArabicFixer.Fix(word, true, false));
     }
 
     [Fact]
@@ -94,6 +94,57 @@ public class LibrariesTests
         Assert.Equal(1, iTween.Count(walker.gameObject));    // the bounce; one, though asked for every frame
         Assert.True(EngineLoop.RunUntil(() => iTween.Count(walker.gameObject) == 0, 600));
         Assert.InRange(walker.transform.position.z, 1.5f, 2f);
+    }
+
+    [Fact]
+    public void UINPCMessageSlidesUpWithITweenThenDownAndItsCompletionPutsItAtTheBottom()
+    {
+        EngineLoop.Reset();
+        new GameObject("DataManager").AddComponent<DataManager>();
+        var screen = new GameObject("CanvasGeneralElementsApp").AddComponent<RectTransform>();
+        screen.sizeDelta = new Vector2(900, 1600);
+        new GameObject("ViewManager").AddComponent<ViewManager>().canvasGeneralElementsApp = screen.gameObject;
+        var go = new GameObject("NPCMessage", typeof(RectTransform));
+        go.SetActive(false);
+        var message = go.AddComponent<UINPCMessage>();
+        message.contRect = new GameObject("Container").AddComponent<RectTransform>();
+        message.canvasGroup = go.AddComponent<CanvasGroup>();
+        message.bannerMessage = new GameObject("Banner").AddComponent<RectTransform>();
+        message.textMessage = new GameObject("Text").AddComponent<Text>();
+        message.textRect = message.textMessage.rectTransform;
+        message.imageBanner = new GameObject("BannerImage").AddComponent<FreeModifier>();
+        message.triangleLeft = new GameObject("Left");
+        message.triangleRight = new GameObject("Right");
+        go.SetActive(true);
+        EngineLoop.Step();
+
+        message.ShowMessage(0.5f);
+        EngineLoop.Run(25);     // the 0.4 s slide up
+        var rect = (RectTransform)message.transform;
+        Assert.Equal(new Vector2(0, message.contRect.rect.height * 1.1f), rect.anchoredPosition);
+        message.contRect.anchoredPosition = new Vector2(0, 50);
+        Assert.True(EngineLoop.RunUntil(() => message.contRect.anchoredPosition == Vector2.zero, 120));
+        Assert.Equal(Vector2.zero, rect.anchoredPosition);
+        Assert.False(message.msgDisplayed);
+    }
+
+    [Fact]
+    public void UIWorldViewZoomIntroZoomsTheCameraInDownToItsMinimum()
+    {
+        EngineLoop.Reset();
+        var camera = new GameObject("Main Camera").AddComponent<Camera>();
+        var zoom = camera.gameObject.AddComponent<Lean.Touch.LeanCameraZoom>();
+        var intro = new GameObject("Intro");
+        intro.SetActive(false);
+        intro.AddComponent<UIWorldViewZoomIntro>().leanZoom = zoom;
+        intro.GetComponent<UIWorldViewZoomIntro>().speed = 30f;
+        intro.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(zoom.ZoomMax, camera.fieldOfView);
+        EngineLoop.Run(60);
+        Assert.InRange(camera.fieldOfView, zoom.ZoomMax - 31f, zoom.ZoomMax - 29f);
+        EngineLoop.Run(120);
+        Assert.Equal(zoom.ZoomMin, camera.fieldOfView);
     }
 
     static Transform Point(float x, float y, float z)
