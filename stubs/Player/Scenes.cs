@@ -35,7 +35,10 @@ namespace Player
                     Root("HandlerResources", "HandlerResources");
                     Root("AudioManager", "AudioManager");
                     Root("IAPManager", "IAPManager");
-                    Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
+                    // The link listener's URL event is wired to the handler.
+                    var link = Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
+                    UnityEngine.Host.SceneFields.Fill(link);
+                    link.GetComponent<BrideLor.DeepLink.DeepLinkListener>().urlOpenedEvent.AddListener(link.GetComponent<DeepLinkHandler>().ProcessDeepLink);
                     UI("Canvas", "MainApp", "VideoIntro");
                     break;
                 case "Loader":

@@ -145,4 +145,66 @@ public class PetParentJobsTests
         Assert.Equal("Bruno", cm.GetOpenChildById(children[1].childId.ToString()).name);
         Assert.Null(cm.GetOpenChildById("999999"));
     }
+
+    [Fact]
+    public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
+    {
+        Family("avatar@home.test", "Ana");
+        var first = Screen<AvatarProfile>();
+        EngineLoop.Step();
+        Assert.Equal("16CC92", ColorUtility.ToHtmlStringRGB(first.bodyColor));
+        first.SetBodyColorByHexa("FF0000");
+        string id = cm.currentOpenChild.childId.ToString();
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.GetPathFolderChild(id), "avatar_profile_" + id + ".json")));
+        var again = Screen<AvatarProfile>();
+        EngineLoop.Step();
+        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(again.bodyColor));
+        NoException();
+    }
+
+    [Fact]
+    public void J26_LanguageChosenInGameLoadsItsTexts()
+    {
+        Family("lang@home.test", "Ana");
+        var ui = ViewManager.instance.uIMain;
+        ui.SetLang(DataManager.LANGUAGE.EN);
+        foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.PT, DataManager.LANGUAGE.AR })
+        {
+            ui.SetLang(lang);
+            Assert.Equal(lang, DataManager.lang);
+            Assert.Equal(lang.ToString(), PlayerPrefs.GetString(DataManager.USER_LANG_IN_USE));
+            Assert.True(DataManager.isTextAppReady);
+        }
+        Assert.Equal(DataManager.LANGUAGE.EN, DataManager.lang_ext);
+        ui.SetLang(DataManager.LANGUAGE.EN);
+        NoException();
+    }
+
+    [Fact]
+    public void J27_DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
+    {
+        Family("link@home.test", "Ana");
+        GameHost.Server.RegisterReceipt("TK123");
+        Firebase.DynamicLinks.DynamicLinks.TestReceive(new Uri("https://app.example/?medium=mail&ref=spring&source=news&link=https%3A%2F%2Fpay.example%2F%3Ftoken%3DTK123"));
+        Assert.Equal("news", PlayerPrefs.GetString(DataManager.PREF_CAMP_SOURCE));
+        Assert.Equal("spring", PlayerPrefs.GetString(DataManager.PREF_CAMP_NAME));
+        Assert.Equal("TK123", dm.GetCarrierBillingToken());
+        dm.SavePurchaseDataToWelvelorServer();
+        var p = dm.apiParent;
+        Assert.True(EngineLoop.RunUntil(() => Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
+            && dm.openUser.parent.subscription.source == "dh_carrier_billing", 20));
+        PlayerPrefs.DeleteKey(DataManager.PREF_PHONE_CARRIER_BILLING_TOKEN);
+    }
+
+    [Fact]
+    public void J27_RecoveryLinkOnTheDesktopGivesTheTokenToChangeThePassword()
+    {
+        GameHost.StartGame();
+        EngineLoop.Step();
+        UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/recovery?hash=abc123");
+        Assert.Equal("abc123", DeepLinkHandler.tokenRecovery);
+        Assert.True(DeepLinkHandler.needReview);
+        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
+        DeepLinkHandler.tokenRecovery = null;
+    }
 }
