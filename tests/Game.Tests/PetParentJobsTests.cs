@@ -207,4 +207,100 @@ public class PetParentJobsTests
         DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
         DeepLinkHandler.tokenRecovery = null;
     }
+
+    [Fact]
+    public void J23_TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
+    {
+        Family("time@home.test", "Ana");
+        string key = DataManager.USER_TIME_LIMIT + cm.currentOpenChild.childId;
+        PlayerPrefs.SetInt(key, 30 * 60 - 2);
+        dm.TIMER.LoadChildTimes();
+        EngineLoop.Step();
+        Screen<UICheckmarkEnabled>().TouchOption();
+        Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        var advice = ViewManager.instance.uIWindowsTimeLimitAdvice;
+        UIParentsAccess.isOpeningTimeLimit = false;
+        Assert.True(EngineLoop.RunUntil(() => UIParentsAccess.isOpeningTimeLimit, 900));
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        Assert.Equal(30 * 60, PlayerPrefs.GetInt(key));
+        advice.TouchButtonContinue();
+        Assert.Equal(1, ViewManager.instance.uIParentsAccess.canvasWindowsAccessParent.alpha);
+
+        var check = Screen<UICheckmarkEnabled>();
+        check.SetEnabled();
+        check.TouchOption();
+        Assert.Equal(2, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
+        dm.TIMER.Reset();
+        dm.TIMER.Play();
+        EngineLoop.Run(180);
+        Assert.Equal(0, PlayerPrefs.GetInt(key));
+        PlayerPrefs.DeleteKey(DataManager.USER_TIME_LIMIT);
+        UIParentsAccess.isOpeningTimeLimit = false;
+        NoException();
+    }
+
+    [Fact]
+    public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
+    {
+        Family("tabs@home.test", "Ana");
+        var section = Screen<UIParentsSection>();
+        foreach (var tab in new[] { "progressSection", "profilesSection", "accountSection" })
+            typeof(UIParentsSection).GetField(tab).SetValue(section, new GameObject(tab).AddComponent<CanvasGroup>());
+        section.ShowProfilesSection(true);
+        Assert.Equal(1, section.profilesSection.alpha);
+        Assert.Equal(cm.currentOpenChild.age, section.ageChild);
+        section.ShowAccountSection(true);
+        Assert.Equal(0, section.profilesSection.alpha);
+        Assert.Equal(1, section.accountSection.alpha);
+        section.TouchDeleteAccount();
+        Assert.True(EngineLoop.RunUntil(() => !dm.UserLogged(), 600));
+        var p = dm.apiParent;
+        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@home.test", "secret1"), a)));
+    }
+
+    [Fact]
+    public void J24_SchoolAccountLogsInToItsSchoolWhereLevelsAndCoursesAreAddedAndDeleted()
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        GameHost.StartGame();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
+        var p = dm.apiParent;
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@school.test", "secret1"), a)));
+        School made = null;
+        dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
+        Assert.True(EngineLoop.RunUntil(() => made != null, 600));
+        var lsu = LsuManager.instance;
+        lsu.lsuLogin.inputLoginEmail.field.text = "head@school.test";
+        lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
+        lsu.lsuApiLogin.CallLogin();
+        EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
+        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId, lsu.lsuLogin.inputLoginEmail.field.text + "/" + lsu.lsuLogin.inputLoginPassword.field.text);
+        Assert.True(DataManager.schoolMode);
+        EngineLoop.Run(600);
+
+        var section = Screen<UIParentsSection>();
+        var win = section.uIWindowsCCL;
+        win.SetModeAddLevel();
+        win.uiInputFieldName.field.text = "Level 1";
+        win.TouchButtonAdd();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 1, 600));
+        win.SetModeAddCourse(dm.school.levels[0]);
+        win.uiInputFieldName.field.text = "Class A";
+        win.TouchButtonAdd();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels[0].courses.Count == 1, 600));
+        Assert.Equal("Class A", dm.school.levels[0].courses[0].slug);
+
+        UIParentsSection.modeDelete = UIParentsSection.ModeDelete.COURSE;
+        section.courseToDelete = dm.school.levels[0].courses[0];
+        section.TouchConfirmDelete();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels[0].courses.Count == 0, 600));
+        UIParentsSection.modeDelete = UIParentsSection.ModeDelete.LEVEL;
+        section.levelToDelete = dm.school.levels[0];
+        section.TouchConfirmDelete();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 0, 600));
+        DataManager.schoolMode = false;
+        NoException();
+    }
 }
