@@ -27,7 +27,22 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
-                    Root("UIMain", "UIMain");
+                    UnityEngine.Host.SceneFields.Fill(view);
+                    // The passport window, its grid and the rows, banners and books it copies (inactive templates).
+                    var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
+                    foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
+                        ("passportBanner", "UIPassportBannerTitle"), ("passportBookActivity", "UIPassportBookActivity"), ("passportBookStory", "UIPassportBookStory") })
+                    {
+                        var template = UI(field, cls);
+                        template.transform.SetParent(passport.transform, false);
+                        template.SetActive(false);
+                        typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
+                    }
+                    // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
+                    // world, arrow in the pet view).
+                    var hud = UI("UIMain", "UIMain");
+                    hud.transform.SetParent(view.transform, false);
+                    UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     // The pet catalog is the game's asset, not a blank one.
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
@@ -40,6 +55,10 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(link);
                     link.GetComponent<BrideLor.DeepLink.DeepLinkListener>().urlOpenedEvent.AddListener(link.GetComponent<DeepLinkHandler>().ProcessDeepLink);
                     UI("Canvas", "MainApp", "VideoIntro");
+                    // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
+                    UnityEngine.Host.SceneFields.Fill(view);
+                    UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
+                    view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "Loader":
                     UI("Canvas", "Loader", "LoadingCompanionManager");
@@ -57,18 +76,52 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(canvas);
                     UnityEngine.Host.SceneFields.FillLists(canvas, 12);
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
+                    // The language views offer the game's four languages; the code inputs carry their input look.
+                    var languages = canvas.GetComponent<LsuLanguage>();
+                    foreach (var options in new[] { languages.languageOptionsNative, languages.languageOptionsExtra })
+                    {
+                        options.RemoveRange(4, options.Count - 4);
+                        for (int i = 0; i < 4; i++) options[i].optionLang = (DataManager.LANGUAGE)(i + 1);
+                    }
+                    canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "MenuHouses":
-                    UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    // The ten houses of the carousel and their texts.
+                    UnityEngine.Host.SceneFields.Fill(houses);
+                    UnityEngine.Host.SceneFields.FillLists(houses, 10);
+                    // The daily reward window's six single-day cards.
+                    var rewards = houses.GetComponent<DailyRewardsManager>().m_uICanvasDailyReward;
+                    UnityEngine.Host.SceneFields.FillLists(rewards.gameObject, 6);
+                    rewards.cardCompound.imgsChests.AddRange(new[] { new Sprite(), new Sprite() });
+                    var menu = houses.GetComponent<UIMenuHouses>();
+                    menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
+                    menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
+                    var swipe = houses.GetComponent<UIMenuHousesSwipe>();
+                    swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
+                    foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
+                    UnityEngine.Host.SceneFields.Fill(houses);
                     break;
                 case "World":
                 case "WorldAR":
                 case "Tutorial":
-                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant");
+                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant", "HintSystemManager");
+                    // The companion: CompanionWorldCore finds its parts on its own object.
+                    Root("Companion", "Rigidbody", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
+                        "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
+                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
+                    GameObject.Find("Main Camera").AddComponent<CharCamera>();
                     UI("Canvas", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
-                    UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    var done = UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    // The celebrating companion and one sky.
+                    UnityEngine.Host.SceneFields.Fill(done);
+                    var finish = done.GetComponent<ActivityCompletedController>();
+                    finish.companion.AddComponent<CompanionBehavior>();
+                    GameObject.Find("Main Camera").AddComponent<Talteto.GradientSkyCamera>();
+                    finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
+                    UnityEngine.Host.SceneFields.Fill(done);
                     break;
                 case "PetView":
                 case "PetViewVR":
