@@ -1,0 +1,306 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs J17-J27: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
+public class PetParentJobsTests
+{
+    static DataManager dm => DataManager.instance;
+    static ChildrenManager cm => ChildrenManager.instance;
+
+    static int Call(Func<Action<int>, IEnumerator> wfr)
+    {
+        int code = -1;
+        dm.StartCoroutine(wfr(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
+    // The game started; a parent signed up through the game's API classes with the given children; the first child open.
+    static void Family(string mail, params string[] children)
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        GameHost.StartGame();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
+        var p = dm.apiParent;
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), a)));
+        Assert.Equal(1, Call(a => p.WFR_GET_Languages(p.GET_Languages(), a)));
+        dm.childDTO = new ChildDTO { name = children[0], age = 6, gender = "F", colorAvatar = "16CC92", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
+        var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), a)));
+        for (int i = 1; i < children.Length; i++)
+        {
+            var c = new OpenChild { name = children[i], age = 7, gender = "M", primaryLanguage = new Language("EN"), secondaryLanguage = new Language("ES") };
+            Assert.Equal(1, Call(a => dm.apiChild.WFR_POST_Child(dm.apiChild.POST_Child(c, dm.openUser.parent.parentId), a)));
+            dm.openUser.parent.children.Add(API_Child.childParse);
+        }
+        dm.SetUserLogged(true);
+        cm.SetFirstOpenChildUser();
+    }
+
+    static T Screen<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var screen = go.AddComponent<T>();
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        return screen;
+    }
+
+    static void NoException() => Assert.True(!EngineLoop.Errors.Exists(e => e.StartsWith("Exception")), string.Join("\n", EngineLoop.Errors));
+
+    static OpenChild ServerChild()
+    {
+        Assert.Equal(1, Call(a => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), a)));
+        return API_Child.childrenParse.Find(c => c.childId == cm.currentOpenChild.childId);
+    }
+
+    [Fact]
+    public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
+    {
+        Family("adopt@home.test", "Ana");
+        var selector = Screen<UIPetSelectorView>();
+        cm.currentPetSelected = "pet_cat_1";
+        selector.TouchButtonContinue();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        EngineLoop.Run(300);
+        Assert.Equal("pet_cat_1", cm.currentOpenPet.petType.name);
+        var pets = ServerChild().pets;
+        Assert.Equal(2, pets.Count);
+        Assert.True(pets.Find(x => x.petType.name == "pet_cat_1").active);
+        NoException();
+    }
+
+    // The family's child adopts a cat (with the item catalog the sign-up chain saves) and is in the pet view.
+    static UIPetView PetHome(string mail)
+    {
+        Family(mail, "Ana");
+        Assert.Equal(1, Call(a => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), a)));
+        dm.SaveInfoBaseItemsData();
+        cm.currentPetSelected = "pet_cat_1";
+        Screen<UIPetSelectorView>().TouchButtonContinue();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        EngineLoop.Run(60);
+        return UnityEngine.Object.FindObjectOfType<UIPetView>();
+    }
+
+    static UIPetItemStore Card(UIPetView view, string item) =>
+        Array.Find(view.listPetItemStore.GetComponentsInChildren<UIPetItemStore>(true), c => c.itemCatalog.name == item);
+
+    [Fact]
+    public void J19_ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
+    {
+        var view = PetHome("shop@home.test");
+        for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
+        EngineLoop.Run(120);
+        view.BuildStoreView();
+        Card(view, "other_dog_collar").DisplayWindows();
+        Assert.Equal(1f, view.cgWindowsNotCoin.alpha);
+        Card(view, "food_all_apple").DisplayWindows();
+        view.BuyPetItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenChild.coins == 15, 600));
+        Assert.True(cm.HaveItemInInventory("food_all_apple"));
+        var child = ServerChild();
+        Assert.Equal(15, child.coins);
+        Assert.Equal("food_all_apple", Assert.Single(child.items).itemCatalog.name);
+        NoException();
+    }
+
+    [Fact]
+    public void J18_PetGetsHungryOverTimeAndFoodFeedsItOnTheServer()
+    {
+        var view = PetHome("feed@home.test");
+        EngineLoop.Run(160 * 60 + 60);
+        Assert.Equal(99f, cm.currentOpenPet.hungry);
+        Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
+        for (int i = 0; i < 2; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
+        EngineLoop.Run(120);
+        view.BuildStoreView();
+        Card(view, "food_all_apple").DisplayWindows();
+        view.BuyPetItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.HaveItemInInventory("food_all_apple"), 600));
+        UIPetItemOption.currentItem = "food_all_apple";
+        view.uIPetValueIndicators[1].DoneItem();
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenPet.hungry == 100f, 600));
+        EngineLoop.Run(120);
+        var child = ServerChild();
+        Assert.Equal(100f, child.pets.Find(p => p.active).hungry);
+        Assert.DoesNotContain(child.items, i => i.quantity > 0);
+        NoException();
+    }
+
+    [Fact]
+    public void J25_ChosenChildProfileIsOpenedAgainById()
+    {
+        Family("kids@home.test", "Ana", "Bruno");
+        var children = dm.openUser.parent.children;
+        Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
+        Assert.Equal(children[0].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
+        Assert.Equal("Bruno", cm.GetOpenChildById(children[1].childId.ToString()).name);
+        Assert.Null(cm.GetOpenChildById("999999"));
+    }
+
+    [Fact]
+    public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
+    {
+        Family("avatar@home.test", "Ana");
+        var first = Screen<AvatarProfile>();
+        EngineLoop.Step();
+        Assert.Equal("16CC92", ColorUtility.ToHtmlStringRGB(first.bodyColor));
+        first.SetBodyColorByHexa("FF0000");
+        string id = cm.currentOpenChild.childId.ToString();
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.GetPathFolderChild(id), "avatar_profile_" + id + ".json")));
+        var again = Screen<AvatarProfile>();
+        EngineLoop.Step();
+        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(again.bodyColor));
+        NoException();
+    }
+
+    [Fact]
+    public void J26_LanguageChosenInGameLoadsItsTexts()
+    {
+        Family("lang@home.test", "Ana");
+        var ui = ViewManager.instance.uIMain;
+        ui.SetLang(DataManager.LANGUAGE.EN);
+        foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.PT, DataManager.LANGUAGE.AR })
+        {
+            ui.SetLang(lang);
+            Assert.Equal(lang, DataManager.lang);
+            Assert.Equal(lang.ToString(), PlayerPrefs.GetString(DataManager.USER_LANG_IN_USE));
+            Assert.True(DataManager.isTextAppReady);
+        }
+        Assert.Equal(DataManager.LANGUAGE.EN, DataManager.lang_ext);
+        ui.SetLang(DataManager.LANGUAGE.EN);
+        NoException();
+    }
+
+    [Fact]
+    public void J27_DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
+    {
+        Family("link@home.test", "Ana");
+        GameHost.Server.RegisterReceipt("TK123");
+        Firebase.DynamicLinks.DynamicLinks.TestReceive(new Uri("https://app.example/?medium=mail&ref=spring&source=news&link=https%3A%2F%2Fpay.example%2F%3Ftoken%3DTK123"));
+        Assert.Equal("news", PlayerPrefs.GetString(DataManager.PREF_CAMP_SOURCE));
+        Assert.Equal("spring", PlayerPrefs.GetString(DataManager.PREF_CAMP_NAME));
+        Assert.Equal("TK123", dm.GetCarrierBillingToken());
+        dm.SavePurchaseDataToWelvelorServer();
+        var p = dm.apiParent;
+        Assert.True(EngineLoop.RunUntil(() => Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
+            && dm.openUser.parent.subscription.source == "dh_carrier_billing", 20));
+        PlayerPrefs.DeleteKey(DataManager.PREF_PHONE_CARRIER_BILLING_TOKEN);
+    }
+
+    [Fact]
+    public void J27_RecoveryLinkOnTheDesktopGivesTheTokenToChangeThePassword()
+    {
+        GameHost.StartGame();
+        EngineLoop.Step();
+        UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/recovery?hash=abc123");
+        Assert.Equal("abc123", DeepLinkHandler.tokenRecovery);
+        Assert.True(DeepLinkHandler.needReview);
+        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
+        DeepLinkHandler.tokenRecovery = null;
+    }
+
+    [Fact]
+    public void J23_TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
+    {
+        Family("time@home.test", "Ana");
+        string key = DataManager.USER_TIME_LIMIT + cm.currentOpenChild.childId;
+        PlayerPrefs.SetInt(key, 30 * 60 - 2);
+        dm.TIMER.LoadChildTimes();
+        EngineLoop.Step();
+        Screen<UICheckmarkEnabled>().TouchOption();
+        Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        var advice = ViewManager.instance.uIWindowsTimeLimitAdvice;
+        UIParentsAccess.isOpeningTimeLimit = false;
+        Assert.True(EngineLoop.RunUntil(() => UIParentsAccess.isOpeningTimeLimit, 900));
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        Assert.Equal(30 * 60, PlayerPrefs.GetInt(key));
+        advice.TouchButtonContinue();
+        Assert.Equal(1, ViewManager.instance.uIParentsAccess.canvasWindowsAccessParent.alpha);
+
+        var check = Screen<UICheckmarkEnabled>();
+        check.SetEnabled();
+        check.TouchOption();
+        Assert.Equal(2, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
+        dm.TIMER.Reset();
+        dm.TIMER.Play();
+        EngineLoop.Run(180);
+        Assert.Equal(0, PlayerPrefs.GetInt(key));
+        PlayerPrefs.DeleteKey(DataManager.USER_TIME_LIMIT);
+        UIParentsAccess.isOpeningTimeLimit = false;
+        NoException();
+    }
+
+    [Fact]
+    public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
+    {
+        Family("tabs@home.test", "Ana");
+        var section = Screen<UIParentsSection>();
+        foreach (var tab in new[] { "progressSection", "profilesSection", "accountSection" })
+            typeof(UIParentsSection).GetField(tab).SetValue(section, new GameObject(tab).AddComponent<CanvasGroup>());
+        section.ShowProfilesSection(true);
+        Assert.Equal(1, section.profilesSection.alpha);
+        Assert.Equal(cm.currentOpenChild.age, section.ageChild);
+        section.ShowAccountSection(true);
+        Assert.Equal(0, section.profilesSection.alpha);
+        Assert.Equal(1, section.accountSection.alpha);
+        section.TouchDeleteAccount();
+        Assert.True(EngineLoop.RunUntil(() => !dm.UserLogged(), 600));
+        var p = dm.apiParent;
+        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@home.test", "secret1"), a)));
+    }
+
+    [Fact]
+    public void J24_SchoolAccountLogsInToItsSchoolWhereLevelsAndCoursesAreAddedAndDeleted()
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        GameHost.StartGame();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
+        var p = dm.apiParent;
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@school.test", "secret1"), a)));
+        School made = null;
+        dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
+        Assert.True(EngineLoop.RunUntil(() => made != null, 600));
+        var lsu = LsuManager.instance;
+        lsu.lsuLogin.inputLoginEmail.field.text = "head@school.test";
+        lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
+        lsu.lsuApiLogin.CallLogin();
+        EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
+        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId, lsu.lsuLogin.inputLoginEmail.field.text + "/" + lsu.lsuLogin.inputLoginPassword.field.text);
+        Assert.True(DataManager.schoolMode);
+        EngineLoop.Run(600);
+
+        var section = Screen<UIParentsSection>();
+        var win = section.uIWindowsCCL;
+        win.SetModeAddLevel();
+        win.uiInputFieldName.field.text = "Level 1";
+        win.TouchButtonAdd();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 1, 600));
+        win.SetModeAddCourse(dm.school.levels[0]);
+        win.uiInputFieldName.field.text = "Class A";
+        win.TouchButtonAdd();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels[0].courses.Count == 1, 600));
+        Assert.Equal("Class A", dm.school.levels[0].courses[0].slug);
+
+        UIParentsSection.modeDelete = UIParentsSection.ModeDelete.COURSE;
+        section.courseToDelete = dm.school.levels[0].courses[0];
+        section.TouchConfirmDelete();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels[0].courses.Count == 0, 600));
+        UIParentsSection.modeDelete = UIParentsSection.ModeDelete.LEVEL;
+        section.levelToDelete = dm.school.levels[0];
+        section.TouchConfirmDelete();
+        Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 0, 600));
+        DataManager.schoolMode = false;
+        NoException();
+    }
+}
