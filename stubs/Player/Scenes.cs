@@ -70,14 +70,16 @@ namespace Player
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
                     break;
                 case "MenuHouses":
-                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
-                    // The ten houses of the carousel and their texts.
+                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager", "DailyRewardsTimer");
+                    // The play button, the ten houses of the carousel and their texts.
+                    UI("ButtonPlay", "UIMenuHousesButtonPlay").transform.SetParent(houses.transform, false);
                     UnityEngine.Host.SceneFields.Fill(houses);
                     UnityEngine.Host.SceneFields.FillLists(houses, 10);
                     // The daily reward window's six single-day cards.
                     var rewards = houses.GetComponent<DailyRewardsManager>().m_uICanvasDailyReward;
                     UnityEngine.Host.SceneFields.FillLists(rewards.gameObject, 6);
                     rewards.cardCompound.imgsChests.AddRange(new[] { new Sprite(), new Sprite() });
+                    UnityEngine.Host.SceneFields.FillLists(rewards.cardCompound.gameObject, 3);
                     var menu = houses.GetComponent<UIMenuHouses>();
                     menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
                     menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);

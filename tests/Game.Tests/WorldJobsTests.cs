@@ -38,8 +38,8 @@ public class WorldJobsTests
         return code;
     }
 
-    // The start, then a parent's account made through the game's API classes (credentials, personal data with the
-    // first child) and the houses menu opened for that child.
+    // The start, then a parent's account made through the game's API classes as the sign-up views make it
+    // (credentials, languages, personal data with the first child, the item catalogue) and the houses menu opened.
     static void ParentMenu(string mail)
     {
         GameHost.StartGame();
@@ -51,6 +51,8 @@ public class WorldJobsTests
         dm.childDTO = new ChildDTO { name = "Ana", age = 6, gender = "F", colorAvatar = "blue", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
         var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
         Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
+        Assert.Equal(1, Call(done => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), done)));
+        dm.SaveInfoBaseItemsData();
         dm.SetFreeMode(false);
         ChildrenManager.instance.SetFirstOpenChildUser();
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
@@ -204,6 +206,86 @@ public class WorldJobsTests
         PlayWorld();
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
         Assert.True(Reach("MenuHouses"));
+    }
+
+    [Fact]
+    public void AnsweredQuestionsFillTheActivitysAchievementCardsKeptForTheNextPlay()
+    {
+        ParentMenu("cards@home.test");
+        PlayWorld();
+        PlayActivity("PK3_LLV_DVU");
+        ActivityManager.instance.SetOptionInCard(true, "UAC_HRLU", "A");
+        ActivityManager.instance.SetOptionInCard(false, "UAC_HRLU", "E");
+        ActivityManager.instance.DisplayFinishView();
+        Assert.True(Reach("NewActivityCompleted"));
+        string file = System.IO.Path.Combine(dm.GetPathFolderACChild(ChildId.ToString()), $"cards_{ChildId}.json");
+        Assert.True(System.IO.File.Exists(file));
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+        PlayActivity("PK3_LLV_DVU");
+        var a = Assert.Single(ActivityManager.instance.GetUniqueAchievementCard("UAC_HRLUA").questionsCard);
+        Assert.Equal((1, 1), (a.attempts, a.success));
+        var e = Assert.Single(ActivityManager.instance.GetUniqueAchievementCard("UAC_HRLUE").questionsCard);
+        Assert.Equal((1, 0), (e.attempts, e.success));
+    }
+
+    [Fact]
+    public void PassportShowsOneRowOfGamesPerIntelligence()
+    {
+        ParentMenu("passport@home.test");
+        PlayWorld();
+        ViewManager.instance.ShowWindowsPassport(true);
+        var grid = ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>();
+        Assert.Equal(1f, ViewManager.instance.contWindowsPassport.alpha);
+        Assert.True(grid.createdActivitiesGrid);
+        Assert.Equal(8, grid.contentScrollTabGames.childCount);
+    }
+
+    [Fact]
+    public void DailyRewardOfTheFirstDayIsClaimedOnTheServer()
+    {
+        ParentMenu("daily@home.test");
+        var rewards = DailyRewardsManager.instance;
+        Assert.True(EngineLoop.RunUntil(() => rewards.ready && rewards.canClaim, 600));
+        var today = rewards.GetSavedDailyRewardData().rewards[0];
+        int coins = ServerCoins();
+        rewards.Claim();
+        EngineLoop.Run(120);
+        Assert.False(rewards.canClaim);
+        var child = ServerJson("/parent/" + dm.openUser.parent.parentId)["children"][0];
+        if (today.id == "coins") Assert.True(ServerCoins() > coins);
+        else Assert.Contains(today.id, child["items"].ToJsonString());
+    }
+
+    [Fact]
+    public void FreeModeDrawsNoDailyRewards()
+    {
+        FreeModeMenu();
+        EngineLoop.Run(120);
+        Assert.False(DailyRewardsManager.instance.ready);
+        Assert.Null(DailyRewardsManager.instance.GetSavedDailyRewardData());
+    }
+
+    [Fact]
+    public void SeasonFileFromTheServerDecidesWhetherTheWorldHasEggs()
+    {
+        ParentMenu("season@home.test");
+        dm.CallInfoSeason();
+        Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.dataSeason.Count == 2, 600));
+        Assert.False(dm.specialEvents.InSeason());
+        PlayWorld();
+        EngineLoop.Run(600);
+        Assert.False(dm.specialEvents.runGenerationEggs);
+        // An Easter season switched on: the world draws a new round of eggs.
+        dm.specialEvents.dataSeason[0].enabled = true;
+        dm.specialEvents.CheckSeasonData();
+        Assert.True(dm.specialEvents.IsEaster());
+        UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(30);
+        PlayWorld();
+        Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.runGenerationEggs, 900));
+        Assert.True(dm.specialEvents.generateEggsByNew);
     }
 
     // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
