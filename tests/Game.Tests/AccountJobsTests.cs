@@ -1,0 +1,420 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Account jobs (J1-J10) and the start, from the Player's start through the game's own classes; the test calls
+// the handler a scene's button would call.
+public class AccountJobsTests
+{
+    static DataManager Dm => DataManager.instance;
+    static LsuManager Lsu => LsuManager.instance;
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    // The game's static state that outlives a scene, back to a new process's.
+    static void Clean()
+    {
+        typeof(DataManager).GetField("firstTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        DataManager.baseI18NLoaded = false;
+        DataManager.OPEN_CHILD_SET_APP = DataManager.SCHOOL_LEVEL_SET_APP = DataManager.SCHOOL_COURSE_SET_APP = null;
+        VideoIntro.lastVideoId = null;
+        LsuManager.currentFrom = LsuManager.GO_LS_FROM.Normal;
+        DataManager.schoolMode = false;
+        DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
+        IAPManager.m_StoreController = null;
+        TestStore.Paid = false;
+        UICloudMessages.lastMsg = null;
+        UIButtonSubscriptionDH.planSelected = planMode.Monthly;
+    }
+
+    static bool Offered() => Scene == "LoginSignUpAccount" && Lsu != null && Lsu.lsuView.currentModeView == LsuView.modeView.BUY_SUBSCRIPTION;
+
+    // A first start, up to the login screen offering the subscription.
+    static void FirstRun()
+    {
+        Clean();
+        GameHost.StartGame();
+        Reach(Offered, 3000);
+    }
+
+    static void Reach(Func<bool> done, int frames)
+    {
+        Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
+    }
+
+    // The next start of the game on the same device (same data folder).
+    static void Restart()
+    {
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url);
+    }
+
+    // A click as the event system delivers it: an exception in the handler is logged and the screen goes on.
+    static void Touch(Action handler)
+    {
+        try { handler(); }
+        catch (Exception e) { Debug.LogException(e); }
+    }
+
+    static int Call(Func<Action<int>, IEnumerator> wfr)
+    {
+        int code = -1;
+        Dm.StartCoroutine(wfr(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
+    // An account made through the server's own endpoints by the game's API classes (credentials, then the parent).
+    static void Account(string mail)
+    {
+        var p = Dm.apiParent;
+        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
+        Assert.Equal(1, Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
+        Dm.childDTO = new ChildDTO { name = "Ana", age = 6, gender = "F", colorAvatar = "16CC92", primaryLanguage = new LanguageDTO(Dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(Dm.GetLanguageIdByIsocode("ES")), childPreferences = new System.Collections.Generic.List<ChildPreferenceDTO>() };
+        var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
+        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
+    }
+
+    static void Subscribe(string mail, string receipt)
+    {
+        GameHost.Server.RegisterReceipt(receipt);
+        var p = Dm.apiParent;
+        var subs = new ParentSubscriptionDTO { email = mail, receiptData = receipt, source = "android", renewalType = "monthly" };
+        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Signup_Subscription(p.PUT_Parent_Signup_Subscription(subs), done)));
+    }
+
+    // The login view's fields typed and Continue touched, as the scene's listeners call them.
+    static void LogIn(string mail, string password)
+    {
+        Lsu.lsuLogin.TouchSingIn();
+        Lsu.lsuLogin.inputLoginEmail.field.text = mail;
+        Lsu.lsuLogin.ReviewLoginEmail();
+        Lsu.lsuLogin.inputLoginPassword.field.text = password;
+        Lsu.lsuLogin.ReviewLoginPassword();
+        Lsu.lsuLogin.TouchButtonLoginAccount();
+    }
+
+    [Fact]
+    public void J1_FirstRunPlaysTheVideosThenTheLoginScreenOffersTheSubscription()
+    {
+        FirstRun();
+        Assert.Equal(1, PlayerPrefs.GetInt("DH_FIRST_OPEN"));
+        Assert.Equal(1, PlayerPrefs.GetInt("DH_VIDEO_DISPLAYED"));
+        Assert.Equal(1, PlayerPrefs.GetInt("DH_VIDEO_FINISH"));
+        Assert.False(Dm.UserLogged());
+        Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
+    }
+
+    [Fact]
+    public void Start_LoggedParentWithSubscriptionOnTheServerReachesTheHousesMenu()
+    {
+        FirstRun();
+        Account("subs@home.test");
+        Subscribe("subs@home.test", "receipt-start-1");
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Dm.SetUserLogged(true);
+        Dm.SaveOpenUserData();
+        Restart();
+        Reach(() => Scene == "MenuHouses", 3000);
+        Assert.True(Dm.HaveSubscriptionActived());
+        Assert.Equal("subs@home.test", Dm.openUser.parent.email);
+    }
+
+    [Fact]
+    public void Start_LoggedParentWithoutSubscriptionIsOfferedIt()
+    {
+        FirstRun();
+        Account("nosubs@home.test");
+        Dm.SetUserLogged(true);
+        Dm.SaveOpenUserData();
+        Restart();
+        Reach(Offered, 3000);
+        Assert.Equal("nosubs@home.test", Dm.openUser.parent.email);
+        Assert.False(Dm.HaveSubscriptionActived());
+    }
+
+    [Fact]
+    public void J3_GatePassesAdultsOnlyThenShowsTheStorePrices()
+    {
+        FirstRun();
+        var gate = Lsu.lsuSubscription.accessMatrix;
+        SceneFields.FillLists(gate.gameObject, 4);
+        int year = DateTime.Now.Year;
+        foreach (int bad in new[] { year - 10, year - 100 })
+        {
+            foreach (char d in bad.ToString()) gate.AddNumber(d - '0');
+            Lsu.lsuSubscription.TouchButtonContinueNumberAccess();
+            Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
+        }
+        foreach (char d in (year - 30).ToString()) gate.AddNumber(d - '0');
+        Lsu.lsuSubscription.TouchButtonContinueNumberAccess();
+        Assert.Equal(1, Lsu.lsuView.indexViewSubscription);
+        Assert.Equal("4.99 USD", Lsu.lsuSubscription.plansModeDH[0].textNumberPrice.text);
+        Assert.Equal("39.99 USD", Lsu.lsuSubscription.plansModeDH[1].textNumberPrice.text);
+    }
+
+    [Fact]
+    public void J3_UnpaidStoreTakesTheProblemPathAndStoresNoReceipt()
+    {
+        FirstRun();
+        Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
+        Assert.True(EngineLoop.RunUntil(() => !IAPManager.instance.m_PurchaseInProgress, 60));
+        EngineLoop.Step();
+        Assert.Equal("", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
+        Assert.Equal(CloudMsgGeneral.general_was_a_error.ToString(), UICloudMessages.lastMsg);
+    }
+
+    [Fact]
+    public void J3_PaidPurchaseStoresTheReceiptAndGoesOnToSignUp()
+    {
+        FirstRun();
+        TestStore.Paid = true;
+        try
+        {
+            UIButtonSubscriptionDH.planSelected = planMode.Annually;
+            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
+            Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60));
+        }
+        finally { TestStore.Paid = false; }
+        Assert.Contains("TransactionID", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
+        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
+        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
+        Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
+        Assert.Equal(1, Lsu.lsuView.indexView);
+    }
+
+    // A parent with a subscription logged in on the login view, in the houses menu.
+    static void LoggedIn(string mail)
+    {
+        FirstRun();
+        Account(mail);
+        Subscribe(mail, "receipt-" + mail);
+        LogIn(mail, "secret1");
+        Reach(() => Scene == "MenuHouses", 3000);
+    }
+
+    [Fact]
+    public void J6_LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
+    {
+        LoggedIn("login@home.test");
+        Assert.True(Dm.UserLogged());
+        Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
+    }
+
+    [Fact]
+    public void J6_WrongPasswordOrUnknownMailStaysOnTheLoginView()
+    {
+        FirstRun();
+        Account("wrong@home.test");
+        foreach (var mail in new[] { "wrong@home.test", "nobody@home.test" })
+        {
+            LogIn(mail, "secret2");
+            Assert.True(EngineLoop.RunUntil(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600));
+            UICloudMessages.lastMsg = null;
+        }
+        Assert.Equal("LoginSignUpAccount", Scene);
+    }
+
+    [Fact]
+    public void J8_FreeModeOpensTheHousesMenuAsAGuest()
+    {
+        FirstRun();
+        Lsu.lsuFreeMode.TouchButtonX();
+        Assert.True(EngineLoop.RunUntil(() => Scene == "MenuHouses", 600));
+        EngineLoop.Run(120);
+        Assert.True(Dm.InFreeMode());
+        Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
+        Assert.Null(Dm.openUser.token);
+    }
+
+    // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
+    [Fact]
+    public void J2_StoredCountryOffersTheOperatorsPhoneSubscription()
+    {
+        Clean();
+        GameHost.Fresh();
+        PlayerPrefs.SetString("COUNTRY", "NO");
+        Player.Program.Start(GameHost.Server.Url);
+        Reach(Offered, 3000);
+        Assert.Equal("NO", DataManager.COUNTRY_APP);
+        Assert.True(Lsu.lsuSubscription.rectButtonSubscribePhone.gameObject.activeSelf);
+        Lsu.lsuCountry.TouchSubscribeCountry();
+        Assert.Contains("operator_no", Assert.Single(EngineLoop.OpenedURLs));
+    }
+
+    // The buy window a logged parent with an expired subscription sees after logging in.
+    static UIWindowsBuySubscription ExpiredParentSeesTheBuyWindow(string mail)
+    {
+        FirstRun();
+        Account(mail);
+        Dm.openUser.parent.subscription.type = "expired";
+        Lsu.lsuView.GoToPlayAnim();
+        Assert.Equal(1f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
+        return ViewManager.instance.uIWindowsBuySubscription;
+    }
+
+    static void TypeCode(UIWindowsBuySubscription window, string code)
+    {
+        window.TouchCode();
+        window.inputSerial.text = "";
+        foreach (char c in code)
+        {
+            window.inputSerial.text += c;
+            window.ReviewSerial(window.inputSerial);
+        }
+    }
+
+    [Fact]
+    public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
+    {
+        var window = ExpiredParentSeesTheBuyWindow("code@home.test");
+        GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
+        TypeCode(window, "abcdefghi");
+        Assert.Equal("ABC-DEF-GHI", window.inputSerial.text);
+        window.TouchButtonContinueCode();
+        Reach(() => Scene == "MenuHouses", 3000);
+        Assert.Equal("activation_code", Dm.openUser.parent.subscription.source);
+        Assert.True(Dm.HaveSubscriptionActived());
+    }
+
+    [Fact]
+    public void J4_UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
+    {
+        var window = ExpiredParentSeesTheBuyWindow("nocode@home.test");
+        TypeCode(window, "zzzyyyxxx");
+        window.TouchButtonContinueCode();
+        Reach(() => window.textAdviceCode.text != "", 600);
+        Assert.Equal(Dm.GetTextUI("ui_code_not_exist"), window.textAdviceCode.text);
+        Assert.Equal(200, Dm.HaveSubscriptionActivedCodeNumber());
+    }
+
+    [Fact]
+    public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
+    {
+        ExpiredParentSeesTheBuyWindow("renew@home.test");
+        TestStore.Paid = true;
+        try
+        {
+            ViewManager.instance.BuyNewSubscription();
+            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
+        }
+        finally { TestStore.Paid = false; }
+        // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
+        Assert.True(Dm.HaveSubscriptionActived());
+        Assert.Equal("android", Dm.openUser.parent.subscription.source);
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.False(Dm.HaveSubscriptionActived());
+    }
+
+    [Fact]
+    public void J9_NotBuyingLogsOutToTheLoginScreen()
+    {
+        ExpiredParentSeesTheBuyWindow("later@home.test");
+        ViewManager.instance.MakeLogoutAfterNotBuy();
+        Assert.Equal(0f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
+        Assert.False(Dm.UserLogged());
+        Reach(() => Scene == "Loader", 10);
+        Reach(Offered, 3000);
+    }
+
+    [Fact]
+    public void J5_ParentSignsUpThroughTheViewsAndPlays()
+    {
+        FirstRun();
+        TestStore.Paid = true;
+        try
+        {
+            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
+            Reach(() => Lsu.lsuView.indexView == 1, 60);
+        }
+        finally { TestStore.Paid = false; }
+        GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
+        var r = Lsu.lsuRegister;
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@home.test";
+        r.inputPassword.field.text = "secret1";
+        r.ReviewEmail(); r.ReviewEmailConfirm(); r.ReviewPassword();
+        r.TouchButtonContinue();
+        Reach(() => Lsu.lsuView.indexView == 2, 600);
+        r.inputFirstNameParent.field.text = "Eva"; r.ReviewFirstNameParent();
+        r.inputLastNameParent.field.text = "Silva"; r.ReviewLastNameParent();
+        r.inputDateParent.field.text = "1990"; r.ReviewDateParent();
+        Touch(r.TouchButtonContinue); // the language view asks for I18N/pleiq_<lang>, not in Resources
+        r.TouchButtonContinue(); // languages as chosen
+        Assert.Equal(4, Lsu.lsuView.indexView);
+        r.inputNameChild.field.text = "Ana"; r.ReviewNameChild();
+        r.ageOptions[3].age = 6; r.ageOptions[3].SetModeSelected();
+        r.TouchButtonContinue();
+        r.goalsSelected.Add(1); r.ReviewGoalsChild();
+        r.TouchButtonContinue();
+        Assert.Equal(6, Lsu.lsuView.indexView);
+        r.TouchButtonContinue();
+        Reach(() => Lsu.lsuView.indexView == 7, 600);
+        r.TouchButtonContinue();
+        Reach(() => Scene == "MenuHouses", 3000);
+        Assert.True(Dm.UserLogged());
+        Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.True(Dm.HaveSubscriptionActived());
+        Assert.Equal(1990, Dm.openUser.parent.yearOfBirth);
+    }
+
+    [Fact]
+    public void J5_ExistingAccountIsNotCreatedAgain()
+    {
+        FirstRun();
+        Account("twice@home.test");
+        Lsu.lsuView.currentModeView = LsuView.modeView.SIGN_UP;
+        Lsu.lsuView.indexView = 0;
+        Lsu.lsuView.MoveForwardView();
+        var r = Lsu.lsuRegister;
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@home.test";
+        r.inputPassword.field.text = "secret1";
+        r.TouchButtonContinue();
+        Reach(() => UICloudMessages.lastMsg == CloudMsgSignUp.sign_up_companion_account_ready_created.ToString(), 600);
+        Assert.Equal(1, Lsu.lsuView.indexView);
+    }
+
+    [Fact]
+    public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
+    {
+        FirstRun();
+        Account("forgot@home.test");
+        Lsu.lsuLogin.TouchSingIn();
+        Lsu.lsuLogin.TouchForgetPassword();
+        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@home.test";
+        Lsu.lsuLogin.ReviewLoginEmailRecover();
+        Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
+        Reach(() => Lsu.lsuView.indexView == 3, 600);
+        Assert.Equal(CloudMsgLogin.login_done_review_email.ToString(), UICloudMessages.lastMsg);
+        // The mail's link with a token the server never gave: no new-password view.
+        UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
+        Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
+        Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
+        DeepLinkHandler.isChangingPassword = false;
+    }
+
+    [Fact]
+    public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
+    {
+        LoggedIn("edit@home.test");
+        var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
+        section.TouchSaveParent("Eve", "Stone", 1985);
+        EngineLoop.Run(30);
+        Dm.openUser.parent.firstName = "";
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Assert.Equal("Eve", Dm.openUser.parent.firstName);
+        section.TouchLogout();
+        Reach(Offered, 3000);
+        Assert.False(Dm.UserLogged());
+        LogIn("edit@home.test", "secret1");
+        Reach(() => Scene == "MenuHouses", 3000);
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection.TouchDeleteAccount();
+        Reach(Offered, 3000);
+        LogIn("edit@home.test", "secret1");
+        Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
+    }
+}
