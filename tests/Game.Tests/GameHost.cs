@@ -26,6 +26,8 @@ public static class GameHost
     public static void Fresh()
     {
         EngineLoop.Reset();
+        // The chosen child lives in a static that a start overwrites only when its preference is set: as at process start.
+        DataManager.OPEN_CHILD_SET_APP = null;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", Server.Url);
     }

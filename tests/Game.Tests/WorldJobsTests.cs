@@ -10,13 +10,10 @@ using Xunit;
 using Xunit.Abstractions;
 
 // Child side: houses menu, worlds, portals, activities, cards, rewards, seasons and the way back.
-public class WorldJobsTests : IDisposable
+public class WorldJobsTests
 {
     readonly ITestOutputHelper output;
     public WorldJobsTests(ITestOutputHelper output) { this.output = output; }
-
-    // The child chosen here is kept in a static the next start reads only when its preference is set: cleared for later tests.
-    public void Dispose() => DataManager.OPEN_CHILD_SET_APP = null;
 
     static DataManager dm => DataManager.instance;
     static string Scene => SceneManager.GetActiveScene().name;
