@@ -85,15 +85,16 @@ namespace Player
                     canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "MenuHouses":
-                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager", "DailyRewardsTimer");
+                    // The play button, the ten houses of the carousel and their texts.
                     UI("ButtonPlay", "UIMenuHousesButtonPlay").transform.SetParent(houses.transform, false);
-                    // The ten houses of the carousel and their texts.
                     UnityEngine.Host.SceneFields.Fill(houses);
                     UnityEngine.Host.SceneFields.FillLists(houses, 10);
                     // The daily reward window's six single-day cards.
                     var rewards = houses.GetComponent<DailyRewardsManager>().m_uICanvasDailyReward;
                     UnityEngine.Host.SceneFields.FillLists(rewards.gameObject, 6);
                     rewards.cardCompound.imgsChests.AddRange(new[] { new Sprite(), new Sprite() });
+                    UnityEngine.Host.SceneFields.FillLists(rewards.cardCompound.gameObject, 3);
                     var menu = houses.GetComponent<UIMenuHouses>();
                     menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
                     menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
