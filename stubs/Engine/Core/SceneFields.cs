@@ -103,12 +103,14 @@ namespace UnityEngine.Host
                 }
                 if (type != typeof(GameObject) && !fresh)
                 {
-                    // A blank object made for one field is not the scene's own object: another field gets its own.
-                    var same = SceneObjects(owner).Where(g => !g.blank).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
+                    // A blank engine component made for one field (a text, an image) is not another field's;
+                    // a game script made blank is the scene's one instance of it.
+                    var same = SceneObjects(owner).Where(g => !g.blank || type.Assembly != Serial.Engine).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (LeaveUnset != null && LeaveUnset(type)) return null;
-                if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
+                // The depth bound stops game scripts and objects; an engine component is a leaf and is always made.
+                if ((depth >= MaxDepth && (type == typeof(GameObject) || type.Assembly != Serial.Engine)) || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
                 child.blank = true;
                 child.transform.SetParent(owner.transform, false);
