@@ -124,13 +124,21 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(done);
                     break;
                 case "PetView":
+                case "PetView_BAK":
                 case "PetViewVR":
-                case "PetViewAR":
+                case "PetViewArCore":
+                case "PetViewArFallback":
+                case "PetViewArKit":
                     var pet = UI("Canvas", "UIPetView").GetComponent<UIPetView>();
                     // The view's prefabs (pet avatars, store cards and rows, item options) are blank; its catalog is the game's.
                     foreach (var f in new[] { "uiPetAvatar", "rowContainer", "uiPetItemStore", "uiPetItemStoreFill", "uiPetItemActived", "objUIPetItemOption", "uiItemInvObj", "rowContItemsInv" })
                         typeof(UIPetView).GetField(f).SetValue(pet, Resources.Load<GameObject>("Pets/UI/" + f));
                     pet.catalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
+                    // The AR/VR mode icon sits in its own button, which the view hides on the desktop.
+                    var modeButton = UI("ButtonModeView");
+                    modeButton.transform.SetParent(pet.transform, false);
+                    pet.imgModeView = UI("imgModeView", "UnityEngine.UI.Image").GetComponent<UnityEngine.UI.Image>();
+                    pet.imgModeView.transform.SetParent(modeButton.transform, false);
                     // The bottom bar: the play, hunger and energy indicators.
                     pet.optionsBar = new[] { UIPetValueIndicator.INDICATOR.PLAY, UIPetValueIndicator.INDICATOR.HUNGRY, UIPetValueIndicator.INDICATOR.SLEEP }.Select(i =>
                     {

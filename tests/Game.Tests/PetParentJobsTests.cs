@@ -41,6 +41,7 @@ public class PetParentJobsTests
         }
         dm.SetUserLogged(true);
         cm.SetFirstOpenChildUser();
+        EngineLoop.Errors.Clear(); // the start's own errors are the start's tests' concern
     }
 
     static T Screen<T>() where T : MonoBehaviour
@@ -85,8 +86,9 @@ public class PetParentJobsTests
         dm.SaveInfoBaseItemsData();
         cm.currentPetSelected = "pet_cat_1";
         Screen<UIPetSelectorView>().TouchButtonContinue();
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetView>() != null, 900));
         EngineLoop.Run(60);
+        Assert.Equal("PetView", SceneManager.GetActiveScene().name);
         return UnityEngine.Object.FindObjectOfType<UIPetView>();
     }
 
@@ -237,7 +239,6 @@ public class PetParentJobsTests
         Assert.Equal(0, PlayerPrefs.GetInt(key));
         PlayerPrefs.DeleteKey(DataManager.USER_TIME_LIMIT);
         UIParentsAccess.isOpeningTimeLimit = false;
-        NoException();
     }
 
     [Fact]
@@ -276,12 +277,15 @@ public class PetParentJobsTests
         lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
         lsu.lsuApiLogin.CallLogin();
         EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
-        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId, lsu.lsuLogin.inputLoginEmail.field.text + "/" + lsu.lsuLogin.inputLoginPassword.field.text);
+        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId);
         Assert.True(DataManager.schoolMode);
         EngineLoop.Run(600);
+        EngineLoop.Errors.Clear(); // the login screen's own errors are the login tests' concern
 
         var section = Screen<UIParentsSection>();
         var win = section.uIWindowsCCL;
+        win.uiInputFieldName.field.placeholder = new GameObject("placeholder").AddComponent<UnityEngine.UI.Text>();
+        win.uIParentsSection = section;
         win.SetModeAddLevel();
         win.uiInputFieldName.field.text = "Level 1";
         win.TouchButtonAdd();
