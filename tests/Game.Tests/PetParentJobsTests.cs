@@ -65,7 +65,7 @@ public class PetParentJobsTests
     [Fact]
     public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
-        Family("adopt@home.test", "Ana");
+        Family("adopt@petparent.test", "Ana");
         var selector = Screen<UIPetSelectorView>();
         cm.currentPetSelected = "pet_cat_1";
         selector.TouchButtonContinue();
@@ -98,7 +98,7 @@ public class PetParentJobsTests
     [Fact]
     public void J19_ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
     {
-        var view = PetHome("shop@home.test");
+        var view = PetHome("shop@petparent.test");
         for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
         view.BuildStoreView();
@@ -117,7 +117,7 @@ public class PetParentJobsTests
     [Fact]
     public void J18_PetGetsHungryOverTimeAndFoodFeedsItOnTheServer()
     {
-        var view = PetHome("feed@home.test");
+        var view = PetHome("feed@petparent.test");
         EngineLoop.Run(160 * 60 + 60);
         Assert.Equal(99f, cm.currentOpenPet.hungry);
         Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
@@ -140,7 +140,7 @@ public class PetParentJobsTests
     [Fact]
     public void J25_ChosenChildProfileIsOpenedAgainById()
     {
-        Family("kids@home.test", "Ana", "Bruno");
+        Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
         Assert.Equal(children[0].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
@@ -151,7 +151,7 @@ public class PetParentJobsTests
     [Fact]
     public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
     {
-        Family("avatar@home.test", "Ana");
+        Family("avatar@petparent.test", "Ana");
         var first = Screen<AvatarProfile>();
         EngineLoop.Step();
         Assert.Equal("16CC92", ColorUtility.ToHtmlStringRGB(first.bodyColor));
@@ -167,7 +167,7 @@ public class PetParentJobsTests
     [Fact]
     public void J26_LanguageChosenInGameLoadsItsTexts()
     {
-        Family("lang@home.test", "Ana");
+        Family("lang@petparent.test", "Ana");
         var ui = ViewManager.instance.uIMain;
         ui.SetLang(DataManager.LANGUAGE.EN);
         foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.PT, DataManager.LANGUAGE.AR })
@@ -185,7 +185,7 @@ public class PetParentJobsTests
     [Fact]
     public void J27_DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
     {
-        Family("link@home.test", "Ana");
+        Family("link@petparent.test", "Ana");
         GameHost.Server.RegisterReceipt("TK123");
         Firebase.DynamicLinks.DynamicLinks.TestReceive(new Uri("https://app.example/?medium=mail&ref=spring&source=news&link=https%3A%2F%2Fpay.example%2F%3Ftoken%3DTK123"));
         Assert.Equal("news", PlayerPrefs.GetString(DataManager.PREF_CAMP_SOURCE));
@@ -213,7 +213,7 @@ public class PetParentJobsTests
     [Fact]
     public void J23_TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
     {
-        Family("time@home.test", "Ana");
+        Family("time@petparent.test", "Ana");
         string key = DataManager.USER_TIME_LIMIT + cm.currentOpenChild.childId;
         PlayerPrefs.SetInt(key, 30 * 60 - 2);
         dm.TIMER.LoadChildTimes();
@@ -244,7 +244,7 @@ public class PetParentJobsTests
     [Fact]
     public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
     {
-        Family("tabs@home.test", "Ana");
+        Family("tabs@petparent.test", "Ana");
         var section = Screen<UIParentsSection>();
         foreach (var tab in new[] { "progressSection", "profilesSection", "accountSection" })
             typeof(UIParentsSection).GetField(tab).SetValue(section, new GameObject(tab).AddComponent<CanvasGroup>());
@@ -257,7 +257,7 @@ public class PetParentJobsTests
         section.TouchDeleteAccount();
         Assert.True(EngineLoop.RunUntil(() => !dm.UserLogged(), 600));
         var p = dm.apiParent;
-        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@home.test", "secret1"), a)));
+        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@petparent.test", "secret1"), a)));
     }
 
     [Fact]
@@ -268,12 +268,12 @@ public class PetParentJobsTests
         GameHost.StartGame();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
         var p = dm.apiParent;
-        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@school.test", "secret1"), a)));
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@petparent.test", "secret1"), a)));
         School made = null;
         dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
         Assert.True(EngineLoop.RunUntil(() => made != null, 600));
         var lsu = LsuManager.instance;
-        lsu.lsuLogin.inputLoginEmail.field.text = "head@school.test";
+        lsu.lsuLogin.inputLoginEmail.field.text = "head@petparent.test";
         lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
         lsu.lsuApiLogin.CallLogin();
         EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
