@@ -96,6 +96,7 @@ public class ModulesTests
     {
         EngineLoop.Reset();
         DeepLinkHandler.needReview = false;
+        DeepLinkHandler.tokenRecovery = null;
         new GameObject("DeepLinks").AddComponent<DeepLinkHandler>();
         EngineLoop.Step();
         Assert.False(DeepLinkHandler.needReview);

@@ -7,8 +7,18 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs J17-J27: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
-public class PetParentJobsTests
+public class PetParentJobsTests : IDisposable
 {
+    // The game's static state these tests change goes back to a first run's.
+    public void Dispose()
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        UIParentsAccess.isOpeningTimeLimit = false;
+        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
+        DeepLinkHandler.tokenRecovery = null;
+    }
+
     static DataManager dm => DataManager.instance;
     static ChildrenManager cm => ChildrenManager.instance;
 
@@ -102,8 +112,10 @@ public class PetParentJobsTests
         for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
         view.BuildStoreView();
-        Card(view, "other_dog_collar").DisplayWindows();
-        Assert.Equal(1f, view.cgWindowsNotCoin.alpha);
+        var collar = Card(view, "other_dog_collar"); // 30 coins: greyed out, no purchase offered
+        Assert.False(collar.enableToBuy);
+        collar.DisplayWindows();
+        Assert.NotEqual("other_dog_collar", view.itemCatalogSelected.name);
         Card(view, "food_all_apple").DisplayWindows();
         view.BuyPetItem();
         Assert.True(EngineLoop.RunUntil(() => cm.currentOpenChild.coins == 15, 600));
@@ -195,7 +207,6 @@ public class PetParentJobsTests
         var p = dm.apiParent;
         Assert.True(EngineLoop.RunUntil(() => Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
             && dm.openUser.parent.subscription.source == "dh_carrier_billing", 20));
-        PlayerPrefs.DeleteKey(DataManager.PREF_PHONE_CARRIER_BILLING_TOKEN);
     }
 
     [Fact]
@@ -206,8 +217,6 @@ public class PetParentJobsTests
         UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/recovery?hash=abc123");
         Assert.Equal("abc123", DeepLinkHandler.tokenRecovery);
         Assert.True(DeepLinkHandler.needReview);
-        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
-        DeepLinkHandler.tokenRecovery = null;
     }
 
     [Fact]
@@ -222,7 +231,7 @@ public class PetParentJobsTests
         Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         var advice = ViewManager.instance.uIWindowsTimeLimitAdvice;
-        UIParentsAccess.isOpeningTimeLimit = false;
+        ViewManager.instance.uIParentsAccess.TouchButtonClose();
         Assert.True(EngineLoop.RunUntil(() => UIParentsAccess.isOpeningTimeLimit, 900));
         Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
         Assert.Equal(30 * 60, PlayerPrefs.GetInt(key));
@@ -237,8 +246,6 @@ public class PetParentJobsTests
         dm.TIMER.Play();
         EngineLoop.Run(180);
         Assert.Equal(0, PlayerPrefs.GetInt(key));
-        PlayerPrefs.DeleteKey(DataManager.USER_TIME_LIMIT);
-        UIParentsAccess.isOpeningTimeLimit = false;
     }
 
     [Fact]
@@ -276,14 +283,14 @@ public class PetParentJobsTests
         lsu.lsuLogin.inputLoginEmail.field.text = "head@petparent.test";
         lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
         lsu.lsuApiLogin.CallLogin();
-        EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
-        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId);
+        Assert.True(EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900));
         Assert.True(DataManager.schoolMode);
         EngineLoop.Run(600);
         EngineLoop.Errors.Clear(); // the login screen's own errors are the login tests' concern
 
         var section = Screen<UIParentsSection>();
         var win = section.uIWindowsCCL;
+        // The window as its scene wires it: a placeholder text in the name field, the section it belongs to.
         win.uiInputFieldName.field.placeholder = new GameObject("placeholder").AddComponent<UnityEngine.UI.Text>();
         win.uIParentsSection = section;
         win.SetModeAddLevel();
@@ -304,7 +311,6 @@ public class PetParentJobsTests
         section.levelToDelete = dm.school.levels[0];
         section.TouchConfirmDelete();
         Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 0, 600));
-        DataManager.schoolMode = false;
         NoException();
     }
 }
