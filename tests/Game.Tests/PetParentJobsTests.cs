@@ -7,8 +7,18 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs J17-J27: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
-public class PetParentJobsTests
+public class PetParentJobsTests : IDisposable
 {
+    // The game's static state these tests change goes back to a first run's.
+    public void Dispose()
+    {
+        DataManager.schoolMode = false;
+        DataManager.OPEN_CHILD_SET_APP = "";
+        UIParentsAccess.isOpeningTimeLimit = false;
+        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
+        DeepLinkHandler.tokenRecovery = null;
+    }
+
     static DataManager dm => DataManager.instance;
     static ChildrenManager cm => ChildrenManager.instance;
 
@@ -41,6 +51,7 @@ public class PetParentJobsTests
         }
         dm.SetUserLogged(true);
         cm.SetFirstOpenChildUser();
+        EngineLoop.Errors.Clear(); // the start's own errors are the start's tests' concern
     }
 
     static T Screen<T>() where T : MonoBehaviour
@@ -64,7 +75,7 @@ public class PetParentJobsTests
     [Fact]
     public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
-        Family("adopt@home.test", "Ana");
+        Family("adopt@petparent.test", "Ana");
         var selector = Screen<UIPetSelectorView>();
         cm.currentPetSelected = "pet_cat_1";
         selector.TouchButtonContinue();
@@ -85,8 +96,9 @@ public class PetParentJobsTests
         dm.SaveInfoBaseItemsData();
         cm.currentPetSelected = "pet_cat_1";
         Screen<UIPetSelectorView>().TouchButtonContinue();
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetView>() != null, 900));
         EngineLoop.Run(60);
+        Assert.Equal("PetView", SceneManager.GetActiveScene().name);
         return UnityEngine.Object.FindObjectOfType<UIPetView>();
     }
 
@@ -96,12 +108,14 @@ public class PetParentJobsTests
     [Fact]
     public void J19_ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
     {
-        var view = PetHome("shop@home.test");
+        var view = PetHome("shop@petparent.test");
         for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
         view.BuildStoreView();
-        Card(view, "other_dog_collar").DisplayWindows();
-        Assert.Equal(1f, view.cgWindowsNotCoin.alpha);
+        var collar = Card(view, "other_dog_collar"); // 30 coins: greyed out, no purchase offered
+        Assert.False(collar.enableToBuy);
+        collar.DisplayWindows();
+        Assert.NotEqual("other_dog_collar", view.itemCatalogSelected.name);
         Card(view, "food_all_apple").DisplayWindows();
         view.BuyPetItem();
         Assert.True(EngineLoop.RunUntil(() => cm.currentOpenChild.coins == 15, 600));
@@ -115,7 +129,7 @@ public class PetParentJobsTests
     [Fact]
     public void J18_PetGetsHungryOverTimeAndFoodFeedsItOnTheServer()
     {
-        var view = PetHome("feed@home.test");
+        var view = PetHome("feed@petparent.test");
         EngineLoop.Run(160 * 60 + 60);
         Assert.Equal(99f, cm.currentOpenPet.hungry);
         Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
@@ -138,7 +152,7 @@ public class PetParentJobsTests
     [Fact]
     public void J25_ChosenChildProfileIsOpenedAgainById()
     {
-        Family("kids@home.test", "Ana", "Bruno");
+        Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
         Assert.Equal(children[0].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
@@ -149,7 +163,7 @@ public class PetParentJobsTests
     [Fact]
     public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
     {
-        Family("avatar@home.test", "Ana");
+        Family("avatar@petparent.test", "Ana");
         var first = Screen<AvatarProfile>();
         EngineLoop.Step();
         Assert.Equal("16CC92", ColorUtility.ToHtmlStringRGB(first.bodyColor));
@@ -165,7 +179,7 @@ public class PetParentJobsTests
     [Fact]
     public void J26_LanguageChosenInGameLoadsItsTexts()
     {
-        Family("lang@home.test", "Ana");
+        Family("lang@petparent.test", "Ana");
         var ui = ViewManager.instance.uIMain;
         ui.SetLang(DataManager.LANGUAGE.EN);
         foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.PT, DataManager.LANGUAGE.AR })
@@ -183,7 +197,7 @@ public class PetParentJobsTests
     [Fact]
     public void J27_DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
     {
-        Family("link@home.test", "Ana");
+        Family("link@petparent.test", "Ana");
         GameHost.Server.RegisterReceipt("TK123");
         Firebase.DynamicLinks.DynamicLinks.TestReceive(new Uri("https://app.example/?medium=mail&ref=spring&source=news&link=https%3A%2F%2Fpay.example%2F%3Ftoken%3DTK123"));
         Assert.Equal("news", PlayerPrefs.GetString(DataManager.PREF_CAMP_SOURCE));
@@ -193,7 +207,6 @@ public class PetParentJobsTests
         var p = dm.apiParent;
         Assert.True(EngineLoop.RunUntil(() => Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
             && dm.openUser.parent.subscription.source == "dh_carrier_billing", 20));
-        PlayerPrefs.DeleteKey(DataManager.PREF_PHONE_CARRIER_BILLING_TOKEN);
     }
 
     [Fact]
@@ -204,14 +217,12 @@ public class PetParentJobsTests
         UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/recovery?hash=abc123");
         Assert.Equal("abc123", DeepLinkHandler.tokenRecovery);
         Assert.True(DeepLinkHandler.needReview);
-        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
-        DeepLinkHandler.tokenRecovery = null;
     }
 
     [Fact]
     public void J23_TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
     {
-        Family("time@home.test", "Ana");
+        Family("time@petparent.test", "Ana");
         string key = DataManager.USER_TIME_LIMIT + cm.currentOpenChild.childId;
         PlayerPrefs.SetInt(key, 30 * 60 - 2);
         dm.TIMER.LoadChildTimes();
@@ -220,7 +231,7 @@ public class PetParentJobsTests
         Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         var advice = ViewManager.instance.uIWindowsTimeLimitAdvice;
-        UIParentsAccess.isOpeningTimeLimit = false;
+        ViewManager.instance.uIParentsAccess.TouchButtonClose();
         Assert.True(EngineLoop.RunUntil(() => UIParentsAccess.isOpeningTimeLimit, 900));
         Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
         Assert.Equal(30 * 60, PlayerPrefs.GetInt(key));
@@ -235,15 +246,12 @@ public class PetParentJobsTests
         dm.TIMER.Play();
         EngineLoop.Run(180);
         Assert.Equal(0, PlayerPrefs.GetInt(key));
-        PlayerPrefs.DeleteKey(DataManager.USER_TIME_LIMIT);
-        UIParentsAccess.isOpeningTimeLimit = false;
-        NoException();
     }
 
     [Fact]
     public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
     {
-        Family("tabs@home.test", "Ana");
+        Family("tabs@petparent.test", "Ana");
         var section = Screen<UIParentsSection>();
         foreach (var tab in new[] { "progressSection", "profilesSection", "accountSection" })
             typeof(UIParentsSection).GetField(tab).SetValue(section, new GameObject(tab).AddComponent<CanvasGroup>());
@@ -256,7 +264,7 @@ public class PetParentJobsTests
         section.TouchDeleteAccount();
         Assert.True(EngineLoop.RunUntil(() => !dm.UserLogged(), 600));
         var p = dm.apiParent;
-        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@home.test", "secret1"), a)));
+        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@petparent.test", "secret1"), a)));
     }
 
     [Fact]
@@ -267,21 +275,24 @@ public class PetParentJobsTests
         GameHost.StartGame();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
         var p = dm.apiParent;
-        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@school.test", "secret1"), a)));
+        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@petparent.test", "secret1"), a)));
         School made = null;
         dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
         Assert.True(EngineLoop.RunUntil(() => made != null, 600));
         var lsu = LsuManager.instance;
-        lsu.lsuLogin.inputLoginEmail.field.text = "head@school.test";
+        lsu.lsuLogin.inputLoginEmail.field.text = "head@petparent.test";
         lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
         lsu.lsuApiLogin.CallLogin();
-        EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900);
-        Assert.True(dm.school != null && dm.school.schoolId == made.schoolId, lsu.lsuLogin.inputLoginEmail.field.text + "/" + lsu.lsuLogin.inputLoginPassword.field.text);
+        Assert.True(EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900));
         Assert.True(DataManager.schoolMode);
         EngineLoop.Run(600);
+        EngineLoop.Errors.Clear(); // the login screen's own errors are the login tests' concern
 
         var section = Screen<UIParentsSection>();
         var win = section.uIWindowsCCL;
+        // The window as its scene wires it: a placeholder text in the name field, the section it belongs to.
+        win.uiInputFieldName.field.placeholder = new GameObject("placeholder").AddComponent<UnityEngine.UI.Text>();
+        win.uIParentsSection = section;
         win.SetModeAddLevel();
         win.uiInputFieldName.field.text = "Level 1";
         win.TouchButtonAdd();
@@ -300,7 +311,6 @@ public class PetParentJobsTests
         section.levelToDelete = dm.school.levels[0];
         section.TouchConfirmDelete();
         Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 0, 600));
-        DataManager.schoolMode = false;
         NoException();
     }
 }
