@@ -26,7 +26,8 @@ public class AccountJobsTests
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
-        UICloudMessages.lastMsg = null;
+        UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
+        DeepLinkHandler.isChangingPassword = false;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
     }
 
@@ -113,27 +114,27 @@ public class AccountJobsTests
     public void Start_LoggedParentWithSubscriptionOnTheServerReachesTheHousesMenu()
     {
         FirstRun();
-        Account("subs@home.test");
-        Subscribe("subs@home.test", "receipt-start-1");
+        Account("subs@account.test");
+        Subscribe("subs@account.test", "receipt-start-1");
         Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         Restart();
         Reach(() => Scene == "MenuHouses", 3000);
         Assert.True(Dm.HaveSubscriptionActived());
-        Assert.Equal("subs@home.test", Dm.openUser.parent.email);
+        Assert.Equal("subs@account.test", Dm.openUser.parent.email);
     }
 
     [Fact]
     public void Start_LoggedParentWithoutSubscriptionIsOfferedIt()
     {
         FirstRun();
-        Account("nosubs@home.test");
+        Account("nosubs@account.test");
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         Restart();
         Reach(Offered, 3000);
-        Assert.Equal("nosubs@home.test", Dm.openUser.parent.email);
+        Assert.Equal("nosubs@account.test", Dm.openUser.parent.email);
         Assert.False(Dm.HaveSubscriptionActived());
     }
 
@@ -200,7 +201,7 @@ public class AccountJobsTests
     [Fact]
     public void J6_LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
     {
-        LoggedIn("login@home.test");
+        LoggedIn("login@account.test");
         Assert.True(Dm.UserLogged());
         Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
     }
@@ -209,12 +210,13 @@ public class AccountJobsTests
     public void J6_WrongPasswordOrUnknownMailStaysOnTheLoginView()
     {
         FirstRun();
-        Account("wrong@home.test");
-        foreach (var mail in new[] { "wrong@home.test", "nobody@home.test" })
+        Account("wrong@account.test");
+        foreach (var mail in new[] { "wrong@account.test", "nobody@account.test" })
         {
             LogIn(mail, "secret2");
             Assert.True(EngineLoop.RunUntil(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600));
-            UICloudMessages.lastMsg = null;
+            UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
+        DeepLinkHandler.isChangingPassword = false;
         }
         Assert.Equal("LoginSignUpAccount", Scene);
     }
@@ -271,7 +273,7 @@ public class AccountJobsTests
     [Fact]
     public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
     {
-        var window = ExpiredParentSeesTheBuyWindow("code@home.test");
+        var window = ExpiredParentSeesTheBuyWindow("code@account.test");
         GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
         TypeCode(window, "abcdefghi");
         Assert.Equal("ABC-DEF-GHI", window.inputSerial.text);
@@ -284,7 +286,7 @@ public class AccountJobsTests
     [Fact]
     public void J4_UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
     {
-        var window = ExpiredParentSeesTheBuyWindow("nocode@home.test");
+        var window = ExpiredParentSeesTheBuyWindow("nocode@account.test");
         TypeCode(window, "zzzyyyxxx");
         window.TouchButtonContinueCode();
         Reach(() => window.textAdviceCode.text != "", 600);
@@ -295,7 +297,7 @@ public class AccountJobsTests
     [Fact]
     public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
     {
-        ExpiredParentSeesTheBuyWindow("renew@home.test");
+        ExpiredParentSeesTheBuyWindow("renew@account.test");
         TestStore.Paid = true;
         try
         {
@@ -313,7 +315,7 @@ public class AccountJobsTests
     [Fact]
     public void J9_NotBuyingLogsOutToTheLoginScreen()
     {
-        ExpiredParentSeesTheBuyWindow("later@home.test");
+        ExpiredParentSeesTheBuyWindow("later@account.test");
         ViewManager.instance.MakeLogoutAfterNotBuy();
         Assert.Equal(0f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
         Assert.False(Dm.UserLogged());
@@ -334,7 +336,7 @@ public class AccountJobsTests
         finally { TestStore.Paid = false; }
         GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         var r = Lsu.lsuRegister;
-        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@home.test";
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@account.test";
         r.inputPassword.field.text = "secret1";
         r.ReviewEmail(); r.ReviewEmailConfirm(); r.ReviewPassword();
         r.TouchButtonContinue();
@@ -366,12 +368,12 @@ public class AccountJobsTests
     public void J5_ExistingAccountIsNotCreatedAgain()
     {
         FirstRun();
-        Account("twice@home.test");
+        Account("twice@account.test");
         Lsu.lsuView.currentModeView = LsuView.modeView.SIGN_UP;
         Lsu.lsuView.indexView = 0;
         Lsu.lsuView.MoveForwardView();
         var r = Lsu.lsuRegister;
-        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@home.test";
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@account.test";
         r.inputPassword.field.text = "secret1";
         r.TouchButtonContinue();
         Reach(() => UICloudMessages.lastMsg == CloudMsgSignUp.sign_up_companion_account_ready_created.ToString(), 600);
@@ -382,10 +384,10 @@ public class AccountJobsTests
     public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
     {
         FirstRun();
-        Account("forgot@home.test");
+        Account("forgot@account.test");
         Lsu.lsuLogin.TouchSingIn();
         Lsu.lsuLogin.TouchForgetPassword();
-        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@home.test";
+        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@account.test";
         Lsu.lsuLogin.ReviewLoginEmailRecover();
         Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
         Reach(() => Lsu.lsuView.indexView == 3, 600);
@@ -394,13 +396,13 @@ public class AccountJobsTests
         UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
-        DeepLinkHandler.isChangingPassword = false;
+        Clean();
     }
 
     [Fact]
     public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
-        LoggedIn("edit@home.test");
+        LoggedIn("edit@account.test");
         var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
         section.TouchSaveParent("Eve", "Stone", 1985);
         EngineLoop.Run(30);
@@ -410,11 +412,11 @@ public class AccountJobsTests
         section.TouchLogout();
         Reach(Offered, 3000);
         Assert.False(Dm.UserLogged());
-        LogIn("edit@home.test", "secret1");
+        LogIn("edit@account.test", "secret1");
         Reach(() => Scene == "MenuHouses", 3000);
         UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection.TouchDeleteAccount();
         Reach(Offered, 3000);
-        LogIn("edit@home.test", "secret1");
+        LogIn("edit@account.test", "secret1");
         Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
     }
 }
