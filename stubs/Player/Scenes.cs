@@ -27,7 +27,22 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
-                    Root("UIMain", "UIMain");
+                    UnityEngine.Host.SceneFields.Fill(view);
+                    // The passport window, its grid and the rows, banners and books it copies (inactive templates).
+                    var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
+                    foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
+                        ("passportBanner", "UIPassportBannerTitle"), ("passportBookActivity", "UIPassportBookActivity"), ("passportBookStory", "UIPassportBookStory") })
+                    {
+                        var template = UI(field, cls);
+                        template.transform.SetParent(passport.transform, false);
+                        template.SetActive(false);
+                        typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
+                    }
+                    // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
+                    // world, arrow in the pet view).
+                    var hud = UI("UIMain", "UIMain");
+                    hud.transform.SetParent(view.transform, false);
+                    UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     Root("ChildrenManager", "ChildrenManager");
                     Root("ActivityManager", "ActivityManager");
                     Root("WorldManager", "WorldManager");
@@ -67,16 +82,42 @@ namespace Player
                     canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
                     break;
                 case "MenuHouses":
-                    UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");
+                    // The ten houses of the carousel and their texts.
+                    UnityEngine.Host.SceneFields.Fill(houses);
+                    UnityEngine.Host.SceneFields.FillLists(houses, 10);
+                    // The daily reward window's six single-day cards.
+                    var rewards = houses.GetComponent<DailyRewardsManager>().m_uICanvasDailyReward;
+                    UnityEngine.Host.SceneFields.FillLists(rewards.gameObject, 6);
+                    rewards.cardCompound.imgsChests.AddRange(new[] { new Sprite(), new Sprite() });
+                    var menu = houses.GetComponent<UIMenuHouses>();
+                    menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
+                    menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
+                    var swipe = houses.GetComponent<UIMenuHousesSwipe>();
+                    swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
+                    foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
+                    UnityEngine.Host.SceneFields.Fill(houses);
                     break;
                 case "World":
                 case "WorldAR":
                 case "Tutorial":
-                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant");
+                    Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant", "HintSystemManager");
+                    // The companion: CompanionWorldCore finds its parts on its own object.
+                    Root("Companion", "Rigidbody", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
+                        "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
+                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
+                    GameObject.Find("Main Camera").AddComponent<CharCamera>();
                     UI("Canvas", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
-                    UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    var done = UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
+                    // The celebrating companion and one sky.
+                    UnityEngine.Host.SceneFields.Fill(done);
+                    var finish = done.GetComponent<ActivityCompletedController>();
+                    finish.companion.AddComponent<CompanionBehavior>();
+                    GameObject.Find("Main Camera").AddComponent<Talteto.GradientSkyCamera>();
+                    finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
+                    UnityEngine.Host.SceneFields.Fill(done);
                     break;
                 default:
                     // PetView and its variants, stories and activities: the game class named like the scene.

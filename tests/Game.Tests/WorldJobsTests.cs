@@ -1,0 +1,242 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Xunit.Abstractions;
+
+// Child side: houses menu, worlds, portals, activities, cards, rewards, seasons and the way back.
+public class WorldJobsTests
+{
+    readonly ITestOutputHelper output;
+    public WorldJobsTests(ITestOutputHelper output) { this.output = output; }
+
+    static DataManager dm => DataManager.instance;
+    static string Scene => SceneManager.GetActiveScene().name;
+    static bool Reach(string scene, int frames = 1200) => EngineLoop.RunUntil(() => Scene == scene, frames);
+
+    // The start, then the guest's way in: the subscription offer closed with X opens the houses menu in free mode.
+    static void FreeModeMenu()
+    {
+        GameHost.StartGame();
+        Assert.True(Reach("LoginSignUpAccount"));
+        EngineLoop.Run(120);
+        LsuManager.instance.GetComponent<LsuFreeMode>().TouchButtonX();
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(60);
+    }
+
+    static int Call(Func<Action<int>, IEnumerator> wfr)
+    {
+        int code = -1;
+        dm.StartCoroutine(wfr(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
+    }
+
+    // The start, then a parent's account made through the game's API classes (credentials, personal data with the
+    // first child) and the houses menu opened for that child.
+    static void ParentMenu(string mail)
+    {
+        GameHost.StartGame();
+        Assert.True(Reach("LoginSignUpAccount"));
+        EngineLoop.Run(120);
+        var p = dm.apiParent;
+        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
+        Assert.Equal(1, Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
+        dm.childDTO = new ChildDTO { name = "Ana", age = 6, gender = "F", colorAvatar = "blue", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
+        var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
+        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
+        dm.SetFreeMode(false);
+        ChildrenManager.instance.SetFirstOpenChildUser();
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(60);
+    }
+
+    static string ServerGet(string path)
+    {
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", "Bearer " + dm.openUser.token.accessToken);
+        return http.GetStringAsync(GameHost.Server.Url + path).Result;
+    }
+
+    // A portal tile of the world, as the world's portal prefab carries it, leading to the given activity.
+    static void EnterPortal(string site)
+    {
+        var portal = new GameObject("portal");
+        portal.SetActive(false);
+        portal.AddComponent<TilePortals>().siteToGo = site;
+        portal.AddComponent<TilePortal>();
+        SceneFields.Fill(portal);
+        portal.GetComponent<TilePortal>().iconPortal.AddComponent<ObjectLookAtCamera>();
+        portal.SetActive(true);
+        portal.GetComponent<TilePortal>().StartCoroutine(portal.GetComponent<TilePortal>().GoToSite());
+    }
+
+    static System.Text.Json.Nodes.JsonNode ServerJson(string path) => System.Text.Json.Nodes.JsonNode.Parse(ServerGet(path));
+
+    static int ChildId => ChildrenManager.instance.currentOpenChild.childId;
+
+    // The learning activities the server holds for the child in English, by slug.
+    static System.Text.Json.Nodes.JsonNode ServerActivity(string slug) =>
+        ServerJson($"/intelligence/EN/child/{ChildId}/la")["learningActivities"].AsArray().FirstOrDefault(a => (string)a["slug"] == slug);
+
+    static int ServerCoins() =>
+        (int)ServerJson("/parent/" + dm.openUser.parent.parentId)["children"].AsArray().First(c => (int)c["childId"] == ChildId)["coins"];
+
+    static void PlayWorld()
+    {
+        UIMenuHousesButtonPlay.instance.Touch();
+        Assert.True(Reach("World", 600));
+        EngineLoop.Run(120);
+    }
+
+    // The child walks into the activity's portal and plays it: one answer recorded per question.
+    static void PlayActivity(string slug, params bool[] answers)
+    {
+        EnterPortal(slug);
+        Assert.True(Reach(slug, 900));
+        EngineLoop.Run(60);
+        foreach (bool right in answers) ActivityManager.instance.AddAttempt("U1", "concept_" + slug, right);
+    }
+
+    [Fact]
+    public void HousesMenuPlayOpensTheChosenWorld()
+    {
+        FreeModeMenu();
+        Assert.Equal("LIN", UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().keyHouseSwipe);
+        PlayWorld();
+        Assert.Equal("PK_LIN_World", dm.worldToLoad);
+        Assert.Equal(UIMenuHousesSwipe.indexSwipe, PlayerPrefs.GetInt(DataManager.INDEX_WORLD_OPEN));
+    }
+
+    [Fact]
+    public void FreeModeUnlocksOnlyTheLinguisticHouse()
+    {
+        FreeModeMenu();
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(1);
+        Assert.Equal("PK_MAT_World", dm.worldToLoad);
+        UIMenuHousesButtonPlay.instance.Touch();
+        EngineLoop.Run(120);
+        Assert.Equal("MenuHouses", Scene);
+        Assert.Equal(UIWindowsInfoActivation.INFO_FROM.BUTTON_PLAY, UIWindowsInfoActivation.currentInfoFrom);
+    }
+
+    [Fact]
+    public void WorldCreatesTheLandsOfItsFileAndSendsCoinsEveryFive()
+    {
+        ParentMenu("coins@home.test");
+        PlayWorld();
+        Assert.Equal("PK_LIN_World", World._instance.worldData.id);
+        Assert.True(WorldManager.instance.worldCreated);
+        Assert.Equal(World._instance.worldData.lands.Count, WorldManager.instance.landsInWorld.Count);
+        int before = ServerCoins();
+        for (int i = 0; i < 4; i++) ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        EngineLoop.Run(60);
+        Assert.Equal(before, ServerCoins());
+        ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        EngineLoop.Run(60);
+        Assert.Equal(before + 5, ServerCoins());
+    }
+
+    [Fact]
+    public void PortalLeadsThroughLoaderAndSynchronizationToTheActivityWhoseFinishSendsTheAttempt()
+    {
+        ParentMenu("portal@home.test");
+        PlayWorld();
+        var passed = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
+        PlayActivity("PK3_LLV_DVU", true, false);
+        Assert.Equal(new[] { "Loader", "Synchronization", "PK3_LLV_DVU" }, passed);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<PK3_LLV_DVU>());
+        Assert.Equal("PK3_LLV_DVU", ActivityManager.activityToPlay);
+        ActivityManager.instance.DisplayFinishView();
+        Assert.True(Reach("NewActivityCompleted"));
+        EngineLoop.Run(120);
+        var la = ServerActivity("PK3_LLV_DVU");
+        Assert.NotNull(la);
+        Assert.Equal(0.5, (double)la["performance"], 3);
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+    }
+
+    [Fact]
+    public void AttemptThatFailsToSendIsQueuedAndSentLater()
+    {
+        ParentMenu("queue@home.test");
+        PlayWorld();
+        PlayActivity("PK3_LLV_DVU", true);
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", "http://127.0.0.1:9");
+        try
+        {
+            ActivityManager.instance.DisplayFinishView();
+            Assert.True(Reach("NewActivityCompleted"));
+            Assert.True(EngineLoop.RunUntil(() => dm.logsAttemps?.Count > 0, 600));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url); }
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.DIR_ROOT, DataManager.NAME_USER_LOGS_ATTEMPT_FILE)));
+        Assert.Null(ServerActivity("PK3_LLV_DVU"));
+        dm.CallLogAttempts(dm.logsAttemps[0]);
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
+    }
+
+    [Fact]
+    public void QuittingEarlySendsTheAnswersAndGoesBackToTheWorld()
+    {
+        ParentMenu("quit@home.test");
+        PlayWorld();
+        PlayActivity("PK3_LLV_DVU", true);
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_ACTIVITY);
+        Assert.True(Reach("World"));
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
+        Assert.Equal(0, (int)ServerActivity("PK3_LLV_DVU")["completed"]);
+    }
+
+    [Fact]
+    public void BackButtonLeavesTheWorldForTheHousesMenu()
+    {
+        FreeModeMenu();
+        PlayWorld();
+        UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+        Assert.True(Reach("MenuHouses"));
+    }
+
+    // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
+    // every story: loading it creates its class, and the engine runs its Awake and Start.
+    [Fact]
+    public void EverySceneActivityAndStoryIsInTheSceneTable()
+    {
+        FreeModeMenu();
+        var game = typeof(ActivityManager).Assembly;
+        var scenes = Enum.GetNames(typeof(ViewManager.SCENE)).Select(s => (scene: s, story: (string)null, cls: s switch
+        {
+            "LoginSignUpAccount" => "LsuManager", "MenuHouses" => "UIMenuHouses", "World" or "WorldAR" or "Tutorial" => "World",
+            "NewActivityCompleted" => "NewActivityLevelCompleted", _ when s.StartsWith("PetView") => "UIPetView", _ => s,
+        })).ToList();
+        var activities = ActivityManager.instance.pkActivities.Values.SelectMany(a => a).Where(a => game.GetType(a) != null).ToList();
+        scenes.AddRange(activities.Select(a => (a, (string)null, a)));
+        var stories = ActivityManager.instance.storiesIndex.Values.SelectMany(a => a).ToList();
+        scenes.AddRange(stories.Select(id => ("Story", id, "Story")));
+        var throwing = new List<string>();
+        foreach (var (scene, story, cls) in scenes)
+        {
+            EngineLoop.Errors.Clear();
+            Story.idStory = story;
+            ActivityManager.activityToPlay = story == null ? scene : "Story";
+            SceneManager.LoadScene(scene);
+            EngineLoop.Step();
+            var find = typeof(UnityEngine.Object).GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(game.GetType(cls));
+            Assert.True(find.Invoke(null, null) != null, scene + " has no " + cls);
+            EngineLoop.Run(2);
+            if (EngineLoop.Errors.Any(e => e.Contains($" {cls}.Awake(") || e.Contains($" {cls}.Start(") || e.Contains($" {cls}.<Start>") || e.Contains($" {cls}.Start()+")))
+                throwing.Add(story ?? scene);
+        }
+        output.WriteLine($"{scenes.Count} scenes ({activities.Count} activities, {stories.Count} stories); Awake/Start throw from blank scene data in {throwing.Count}: {string.Join(", ", throwing)}");
+        Assert.True(activities.Count >= 40 && stories.Count == 8);
+    }
+}
