@@ -8,8 +8,10 @@ using Xunit;
 
 // Account jobs (J1-J10) and the start, from the Player's start through the game's own classes; the test calls
 // the handler a scene's button would call.
-public class AccountJobsTests
+public class AccountJobsTests : IDisposable
 {
+    public void Dispose() => Clean();
+
     static DataManager Dm => DataManager.instance;
     static LsuManager Lsu => LsuManager.instance;
     static string Scene => SceneManager.GetActiveScene().name;

@@ -26,6 +26,8 @@ public static class GameHost
     public static void Fresh()
     {
         EngineLoop.Reset();
+        // A new device: no child chosen from an earlier test's account.
+        DataManager.OPEN_CHILD_SET_APP = DataManager.SCHOOL_LEVEL_SET_APP = DataManager.SCHOOL_COURSE_SET_APP = null;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", Server.Url);
     }

@@ -16,7 +16,7 @@ namespace UnityEngine
         bool active = true;
         internal bool sceneBuilt;
         internal bool placeholder;
-        internal bool blank;          // made by the scene loader for one field: never another field's object
+        internal bool blank;          // made by the scene loader for one field: its engine parts (texts, inputs) are never another field's
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }

@@ -45,7 +45,7 @@ namespace UnityEngine.Host
                     list = Serial.NewList(f.FieldType, f.FieldType.IsArray ? count : 0);
                     for (int i = 0; i < count; i++)
                     {
-                        var v = Make(e, f.Name + i, c.gameObject, 1, c);
+                        var v = Make(e, f.Name + i, c.gameObject, 1, c, false); // each element its own
                         if (f.FieldType.IsArray) list[i] = v; else list.Add(v);
                     }
                     f.SetValue(c, list);
@@ -69,7 +69,7 @@ namespace UnityEngine.Host
             }
         }
 
-        static object Make(Type type, string fieldName, GameObject owner, int depth, object self)
+        static object Make(Type type, string fieldName, GameObject owner, int depth, object self, bool shared = true)
         {
             if (type == typeof(string)) return "";
             if (Serial.ElementType(type) != null) return Serial.NewList(type, 0);
@@ -89,9 +89,9 @@ namespace UnityEngine.Host
                     var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform);
                     return type == typeof(GameObject) ? prefab : typeof(Transform).IsAssignableFrom(type) ? prefab.transform : (object)prefab.AddComponent(type);
                 }
-                if (type != typeof(GameObject))
+                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && shared)
                 {
-                    var same = SceneObjects(owner).Where(g => !g.blank).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
+                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c) && !(c.gameObject.blank && c.GetType().Assembly == Serial.Engine)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (LeaveUnset != null && LeaveUnset(type)) return null;
