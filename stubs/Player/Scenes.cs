@@ -72,7 +72,7 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(canvas);
                     UnityEngine.Host.SceneFields.FillLists(canvas, 12);
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
-                    // The language views offer the game's four languages; the code inputs carry their input look.
+                    // The language views offer the game's four languages; the code input has its input look; the gate has four digits.
                     var languages = canvas.GetComponent<LsuLanguage>();
                     foreach (var options in new[] { languages.languageOptionsNative, languages.languageOptionsExtra })
                     {
@@ -80,6 +80,7 @@ namespace Player
                         for (int i = 0; i < 4; i++) options[i].optionLang = (DataManager.LANGUAGE)(i + 1);
                     }
                     canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
+                    UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuSubscription>().accessMatrix.gameObject, 4);
                     break;
                 case "MenuHouses":
                     var houses = UI("Canvas", "UIMenuHouses", "UIMenuHousesSwipe", "DailyRewardsManager");

@@ -43,10 +43,7 @@ public class AccountJobsTests : IDisposable
         Reach(Offered, 3000);
     }
 
-    static void Reach(Func<bool> done, int frames)
-    {
-        Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
-    }
+    static void Reach(Func<bool> done, int frames) => Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
 
     // The next start of the game on the same device (same data folder).
     static void Restart()
@@ -62,6 +59,9 @@ public class AccountJobsTests : IDisposable
         try { handler(); }
         catch (Exception e) { Debug.LogException(e); }
     }
+
+    // The parent as the server now holds it (GET /parent), into the game's session.
+    static void FromServer() => Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
 
     static int Call(Func<Action<int>, IEnumerator> wfr)
     {
@@ -82,23 +82,34 @@ public class AccountJobsTests : IDisposable
         Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
     }
 
-    static void Subscribe(string mail, string receipt)
+    // A store receipt the server knows, sent for the parent as the game sends it.
+    static void Subscribe(string mail)
     {
-        GameHost.Server.RegisterReceipt(receipt);
-        var p = Dm.apiParent;
-        var subs = new ParentSubscriptionDTO { email = mail, receiptData = receipt, source = "android", renewalType = "monthly" };
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Signup_Subscription(p.PUT_Parent_Signup_Subscription(subs), done)));
+        GameHost.Server.RegisterReceipt("receipt-" + mail);
+        var subs = new ParentSubscriptionDTO { email = mail, receiptData = "receipt-" + mail, source = "android", renewalType = "monthly" };
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_PUT_Parent_Signup_Subscription(Dm.apiParent.PUT_Parent_Signup_Subscription(subs), done)));
+    }
+
+    // A purchase with the store paid: it answers on a later frame with a receipt the game stores.
+    static void PaidPurchase(Action buy)
+    {
+        TestStore.Paid = true;
+        try
+        {
+            buy();
+            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
+        }
+        finally { TestStore.Paid = false; }
     }
 
     // The login view's fields typed and Continue touched, as the scene's listeners call them.
     static void LogIn(string mail, string password)
     {
-        Lsu.lsuLogin.TouchSingIn();
-        Lsu.lsuLogin.inputLoginEmail.field.text = mail;
-        Lsu.lsuLogin.ReviewLoginEmail();
-        Lsu.lsuLogin.inputLoginPassword.field.text = password;
-        Lsu.lsuLogin.ReviewLoginPassword();
-        Lsu.lsuLogin.TouchButtonLoginAccount();
+        var login = Lsu.lsuLogin;
+        login.TouchSingIn();
+        login.inputLoginEmail.field.text = mail; login.ReviewLoginEmail();
+        login.inputLoginPassword.field.text = password; login.ReviewLoginPassword();
+        login.TouchButtonLoginAccount();
     }
 
     [Fact]
@@ -117,8 +128,8 @@ public class AccountJobsTests : IDisposable
     {
         FirstRun();
         Account("subs@account.test");
-        Subscribe("subs@account.test", "receipt-start-1");
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        Subscribe("subs@account.test");
+        FromServer();
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         Restart();
@@ -145,7 +156,6 @@ public class AccountJobsTests : IDisposable
     {
         FirstRun();
         var gate = Lsu.lsuSubscription.accessMatrix;
-        SceneFields.FillLists(gate.gameObject, 4);
         int year = DateTime.Now.Year;
         foreach (int bad in new[] { year - 10, year - 100 })
         {
@@ -165,7 +175,7 @@ public class AccountJobsTests : IDisposable
     {
         FirstRun();
         Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-        Assert.True(EngineLoop.RunUntil(() => !IAPManager.instance.m_PurchaseInProgress, 60));
+        Reach(() => !IAPManager.instance.m_PurchaseInProgress, 60);
         EngineLoop.Step();
         Assert.Equal("", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         Assert.Equal(CloudMsgGeneral.general_was_a_error.ToString(), UICloudMessages.lastMsg);
@@ -175,14 +185,8 @@ public class AccountJobsTests : IDisposable
     public void J3_PaidPurchaseStoresTheReceiptAndGoesOnToSignUp()
     {
         FirstRun();
-        TestStore.Paid = true;
-        try
-        {
-            UIButtonSubscriptionDH.planSelected = planMode.Annually;
-            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-            Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60));
-        }
-        finally { TestStore.Paid = false; }
+        UIButtonSubscriptionDH.planSelected = planMode.Annually;
+        PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
         Assert.Contains("TransactionID", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
         Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
@@ -195,7 +199,7 @@ public class AccountJobsTests : IDisposable
     {
         FirstRun();
         Account(mail);
-        Subscribe(mail, "receipt-" + mail);
+        Subscribe(mail);
         LogIn(mail, "secret1");
         Reach(() => Scene == "MenuHouses", 3000);
     }
@@ -216,23 +220,26 @@ public class AccountJobsTests : IDisposable
         foreach (var mail in new[] { "wrong@account.test", "nobody@account.test" })
         {
             LogIn(mail, "secret2");
-            Assert.True(EngineLoop.RunUntil(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600));
-            UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
-        DeepLinkHandler.isChangingPassword = false;
+            Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
+            UICloudMessages.lastMsg = null;
         }
         Assert.Equal("LoginSignUpAccount", Scene);
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuest()
+    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCall()
     {
         FirstRun();
+        // From here any call of the game's API goes to an address the server does not know and is logged as failed.
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url + "/no-call-expected");
+        EngineLoop.Errors.Clear();
         Lsu.lsuFreeMode.TouchButtonX();
-        Assert.True(EngineLoop.RunUntil(() => Scene == "MenuHouses", 600));
-        EngineLoop.Run(120);
+        Reach(() => Scene == "MenuHouses", 600);
+        EngineLoop.Run(300);
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
         Assert.Null(Dm.openUser.token);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
     // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
@@ -300,17 +307,11 @@ public class AccountJobsTests : IDisposable
     public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
     {
         ExpiredParentSeesTheBuyWindow("renew@account.test");
-        TestStore.Paid = true;
-        try
-        {
-            ViewManager.instance.BuyNewSubscription();
-            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
-        }
-        finally { TestStore.Paid = false; }
+        PaidPurchase(ViewManager.instance.BuyNewSubscription);
         // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("android", Dm.openUser.parent.subscription.source);
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.False(Dm.HaveSubscriptionActived());
     }
 
@@ -329,13 +330,8 @@ public class AccountJobsTests : IDisposable
     public void J5_ParentSignsUpThroughTheViewsAndPlays()
     {
         FirstRun();
-        TestStore.Paid = true;
-        try
-        {
-            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-            Reach(() => Lsu.lsuView.indexView == 1, 60);
-        }
-        finally { TestStore.Paid = false; }
+        PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
+        Assert.Equal(1, Lsu.lsuView.indexView);
         GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         var r = Lsu.lsuRegister;
         r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@account.test";
@@ -361,7 +357,7 @@ public class AccountJobsTests : IDisposable
         Reach(() => Scene == "MenuHouses", 3000);
         Assert.True(Dm.UserLogged());
         Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal(1990, Dm.openUser.parent.yearOfBirth);
     }
@@ -398,7 +394,6 @@ public class AccountJobsTests : IDisposable
         UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
-        Clean();
     }
 
     [Fact]
@@ -409,7 +404,7 @@ public class AccountJobsTests : IDisposable
         section.TouchSaveParent("Eve", "Stone", 1985);
         EngineLoop.Run(30);
         Dm.openUser.parent.firstName = "";
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.Equal("Eve", Dm.openUser.parent.firstName);
         section.TouchLogout();
         Reach(Offered, 3000);
