@@ -45,14 +45,6 @@ public class AccountJobsTests : IDisposable
 
     static void Reach(Func<bool> done, int frames) => Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
 
-    // The next start of the game on the same device (same data folder).
-    static void Restart()
-    {
-        EngineLoop.Reset();
-        Clean();
-        Player.Program.Start(GameHost.Server.Url);
-    }
-
     // A click as the event system delivers it: an exception in the handler is logged and the screen goes on.
     static void Touch(Action handler)
     {
@@ -123,16 +115,25 @@ public class AccountJobsTests : IDisposable
         Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
     }
 
-    [Fact]
-    public void Start_LoggedParentWithSubscriptionOnTheServerReachesTheHousesMenu()
+    // A parent logged in on this device (session saved), with or without a subscription on the server; then the next start.
+    static void LoggedParentStartsAgain(string mail, bool subscribed)
     {
         FirstRun();
-        Account("subs@account.test");
-        Subscribe("subs@account.test");
+        Account(mail);
+        if (subscribed) Subscribe(mail);
         FromServer();
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
-        Restart();
+        // The next start on the same device (same data folder).
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url);
+    }
+
+    [Fact]
+    public void Start_LoggedParentWithSubscriptionOnTheServerReachesTheHousesMenu()
+    {
+        LoggedParentStartsAgain("subs@account.test", true);
         Reach(() => Scene == "MenuHouses", 3000);
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("subs@account.test", Dm.openUser.parent.email);
@@ -141,11 +142,7 @@ public class AccountJobsTests : IDisposable
     [Fact]
     public void Start_LoggedParentWithoutSubscriptionIsOfferedIt()
     {
-        FirstRun();
-        Account("nosubs@account.test");
-        Dm.SetUserLogged(true);
-        Dm.SaveOpenUserData();
-        Restart();
+        LoggedParentStartsAgain("nosubs@account.test", false);
         Reach(Offered, 3000);
         Assert.Equal("nosubs@account.test", Dm.openUser.parent.email);
         Assert.False(Dm.HaveSubscriptionActived());
@@ -179,19 +176,6 @@ public class AccountJobsTests : IDisposable
         EngineLoop.Step();
         Assert.Equal("", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         Assert.Equal(CloudMsgGeneral.general_was_a_error.ToString(), UICloudMessages.lastMsg);
-    }
-
-    [Fact]
-    public void J3_PaidPurchaseStoresTheReceiptAndGoesOnToSignUp()
-    {
-        FirstRun();
-        UIButtonSubscriptionDH.planSelected = planMode.Annually;
-        PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
-        Assert.Contains("TransactionID", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
-        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
-        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
-        Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
-        Assert.Equal(1, Lsu.lsuView.indexView);
     }
 
     // A parent with a subscription logged in on the login view, in the houses menu.
@@ -330,7 +314,12 @@ public class AccountJobsTests : IDisposable
     public void J5_ParentSignsUpThroughTheViewsAndPlays()
     {
         FirstRun();
+        // J3 with the store paid: PurchaseDone keeps the receipt keys, then sign-up opens at the email view.
+        UIButtonSubscriptionDH.planSelected = planMode.Annually;
         PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
+        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
+        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
+        Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
         Assert.Equal(1, Lsu.lsuView.indexView);
         GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         var r = Lsu.lsuRegister;
