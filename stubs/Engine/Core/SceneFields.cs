@@ -45,7 +45,7 @@ namespace UnityEngine.Host
                     list = Serial.NewList(f.FieldType, f.FieldType.IsArray ? count : 0);
                     for (int i = 0; i < count; i++)
                     {
-                        var v = Make(e, f.Name + i, c.gameObject, 1, c, false); // each element its own
+                        var v = Make(e, f.Name + i, c.gameObject, 1, c, true);
                         if (f.FieldType.IsArray) list[i] = v; else list.Add(v);
                     }
                     f.SetValue(c, list);
@@ -69,7 +69,7 @@ namespace UnityEngine.Host
             }
         }
 
-        static object Make(Type type, string fieldName, GameObject owner, int depth, object self, bool shared = true)
+        static object Make(Type type, string fieldName, GameObject owner, int depth, object self, bool fresh = false)
         {
             if (type == typeof(string)) return "";
             if (Serial.ElementType(type) != null) return Serial.NewList(type, 0);
@@ -89,14 +89,14 @@ namespace UnityEngine.Host
                     var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform);
                     return type == typeof(GameObject) ? prefab : typeof(Transform).IsAssignableFrom(type) ? prefab.transform : (object)prefab.AddComponent(type);
                 }
-                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && shared)
+                if (type != typeof(GameObject) && !fresh)
                 {
-                    var same = SceneObjects(owner).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c) && !(c.gameObject.blank && c.GetType().Assembly == Serial.Engine)).Take(2).ToList();
+                    // A blank object made for one field is not the scene's own object: another field gets its own.
+                    var same = SceneObjects(owner).Where(g => !g.blank).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (LeaveUnset != null && LeaveUnset(type)) return null;
-                // Past the depth bound only engine parts (texts, images) are still made: they have no references of their own.
-                if ((depth >= MaxDepth && type.Assembly != Serial.Engine) || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
+                if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
                 child.blank = true;
                 child.transform.SetParent(owner.transform, false);
