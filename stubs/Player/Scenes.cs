@@ -71,6 +71,13 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(canvas);
                     UnityEngine.Host.SceneFields.FillLists(canvas, 12);
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
+                    // Each preview column belongs to the previews it is listed in.
+                    var previews = canvas.GetComponent<LsuUiElements>().uIPreviewActivities;
+                    foreach (var column in previews.columns)
+                    {
+                        UnityEngine.Object.DestroyImmediate(column.mainScript.gameObject);
+                        column.mainScript = previews;
+                    }
                     // The language views offer the game's four languages; the code input has its input look; the gate has four digits.
                     var languages = canvas.GetComponent<LsuLanguage>();
                     foreach (var options in new[] { languages.languageOptionsNative, languages.languageOptionsExtra })

@@ -96,7 +96,8 @@ namespace UnityEngine.Host
                     if (same.Count == 1) return same[0];
                 }
                 if (LeaveUnset != null && LeaveUnset(type)) return null;
-                if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
+                // Past the depth bound only engine parts (texts, images) are still made: they have no references of their own.
+                if ((depth >= MaxDepth && type.Assembly != Serial.Engine) || type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour)) return null;
                 var child = new GameObject(fieldName, false, type == typeof(RectTransform) || owner.transform is RectTransform);
                 child.blank = true;
                 child.transform.SetParent(owner.transform, false);
