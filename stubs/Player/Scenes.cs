@@ -43,13 +43,17 @@ namespace Player
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
                     }
-                    Root("ChildrenManager", "ChildrenManager");
+                    // The pet catalog is the game's asset, not a blank one.
+                    Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
                     Root("WorldManager", "WorldManager");
                     Root("HandlerResources", "HandlerResources");
                     Root("AudioManager", "AudioManager");
                     Root("IAPManager", "IAPManager");
-                    Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
+                    // The link listener's URL event is wired to the handler.
+                    var link = Root("DeepLink", "BrideLor.DeepLink.DeepLinkListener", "DeepLinkHandler");
+                    UnityEngine.Host.SceneFields.Fill(link);
+                    link.GetComponent<BrideLor.DeepLink.DeepLinkListener>().urlOpenedEvent.AddListener(link.GetComponent<DeepLinkHandler>().ProcessDeepLink);
                     UI("Canvas", "MainApp", "VideoIntro");
                     // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
@@ -127,9 +131,27 @@ namespace Player
                     finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
                     UnityEngine.Host.SceneFields.Fill(done);
                     break;
+                case "PetView":
+                case "PetViewVR":
+                case "PetViewAR":
+                    var pet = UI("Canvas", "UIPetView").GetComponent<UIPetView>();
+                    // The view's prefabs (pet avatars, store cards and rows, item options) are blank; its catalog is the game's.
+                    foreach (var f in new[] { "uiPetAvatar", "rowContainer", "uiPetItemStore", "uiPetItemStoreFill", "uiPetItemActived", "objUIPetItemOption", "uiItemInvObj", "rowContItemsInv" })
+                        typeof(UIPetView).GetField(f).SetValue(pet, Resources.Load<GameObject>("Pets/UI/" + f));
+                    pet.catalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
+                    // The bottom bar: the play, hunger and energy indicators.
+                    pet.optionsBar = new[] { UIPetValueIndicator.INDICATOR.PLAY, UIPetValueIndicator.INDICATOR.HUNGRY, UIPetValueIndicator.INDICATOR.SLEEP }.Select(i =>
+                    {
+                        var bar = UI(i.ToString(), "UIPetOptionBar", "UIPetValueIndicator");
+                        bar.transform.SetParent(pet.transform, false);
+                        bar.GetComponent<UIPetValueIndicator>().valueIndicator = i;
+                        bar.GetComponent<UIPetOptionBar>().mainScript = pet;
+                        return bar.GetComponent<UIPetOptionBar>();
+                    }).ToArray();
+                    break;
                 default:
-                    // PetView and its variants, stories and activities: the game class named like the scene.
-                    var type = Game.GetType(scene.StartsWith("PetView") ? "UIPetView" : scene);
+                    // Stories and activities: the game class named like the scene.
+                    var type = Game.GetType(scene);
                     if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type))
                         UI("Canvas", type.FullName);
                     else
