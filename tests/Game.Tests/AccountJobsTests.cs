@@ -10,7 +10,12 @@ using Xunit;
 // the handler a scene's button would call.
 public class AccountJobsTests : IDisposable
 {
-    public void Dispose() => Clean();
+    // The recovery link's state would outlive the test.
+    public void Dispose()
+    {
+        DeepLinkHandler.tokenRecovery = null;
+        DeepLinkHandler.isChangingPassword = false;
+    }
 
     static DataManager Dm => DataManager.instance;
     static LsuManager Lsu => LsuManager.instance;
