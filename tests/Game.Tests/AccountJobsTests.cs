@@ -8,8 +8,15 @@ using Xunit;
 
 // Account jobs (J1-J10) and the start, from the Player's start through the game's own classes; the test calls
 // the handler a scene's button would call.
-public class AccountJobsTests
+public class AccountJobsTests : IDisposable
 {
+    // The recovery link's state would outlive the test.
+    public void Dispose()
+    {
+        DeepLinkHandler.tokenRecovery = null;
+        DeepLinkHandler.isChangingPassword = false;
+    }
+
     static DataManager Dm => DataManager.instance;
     static LsuManager Lsu => LsuManager.instance;
     static string Scene => SceneManager.GetActiveScene().name;
@@ -26,7 +33,8 @@ public class AccountJobsTests
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
-        UICloudMessages.lastMsg = null;
+        UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
+        DeepLinkHandler.isChangingPassword = false;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
     }
 
@@ -40,18 +48,7 @@ public class AccountJobsTests
         Reach(Offered, 3000);
     }
 
-    static void Reach(Func<bool> done, int frames)
-    {
-        Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
-    }
-
-    // The next start of the game on the same device (same data folder).
-    static void Restart()
-    {
-        EngineLoop.Reset();
-        Clean();
-        Player.Program.Start(GameHost.Server.Url);
-    }
+    static void Reach(Func<bool> done, int frames) => Assert.True(EngineLoop.RunUntil(done, frames), Scene + "\n" + string.Join("\n", EngineLoop.Errors));
 
     // A click as the event system delivers it: an exception in the handler is logged and the screen goes on.
     static void Touch(Action handler)
@@ -59,6 +56,9 @@ public class AccountJobsTests
         try { handler(); }
         catch (Exception e) { Debug.LogException(e); }
     }
+
+    // The parent as the server now holds it (GET /parent), into the game's session.
+    static void FromServer() => Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
 
     static int Call(Func<Action<int>, IEnumerator> wfr)
     {
@@ -79,23 +79,34 @@ public class AccountJobsTests
         Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
     }
 
-    static void Subscribe(string mail, string receipt)
+    // A store receipt the server knows, sent for the parent as the game sends it.
+    static void Subscribe(string mail)
     {
-        GameHost.Server.RegisterReceipt(receipt);
-        var p = Dm.apiParent;
-        var subs = new ParentSubscriptionDTO { email = mail, receiptData = receipt, source = "android", renewalType = "monthly" };
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Signup_Subscription(p.PUT_Parent_Signup_Subscription(subs), done)));
+        GameHost.Server.RegisterReceipt("receipt-" + mail);
+        var subs = new ParentSubscriptionDTO { email = mail, receiptData = "receipt-" + mail, source = "android", renewalType = "monthly" };
+        Assert.Equal(1, Call(done => Dm.apiParent.WFR_PUT_Parent_Signup_Subscription(Dm.apiParent.PUT_Parent_Signup_Subscription(subs), done)));
+    }
+
+    // A purchase with the store paid: it answers on a later frame with a receipt the game stores.
+    static void PaidPurchase(Action buy)
+    {
+        TestStore.Paid = true;
+        try
+        {
+            buy();
+            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
+        }
+        finally { TestStore.Paid = false; }
     }
 
     // The login view's fields typed and Continue touched, as the scene's listeners call them.
     static void LogIn(string mail, string password)
     {
-        Lsu.lsuLogin.TouchSingIn();
-        Lsu.lsuLogin.inputLoginEmail.field.text = mail;
-        Lsu.lsuLogin.ReviewLoginEmail();
-        Lsu.lsuLogin.inputLoginPassword.field.text = password;
-        Lsu.lsuLogin.ReviewLoginPassword();
-        Lsu.lsuLogin.TouchButtonLoginAccount();
+        var login = Lsu.lsuLogin;
+        login.TouchSingIn();
+        login.inputLoginEmail.field.text = mail; login.ReviewLoginEmail();
+        login.inputLoginPassword.field.text = password; login.ReviewLoginPassword();
+        login.TouchButtonLoginAccount();
     }
 
     [Fact]
@@ -109,31 +120,36 @@ public class AccountJobsTests
         Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
     }
 
+    // A parent logged in on this device (session saved), with or without a subscription on the server; then the next start.
+    static void LoggedParentStartsAgain(string mail, bool subscribed)
+    {
+        FirstRun();
+        Account(mail);
+        if (subscribed) Subscribe(mail);
+        FromServer();
+        Dm.SetUserLogged(true);
+        Dm.SaveOpenUserData();
+        // The next start on the same device (same data folder).
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url);
+    }
+
     [Fact]
     public void Start_LoggedParentWithSubscriptionOnTheServerReachesTheHousesMenu()
     {
-        FirstRun();
-        Account("subs@home.test");
-        Subscribe("subs@home.test", "receipt-start-1");
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
-        Dm.SetUserLogged(true);
-        Dm.SaveOpenUserData();
-        Restart();
+        LoggedParentStartsAgain("subs@account.test", true);
         Reach(() => Scene == "MenuHouses", 3000);
         Assert.True(Dm.HaveSubscriptionActived());
-        Assert.Equal("subs@home.test", Dm.openUser.parent.email);
+        Assert.Equal("subs@account.test", Dm.openUser.parent.email);
     }
 
     [Fact]
     public void Start_LoggedParentWithoutSubscriptionIsOfferedIt()
     {
-        FirstRun();
-        Account("nosubs@home.test");
-        Dm.SetUserLogged(true);
-        Dm.SaveOpenUserData();
-        Restart();
+        LoggedParentStartsAgain("nosubs@account.test", false);
         Reach(Offered, 3000);
-        Assert.Equal("nosubs@home.test", Dm.openUser.parent.email);
+        Assert.Equal("nosubs@account.test", Dm.openUser.parent.email);
         Assert.False(Dm.HaveSubscriptionActived());
     }
 
@@ -142,7 +158,6 @@ public class AccountJobsTests
     {
         FirstRun();
         var gate = Lsu.lsuSubscription.accessMatrix;
-        SceneFields.FillLists(gate.gameObject, 4);
         int year = DateTime.Now.Year;
         foreach (int bad in new[] { year - 10, year - 100 })
         {
@@ -162,29 +177,10 @@ public class AccountJobsTests
     {
         FirstRun();
         Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-        Assert.True(EngineLoop.RunUntil(() => !IAPManager.instance.m_PurchaseInProgress, 60));
+        Reach(() => !IAPManager.instance.m_PurchaseInProgress, 60);
         EngineLoop.Step();
         Assert.Equal("", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         Assert.Equal(CloudMsgGeneral.general_was_a_error.ToString(), UICloudMessages.lastMsg);
-    }
-
-    [Fact]
-    public void J3_PaidPurchaseStoresTheReceiptAndGoesOnToSignUp()
-    {
-        FirstRun();
-        TestStore.Paid = true;
-        try
-        {
-            UIButtonSubscriptionDH.planSelected = planMode.Annually;
-            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-            Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60));
-        }
-        finally { TestStore.Paid = false; }
-        Assert.Contains("TransactionID", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
-        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
-        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
-        Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
-        Assert.Equal(1, Lsu.lsuView.indexView);
     }
 
     // A parent with a subscription logged in on the login view, in the houses menu.
@@ -192,7 +188,7 @@ public class AccountJobsTests
     {
         FirstRun();
         Account(mail);
-        Subscribe(mail, "receipt-" + mail);
+        Subscribe(mail);
         LogIn(mail, "secret1");
         Reach(() => Scene == "MenuHouses", 3000);
     }
@@ -200,7 +196,7 @@ public class AccountJobsTests
     [Fact]
     public void J6_LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
     {
-        LoggedIn("login@home.test");
+        LoggedIn("login@account.test");
         Assert.True(Dm.UserLogged());
         Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
     }
@@ -209,26 +205,30 @@ public class AccountJobsTests
     public void J6_WrongPasswordOrUnknownMailStaysOnTheLoginView()
     {
         FirstRun();
-        Account("wrong@home.test");
-        foreach (var mail in new[] { "wrong@home.test", "nobody@home.test" })
+        Account("wrong@account.test");
+        foreach (var mail in new[] { "wrong@account.test", "nobody@account.test" })
         {
             LogIn(mail, "secret2");
-            Assert.True(EngineLoop.RunUntil(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600));
+            Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
             UICloudMessages.lastMsg = null;
         }
         Assert.Equal("LoginSignUpAccount", Scene);
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuest()
+    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCall()
     {
         FirstRun();
+        // From here any call of the game's API goes to an address the server does not know and is logged as failed.
+        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url + "/no-call-expected");
+        EngineLoop.Errors.Clear();
         Lsu.lsuFreeMode.TouchButtonX();
-        Assert.True(EngineLoop.RunUntil(() => Scene == "MenuHouses", 600));
-        EngineLoop.Run(120);
+        Reach(() => Scene == "MenuHouses", 600);
+        EngineLoop.Run(300);
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
         Assert.Null(Dm.openUser.token);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
     // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
@@ -271,7 +271,7 @@ public class AccountJobsTests
     [Fact]
     public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
     {
-        var window = ExpiredParentSeesTheBuyWindow("activation@home.test");
+        var window = ExpiredParentSeesTheBuyWindow("code@account.test");
         GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
         TypeCode(window, "abcdefghi");
         Assert.Equal("ABC-DEF-GHI", window.inputSerial.text);
@@ -284,7 +284,7 @@ public class AccountJobsTests
     [Fact]
     public void J4_UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
     {
-        var window = ExpiredParentSeesTheBuyWindow("nocode@home.test");
+        var window = ExpiredParentSeesTheBuyWindow("nocode@account.test");
         TypeCode(window, "zzzyyyxxx");
         window.TouchButtonContinueCode();
         Reach(() => window.textAdviceCode.text != "", 600);
@@ -295,25 +295,19 @@ public class AccountJobsTests
     [Fact]
     public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
     {
-        ExpiredParentSeesTheBuyWindow("renew@home.test");
-        TestStore.Paid = true;
-        try
-        {
-            ViewManager.instance.BuyNewSubscription();
-            Reach(() => PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA) != "", 60);
-        }
-        finally { TestStore.Paid = false; }
+        ExpiredParentSeesTheBuyWindow("renew@account.test");
+        PaidPurchase(ViewManager.instance.BuyNewSubscription);
         // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("android", Dm.openUser.parent.subscription.source);
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.False(Dm.HaveSubscriptionActived());
     }
 
     [Fact]
     public void J9_NotBuyingLogsOutToTheLoginScreen()
     {
-        ExpiredParentSeesTheBuyWindow("later@home.test");
+        ExpiredParentSeesTheBuyWindow("later@account.test");
         ViewManager.instance.MakeLogoutAfterNotBuy();
         Assert.Equal(0f, ViewManager.instance.contWindowsAdviceBuySubscription.alpha);
         Assert.False(Dm.UserLogged());
@@ -325,16 +319,16 @@ public class AccountJobsTests
     public void J5_ParentSignsUpThroughTheViewsAndPlays()
     {
         FirstRun();
-        TestStore.Paid = true;
-        try
-        {
-            Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
-            Reach(() => Lsu.lsuView.indexView == 1, 60);
-        }
-        finally { TestStore.Paid = false; }
+        // J3 with the store paid: PurchaseDone keeps the receipt keys, then sign-up opens at the email view.
+        UIButtonSubscriptionDH.planSelected = planMode.Annually;
+        PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
+        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
+        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
+        Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
+        Assert.Equal(1, Lsu.lsuView.indexView);
         GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
         var r = Lsu.lsuRegister;
-        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@home.test";
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "new@account.test";
         r.inputPassword.field.text = "secret1";
         r.ReviewEmail(); r.ReviewEmailConfirm(); r.ReviewPassword();
         r.TouchButtonContinue();
@@ -357,7 +351,7 @@ public class AccountJobsTests
         Reach(() => Scene == "MenuHouses", 3000);
         Assert.True(Dm.UserLogged());
         Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal(1990, Dm.openUser.parent.yearOfBirth);
     }
@@ -366,12 +360,12 @@ public class AccountJobsTests
     public void J5_ExistingAccountIsNotCreatedAgain()
     {
         FirstRun();
-        Account("again@home.test");
+        Account("twice@account.test");
         Lsu.lsuView.currentModeView = LsuView.modeView.SIGN_UP;
         Lsu.lsuView.indexView = 0;
         Lsu.lsuView.MoveForwardView();
         var r = Lsu.lsuRegister;
-        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "again@home.test";
+        r.inputEmail.field.text = r.inputEmailConfirm.field.text = "twice@account.test";
         r.inputPassword.field.text = "secret1";
         r.TouchButtonContinue();
         Reach(() => UICloudMessages.lastMsg == CloudMsgSignUp.sign_up_companion_account_ready_created.ToString(), 600);
@@ -382,10 +376,10 @@ public class AccountJobsTests
     public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
     {
         FirstRun();
-        Account("forgot@home.test");
+        Account("forgot@account.test");
         Lsu.lsuLogin.TouchSingIn();
         Lsu.lsuLogin.TouchForgetPassword();
-        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@home.test";
+        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@account.test";
         Lsu.lsuLogin.ReviewLoginEmailRecover();
         Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
         Reach(() => Lsu.lsuView.indexView == 3, 600);
@@ -394,27 +388,26 @@ public class AccountJobsTests
         UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
-        DeepLinkHandler.isChangingPassword = false;
     }
 
     [Fact]
     public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
-        LoggedIn("edit@home.test");
+        LoggedIn("edit@account.test");
         var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
         section.TouchSaveParent("Eve", "Stone", 1985);
         EngineLoop.Run(30);
         Dm.openUser.parent.firstName = "";
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+        FromServer();
         Assert.Equal("Eve", Dm.openUser.parent.firstName);
         section.TouchLogout();
         Reach(Offered, 3000);
         Assert.False(Dm.UserLogged());
-        LogIn("edit@home.test", "secret1");
+        LogIn("edit@account.test", "secret1");
         Reach(() => Scene == "MenuHouses", 3000);
         UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection.TouchDeleteAccount();
         Reach(Offered, 3000);
-        LogIn("edit@home.test", "secret1");
+        LogIn("edit@account.test", "secret1");
         Reach(() => UICloudMessages.lastMsg == CloudMsgGeneral.general_incorrect_data_try_again.ToString(), 600);
     }
 }
