@@ -215,17 +215,7 @@ namespace UnityEngine
                     char c = s[i++];
                     if (c != '\\') { sb.Append(c); continue; }
                     if (i >= s.Length) throw Error();
-                    char e = s[i++];
-                    switch (e)
-                    {
-                        case 'n': sb.Append('\n'); break;
-                        case 'r': sb.Append('\r'); break;
-                        case 't': sb.Append('\t'); break;
-                        case 'b': sb.Append('\b'); break;
-                        case 'f': sb.Append('\f'); break;
-                        case 'u': sb.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber)); i += 4; break;
-                        default: sb.Append(e); break;
-                    }
+                    i = SimpleJSON.JSONNode.AppendEscape(sb, s, i);
                 }
                 if (i >= s.Length) throw Error();
                 i++;

@@ -200,22 +200,7 @@ namespace MiniJSON
                     }
                     if (pos >= text.Length)
                         throw new FormatException();
-                    char e = text[pos++];
-                    switch (e)
-                    {
-                        case 'b': sb.Append('\b'); break;
-                        case 'f': sb.Append('\f'); break;
-                        case 'n': sb.Append('\n'); break;
-                        case 'r': sb.Append('\r'); break;
-                        case 't': sb.Append('\t'); break;
-                        case 'u':
-                            if (pos + 4 > text.Length)
-                                throw new FormatException();
-                            sb.Append((char)int.Parse(text.Substring(pos, 4), NumberStyles.HexNumber));
-                            pos += 4;
-                            break;
-                        default: sb.Append(e); break;
-                    }
+                    pos = SimpleJSON.JSONNode.AppendEscape(sb, text, pos);
                 }
             }
 

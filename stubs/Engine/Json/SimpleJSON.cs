@@ -109,6 +109,26 @@ namespace SimpleJSON
             return base.GetHashCode();
         }
 
+        // Appends the character an escape stands for; pos is just after the backslash. Returns the position after it.
+        internal static int AppendEscape(StringBuilder sb, string text, int pos)
+        {
+            char e = text[pos++];
+            switch (e)
+            {
+                case 'n': sb.Append('\n'); break;
+                case 'r': sb.Append('\r'); break;
+                case 't': sb.Append('\t'); break;
+                case 'b': sb.Append('\b'); break;
+                case 'f': sb.Append('\f'); break;
+                case 'u':
+                    sb.Append((char)int.Parse(text.Substring(pos, 4), NumberStyles.HexNumber));
+                    pos += 4;
+                    break;
+                default: sb.Append(e); break;
+            }
+            return pos;
+        }
+
         internal static void WriteString(StringBuilder sb, string s)
         {
             sb.Append('"');
@@ -460,20 +480,7 @@ namespace SimpleJSON
                     }
                     if (pos >= text.Length)
                         break;
-                    char e = text[pos++];
-                    switch (e)
-                    {
-                        case 'n': sb.Append('\n'); break;
-                        case 'r': sb.Append('\r'); break;
-                        case 't': sb.Append('\t'); break;
-                        case 'b': sb.Append('\b'); break;
-                        case 'f': sb.Append('\f'); break;
-                        case 'u':
-                            sb.Append((char)int.Parse(text.Substring(pos, 4), NumberStyles.HexNumber));
-                            pos += 4;
-                            break;
-                        default: sb.Append(e); break;
-                    }
+                    pos = JSONNode.AppendEscape(sb, text, pos);
                 }
                 if (pos >= text.Length)
                     throw new Exception("JSON Parse: unterminated string");
