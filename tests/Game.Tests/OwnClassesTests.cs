@@ -48,8 +48,8 @@ public class OwnClassesTests
         EngineLoop.Step();
     }
 
-    [Fact]
-    public void DrawerCompletesAStrokeCoveringItsTemplate()
+    // A drag over the drawer's band template; what the drawer then reported.
+    static (bool done, bool error) DrawOnBand(float y0, float x1, float y1)
     {
         var drawer = Area<Drawer>();
         bool done = false, error = false;
@@ -57,23 +57,20 @@ public class OwnClassesTests
         drawer.onError = () => error = true;
         EngineLoop.Step();
         drawer.StartDrawing(Band(), new Texture2D(10, 10));
-        Drag(54.5f, 98, 54.5f);
-        Assert.False(error);
-        Assert.True(done);
+        Drag(y0, x1, y1);
+        return (done, error);
+    }
+
+    [Fact]
+    public void DrawerCompletesAStrokeCoveringItsTemplate()
+    {
+        Assert.Equal((true, false), DrawOnBand(54.5f, 98, 54.5f));
     }
 
     [Fact]
     public void DrawerFlagsAStrokeLeavingItsTemplate()
     {
-        var drawer = Area<Drawer>();
-        bool done = false, error = false;
-        drawer.onDrawingComplete = () => done = true;
-        drawer.onError = () => error = true;
-        EngineLoop.Step();
-        drawer.StartDrawing(Band(), new Texture2D(10, 10));
-        Drag(54.5f, 50, 95);
-        Assert.True(error);
-        Assert.False(done);
+        Assert.Equal((false, true), DrawOnBand(54.5f, 50, 95));
     }
 
     [Fact]
