@@ -45,10 +45,10 @@ public class ArabTestScene : MonoBehaviour {
 	{
 
         // Each language is read right after its own load, before the next load.
-        DataManager.instance.LoadI18NText("pleiq_ar");
+        DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + "ar");
         var ar = DataManager.instance.GetTextAll();
 
-        DataManager.instance.LoadI18NText("pleiq_en");
+        DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + "en");
         var en = DataManager.instance.GetTextAll();
 
         // Separo meu dicts de texto de modo que cada lang fique em uma opção do dropdown

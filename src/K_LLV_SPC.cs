@@ -448,7 +448,7 @@ public class K_LLV_SPC : LearningActivity
         // if space is arabic we need to load names in other language
         if (DataManager.lang == DataManager.LANGUAGE.AR) {
             DataManager.LANGUAGE auxName = DataManager.instance.GetExtraLanguageForArabic();
-            DataManager.instance.LoadI18NText("pleiq_"+auxName.ToString().ToLower());            
+            DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + auxName.ToString().ToLower());            
             changeLanguage = true;
         }
 
@@ -470,7 +470,7 @@ public class K_LLV_SPC : LearningActivity
         }
 
         if (changeLanguage) {
-            DataManager.instance.LoadI18NText("pleiq_"+DataManager.lang.ToString().ToLower());
+            DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + DataManager.lang.ToString().ToLower());
         }
 
         //GENERAL 

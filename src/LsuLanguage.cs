@@ -80,7 +80,7 @@ public class LsuLanguage : MonoBehaviour
 		DataManager.instance.openUser.parent.language = new Language(primaryUserSelected.ToString());
 		DataManager.instance.openUser.parent.secondaryLanguage = new Language(extraUserSelected.ToString());
         
-		DataManager.instance.LoadI18NText("pleiq_" + DataManager.lang.ToString().ToLower());
+		DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + DataManager.lang.ToString().ToLower());
 	}
 
     public void ReviewLanguageOptions(UILanguageOption opt)
@@ -184,7 +184,7 @@ public class LsuLanguage : MonoBehaviour
 		PlayerPrefs.SetString(DataManager.USER_LANG_IN_USE, language.isoCode);
 		DataManager.lang = DataManager.instance.GetLanguageEnumByIsoCode(language.isoCode);
 		DataManager.lang_base = DataManager.lang;
-		DataManager.instance.LoadI18NText("pleiq_" + language.isoCode.ToLower());
+		DataManager.instance.LoadI18NText(DataManager.NAME_FILE_I18N + language.isoCode.ToLower());
 		mainScript.lsuCloud.cloud.SetLastTextMsg(UICloudMessages.lastMsg);
 		// Accounts with no second language get the current lang_ext and are saved at once.
 		if (string.IsNullOrEmpty(DataManager.instance.openUser.parent.secondaryLanguage.isoCode))

@@ -136,7 +136,7 @@ public class PK4_MLN_DFK : LearningActivity  {
 	{
 		if (DataManager.instance.debug) {
 			DataManager.lang = DataManager.instance.debugLanguage;
-			DataManager.instance.LoadI18NText ("pleiq_" + DataManager.lang.ToString().ToLower());
+			DataManager.instance.LoadI18NText (DataManager.NAME_FILE_I18N + DataManager.lang.ToString().ToLower());
 		}
 		ViewManager.instance.bannerCompanion.SetBannerWhite ();
 	}
