@@ -336,7 +336,7 @@ public class AccountJobsTests : IDisposable
         r.inputFirstNameParent.field.text = "Eva"; r.ReviewFirstNameParent();
         r.inputLastNameParent.field.text = "Silva"; r.ReviewLastNameParent();
         r.inputDateParent.field.text = "1990"; r.ReviewDateParent();
-        Touch(r.TouchButtonContinue); // the language view asks for I18N/pleiq_<lang>, not in Resources
+        Touch(r.TouchButtonContinue);
         r.TouchButtonContinue(); // languages as chosen
         Assert.Equal(4, Lsu.lsuView.indexView);
         r.inputNameChild.field.text = "Ana"; r.ReviewNameChild();
