@@ -54,7 +54,7 @@ namespace UnityEngine.Host
             foreach (var c in src.gameObject.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                var nc = (Component)Serial.New(c.GetType());
                 nc.gameObject = go;
                 if (c is Behaviour b) ((Behaviour)nc).SetEnabledSilently(b.enabled);
                 go.components.Add(nc);

@@ -56,7 +56,7 @@ namespace UnityEngine
                 if (type == typeof(RectTransform) && !(transform is RectTransform)) World.SwapToRect(this);
                 return transform;
             }
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Serial.New(type);
             c.gameObject = this;
             components.Add(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
