@@ -360,4 +360,70 @@ public class OwnClassesTests
         Object.Destroy(first.gameObject);
         Assert.Equal(Color.blue, Avatar().bodyColor);
     }
+
+    static void Run(CodingManager manager, params string[] moves)
+    {
+        foreach (string move in moves)
+        {
+            var option = new GameObject(move, typeof(RectTransform), typeof(Animator));
+            option.SetActive(false);
+            option.AddComponent<CodingActionOption>().id = move;
+            SceneFields.Fill(option);
+            option.transform.SetParent(manager.sequenceControl.actions.transform, false);
+            option.SetActive(true);
+        }
+        EngineLoop.Step();
+        manager.sequenceControl.playButton.onClick.Invoke();
+    }
+
+    [Fact]
+    public void CodingLevelRunToThePortalGoesOnToTheNextLevelAndAWrongRunCountsAnError()
+    {
+        Started();
+        foreach (var name in new[] { "CodingStartTile", "CodingEndTile", "CodingCubeTile", "CodingNarrowTile" })
+        {
+            var tile = Resources.Load<GameObject>("Coding/Tiles/" + name);
+            tile.AddComponent<CodingTile>();
+            tile.AddComponent<ActionOnTrigger>();
+        }
+        var go = new GameObject("Coding", typeof(CanvasGroup));
+        Object.DontDestroyOnLoad(go);
+        go.SetActive(false);
+        var manager = go.AddComponent<CodingManager>();
+        manager.worldCreator = go.AddComponent<CodingWorldCreator>();
+        manager.worldCreator.coinPrefab = new GameObject("coin", typeof(ActionOnTrigger));
+        go.AddComponent<CodingSequenceControl>();
+        var player = new GameObject("player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(UnityEngine.AI.NavMeshAgent), typeof(Animator));
+        var walk = player.AddComponent<CharacterMovementSimple>();
+        walk.listenClicks = false;
+        walk.animatr = player.GetComponent<Animator>();
+        manager.players = new[] { new CodingPlayer { player = player, prize = new GameObject("prize") } };
+        foreach (var prefab in new[] { player, manager.players[0].prize, manager.worldCreator.coinPrefab })
+            Object.DontDestroyOnLoad(prefab);
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        manager.worldCreator.SetLevels(new[] { "U U", "U U" });
+        int wrong = 0, right = 0;
+        manager.wrongSequenceEvent = () => wrong++;
+        manager.successSequenceEvent = () => right++;
+        EngineLoop.Step();
+        manager.StartGame(0);
+        Assert.True(EngineLoop.RunUntil(() => manager.worldCreator.playerInstance != null, 600));
+        EngineLoop.Run(120);
+
+        Run(manager, "MOVE_UP");
+        Assert.True(EngineLoop.RunUntil(() => wrong == 1, 600));
+        Assert.Equal(1, manager.lvlRunningErrors);
+        EngineLoop.Run(300);
+
+        Run(manager, "MOVE_UP");
+        // The physics stand-in sends no trigger messages: the portal tile gets the one the engine sends as the player walks in.
+        var walker = manager.worldCreator.playerInstance.transform;
+        var portal = System.Array.Find(Object.FindObjectsOfType<CodingTile>(), t => t.type == "2").transform;
+        Assert.True(EngineLoop.RunUntil(() => new Vector2(walker.position.x - portal.position.x, walker.position.z - portal.position.z).magnitude < 0.5f, 600));
+        portal.SendMessage("OnTriggerEnter", walker.GetComponent<Collider>());
+        Assert.True(EngineLoop.RunUntil(() => right == 1, 600));
+        Assert.True(EngineLoop.RunUntil(() => manager.currentLevel == 1, 600));
+        Assert.Equal(0, manager.lvlRunningErrors);
+    }
 }
