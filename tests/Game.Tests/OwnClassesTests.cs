@@ -167,7 +167,8 @@ public class OwnClassesTests
         {
             set();
             Assert.True(DataManager.isTextAppReady);
-            Assert.DoesNotContain("NF", data.GetTextUI("ui_add"));
+            foreach (string key in new[] { "ui_join_now", "ui_login_one_line", "ui_loading" }) // the start screens' texts
+                Assert.DoesNotContain("NF", data.GetTextUI(key));
         }
     }
 
