@@ -49,31 +49,20 @@ public class OwnClassesTests
     }
 
     [Fact]
-    public void DrawerCompletesAStrokeCoveringItsTemplate()
+    public void DrawerFlagsAStrokeLeavingItsTemplateAndCompletesOneCoveringIt()
     {
         var drawer = Area<Drawer>();
-        bool done = false, error = false;
-        drawer.onDrawingComplete = () => done = true;
-        drawer.onError = () => error = true;
-        EngineLoop.Step();
-        drawer.StartDrawing(Band(), new Texture2D(10, 10));
-        Drag(54.5f, 98, 54.5f);
-        Assert.False(error);
-        Assert.True(done);
-    }
-
-    [Fact]
-    public void DrawerFlagsAStrokeLeavingItsTemplate()
-    {
-        var drawer = Area<Drawer>();
-        bool done = false, error = false;
-        drawer.onDrawingComplete = () => done = true;
-        drawer.onError = () => error = true;
+        int done = 0, errors = 0;
+        drawer.onDrawingComplete = () => done++;
+        drawer.onError = () => errors++;
         EngineLoop.Step();
         drawer.StartDrawing(Band(), new Texture2D(10, 10));
         Drag(54.5f, 50, 95);
-        Assert.True(error);
-        Assert.False(done);
+        Assert.Equal(1, errors);
+        Assert.Equal(0, done);
+        Drag(54.5f, 98, 54.5f);
+        Assert.Equal(1, errors);
+        Assert.Equal(1, done);
     }
 
     [Fact]
