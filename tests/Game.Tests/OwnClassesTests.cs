@@ -103,6 +103,7 @@ public class OwnClassesTests
     [Fact]
     public void LocalizedTextShapesAndReversesArabicOnly()
     {
+        GameHost.Fresh();
         DataManager.lang = DataManager.LANGUAGE.AR;
         string shaped = LocalizedText.Prepare("سلام");
         Assert.NotEqual("سلام", shaped);
@@ -135,6 +136,7 @@ public class OwnClassesTests
     {
         Started();
         ActivityManager.activityToPlay = "PK3_LKV_TVL";
+        // The passport window the MainApp scene gives ViewManager, already sized and built.
         var passport = ViewManager.instance.contWindowsPassport.gameObject;
         passport.AddComponent<UIPassportGrid>().createdActivitiesGrid = true;
         SceneFields.Fill(passport);
