@@ -48,29 +48,21 @@ public class OwnClassesTests
         EngineLoop.Step();
     }
 
-    // A drag over the drawer's band template; what the drawer then reported.
-    static (bool done, bool error) DrawOnBand(float y0, float x1, float y1)
+    [Fact]
+    public void DrawerFlagsAStrokeLeavingItsTemplateAndCompletesOneCoveringIt()
     {
         var drawer = Area<Drawer>();
-        bool done = false, error = false;
-        drawer.onDrawingComplete = () => done = true;
-        drawer.onError = () => error = true;
+        int done = 0, errors = 0;
+        drawer.onDrawingComplete = () => done++;
+        drawer.onError = () => errors++;
         EngineLoop.Step();
         drawer.StartDrawing(Band(), new Texture2D(10, 10));
-        Drag(y0, x1, y1);
-        return (done, error);
-    }
-
-    [Fact]
-    public void DrawerCompletesAStrokeCoveringItsTemplate()
-    {
-        Assert.Equal((true, false), DrawOnBand(54.5f, 98, 54.5f));
-    }
-
-    [Fact]
-    public void DrawerFlagsAStrokeLeavingItsTemplate()
-    {
-        Assert.Equal((false, true), DrawOnBand(54.5f, 50, 95));
+        Drag(54.5f, 50, 95);
+        Assert.Equal(1, errors);
+        Assert.Equal(0, done);
+        Drag(54.5f, 98, 54.5f);
+        Assert.Equal(1, errors);
+        Assert.Equal(1, done);
     }
 
     [Fact]
@@ -111,6 +103,7 @@ public class OwnClassesTests
     [Fact]
     public void LocalizedTextShapesAndReversesArabicOnly()
     {
+        GameHost.Fresh();
         DataManager.lang = DataManager.LANGUAGE.AR;
         string shaped = LocalizedText.Prepare("سلام");
         Assert.NotEqual("سلام", shaped);
@@ -143,6 +136,7 @@ public class OwnClassesTests
     {
         Started();
         ActivityManager.activityToPlay = "PK3_LKV_TVL";
+        // The passport window the MainApp scene gives ViewManager, already sized and built.
         var passport = ViewManager.instance.contWindowsPassport.gameObject;
         passport.AddComponent<UIPassportGrid>().createdActivitiesGrid = true;
         SceneFields.Fill(passport);
@@ -164,7 +158,8 @@ public class OwnClassesTests
         {
             set();
             Assert.True(DataManager.isTextAppReady);
-            Assert.DoesNotContain("NF", data.GetTextUI("ui_add"));
+            foreach (string key in new[] { "ui_join_now", "ui_login_one_line", "ui_loading" }) // the start screens' texts
+                Assert.DoesNotContain("NF", data.GetTextUI(key));
         }
     }
 
@@ -356,5 +351,71 @@ public class OwnClassesTests
         first.SetBodyColor(Color.blue, true);
         Object.Destroy(first.gameObject);
         Assert.Equal(Color.blue, Avatar().bodyColor);
+    }
+
+    static void Run(CodingManager manager, params string[] moves)
+    {
+        foreach (string move in moves)
+        {
+            var option = new GameObject(move, typeof(RectTransform), typeof(Animator));
+            option.SetActive(false);
+            option.AddComponent<CodingActionOption>().id = move;
+            SceneFields.Fill(option);
+            option.transform.SetParent(manager.sequenceControl.actions.transform, false);
+            option.SetActive(true);
+        }
+        EngineLoop.Step();
+        manager.sequenceControl.playButton.onClick.Invoke();
+    }
+
+    [Fact]
+    public void CodingLevelRunToThePortalGoesOnToTheNextLevelAndAWrongRunCountsAnError()
+    {
+        Started();
+        foreach (var name in new[] { "CodingStartTile", "CodingEndTile", "CodingCubeTile", "CodingNarrowTile" })
+        {
+            var tile = Resources.Load<GameObject>("Coding/Tiles/" + name);
+            tile.AddComponent<CodingTile>();
+            tile.AddComponent<ActionOnTrigger>();
+        }
+        var go = new GameObject("Coding", typeof(CanvasGroup));
+        Object.DontDestroyOnLoad(go);
+        go.SetActive(false);
+        var manager = go.AddComponent<CodingManager>();
+        manager.worldCreator = go.AddComponent<CodingWorldCreator>();
+        manager.worldCreator.coinPrefab = new GameObject("coin", typeof(ActionOnTrigger));
+        go.AddComponent<CodingSequenceControl>();
+        var player = new GameObject("player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(UnityEngine.AI.NavMeshAgent), typeof(Animator));
+        var walk = player.AddComponent<CharacterMovementSimple>();
+        walk.listenClicks = false;
+        walk.animatr = player.GetComponent<Animator>();
+        manager.players = new[] { new CodingPlayer { player = player, prize = new GameObject("prize") } };
+        foreach (var prefab in new[] { player, manager.players[0].prize, manager.worldCreator.coinPrefab })
+            Object.DontDestroyOnLoad(prefab);
+        SceneFields.Fill(go);
+        go.SetActive(true);
+        manager.worldCreator.SetLevels(new[] { "U U", "U U" });
+        int wrong = 0, right = 0;
+        manager.wrongSequenceEvent = () => wrong++;
+        manager.successSequenceEvent = () => right++;
+        EngineLoop.Step();
+        manager.StartGame(0);
+        Assert.True(EngineLoop.RunUntil(() => manager.worldCreator.playerInstance != null, 600));
+        EngineLoop.Run(120);
+
+        Run(manager, "MOVE_UP");
+        Assert.True(EngineLoop.RunUntil(() => wrong == 1, 600));
+        Assert.Equal(1, manager.lvlRunningErrors);
+        EngineLoop.Run(300);
+
+        Run(manager, "MOVE_UP");
+        // The physics stand-in sends no trigger messages: the portal tile gets the one the engine sends as the player walks in.
+        var walker = manager.worldCreator.playerInstance.transform;
+        var portal = System.Array.Find(Object.FindObjectsOfType<CodingTile>(), t => t.type == "2").transform;
+        Assert.True(EngineLoop.RunUntil(() => new Vector2(walker.position.x - portal.position.x, walker.position.z - portal.position.z).magnitude < 0.5f, 600));
+        portal.SendMessage("OnTriggerEnter", walker.GetComponent<Collider>());
+        Assert.True(EngineLoop.RunUntil(() => right == 1, 600));
+        Assert.True(EngineLoop.RunUntil(() => manager.currentLevel == 1, 600));
+        Assert.Equal(0, manager.lvlRunningErrors);
     }
 }
