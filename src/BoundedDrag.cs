@@ -14,7 +14,7 @@ public class BoundedDrag : MonoBehaviour
     void OnMouseDown()
     {
         dragging = true;
-        offset = transform.position - PointerOnPlane();
+        offset = transform.position - SceneUtils.PointerOnPlane(transform.position);
     }
 
     void OnMouseUp()
@@ -27,18 +27,9 @@ public class BoundedDrag : MonoBehaviour
         if (!dragging)
             return;
 
-        Vector3 p = PointerOnPlane() + offset;
+        Vector3 p = SceneUtils.PointerOnPlane(transform.position) + offset;
         Vector3 c = limit.transform.position;
         Vector3 s = limit.size;
         transform.position = new Vector3(Mathf.Clamp(p.x, c.x - s.x, c.x + s.x), Mathf.Clamp(p.y, c.y - s.y, c.y + s.y), Mathf.Clamp(p.z, c.z - s.z, c.z + s.z));
-    }
-
-    Vector3 PointerOnPlane()
-    {
-        Camera cam = Camera.main;
-        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-        float distance;
-        new Plane(cam.transform.forward, transform.position).Raycast(ray, out distance);
-        return ray.GetPoint(distance);
     }
 }

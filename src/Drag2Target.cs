@@ -29,7 +29,7 @@ public class Drag2Target : MonoBehaviour
             return;
 
         dragging = true;
-        lastPointer = PointerOnPlane();
+        lastPointer = SceneUtils.PointerOnPlane(transform.position);
     }
 
     void Update()
@@ -37,7 +37,7 @@ public class Drag2Target : MonoBehaviour
         if (!dragging)
             return;
 
-        Vector3 pointer = PointerOnPlane();
+        Vector3 pointer = SceneUtils.PointerOnPlane(transform.position);
         transform.position += pointer - lastPointer;
         lastPointer = pointer;
 
@@ -64,14 +64,5 @@ public class Drag2Target : MonoBehaviour
         dragging = false;
         reached = false;
         home = transform.position;
-    }
-
-    Vector3 PointerOnPlane()
-    {
-        Camera cam = Camera.main;
-        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-        float distance;
-        new Plane(cam.transform.forward, transform.position).Raycast(ray, out distance);
-        return ray.GetPoint(distance);
     }
 }

@@ -8,6 +8,19 @@ public static class SceneUtils {
     /// Returns the first material whose name contains the text; renderer.materials creates
     /// per-renderer instances.
     /// </summary>
+    /// <summary>
+    /// Where the pointer's ray from the main camera meets the plane facing the camera through worldPos,
+    /// as Drag3DSimple.GetWorldPositionOnPlane finds it.
+    /// </summary>
+    public static Vector3 PointerOnPlane(Vector3 worldPos)
+    {
+        Camera cam = Camera.main;
+        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+        float distance;
+        new Plane(cam.transform.forward, worldPos).Raycast(ray, out distance);
+        return ray.GetPoint(distance);
+    }
+
     public static Material FindMaterial(Transform root, string name)
     {
         Renderer[] renderers = root.GetComponentsInChildren<Renderer>();

@@ -13,18 +13,9 @@ public class SimpleDrag : MonoBehaviour
     void Update()
     {
         if (Input.GetMouseButtonDown(0))
-            offset = transform.position - PointerOnPlane();
+            offset = transform.position - SceneUtils.PointerOnPlane(transform.position);
 
         if (Input.GetMouseButton(0))
-            transform.position = Vector3.MoveTowards(transform.position, PointerOnPlane() + offset, limit * Time.deltaTime);
-    }
-
-    Vector3 PointerOnPlane()
-    {
-        Camera cam = Camera.main;
-        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-        float distance;
-        new Plane(cam.transform.forward, transform.position).Raycast(ray, out distance);
-        return ray.GetPoint(distance);
+            transform.position = Vector3.MoveTowards(transform.position, SceneUtils.PointerOnPlane(transform.position) + offset, limit * Time.deltaTime);
     }
 }
