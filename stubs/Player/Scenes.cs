@@ -46,8 +46,22 @@ namespace Player
                     // The pet catalog is the game's asset, not a blank one.
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
-                    Root("WorldManager", "WorldManager");
-                    Root("HandlerResources", "HandlerResources");
+                    // The world's prefabs, blank art kept in an inactive holder as assets are: the resource lists hold the
+                    // palette's tiles (a basic tile; a portal with the parts its script reads), the world manager its egg.
+                    var handler = Root("HandlerResources", "HandlerResources").GetComponent<HandlerResources>();
+                    var prefabs = new GameObject("Prefabs");
+                    prefabs.SetActive(false);
+                    prefabs.transform.SetParent(handler.transform, false);
+                    Root("WorldManager", "WorldManager").GetComponent<WorldManager>().egg = Prefab(prefabs, "egg", "TileEgg");
+                    UnityEngine.Host.SceneFields.Fill(handler.gameObject);
+                    var palette = Resources.Load<TilesOptions>(WorldAssistant.PATH_TILES_OPTIONS);
+                    handler.basic.AddRange(palette.basic.Select(t => Prefab(prefabs, t.namePrefab, "TileBasic")));
+                    handler.portals.AddRange(palette.portal.Select(t => Prefab(prefabs, t.namePrefab, "TilePortals", "TilePortal")));
+                    foreach (var portal in handler.portals.Select(p => p.GetComponent<TilePortal>()))
+                    {
+                        portal.iconPortal.AddComponent<ObjectLookAtCamera>();
+                        foreach (var part in new[] { portal.iconPortal, portal.basePortal, portal.columnsPortal }) part.AddComponent<MeshRenderer>();
+                    }
                     Root("AudioManager", "AudioManager");
                     Root("IAPManager", "IAPManager");
                     // The link listener's URL event is wired to the handler.
@@ -170,6 +184,14 @@ namespace Player
         }
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
+
+        static GameObject Prefab(GameObject holder, string name, params string[] classes)
+        {
+            var prefab = new GameObject(name, Types(classes));
+            prefab.transform.SetParent(holder.transform, false);
+            UnityEngine.Host.SceneFields.Fill(prefab);
+            return prefab;
+        }
 
         /// <summary>A screen-space canvas the size of the screen.</summary>
         static GameObject UI(string name, params string[] classes)

@@ -130,13 +130,16 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void WorldCreatesTheLandsOfItsFileAndSendsCoinsEveryFive()
+    public void WorldCreatesTheLandsTilesAndPortalsOfItsFileAndSendsCoinsEveryFive()
     {
         ParentMenu("coins@home.test");
         PlayWorld();
         Assert.Equal("PK_LIN_World", World._instance.worldData.id);
         Assert.True(WorldManager.instance.worldCreated);
-        Assert.Equal(World._instance.worldData.lands.Count, WorldManager.instance.landsInWorld.Count);
+        var lands = World._instance.worldData.lands;
+        Assert.Equal(lands.Count, WorldManager.instance.landsInWorld.Count);
+        Assert.Equal(lands.Sum(l => l.tilesBasic.Count + l.tilesPortal.Count), UnityEngine.Object.FindObjectsOfType<TileLand>().Length);
+        Assert.Equal(lands.SelectMany(l => l.tilesPortal).Select(p => p.stg).OrderBy(s => s), WorldManager.instance.portals.Select(p => p.tilePortals.siteToGo).OrderBy(s => s));
         int before = ServerCoins();
         for (int i = 0; i < 4; i++) ActivityManager.instance.coins.AddCoinsFromWorld(1);
         EngineLoop.Run(60);
