@@ -138,6 +138,12 @@ namespace GameServer
         public void RegisterActivationCode(string code) { lock (gate) codes[code] = null; }
         public void RegisterReceipt(string receiptData) { lock (gate) receipts[receiptData] = null; }
 
+        // A season of the season file ("easter", "xmas"; both start off) switched on or off.
+        public void SetSeason(string id, bool enabled)
+        {
+            lock (gate) foreach (var season in seasons["seasons"].AsArray()) if ((string)season["id"] == id) season["enabled"] = enabled;
+        }
+
         async Task Loop()
         {
             while (listener.IsListening)
@@ -554,6 +560,7 @@ namespace GameServer
         {
             var server = new Server();
             server.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+            foreach (var season in args.Skip(1)) server.SetSeason(season, true);
             Console.WriteLine("Game server stand-in at " + server.Url);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }

@@ -27,6 +27,10 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
+                    // The Easter window (eggs redeemed for coins), closed until its button opens it.
+                    var easter = UI("WindowsSeasonEaster", "UIWindowsSeasonEaster");
+                    easter.transform.SetParent(view.transform, false);
+                    easter.SetActive(false);
                     // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
                     // world, arrow in the pet view).
                     var hud = UI("UIMain", "UIMain");

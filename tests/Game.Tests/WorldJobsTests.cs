@@ -270,7 +270,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void SeasonFileFromTheServerDecidesWhetherTheWorldHasEggs()
+    public void SeasonFileFromTheServerDecidesWhetherTheWorldHasEggsThatTheEasterWindowRedeems()
     {
         ParentMenu("season@home.test");
         dm.CallInfoSeason();
@@ -279,16 +279,29 @@ public class WorldJobsTests
         PlayWorld();
         EngineLoop.Run(600);
         Assert.False(dm.specialEvents.runGenerationEggs);
-        // An Easter season switched on: the world draws a new round of eggs.
-        dm.specialEvents.dataSeason[0].enabled = true;
-        dm.specialEvents.CheckSeasonData();
-        Assert.True(dm.specialEvents.IsEaster());
+        // The server's Easter season switched on: the world draws a new round of eggs on its tiles.
+        GameHost.Server.SetSeason("easter", true);
+        try
+        {
+            dm.CallInfoSeason();
+            Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.IsEaster(), 600));
+        }
+        finally { GameHost.Server.SetSeason("easter", false); }
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
         Assert.True(Reach("MenuHouses"));
         EngineLoop.Run(30);
         PlayWorld();
-        Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.runGenerationEggs, 900));
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TileEgg>() != null, 900));
         Assert.True(dm.specialEvents.generateEggsByNew);
+        // The companion touches an egg (the trigger the engine's physics sends); the Easter window, opened, redeems it for 3 coins.
+        UnityEngine.Object.FindObjectOfType<TileEgg>().SendMessage("OnTriggerEnter", CompanionWorldCore.instance.GetComponent<Collider>());
+        int coins = ServerCoins();
+        var window = ViewManager.instance.GetComponentInChildren<UIWindowsSeasonEaster>(true);
+        window.gameObject.SetActive(true);
+        window.SetViewInitial();
+        window.TouchRedeem();
+        Assert.True(EngineLoop.RunUntil(() => !window.gameObject.activeSelf, 600));
+        Assert.Equal(coins + 3, ServerCoins());
     }
 
     // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
