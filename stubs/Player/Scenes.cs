@@ -159,15 +159,56 @@ namespace Player
                     }).ToArray();
                     break;
                 default:
-                    // Stories and activities: the game class named like the scene.
+                    // Stories and activities: the game class named like the scene, with the parts its code reaches.
                     var type = Game.GetType(scene);
                     if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type))
-                        UI("Canvas", type.FullName);
+                    {
+                        var parts = ActivityParts.TryGetValue(scene, out var p) ? p : new string[0];
+                        var activity = UI("Canvas", parts.Where(c => !c.Contains(':')).Prepend(type.FullName).ToArray());
+                        UnityEngine.Host.SceneFields.Fill(activity);
+                        foreach (var part in parts.Where(c => c.Contains(':')).Select(c => c.Split(':')))
+                        {
+                            var target = type.GetField(part[0]).GetValue(activity.GetComponent(type));
+                            foreach (var cls in Types(part[1].Split(' '))) ((target as Component)?.gameObject ?? (GameObject)target).AddComponent(cls);
+                        }
+                        // The coding world's player, prize and coin are art: blank prefabs, as its tiles are.
+                        if (activity.GetComponent<CodingManager>() is CodingManager coding)
+                        {
+                            coding.players = new[] { new CodingPlayer { player = Resources.Load<GameObject>("Coding/player"), prize = Resources.Load<GameObject>("Coding/prize") } };
+                            coding.worldCreator.coinPrefab = Resources.Load<GameObject>("Coding/coin");
+                        }
+                    }
                     else
                         Debug.LogError("<player> no scene named " + scene);
                     break;
             }
         }
+
+        // The game classes an activity's code reaches besides its own (GetComponent on itself, X.instance,
+        // FindObjectOfType): on the activity's object, or "field:Class Class" on the object of its field.
+        static readonly Dictionary<string, string[]> ActivityParts = new Dictionary<string, string[]>
+        {
+            ["PK4_LLK_DFLU"] = new[] { "FillLetterWithElementsDynamic", "Fading2D" },
+            ["PK4_LLI_SCC"] = new[] { "companion:AvatarProfile CompanionBehavior" },
+            ["PK4_MLN_DFK"] = new[] { "companion:AvatarProfile" },
+            ["K6_MLV_CNB"] = new[] { "CellsContainer:Cells.CellsWatcher" },
+            ["K6_MLV_MFG"] = new[] { "Companion_System_Common", "arFakeCamera:OrientationMan" },
+            ["S1G7_MLV_PR1"] = new[] { "CodingManager" },
+            ["S1G7_MLV_PR2"] = new[] { "CodingManager" },
+            ["K5_GME_RUN"] = new[] { "Companion_System_Common", "RUN_Obstacles", "RUN_Notes" },
+            ["K5_GME_CMP"] = new[] { "Companion_System_Common" },
+            ["S1G7_LIE_ANV"] = new[] { "Companion_System_Common" },
+            ["S2G9_GME_ALB"] = new[] { "Companion_System_Common", "ALB_Enviro" },
+            ["K5_LML_IST"] = new[] { "optionButtonReference:SimpleButton" },
+            ["K6_LNL_AEC"] = new[] { "optionButtonReference:SimpleButton" },
+            ["K5_MVL_VPR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
+            ["K5_MVL_VCR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
+            ["K7_LIA_CEM"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI", "dialogueCloudText:FadingUI" },
+            ["K5_GME_PMC"] = new[] { "templateNew:UITemplateDrawOption", "templateSingle:UITemplateDrawOption", "templateFolder:UITemplateDrawOptionFolder" },
+            ["S2G8_LIE_INC"] = new[] { "citizenModel:FaceExpressionUIController" },
+            ["K6_LIA_PEM"] = new[] { "companion:CharacterMovementSimple RotateTowards ArrowHintSimple CompanionBehavior", "companionMa:RotateTowards Speak",
+                "oldman:RotateTowards", "companionBubbleDialogue:AnimateScaleUpDown BubbleDialogue3D" },
+        };
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
 

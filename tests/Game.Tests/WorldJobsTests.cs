@@ -192,11 +192,13 @@ public class WorldJobsTests
     {
         ParentMenu("quit@home.test");
         PlayWorld();
-        PlayActivity("PK3_LLV_DVU", true);
+        // The coding world builds its board and puts its player on the start tile.
+        PlayActivity("S1G7_MLV_PR1", true);
+        Assert.True(EngineLoop.RunUntil(() => CodingManager.instance.worldCreator.playerInstance != null, 600));
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_ACTIVITY);
         Assert.True(Reach("World"));
-        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
-        Assert.Equal(0, (int)ServerActivity("PK3_LLV_DVU")["completed"]);
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("S1G7_MLV_PR1") != null, 600));
+        Assert.Equal(0, (int)ServerActivity("S1G7_MLV_PR1")["completed"]);
     }
 
     [Fact]
@@ -320,5 +322,7 @@ public class WorldJobsTests
         }
         output.WriteLine($"{scenes.Count} scenes ({activities.Count} activities, {stories.Count} stories); Awake/Start throw from blank scene data in {throwing.Count}: {string.Join(", ", throwing)}");
         Assert.True(activities.Count >= 40 && stories.Count == 8);
+        // The rest stop where only art or inspector data would go on (models, prefabs' children, bundles, story scripts).
+        Assert.InRange(throwing.Count, 0, 28);
     }
 }
