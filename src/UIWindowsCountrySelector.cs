@@ -146,7 +146,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 		// entries.
 		foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
 		{
-			var region = new RegionInfo(culture.LCID);
+			var region = new RegionInfo(culture.Name);
 			var name = region.EnglishName;
 			var codeCountry = region.Name;
 			if (!countriesEngList.Contains(name))

@@ -231,9 +231,8 @@ public class AccountJobsTests : IDisposable
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
-    // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
     [Fact]
-    public void J2_StoredCountryOffersTheOperatorsPhoneSubscription()
+    public void J2_StoredCountryOffersTheOperatorsPhoneSubscriptionAndTheListChangesIt()
     {
         Clean();
         GameHost.Fresh();
@@ -244,6 +243,15 @@ public class AccountJobsTests : IDisposable
         Assert.True(Lsu.lsuSubscription.rectButtonSubscribePhone.gameObject.activeSelf);
         Lsu.lsuCountry.TouchSubscribeCountry();
         Assert.Contains("operator_no", Assert.Single(EngineLoop.OpenedURLs));
+        // The country list, the stored country chosen; the parent picks another.
+        Lsu.lsuCountry.TouchNameCountry();
+        var list = ViewManager.instance.uIWindowsCountrySelector;
+        Assert.Equal("Norway", list.dropdown.options[list.dropdown.value].text);
+        list.dropdown.value = list.listHandler.IndexOf("Iraq");
+        list.DropdownChangeIndex(list.dropdown.value);
+        list.TouchButtonContinue();
+        Assert.Equal("IQ", PlayerPrefs.GetString("COUNTRY"));
+        Reach(() => Scene == "MainApp", 60);
     }
 
     // The buy window a logged parent with an expired subscription sees after logging in.
