@@ -25,9 +25,8 @@ public class DeepLinkHandler : MonoBehaviour
         Debug.Log("<mainapp> DeepLinkHandler - ProcessDeepLink()");
         Debug.Log("<deeplink> DeepLinkHandler - Open App from Link " + url);
 
-        // Keeps text from the first "recovery"; a url without it makes IndexOf return -1 and
-        // Substring throw, so the "login" case is reached only if name[0] somehow equals "login".
-        var webpage = url.Substring(url.IndexOf("recovery", System.StringComparison.OrdinalIgnoreCase));
+        // The link's kind is its last path segment, before the query: "recovery" or "login".
+        var webpage = url.Substring(url.Split('?')[0].LastIndexOf('/') + 1);
 
         var name = webpage.Split('=', '?');
         Debug.Log(name[0]);

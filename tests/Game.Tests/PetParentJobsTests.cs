@@ -15,7 +15,7 @@ public class PetParentJobsTests : IDisposable
         DataManager.schoolMode = false;
         DataManager.OPEN_CHILD_SET_APP = "";
         UIParentsAccess.isOpeningTimeLimit = false;
-        DeepLinkHandler.needReview = DeepLinkHandler.isChangingPassword = false;
+        DeepLinkHandler.needReview = DeepLinkHandler.needViewLogin = DeepLinkHandler.isChangingPassword = false;
         DeepLinkHandler.tokenRecovery = null;
     }
 
@@ -210,10 +210,13 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J27_RecoveryLinkOnTheDesktopGivesTheTokenToChangeThePassword()
+    public void J27_LinksOnTheDesktop_LoginOpensTheLoginView_RecoveryGivesTheTokenToChangeThePassword()
     {
         GameHost.StartGame();
-        EngineLoop.Step();
+        Assert.True(EngineLoop.RunUntil(() => LsuManager.instance != null && LsuManager.instance.lsuView.currentModeView == LsuView.modeView.BUY_SUBSCRIPTION, 3000));
+        UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/login");
+        EngineLoop.Run(60);
+        Assert.Equal(LsuView.modeView.LOGIN, LsuManager.instance.lsuView.currentModeView);
         UnityEngine.Object.FindObjectOfType<BrideLor.DeepLink.DeepLinkListener>().URLOpened("app://open/recovery?hash=abc123");
         Assert.Equal("abc123", DeepLinkHandler.tokenRecovery);
         Assert.True(DeepLinkHandler.needReview);
