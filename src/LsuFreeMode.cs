@@ -163,6 +163,8 @@ public class LsuFreeMode : MonoBehaviour
         newOpenUser.parent.children.Add(child);
 		
 		DataManager.instance.openUser = newOpenUser;
+		// Saved at once, as the free-mode flag is: a start before the houses menu saves it would find no guest.
+		DataManager.instance.SaveOpenUserData();
     }
 
     /// <summary>

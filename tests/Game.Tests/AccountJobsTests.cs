@@ -216,18 +216,24 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCall()
+    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCallAlsoAtTheNextStart()
     {
         FirstRun();
-        // From here any call of the game's API goes to an address the server does not know and is logged as failed.
-        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url + "/no-call-expected");
-        EngineLoop.Errors.Clear();
         Lsu.lsuFreeMode.TouchButtonX();
+        Reach(() => Scene == "MenuHouses", 600);
+        // Quit at once; the next start on the same device. From here any call of the game's API goes to an address
+        // the server does not know and is logged as failed.
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url + "/no-call-expected");
+        Reach(Offered, 3000);
+        Lsu.lsuFreeMode.TouchFreeMode();
         Reach(() => Scene == "MenuHouses", 600);
         EngineLoop.Run(300);
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
-        Assert.Null(Dm.openUser.token);
+        Assert.Equal("", Dm.openUser.token.accessToken);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.StartsWith("Exception") || e.Contains("DIC NULL"));
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
