@@ -3266,9 +3266,6 @@ public class DataManager : MonoBehaviour
             {
                 instance.DHEvent("dh_subscription_type_yearly");
             } 
-
-            // Continue in LoginSignUpAccount.cs
-            LsuManager.instance.lsuSubscription.ContinueSignUpAfterPurchaseDH();
         }
         else
         {
@@ -3281,8 +3278,15 @@ public class DataManager : MonoBehaviour
             PlayerPrefs.SetString(DataManager.SUBSCRIPTION_PRODUCT_ID, product.definition.id);
 
             instance.LogEvent("subscription", "subs_byed", UIButtonSubscriptionDH.planSelected.ToString(), 1);
+        }
 
-            // Continue in LoginSignUpAccount.cs
+        // Continue in the buy window's path (CallSendInfoPurchase), else in LoginSignUpAccount.cs
+        if (instance.buyedFrom.Equals(subscriptionFrom.Windows))
+        {
+            SavePurchaseDataToWelvelorServer();
+        }
+        else
+        {
             LsuManager.instance.lsuSubscription.ContinueSignUpAfterPurchaseDH();
         }
     }

@@ -33,6 +33,7 @@ public class AccountJobsTests : IDisposable
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
+        TestStore.ReceiptIssued = null;
         UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
         DeepLinkHandler.isChangingPassword = false;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
@@ -120,13 +121,15 @@ public class AccountJobsTests : IDisposable
         Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
     }
 
-    // A parent logged in on this device (session saved), with or without a subscription on the server; then the next start.
-    static void LoggedParentStartsAgain(string mail, bool subscribed)
+    // A parent logged in on this device (session saved), with or without a subscription on the server, saved as subscribed
+    // when asked; then the next start.
+    static void LoggedParentStartsAgain(string mail, bool subscribed, bool savedSubscribed = false)
     {
         FirstRun();
         Account(mail);
         if (subscribed) Subscribe(mail);
         FromServer();
+        if (savedSubscribed) Dm.openUser.parent.subscription.type = "active";
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         // The next start on the same device (same data folder).
@@ -307,15 +310,18 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
+    public void J9_ParentWhoseSubscriptionEndedBuysFromTheWindowAtTheNextStartAndPlays()
     {
-        ExpiredParentSeesTheBuyWindow("renew@account.test");
+        // Saved on the device as subscribed, no longer so on the server: the start's synchronisation offers the window.
+        LoggedParentStartsAgain("renew@account.test", false, true);
+        Reach(() => ViewManager.instance.uIWindowsBuySubscription.plansModeDH[0].textNumberPrice.text == "4.99 USD", 3000);
+        Assert.Equal("MainApp", Scene);
+        TestStore.ReceiptIssued = GameHost.Server.RegisterReceipt; // the server checks receipts with the store
         PaidPurchase(ViewManager.instance.BuyNewSubscription);
-        // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
+        Reach(() => Scene == "MenuHouses", 3000);
+        FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("android", Dm.openUser.parent.subscription.source);
-        FromServer();
-        Assert.False(Dm.HaveSubscriptionActived());
     }
 
     [Fact]

@@ -156,6 +156,9 @@ namespace UnityEngine.Purchasing
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
 
         public static string CurrencyCode = "USD";
+
+        // Told of each receipt the store issues, before the game gets it (a game server checks receipts with the store).
+        public static Action<string> ReceiptIssued;
     }
 
     public static class UnityPurchasing
@@ -215,6 +218,7 @@ namespace UnityEngine.Purchasing
                 {
                     string transaction = Guid.NewGuid().ToString("N");
                     product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + transaction + "\",\"Payload\":\"" + transaction + "\"}";
+                    TestStore.ReceiptIssued?.Invoke(product.receipt);
                     if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
                         pending.Add(product);
                 }
