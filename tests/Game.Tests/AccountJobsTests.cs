@@ -33,6 +33,7 @@ public class AccountJobsTests : IDisposable
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
+        TestStore.ReceiptIssued = null;
         UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
         DeepLinkHandler.isChangingPassword = false;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
@@ -120,13 +121,15 @@ public class AccountJobsTests : IDisposable
         Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
     }
 
-    // A parent logged in on this device (session saved), with or without a subscription on the server; then the next start.
-    static void LoggedParentStartsAgain(string mail, bool subscribed)
+    // A parent logged in on this device (session saved), with or without a subscription on the server, saved as subscribed
+    // when asked; then the next start.
+    static void LoggedParentStartsAgain(string mail, bool subscribed, bool savedSubscribed = false)
     {
         FirstRun();
         Account(mail);
         if (subscribed) Subscribe(mail);
         FromServer();
+        if (savedSubscribed) Dm.openUser.parent.subscription.type = "active";
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         // The next start on the same device (same data folder).
@@ -216,24 +219,29 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCall()
+    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCallAlsoAtTheNextStart()
     {
         FirstRun();
-        // From here any call of the game's API goes to an address the server does not know and is logged as failed.
-        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url + "/no-call-expected");
-        EngineLoop.Errors.Clear();
         Lsu.lsuFreeMode.TouchButtonX();
+        Reach(() => Scene == "MenuHouses", 600);
+        // Quit at once; the next start on the same device. From here any call of the game's API goes to an address
+        // the server does not know and is logged as failed.
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url + "/no-call-expected");
+        Reach(Offered, 3000);
+        Lsu.lsuFreeMode.TouchFreeMode();
         Reach(() => Scene == "MenuHouses", 600);
         EngineLoop.Run(300);
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
-        Assert.Null(Dm.openUser.token);
+        Assert.Equal("", Dm.openUser.token.accessToken);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.StartsWith("Exception") || e.Contains("DIC NULL"));
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
-    // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
     [Fact]
-    public void J2_StoredCountryOffersTheOperatorsPhoneSubscription()
+    public void J2_StoredCountryOffersTheOperatorsPhoneSubscriptionAndTheListChangesIt()
     {
         Clean();
         GameHost.Fresh();
@@ -244,6 +252,15 @@ public class AccountJobsTests : IDisposable
         Assert.True(Lsu.lsuSubscription.rectButtonSubscribePhone.gameObject.activeSelf);
         Lsu.lsuCountry.TouchSubscribeCountry();
         Assert.Contains("operator_no", Assert.Single(EngineLoop.OpenedURLs));
+        // The country list, the stored country chosen; the parent picks another.
+        Lsu.lsuCountry.TouchNameCountry();
+        var list = ViewManager.instance.uIWindowsCountrySelector;
+        Assert.Equal("Norway", list.dropdown.options[list.dropdown.value].text);
+        list.dropdown.value = list.listHandler.IndexOf("Iraq");
+        list.DropdownChangeIndex(list.dropdown.value);
+        list.TouchButtonContinue();
+        Assert.Equal("IQ", PlayerPrefs.GetString("COUNTRY"));
+        Reach(() => Scene == "MainApp", 60);
     }
 
     // The buy window a logged parent with an expired subscription sees after logging in.
@@ -293,15 +310,18 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
+    public void J9_ParentWhoseSubscriptionEndedBuysFromTheWindowAtTheNextStartAndPlays()
     {
-        ExpiredParentSeesTheBuyWindow("renew@account.test");
+        // Saved on the device as subscribed, no longer so on the server: the start's synchronisation offers the window.
+        LoggedParentStartsAgain("renew@account.test", false, true);
+        Reach(() => ViewManager.instance.uIWindowsBuySubscription.plansModeDH[0].textNumberPrice.text == "4.99 USD", 3000);
+        Assert.Equal("MainApp", Scene);
+        TestStore.ReceiptIssued = GameHost.Server.RegisterReceipt; // the server checks receipts with the store
         PaidPurchase(ViewManager.instance.BuyNewSubscription);
-        // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
+        Reach(() => Scene == "MenuHouses", 3000);
+        FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("android", Dm.openUser.parent.subscription.source);
-        FromServer();
-        Assert.False(Dm.HaveSubscriptionActived());
     }
 
     [Fact]
