@@ -3280,8 +3280,8 @@ public class DataManager : MonoBehaviour
             instance.LogEvent("subscription", "subs_byed", UIButtonSubscriptionDH.planSelected.ToString(), 1);
         }
 
-        // Continue in the buy window's path (CallSendInfoPurchase), else in LoginSignUpAccount.cs
-        if (instance.buyedFrom.Equals(subscriptionFrom.Windows))
+        // A logged parent's purchase from the buy window continues in the window's path (CallSendInfoPurchase), else in LoginSignUpAccount.cs
+        if (instance.buyedFrom.Equals(subscriptionFrom.Windows) && instance.UserLogged())
         {
             SavePurchaseDataToWelvelorServer();
         }
