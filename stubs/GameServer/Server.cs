@@ -97,6 +97,7 @@ namespace GameServer
         readonly List<JsonNode> campaigns = new();
         readonly Dictionary<string, int> tokens = new(), recoveries = new(), activityIds = new();
         readonly Dictionary<string, int?> codes = new(), receipts = new(); // value: the parent that used it
+        readonly Dictionary<string, string> mails = new(); // address: the last mail sent to it
         readonly JsonObject seasons = new() { ["seasons"] = new JsonArray(new JsonObject { ["id"] = "easter", ["enabled"] = false }, new JsonObject { ["id"] = "xmas", ["enabled"] = false }) };
 
         public string Url { get; private set; }
@@ -137,6 +138,8 @@ namespace GameServer
         // Test-only: an activation code or a store receipt is accepted only after it was registered here.
         public void RegisterActivationCode(string code) { lock (gate) codes[code] = null; }
         public void RegisterReceipt(string receiptData) { lock (gate) receipts[receiptData] = null; }
+        // The last mail the server sent to an address (the password-reset link), or null.
+        public string LastMail(string address) { lock (gate) return mails.GetValueOrDefault(address); }
 
         async Task Loop()
         {
@@ -207,7 +210,11 @@ namespace GameServer
                 {
                     var rp = ByEmail(email);
                     if (rp == null) return NotFound;
-                    recoveries[Guid.NewGuid().ToString("N")] = rp.parentId;
+                    string hash = Guid.NewGuid().ToString("N");
+                    recoveries[hash] = rp.parentId;
+                    // The reset mail, printed on the console: its link opens the game's new-password view.
+                    mails[rp.email] = $"{Url}/recovery?hash={hash}";
+                    Console.WriteLine($"mail to {rp.email}: {mails[rp.email]}");
                     return Empty;
                 }
                 case "PUT /parent/info/user":

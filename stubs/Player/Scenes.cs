@@ -42,6 +42,15 @@ namespace Player
                         template.transform.SetParent(passport.transform, false);
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
+                        if (!field.StartsWith("passportBook")) continue;
+                        // A book's three stars, each a shape with its filling.
+                        UnityEngine.Host.SceneFields.FillLists(template, 3);
+                        foreach (Transform star in template.transform)
+                        {
+                            var shape = new GameObject("Shape", typeof(UnityEngine.UI.Image));
+                            shape.transform.SetParent(star, false);
+                            new GameObject("Filling", typeof(UnityEngine.UI.Image)).transform.SetParent(shape.transform, false);
+                        }
                     }
                     // The pet catalog is the game's asset, not a blank one.
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
@@ -120,7 +129,7 @@ namespace Player
                         "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
                         "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
                     GameObject.Find("Main Camera").AddComponent<CharCamera>();
-                    UI("Canvas", "UIWorldView");
+                    UI("CanvasWorld", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
                     var done = UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");

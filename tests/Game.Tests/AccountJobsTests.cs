@@ -373,21 +373,36 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
+    public void J7_RecoverPasswordRefusesABadLinkAndTheMailedLinkSetsTheNewPassword()
     {
         FirstRun();
         Account("forgot@account.test");
-        Lsu.lsuLogin.TouchSingIn();
-        Lsu.lsuLogin.TouchForgetPassword();
-        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@account.test";
-        Lsu.lsuLogin.ReviewLoginEmailRecover();
-        Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
+        Subscribe("forgot@account.test");
+        var login = Lsu.lsuLogin;
+        login.TouchSingIn();
+        login.TouchForgetPassword();
+        login.inputLoginEmailRecover.field.text = "forgot@account.test";
+        login.ReviewLoginEmailRecover();
+        login.TouchButtonLoginSendEmailRecover();
         Reach(() => Lsu.lsuView.indexView == 3, 600);
         Assert.Equal(CloudMsgLogin.login_done_review_email.ToString(), UICloudMessages.lastMsg);
-        // The mail's link with a token the server never gave: no new-password view.
-        UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
+        // A link with a token the server never gave: no new-password view.
+        var link = UnityEngine.Object.FindObjectOfType<DeepLinkHandler>();
+        link.ProcessDeepLink("https://app.example/recovery?hash=forged");
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
+        // The mailed link: the two new passwords must match, then the new one logs in.
+        link.ProcessDeepLink(GameHost.Server.LastMail("forgot@account.test"));
+        Reach(() => UICloudMessages.lastMsg == CloudMsgLogin.login_set_up_new_password.ToString(), 600);
+        login.inputLoginNewPasswordOne.field.text = "newpass99"; login.ReviewLoginPasswordOne();
+        login.inputLoginNewPasswordTwo.field.text = "newpass98"; login.ReviewLoginPasswordTwo();
+        Assert.False(login.buttonContinuePassword.buttonContinue.enabled);
+        login.inputLoginNewPasswordTwo.field.text = "newpass99"; login.ReviewLoginPasswordTwo();
+        Assert.True(login.buttonContinuePassword.buttonContinue.enabled);
+        login.TouchButtonLoginUpdatePassword();
+        Reach(() => !DeepLinkHandler.isChangingPassword, 600);
+        LogIn("forgot@account.test", "newpass99");
+        Reach(() => Scene == "MenuHouses", 3000);
     }
 
     [Fact]

@@ -76,9 +76,15 @@ public class PetParentJobsTests : IDisposable
     public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
         Family("adopt@petparent.test", "Ana");
-        var selector = Screen<UIPetSelectorView>();
+        // The pet house of the houses menu: a child without a pet gets the selector, a copy of the HUD's prefab.
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        EngineLoop.Run(60);
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(9);
+        UIMenuHousesButtonPlay.instance.Touch();
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetSelectorView>() != null, 120));
         cm.currentPetSelected = "pet_cat_1";
-        selector.TouchButtonContinue();
+        UnityEngine.Object.FindObjectOfType<UIPetSelectorView>().TouchButtonContinue();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         EngineLoop.Run(300);
         Assert.Equal("pet_cat_1", cm.currentOpenPet.petType.name);

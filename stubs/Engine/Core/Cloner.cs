@@ -36,6 +36,8 @@ namespace UnityEngine.Host
                 root.transform.position = srcGo.transform.position;
                 root.transform.rotation = srcGo.transform.rotation;
             }
+            // A copy of a blank prefab: its components get their serialized fields as a blank scene object's, before Awake.
+            if (srcGo.placeholder) SceneFields.Fill(root);
             foreach (var c in created) World.Added(c);
             return map[original];
         }

@@ -44,7 +44,9 @@ namespace UnityEngine
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true) { placeholder = true };
             if (typeof(Component).IsAssignableFrom(type))
                 return new GameObject(last, true, type == typeof(RectTransform)) { placeholder = true }.AddComponent(type);
-            var placeholder = (Object)Activator.CreateInstance(type, true);
+            // A sprite always has a texture: a blank one named like it.
+            var placeholder = type == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1) { name = last }, new Rect(0f, 0f, 1f, 1f), Vector2.zero)
+                : (Object)Activator.CreateInstance(type, true);
             placeholder.name = last;
             if (placeholder is ScriptableObject)
             {

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Host
 {
@@ -98,14 +99,15 @@ namespace UnityEngine.Host
                 // A prefab field refers to an asset, not to an object of the scene: a blank prefab.
                 if (fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !type.IsAbstract && type != typeof(Transform))
                 {
-                    var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform);
+                    var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform) { placeholder = true };
                     return type == typeof(GameObject) ? prefab : typeof(Transform).IsAssignableFrom(type) ? prefab.transform : (object)prefab.AddComponent(type);
                 }
                 if (type != typeof(GameObject) && !fresh)
                 {
-                    // A blank engine component made for one field (a text, an image) is not another field's;
-                    // a game script made blank is the scene's one instance of it.
-                    var same = SceneObjects(owner).Where(g => !g.blank || type.Assembly != Serial.Engine).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
+                    // A blank engine component made for one field (a text, an image) is not another field's, nor is a blank
+                    // game script that a script holds in several fields or a list (an input, an option, a button);
+                    // any other game script made blank is the scene's one instance of it.
+                    var same = SceneObjects(owner).Where(g => !g.blank || type.Assembly != Serial.Engine && !Several(type)).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }
                 if (LeaveUnset != null && LeaveUnset(type)) return null;
@@ -132,6 +134,18 @@ namespace UnityEngine.Host
                 return asset;
             }
             return null;
+        }
+
+        // The game scripts that a script or serializable class of their assembly holds in two fields or in a list.
+        static readonly Dictionary<Assembly, HashSet<Type>> several = new Dictionary<Assembly, HashSet<Type>>();
+        static bool Several(Type type)
+        {
+            if (!several.TryGetValue(type.Assembly, out var set))
+                several[type.Assembly] = set = new HashSet<Type>(type.Assembly.GetTypes()
+                    .Where(t => typeof(Object).IsAssignableFrom(t) || Serial.IsPlainSerializable(t)).SelectMany(t => Serial.Fields(t)
+                    .SelectMany(f => Serial.ElementType(f.FieldType) is Type e ? new[] { e, e } : new[] { f.FieldType })
+                    .GroupBy(e => e).Where(g => g.Count() > 1).Select(g => g.Key)));
+            return set.Contains(type);
         }
 
         static IEnumerable<GameObject> SceneObjects(GameObject owner)
