@@ -68,7 +68,7 @@ public class WorldJobsTests
     }
 
     // A portal tile of the world, as the world's portal prefab carries it, leading to the given activity.
-    static void EnterPortal(string site)
+    static TilePortal Portal(string site)
     {
         var portal = new GameObject("portal");
         portal.SetActive(false);
@@ -77,7 +77,13 @@ public class WorldJobsTests
         SceneFields.Fill(portal);
         portal.GetComponent<TilePortal>().iconPortal.AddComponent<ObjectLookAtCamera>();
         portal.SetActive(true);
-        portal.GetComponent<TilePortal>().StartCoroutine(portal.GetComponent<TilePortal>().GoToSite());
+        return portal.GetComponent<TilePortal>();
+    }
+
+    static void EnterPortal(string site)
+    {
+        var portal = Portal(site);
+        portal.StartCoroutine(portal.GoToSite());
     }
 
     static System.Text.Json.Nodes.JsonNode ServerJson(string path) => System.Text.Json.Nodes.JsonNode.Parse(ServerGet(path));
@@ -151,6 +157,12 @@ public class WorldJobsTests
     {
         ParentMenu("portal@home.test");
         PlayWorld();
+        // A portal with no activity yet: the companion walks to it and the "incoming" window opens; its button closes it.
+        var empty = Portal("MYACTIVITYID");
+        empty.DisplayQuestion();
+        CompanionWorldCore.instance.m_companionWorldAgent.SetAgentDestination(empty.transform.position, empty.gameObject);
+        Assert.True(EngineLoop.RunUntil(() => UIWorldView.displayedIncoming, 300));
+        UnityEngine.Object.FindObjectOfType<UIWorldView>().HideWindowsIncomingActivity();
         var passed = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
         PlayActivity("PK3_LLV_DVU", true, false);
@@ -192,11 +204,13 @@ public class WorldJobsTests
     {
         ParentMenu("quit@home.test");
         PlayWorld();
-        PlayActivity("PK3_LLV_DVU", true);
+        // The drawing activity starts: it sorts its tool icons by their sprites' textures.
+        PlayActivity("K5_GME_DAR", true);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("K5_GME_DAR.Start"));
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_ACTIVITY);
         Assert.True(Reach("World"));
-        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
-        Assert.Equal(0, (int)ServerActivity("PK3_LLV_DVU")["completed"]);
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("K5_GME_DAR") != null, 600));
+        Assert.Equal(0, (int)ServerActivity("K5_GME_DAR")["completed"]);
     }
 
     [Fact]
@@ -230,15 +244,30 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void PassportShowsOneRowOfGamesPerIntelligence()
+    public void PassportShowsOneRowOfGamesPerIntelligenceAndThePlayedGamesStars()
     {
         ParentMenu("passport@home.test");
         PlayWorld();
-        ViewManager.instance.ShowWindowsPassport(true);
+        PlayActivity("PK3_LLV_DVU", true, true);
+        ActivityManager.instance.DisplayFinishView();
+        Assert.True(Reach("NewActivityCompleted"));
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+        EngineLoop.Run(120);
         var grid = ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>();
+        // Closed with its back button, the passport is built again from the progress on the next opening.
+        grid.TouchBack();
+        EngineLoop.Step();
+        ViewManager.instance.ShowWindowsPassport(true);
         Assert.Equal(1f, ViewManager.instance.contWindowsPassport.alpha);
         Assert.True(grid.createdActivitiesGrid);
         Assert.Equal(8, grid.contentScrollTabGames.childCount);
+        var played = grid.contentScrollTabGames.GetComponentsInChildren<UIPassportBookActivity>(true).Single(b => b.generateInGrid);
+        Assert.Equal("PK3_LLV_DVU", played.infoHandler.slugAct);
+        Assert.Equal(3, played.stars.Count(star => star.activeSelf));
+        // The portals still lead to their activities.
+        grid.TouchBack();
+        PlayActivity("PK3_LLV_DVU");
     }
 
     [Fact]
