@@ -2861,7 +2861,7 @@ public class DataManager : MonoBehaviour
         doneSecondaryLang = false;
         childReadyPrimaryKey = 0;
         childReadySecondaryKey = 0;
-        DownloadIntelligencesPrimaryLanguage();
+        ReviewChildrenAllInteligences();
     }
 
     public void DownloadIntelligencesPrimaryLanguage()

@@ -14,8 +14,8 @@ public class LsuUserData : MonoBehaviour
 
     /// <summary>
     /// Runs after the children request finishes. It overwrites the stored children list with the
-    /// freshly parsed one and saves it before deciding the route, so an empty server list also
-    /// clears any children cached locally.
+    /// freshly parsed one, opens the child chosen before (or the first) and saves it before deciding
+    /// the route, so an empty server list also clears any children cached locally.
     /// </summary>
     public void ReviewChildrenDownload()
     {
@@ -23,6 +23,7 @@ public class LsuUserData : MonoBehaviour
 
         //Refresh Children
         DataManager.instance.openUser.parent.children = API_Child.childrenParse;
+        ChildrenManager.instance.GetCurrentOpenChild();
         DataManager.instance.SaveOpenUserData();
 
         if (DataManager.instance.openUser.parent.children.Count > 0)

@@ -3,10 +3,11 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 /// <summary>
-/// The parents' area behind the adult gate: the progress, profiles and account tabs. Profiles edit the
-/// current child (age, colour, goals) or add one; in school mode they list the levels, courses and
-/// students. The account tab edits the parent's profile, logs out and deletes the account. Every change
-/// goes to the server through the game's API classes and comes back into DataManager's data.
+/// The parents' area behind the adult gate: the progress, profiles and account tabs. Profiles pick the
+/// child who plays on the children's cards, edit the current child (age, colour, goals) or add one; in
+/// school mode they list the levels, courses and students. The account tab edits the parent's profile,
+/// logs out and deletes the account. Every change goes to the server through the game's API classes and
+/// comes back into DataManager's data.
 /// </summary>
 public class UIParentsSection : MonoBehaviour
 {
@@ -35,6 +36,7 @@ public class UIParentsSection : MonoBehaviour
     public List<string> goalsSelected = new List<string>();
     public UIButtonContinue buttonSaveChild;
     public UIProfileAvatarSelected profileAvatarSelected;
+    public List<UIChildCardProfile> childCards = new List<UIChildCardProfile>();
 
     [Header("ACCOUNT")]
     public List<UIAccountField> accountFields = new List<UIAccountField>();
@@ -76,6 +78,8 @@ public class UIParentsSection : MonoBehaviour
         SetSection(accountSection, show);
         SetSection(progressSection, false);
         SetSection(profilesSection, false);
+        if (show)
+            LoadParentFields();
     }
 
     void SetSection(CanvasGroup section, bool show)
@@ -159,6 +163,30 @@ public class UIParentsSection : MonoBehaviour
         }
     }
 
+    /// <summary>One card per child of the parent; the cards left over are hidden.</summary>
+    void BuildChildCards()
+    {
+        List<OpenChild> children = DataManager.instance.openUser.parent.children;
+        for (int i = 0; i < childCards.Count; i++)
+        {
+            childCards[i].gameObject.SetActive(i < children.Count);
+            if (i < children.Count)
+                childCards[i].SetChild(children[i], this);
+        }
+    }
+
+    /// <summary>The child picked on its card plays from now on, as ChildrenManager.SetFirstOpenChildUser opens the first.</summary>
+    public void ChooseChild(OpenChild child)
+    {
+        string childId = child.childId.ToString();
+        PlayerPrefs.SetString(DataManager.OPEN_CHILD_SET, childId);
+        DataManager.OPEN_CHILD_SET_APP = childId;
+        ChildrenManager.instance.currentOpenChild = child;
+        DataManager.instance.LoadPetCatalog();
+        LoadChildFields(child);
+        ViewManager.instance.uIMain.RefreshUIMain();
+    }
+
     /// <summary>Saves the edited profile of the current child (PUT /child).</summary>
     public void TouchSaveChild()
     {
@@ -212,6 +240,35 @@ public class UIParentsSection : MonoBehaviour
     #endregion
 
     #region ACCOUNT
+    /// <summary>The account tab's fields show the parent's names and birth year.</summary>
+    void LoadParentFields()
+    {
+        Parent parent = DataManager.instance.openUser.parent;
+        foreach (UIAccountField field in accountFields)
+        {
+            field.parentsSection = this;
+            if (field.typeField == UIAccountField.TypeAccountField.FN)
+                field.SetText(parent.firstName);
+            else if (field.typeField == UIAccountField.TypeAccountField.LN)
+                field.SetText(parent.lastName);
+            else if (field.typeField == UIAccountField.TypeAccountField.AGE)
+                field.SetText(parent.yearOfBirth.ToString());
+        }
+    }
+
+    string AccountFieldText(UIAccountField.TypeAccountField type)
+    {
+        return accountFields.Find(field => field.typeField == type).nameInitialCompleted;
+    }
+
+    /// <summary>The account tab's save button: the fields' texts, edited or not, as the parent's profile.</summary>
+    public void TouchSaveParent()
+    {
+        SetNormalStatusFields();
+        TouchSaveParent(AccountFieldText(UIAccountField.TypeAccountField.FN), AccountFieldText(UIAccountField.TypeAccountField.LN),
+            int.Parse(AccountFieldText(UIAccountField.TypeAccountField.AGE)));
+    }
+
     /// <summary>Saves the parent's edited profile (POST /parent).</summary>
     public void TouchSaveParent(string firstName, string lastName, int yearOfBirth)
     {
@@ -338,6 +395,7 @@ public class UIParentsSection : MonoBehaviour
         if (!DataManager.schoolMode)
         {
             LoadChildFields(ChildrenManager.instance.currentOpenChild);
+            BuildChildCards();
             return;
         }
         ViewManager.instance.DestroyChilds(contentHierarchyLevelsCourses.gameObject);

@@ -58,6 +58,8 @@ namespace Player
                     // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
                     view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
+                    // The parents' gate has four digits, as the sign-up gate.
+                    UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIParentsAccess.accessMatrix.gameObject, 4);
                     break;
                 case "Loader":
                     UI("Canvas", "Loader", "LoadingCompanionManager");
@@ -106,6 +108,10 @@ namespace Player
                     var menu = houses.GetComponent<UIMenuHouses>();
                     menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
                     menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
+                    // The parents' area: six of each of its lists (age and colour options, the children's cards, the
+                    // account tab's fields in their types' order).
+                    UnityEngine.Host.SceneFields.FillLists(menu.parentsSection.gameObject, 6);
+                    for (int i = 0; i < 6; i++) menu.parentsSection.accountFields[i].typeField = (UIAccountField.TypeAccountField)i;
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
                     swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
                     foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();

@@ -41,7 +41,7 @@ public class AccountJobsTests : IDisposable
     static bool Offered() => Scene == "LoginSignUpAccount" && Lsu != null && Lsu.lsuView.currentModeView == LsuView.modeView.BUY_SUBSCRIPTION;
 
     // A first start, up to the login screen offering the subscription.
-    static void FirstRun()
+    internal static void FirstRun()
     {
         Clean();
         GameHost.StartGame();
@@ -100,7 +100,7 @@ public class AccountJobsTests : IDisposable
     }
 
     // The login view's fields typed and Continue touched, as the scene's listeners call them.
-    static void LogIn(string mail, string password)
+    internal static void LogIn(string mail, string password)
     {
         var login = Lsu.lsuLogin;
         login.TouchSingIn();
@@ -198,7 +198,9 @@ public class AccountJobsTests : IDisposable
     {
         LoggedIn("login@account.test");
         Assert.True(Dm.UserLogged());
-        Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
+        var ana = Assert.Single(Dm.openUser.parent.children);
+        Assert.Equal("Ana", ana.name);
+        Assert.Same(ana, ChildrenManager.instance.currentOpenChild);
     }
 
     [Fact]
@@ -394,12 +396,17 @@ public class AccountJobsTests : IDisposable
     public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
         LoggedIn("edit@account.test");
-        var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
-        section.TouchSaveParent("Eve", "Stone", 1985);
+        var section = PetParentJobsTests.ParentsArea();
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().TouchTabAccount();
+        var fields = section.accountFields; // first name, last name, birth year, ...
+        Assert.Equal(new[] { "Eva", "Silva", "1990" }, fields.GetRange(0, 3).ConvertAll(f => f.inputField.text));
+        fields[0].Touch(); fields[0].inputField.text = "Eve";
+        fields[1].Touch(); fields[1].inputField.text = "Stone";
+        section.TouchSaveParent();
         EngineLoop.Run(30);
         Dm.openUser.parent.firstName = "";
         FromServer();
-        Assert.Equal("Eve", Dm.openUser.parent.firstName);
+        Assert.Equal("Eve Stone 1990", Dm.openUser.parent.firstName + " " + Dm.openUser.parent.lastName + " " + Dm.openUser.parent.yearOfBirth);
         section.TouchLogout();
         Reach(Offered, 3000);
         Assert.False(Dm.UserLogged());

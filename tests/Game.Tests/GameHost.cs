@@ -26,8 +26,9 @@ public static class GameHost
     public static void Fresh()
     {
         EngineLoop.Reset();
-        // The chosen child lives in a static that a start overwrites only when its preference is set: as at process start.
+        // The chosen child and the open parents' area live in statics that a start does not set back: as at process start.
         DataManager.OPEN_CHILD_SET_APP = null;
+        UIMenuHouses.parentsAreaOpened = false;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", Server.Url);
     }

@@ -226,13 +226,6 @@ public class OwnClassesTests
         Started();
         var menu = Screen<UIMenuHouses>();
         var access = ViewManager.instance.uIParentsAccess;
-        for (int i = 0; i < 4; i++)
-        {
-            var digit = new GameObject("digit").AddComponent<UIButtonNumberAccessViewer>();
-            digit.number = new GameObject("number").AddComponent<Text>();
-            digit.backgroud = digit.gameObject.AddComponent<Image>();
-            access.accessMatrix.listNumberViewer.Add(digit);
-        }
         EngineLoop.Step();
         foreach (int year in new[] { System.DateTime.Now.Year - 10, System.DateTime.Now.Year - 40 })
         {

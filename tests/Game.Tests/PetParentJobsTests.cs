@@ -149,15 +149,34 @@ public class PetParentJobsTests : IDisposable
         NoException();
     }
 
+    // The parents' area opened from the houses menu: its gate's digit buttons with an adult's birth year, then Continue.
+    internal static UIParentsSection ParentsArea()
+    {
+        var menu = UnityEngine.Object.FindObjectOfType<UIMenuHouses>();
+        menu.ShowAccessParent();
+        var gate = ViewManager.instance.uIParentsAccess;
+        foreach (char d in (DateTime.Now.Year - 30).ToString()) gate.accessMatrix.AddNumber(d - '0');
+        gate.TouchButtonContinue();
+        return menu.parentsSection;
+    }
+
     [Fact]
-    public void J25_ChosenChildProfileIsOpenedAgainById()
+    public void J25_ChildPickedOnItsCardInTheParentsAreaPlaysAndIsOpenedAgainById()
     {
         Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
-        Assert.Equal(children[0].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
-        Assert.Equal("Bruno", cm.GetOpenChildById(children[1].childId.ToString()).name);
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        var cards = ParentsArea().childCards; // the area opens on the profiles tab
+        Assert.False(cards[2].gameObject.activeSelf);
+        Assert.Equal("Bruno", cards[1].textName.text);
+        cards[1].OnTouchChoose();
+        Assert.Same(children[1], cm.currentOpenChild);
+        Assert.Equal(children[1].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
+        Assert.Same(children[1], cm.GetOpenChildById(DataManager.OPEN_CHILD_SET_APP));
         Assert.Null(cm.GetOpenChildById("999999"));
+        NoException();
     }
 
     [Fact]
@@ -270,29 +289,23 @@ public class PetParentJobsTests : IDisposable
     [Fact]
     public void J24_SchoolAccountLogsInToItsSchoolWhereLevelsAndCoursesAreAddedAndDeleted()
     {
-        DataManager.schoolMode = false;
-        DataManager.OPEN_CHILD_SET_APP = "";
-        GameHost.StartGame();
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
+        AccountJobsTests.FirstRun();
         var p = dm.apiParent;
         Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@petparent.test", "secret1"), a)));
         School made = null;
         dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
         Assert.True(EngineLoop.RunUntil(() => made != null, 600));
-        var lsu = LsuManager.instance;
-        lsu.lsuLogin.inputLoginEmail.field.text = "head@petparent.test";
-        lsu.lsuLogin.inputLoginPassword.field.text = "secret1";
-        lsu.lsuApiLogin.CallLogin();
-        Assert.True(EngineLoop.RunUntil(() => dm.school != null && dm.school.schoolId == made.schoolId, 900));
+        AccountJobsTests.LogIn("head@petparent.test", "secret1"); // a new school: no students yet
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 3000));
         Assert.True(DataManager.schoolMode);
-        EngineLoop.Run(600);
+        Assert.Equal(made.schoolId, dm.school.schoolId);
         EngineLoop.Errors.Clear(); // the login screen's own errors are the login tests' concern
 
-        var section = Screen<UIParentsSection>();
+        var section = ParentsArea();
         var win = section.uIWindowsCCL;
-        // The window as its scene wires it: a placeholder text in the name field, the section it belongs to.
-        win.uiInputFieldName.field.placeholder = new GameObject("placeholder").AddComponent<UnityEngine.UI.Text>();
+        // The window and the header prefabs as the scene wires them: the section it belongs to, their name texts.
         win.uIParentsSection = section;
+        section.prefabHeaderLevel.textName = section.prefabHeaderCourse.textName = new GameObject("name").AddComponent<UnityEngine.UI.Text>();
         win.SetModeAddLevel();
         win.uiInputFieldName.field.text = "Level 1";
         win.TouchButtonAdd();

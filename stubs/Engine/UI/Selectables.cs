@@ -93,22 +93,19 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
         public ContentType contentType { get; set; }
-        public Graphic placeholder { get; set; }
         Text m_TextComponent;
-        // An input field of a scene built without its scene file shows its text in a blank Text child.
-        public Text textComponent
+        Graphic m_Placeholder;
+        // An input field of a scene built without its scene file carries its parts as the editor makes them:
+        // its text and its placeholder, each a blank Text child.
+        public Text textComponent { get => m_TextComponent = m_TextComponent ?? Part("Text"); set { m_TextComponent = value; } }
+        public Graphic placeholder { get => m_Placeholder = m_Placeholder ?? Part("Placeholder"); set { m_Placeholder = value; } }
+
+        Text Part(string name)
         {
-            get
-            {
-                if (m_TextComponent == null && gameObject.sceneBuilt)
-                {
-                    var child = new GameObject("Text", typeof(RectTransform));
-                    child.transform.SetParent(transform, false);
-                    m_TextComponent = child.AddComponent<Text>();
-                }
-                return m_TextComponent;
-            }
-            set { m_TextComponent = value; }
+            if (!gameObject.sceneBuilt) return null;
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(transform, false);
+            return child.AddComponent<Text>();
         }
         public string text
         {
