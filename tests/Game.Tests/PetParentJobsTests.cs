@@ -312,9 +312,8 @@ public class PetParentJobsTests : IDisposable
 
         var section = ParentsArea();
         var win = section.uIWindowsCCL;
-        // The window and the header prefabs as the scene wires them: the section it belongs to, their name texts.
+        // The window as the scene wires it: the section it belongs to.
         win.uIParentsSection = section;
-        section.prefabHeaderLevel.textName = section.prefabHeaderCourse.textName = new GameObject("name").AddComponent<UnityEngine.UI.Text>();
         win.SetModeAddLevel();
         win.uiInputFieldName.field.text = "Level 1";
         win.TouchButtonAdd();
