@@ -291,6 +291,7 @@ public class API_Pet : API
 
       ChildrenManager.instance.GetCurrentOpenChild();
       ChildrenManager.instance.currentOpenChild = API_Child.childParse;
+      ChildrenManager.instance.RefreshDataOpenChild(API_Child.childParse);
 
       petListParse = API_Child.childParse.pets;
     }

@@ -574,6 +574,7 @@ public class ChildrenManager : MonoBehaviour
             {
                 if (children[i].childId.Equals(newChild.childId))
                 {
+                    children[i] = newChild;
                 }
             }
         }

@@ -58,7 +58,7 @@ public class AccountJobsTests : IDisposable
     }
 
     // The parent as the server now holds it (GET /parent), into the game's session.
-    static void FromServer() => Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
+    internal static void FromServer() => Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
 
     static int Call(Func<Action<int>, IEnumerator> wfr)
     {
@@ -80,7 +80,7 @@ public class AccountJobsTests : IDisposable
     }
 
     // A store receipt the server knows, sent for the parent as the game sends it.
-    static void Subscribe(string mail)
+    internal static void Subscribe(string mail)
     {
         GameHost.Server.RegisterReceipt("receipt-" + mail);
         var subs = new ParentSubscriptionDTO { email = mail, receiptData = "receipt-" + mail, source = "android", renewalType = "monthly" };

@@ -94,6 +94,11 @@ public class PetParentJobsTests : IDisposable
         Family(mail, "Ana");
         Assert.Equal(1, Call(a => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), a)));
         dm.SaveInfoBaseItemsData();
+        // Subscribed, through MainApp as every start goes: its synchronization reads the parent's children from the server again.
+        AccountJobsTests.Subscribe(mail);
+        AccountJobsTests.FromServer();
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MainApp);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 3000));
         cm.currentPetSelected = "pet_cat_1";
         Screen<UIPetSelectorView>().TouchButtonContinue();
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetView>() != null, 900));
@@ -127,7 +132,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J18_PetGetsHungryOverTimeAndFoodFeedsItOnTheServer()
+    public void J18_PetGetsHungryOverTimeAndFoodFeedsItAndItStaysOnTheServer()
     {
         var view = PetHome("feed@petparent.test");
         EngineLoop.Run(160 * 60 + 60);
@@ -146,6 +151,8 @@ public class PetParentJobsTests : IDisposable
         var child = ServerChild();
         Assert.Equal(100f, child.pets.Find(p => p.active).hungry);
         Assert.DoesNotContain(child.items, i => i.quantity > 0);
+        EngineLoop.Run(2 * 160 * 60);
+        Assert.Equal(98f, ServerChild().pets.Find(p => p.active).hungry);
         NoException();
     }
 
