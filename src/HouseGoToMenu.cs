@@ -9,10 +9,8 @@ public class HouseGoToMenu : MonoBehaviour
         
     }
 
-    /// <summary>
-    /// Empty, so clicking the house does nothing.
-    /// </summary>
     private void OnMouseDown()
     {
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
     }
 }

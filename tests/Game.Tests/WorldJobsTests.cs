@@ -200,11 +200,15 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void BackButtonLeavesTheWorldForTheHousesMenu()
+    public void BackButtonOrTheHouseLeavesTheWorldForTheHousesMenu()
     {
         FreeModeMenu();
         PlayWorld();
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(60);
+        PlayWorld();
+        new GameObject("house", typeof(HouseGoToMenu)).SendMessage("OnMouseDown"); // the world's house, clicked
         Assert.True(Reach("MenuHouses"));
     }
 
