@@ -874,7 +874,7 @@ public class Story : MonoBehaviour {
 		// The second "_" separated field of the story id, e.g. "NAT", is used as the activity
 		// intelligence.
 		ActivityManager.activityIntelligence = idStory.Split(new char[]{'_'})[1];
-		ActivityManager.instance.LoadInfoIntelligenceSimulate(idStory);
+		ActivityManager.instance.LoadInfoIntelligenceSimulate(idStory, true);
 		ActivityManager.instance.PlayTimer();
 		acSlug = "UAC_" + idStory;
 		colorStartTag = "<color=#"+ColorUtility.ToHtmlStringRGB(wordColor)+">";

@@ -132,6 +132,29 @@ namespace Player
                     finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
                     UnityEngine.Host.SceneFields.Fill(done);
                     break;
+                case "Story":
+                    // The story's canvas and the frame of its cover image, which a page without a cover hides; with the frame laid
+                    // out too, the page's other parts (bars, containers) are blank objects of their own, not the canvas.
+                    var story = UI("Canvas", "Story").GetComponent<Story>();
+                    var frame = new GameObject("titleFrame", typeof(RectTransform));
+                    frame.transform.SetParent(story.transform, false);
+                    UnityEngine.Host.SceneFields.Fill(story.gameObject);
+                    story.titleImage.transform.SetParent(frame.transform, false);
+                    story.passPageSound.clip = new AudioClip(); // the page-turn sound
+                    // The option prefabs of the text and image questions (a button with its texts or images), and the image
+                    // options' grid.
+                    var prefabs = new GameObject("prefabs", typeof(RectTransform));
+                    prefabs.transform.SetParent(story.transform, false);
+                    prefabs.SetActive(false);
+                    story.uiQuestion.optionPrefab = Option<OptionTextual>(prefabs);
+                    story.uiQuestionMultiImage.optionPrefabImage = Option<UIOptionMultipleSelectionImage>(prefabs);
+                    story.uiQuestionMultiImage.optionsContainer.gameObject.AddComponent<StaticGridLayout>();
+                    UnityEngine.Host.SceneFields.Fill(story.gameObject);
+                    // The question panels are hidden until the story asks a question.
+                    foreach (var panel in new Component[] { story.uiQuestion, story.uiQuestionMulti, story.uiQuestionOrdering }) panel.gameObject.SetActive(false);
+                    // No bundle is served, so the story reads its script in its testLang: the language in use.
+                    story.testLang = DataManager.lang;
+                    break;
                 case "PetView":
                 case "PetView_BAK":
                 case "PetViewVR":
@@ -167,6 +190,15 @@ namespace Player
                         Debug.LogError("<player> no scene named " + scene);
                     break;
             }
+        }
+
+        static T Option<T>(GameObject prefabs) where T : Component
+        {
+            var option = new GameObject(typeof(T).Name, typeof(RectTransform));
+            option.transform.SetParent(prefabs.transform, false);
+            option.AddComponent<UnityEngine.UI.Image>();
+            option.AddComponent<UnityEngine.UI.Button>();
+            return option.AddComponent<T>();
         }
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));

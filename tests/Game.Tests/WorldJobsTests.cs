@@ -212,6 +212,39 @@ public class WorldJobsTests
         Assert.True(Reach("MenuHouses"));
     }
 
+    // Each story, entered from the world as its book tile enters it: its pages turn, its question and the image question
+    // are answered (the options a child touches), and the answers reach the server under the story's intelligence.
+    [Fact]
+    public void EachStoryTurnsItsPagesAsksItsQuestionAndSendsTheAnswers()
+    {
+        ParentMenu("stories@home.test");
+        PlayWorld();
+        foreach (var (intelligence, stories) in ActivityManager.instance.storiesIndex)
+            foreach (var id in stories)
+            {
+                Story.idStory = id;
+                ActivityManager.activityToPlay = "Story";
+                ViewManager.instance.CallLoaderActivity();
+                Assert.True(Reach("Story"));
+                EngineLoop.Run(60);
+                var story = UnityEngine.Object.FindObjectOfType<Story>();
+                for (int page = 0; page < 3; page++) { story.GoNextPage(); EngineLoop.Run(120); }
+                var right = story.uiQuestion.GetComponentsInChildren<OptionTextual>(true).Single(o => o.correct);
+                Assert.True(EngineLoop.RunUntil(() => right.GetComponent<UnityEngine.UI.Button>().enabled, 1200), id);
+                right.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                var image = story.uiQuestionMultiImage;
+                Assert.True(EngineLoop.RunUntil(() => image.gameObject.activeSelf, 600));
+                foreach (var option in image.GetComponentsInChildren<UIOptionMultipleSelectionImage>().Where(o => o.isCorrect)) option.Touch();
+                image.TouchButtonNext();
+                Assert.True(EngineLoop.RunUntil(() => story.ui.endView.activeSelf, 600));
+                story.GoNextPage();
+                Assert.True(Reach("World"));
+                Assert.True(EngineLoop.RunUntil(() => ServerActivity(id) != null, 600), id);
+                Assert.Equal(intelligence, (string)ServerActivity(id)["intelligence"]["slug"]);
+                Assert.Equal(1, (double)ServerActivity(id)["performance"]);
+            }
+    }
+
     [Fact]
     public void AnsweredQuestionsFillTheActivitysAchievementCardsKeptForTheNextPlay()
     {
