@@ -27,6 +27,10 @@ namespace Player
                     var view = UI("ViewManager", "ViewManager");
                     UI("BannerCompanion", "UICompanionMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
                     UI("BannerNPC", "UINPCMessage", "AnimateScaleUpDown").transform.SetParent(view.transform, false);
+                    // The Easter window (eggs redeemed for coins), closed until its button opens it.
+                    var easter = UI("WindowsSeasonEaster", "UIWindowsSeasonEaster");
+                    easter.transform.SetParent(view.transform, false);
+                    easter.SetActive(false);
                     // The main HUD, kept with the ViewManager across scenes, and its back button (house icon in the
                     // world, arrow in the pet view).
                     var hud = UI("UIMain", "UIMain");
@@ -42,12 +46,35 @@ namespace Player
                         template.transform.SetParent(passport.transform, false);
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
+                        if (!field.StartsWith("passportBook")) continue;
+                        // A book's three stars, each a shape with its filling.
+                        UnityEngine.Host.SceneFields.FillLists(template, 3);
+                        foreach (Transform star in template.transform)
+                        {
+                            var shape = new GameObject("Shape", typeof(UnityEngine.UI.Image));
+                            shape.transform.SetParent(star, false);
+                            new GameObject("Filling", typeof(UnityEngine.UI.Image)).transform.SetParent(shape.transform, false);
+                        }
                     }
                     // The pet catalog is the game's asset, not a blank one.
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
-                    Root("WorldManager", "WorldManager");
-                    Root("HandlerResources", "HandlerResources");
+                    // The world's prefabs, blank art kept in an inactive holder as assets are: the resource lists hold the
+                    // palette's tiles (a basic tile; a portal with the parts its script reads), the world manager its egg.
+                    var handler = Root("HandlerResources", "HandlerResources").GetComponent<HandlerResources>();
+                    var prefabs = new GameObject("Prefabs");
+                    prefabs.SetActive(false);
+                    prefabs.transform.SetParent(handler.transform, false);
+                    Root("WorldManager", "WorldManager").GetComponent<WorldManager>().egg = Prefab(prefabs, "egg", "TileEgg");
+                    UnityEngine.Host.SceneFields.Fill(handler.gameObject);
+                    var palette = Resources.Load<TilesOptions>(WorldAssistant.PATH_TILES_OPTIONS);
+                    handler.basic.AddRange(palette.basic.Select(t => Prefab(prefabs, t.namePrefab, "TileBasic")));
+                    handler.portals.AddRange(palette.portal.Select(t => Prefab(prefabs, t.namePrefab, "TilePortals", "TilePortal")));
+                    foreach (var portal in handler.portals.Select(p => p.GetComponent<TilePortal>()))
+                    {
+                        portal.iconPortal.AddComponent<ObjectLookAtCamera>();
+                        foreach (var part in new[] { portal.iconPortal, portal.basePortal, portal.columnsPortal }) part.AddComponent<MeshRenderer>();
+                    }
                     Root("AudioManager", "AudioManager");
                     Root("IAPManager", "IAPManager");
                     // The link listener's URL event is wired to the handler.
@@ -58,6 +85,8 @@ namespace Player
                     // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
                     view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
+                    // The parents' gate has four digits, as the sign-up gate.
+                    UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIParentsAccess.accessMatrix.gameObject, 4);
                     break;
                 case "Loader":
                     UI("Canvas", "Loader", "LoadingCompanionManager");
@@ -106,6 +135,10 @@ namespace Player
                     var menu = houses.GetComponent<UIMenuHouses>();
                     menu.idI18NClouds.AddRange(new[] { "ui_linguistic", "ui_logical", "ui_kinesthetic", "ui_naturalist", "ui_visual", "ui_musical", "ui_intrapersonal", "ui_interpersonal", "COMPANION", "ui_pet" });
                     menu.idI18NTextAdvices.AddRange(menu.idI18NClouds);
+                    // The parents' area: six of each of its lists (age and colour options, the children's cards, the
+                    // account tab's fields in their types' order).
+                    UnityEngine.Host.SceneFields.FillLists(menu.parentsSection.gameObject, 6);
+                    for (int i = 0; i < 6; i++) menu.parentsSection.accountFields[i].typeField = (UIAccountField.TypeAccountField)i;
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
                     swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
                     foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
@@ -120,7 +153,7 @@ namespace Player
                         "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
                         "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
                     GameObject.Find("Main Camera").AddComponent<CharCamera>();
-                    UI("Canvas", "UIWorldView");
+                    UI("CanvasWorld", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
                     var done = UI("Canvas", "ActivityCompletedController", "NewActivityLevelCompleted");
@@ -141,17 +174,8 @@ namespace Player
                     UnityEngine.Host.SceneFields.Fill(story.gameObject);
                     story.titleImage.transform.SetParent(frame.transform, false);
                     story.passPageSound.clip = new AudioClip(); // the page-turn sound
-                    // The option prefabs of the text and image questions (a button with its texts or images), and the image
-                    // options' grid.
-                    var prefabs = new GameObject("prefabs", typeof(RectTransform));
-                    prefabs.transform.SetParent(story.transform, false);
-                    prefabs.SetActive(false);
-                    story.uiQuestion.optionPrefab = Option<OptionTextual>(prefabs);
-                    story.uiQuestionMultiImage.optionPrefabImage = Option<UIOptionMultipleSelectionImage>(prefabs);
+                    // The image options' grid.
                     story.uiQuestionMultiImage.optionsContainer.gameObject.AddComponent<StaticGridLayout>();
-                    UnityEngine.Host.SceneFields.Fill(story.gameObject);
-                    // The question panels are hidden until the story asks a question.
-                    foreach (var panel in new Component[] { story.uiQuestion, story.uiQuestionMulti, story.uiQuestionOrdering }) panel.gameObject.SetActive(false);
                     // No bundle is served, so the story reads its script in its testLang: the language in use.
                     story.testLang = DataManager.lang;
                     break;
@@ -182,26 +206,66 @@ namespace Player
                     }).ToArray();
                     break;
                 default:
-                    // Stories and activities: the game class named like the scene.
+                    // Stories and activities: the game class named like the scene, with the parts its code reaches.
                     var type = Game.GetType(scene);
                     if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type))
-                        UI("Canvas", type.FullName);
+                    {
+                        var parts = ActivityParts.TryGetValue(scene, out var p) ? p : new string[0];
+                        var activity = UI("Canvas", parts.Where(c => !c.Contains(':')).Prepend(type.FullName).ToArray());
+                        UnityEngine.Host.SceneFields.Fill(activity);
+                        foreach (var part in parts.Where(c => c.Contains(':')).Select(c => c.Split(':')))
+                        {
+                            var target = type.GetField(part[0]).GetValue(activity.GetComponent(type));
+                            foreach (var cls in Types(part[1].Split(' '))) ((target as Component)?.gameObject ?? (GameObject)target).AddComponent(cls);
+                        }
+                        // The coding world's player, prize and coin are art: blank prefabs, as its tiles are.
+                        if (activity.GetComponent<CodingManager>() is CodingManager coding)
+                        {
+                            coding.players = new[] { new CodingPlayer { player = Resources.Load<GameObject>("Coding/player"), prize = Resources.Load<GameObject>("Coding/prize") } };
+                            coding.worldCreator.coinPrefab = Resources.Load<GameObject>("Coding/coin");
+                        }
+                    }
                     else
                         Debug.LogError("<player> no scene named " + scene);
                     break;
             }
         }
 
-        static T Option<T>(GameObject prefabs) where T : Component
+        // The game classes an activity's code reaches besides its own (GetComponent on itself, X.instance,
+        // FindObjectOfType): on the activity's object, or "field:Class Class" on the object of its field.
+        static readonly Dictionary<string, string[]> ActivityParts = new Dictionary<string, string[]>
         {
-            var option = new GameObject(typeof(T).Name, typeof(RectTransform));
-            option.transform.SetParent(prefabs.transform, false);
-            option.AddComponent<UnityEngine.UI.Image>();
-            option.AddComponent<UnityEngine.UI.Button>();
-            return option.AddComponent<T>();
-        }
+            ["PK4_LLK_DFLU"] = new[] { "FillLetterWithElementsDynamic", "Fading2D" },
+            ["PK4_LLI_SCC"] = new[] { "companion:AvatarProfile CompanionBehavior" },
+            ["PK4_MLN_DFK"] = new[] { "companion:AvatarProfile" },
+            ["K6_MLV_CNB"] = new[] { "CellsContainer:Cells.CellsWatcher" },
+            ["K6_MLV_MFG"] = new[] { "Companion_System_Common", "arFakeCamera:OrientationMan" },
+            ["S1G7_MLV_PR1"] = new[] { "CodingManager" },
+            ["S1G7_MLV_PR2"] = new[] { "CodingManager" },
+            ["K5_GME_RUN"] = new[] { "Companion_System_Common", "RUN_Obstacles", "RUN_Notes" },
+            ["K5_GME_CMP"] = new[] { "Companion_System_Common" },
+            ["S1G7_LIE_ANV"] = new[] { "Companion_System_Common" },
+            ["S2G9_GME_ALB"] = new[] { "Companion_System_Common", "ALB_Enviro" },
+            ["K5_LML_IST"] = new[] { "optionButtonReference:SimpleButton" },
+            ["K6_LNL_AEC"] = new[] { "optionButtonReference:SimpleButton" },
+            ["K5_MVL_VPR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
+            ["K5_MVL_VCR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
+            ["K7_LIA_CEM"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI", "dialogueCloudText:FadingUI" },
+            ["K5_GME_PMC"] = new[] { "templateNew:UITemplateDrawOption", "templateSingle:UITemplateDrawOption", "templateFolder:UITemplateDrawOptionFolder" },
+            ["S2G8_LIE_INC"] = new[] { "citizenModel:FaceExpressionUIController" },
+            ["K6_LIA_PEM"] = new[] { "companion:CharacterMovementSimple RotateTowards ArrowHintSimple CompanionBehavior", "companionMa:RotateTowards Speak",
+                "oldman:RotateTowards", "companionBubbleDialogue:AnimateScaleUpDown BubbleDialogue3D" },
+        };
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
+
+        static GameObject Prefab(GameObject holder, string name, params string[] classes)
+        {
+            var prefab = new GameObject(name, Types(classes));
+            prefab.transform.SetParent(holder.transform, false);
+            UnityEngine.Host.SceneFields.Fill(prefab);
+            return prefab;
+        }
 
         /// <summary>A screen-space canvas the size of the screen.</summary>
         static GameObject UI(string name, params string[] classes)

@@ -33,6 +33,7 @@ public class AccountJobsTests : IDisposable
         DataManager.selectMethodCode = DataManager.selectMethodSubscription = false;
         IAPManager.m_StoreController = null;
         TestStore.Paid = false;
+        TestStore.ReceiptIssued = null;
         UICloudMessages.lastMsg = DeepLinkHandler.tokenRecovery = null;
         DeepLinkHandler.isChangingPassword = false;
         UIButtonSubscriptionDH.planSelected = planMode.Monthly;
@@ -41,7 +42,7 @@ public class AccountJobsTests : IDisposable
     static bool Offered() => Scene == "LoginSignUpAccount" && Lsu != null && Lsu.lsuView.currentModeView == LsuView.modeView.BUY_SUBSCRIPTION;
 
     // A first start, up to the login screen offering the subscription.
-    static void FirstRun()
+    internal static void FirstRun()
     {
         Clean();
         GameHost.StartGame();
@@ -100,7 +101,7 @@ public class AccountJobsTests : IDisposable
     }
 
     // The login view's fields typed and Continue touched, as the scene's listeners call them.
-    static void LogIn(string mail, string password)
+    internal static void LogIn(string mail, string password)
     {
         var login = Lsu.lsuLogin;
         login.TouchSingIn();
@@ -120,13 +121,15 @@ public class AccountJobsTests : IDisposable
         Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
     }
 
-    // A parent logged in on this device (session saved), with or without a subscription on the server; then the next start.
-    static void LoggedParentStartsAgain(string mail, bool subscribed)
+    // A parent logged in on this device (session saved), with or without a subscription on the server, saved as subscribed
+    // when asked; then the next start.
+    static void LoggedParentStartsAgain(string mail, bool subscribed, bool savedSubscribed = false)
     {
         FirstRun();
         Account(mail);
         if (subscribed) Subscribe(mail);
         FromServer();
+        if (savedSubscribed) Dm.openUser.parent.subscription.type = "active";
         Dm.SetUserLogged(true);
         Dm.SaveOpenUserData();
         // The next start on the same device (same data folder).
@@ -198,7 +201,9 @@ public class AccountJobsTests : IDisposable
     {
         LoggedIn("login@account.test");
         Assert.True(Dm.UserLogged());
-        Assert.Equal("Ana", Assert.Single(Dm.openUser.parent.children).name);
+        var ana = Assert.Single(Dm.openUser.parent.children);
+        Assert.Equal("Ana", ana.name);
+        Assert.Same(ana, ChildrenManager.instance.currentOpenChild);
     }
 
     [Fact]
@@ -216,24 +221,29 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCall()
+    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCallAlsoAtTheNextStart()
     {
         FirstRun();
-        // From here any call of the game's API goes to an address the server does not know and is logged as failed.
-        Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", GameHost.Server.Url + "/no-call-expected");
-        EngineLoop.Errors.Clear();
         Lsu.lsuFreeMode.TouchButtonX();
+        Reach(() => Scene == "MenuHouses", 600);
+        // Quit at once; the next start on the same device. From here any call of the game's API goes to an address
+        // the server does not know and is logged as failed.
+        EngineLoop.Reset();
+        Clean();
+        Player.Program.Start(GameHost.Server.Url + "/no-call-expected");
+        Reach(Offered, 3000);
+        Lsu.lsuFreeMode.TouchFreeMode();
         Reach(() => Scene == "MenuHouses", 600);
         EngineLoop.Run(300);
         Assert.True(Dm.InFreeMode());
         Assert.Equal("Albert Einstein", Assert.Single(Dm.openUser.parent.children).name);
-        Assert.Null(Dm.openUser.token);
+        Assert.Equal("", Dm.openUser.token.accessToken);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.StartsWith("Exception") || e.Contains("DIC NULL"));
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("sending request") || e.Contains("<api>"));
     }
 
-    // The country list itself (UIWindowsCountrySelector) cannot be built here: .NET on Linux lists cultures without an LCID.
     [Fact]
-    public void J2_StoredCountryOffersTheOperatorsPhoneSubscription()
+    public void J2_StoredCountryOffersTheOperatorsPhoneSubscriptionAndTheListChangesIt()
     {
         Clean();
         GameHost.Fresh();
@@ -244,6 +254,15 @@ public class AccountJobsTests : IDisposable
         Assert.True(Lsu.lsuSubscription.rectButtonSubscribePhone.gameObject.activeSelf);
         Lsu.lsuCountry.TouchSubscribeCountry();
         Assert.Contains("operator_no", Assert.Single(EngineLoop.OpenedURLs));
+        // The country list, the stored country chosen; the parent picks another.
+        Lsu.lsuCountry.TouchNameCountry();
+        var list = ViewManager.instance.uIWindowsCountrySelector;
+        Assert.Equal("Norway", list.dropdown.options[list.dropdown.value].text);
+        list.dropdown.value = list.listHandler.IndexOf("Iraq");
+        list.DropdownChangeIndex(list.dropdown.value);
+        list.TouchButtonContinue();
+        Assert.Equal("IQ", PlayerPrefs.GetString("COUNTRY"));
+        Reach(() => Scene == "MainApp", 60);
     }
 
     // The buy window a logged parent with an expired subscription sees after logging in.
@@ -293,15 +312,18 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J9_ExpiredParentBuysAgainAndTheReceiptIsSentToTheServer()
+    public void J9_ParentWhoseSubscriptionEndedBuysFromTheWindowAtTheNextStartAndPlays()
     {
-        ExpiredParentSeesTheBuyWindow("renew@account.test");
+        // Saved on the device as subscribed, no longer so on the server: the start's synchronisation offers the window.
+        LoggedParentStartsAgain("renew@account.test", false, true);
+        Reach(() => ViewManager.instance.uIWindowsBuySubscription.plansModeDH[0].textNumberPrice.text == "4.99 USD", 3000);
+        Assert.Equal("MainApp", Scene);
+        TestStore.ReceiptIssued = GameHost.Server.RegisterReceipt; // the server checks receipts with the store
         PaidPurchase(ViewManager.instance.BuyNewSubscription);
-        // The game marks itself subscribed; the server knows no such receipt and keeps the parent unsubscribed.
+        Reach(() => Scene == "MenuHouses", 3000);
+        FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal("android", Dm.openUser.parent.subscription.source);
-        FromServer();
-        Assert.False(Dm.HaveSubscriptionActived());
     }
 
     [Fact]
@@ -373,33 +395,53 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J7_RecoverPasswordSendsTheMailAndRefusesABadLink()
+    public void J7_RecoverPasswordRefusesABadLinkAndTheMailedLinkSetsTheNewPassword()
     {
         FirstRun();
         Account("forgot@account.test");
-        Lsu.lsuLogin.TouchSingIn();
-        Lsu.lsuLogin.TouchForgetPassword();
-        Lsu.lsuLogin.inputLoginEmailRecover.field.text = "forgot@account.test";
-        Lsu.lsuLogin.ReviewLoginEmailRecover();
-        Lsu.lsuLogin.TouchButtonLoginSendEmailRecover();
+        Subscribe("forgot@account.test");
+        var login = Lsu.lsuLogin;
+        login.TouchSingIn();
+        login.TouchForgetPassword();
+        login.inputLoginEmailRecover.field.text = "forgot@account.test";
+        login.ReviewLoginEmailRecover();
+        login.TouchButtonLoginSendEmailRecover();
         Reach(() => Lsu.lsuView.indexView == 3, 600);
         Assert.Equal(CloudMsgLogin.login_done_review_email.ToString(), UICloudMessages.lastMsg);
-        // The mail's link with a token the server never gave: no new-password view.
-        UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
+        // A link with a token the server never gave: no new-password view.
+        var link = UnityEngine.Object.FindObjectOfType<DeepLinkHandler>();
+        link.ProcessDeepLink("https://app.example/recovery?hash=forged");
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
+        // The mailed link: the two new passwords must match, then the new one logs in.
+        link.ProcessDeepLink(GameHost.Server.LastMail("forgot@account.test"));
+        Reach(() => UICloudMessages.lastMsg == CloudMsgLogin.login_set_up_new_password.ToString(), 600);
+        login.inputLoginNewPasswordOne.field.text = "newpass99"; login.ReviewLoginPasswordOne();
+        login.inputLoginNewPasswordTwo.field.text = "newpass98"; login.ReviewLoginPasswordTwo();
+        Assert.False(login.buttonContinuePassword.buttonContinue.enabled);
+        login.inputLoginNewPasswordTwo.field.text = "newpass99"; login.ReviewLoginPasswordTwo();
+        Assert.True(login.buttonContinuePassword.buttonContinue.enabled);
+        login.TouchButtonLoginUpdatePassword();
+        Reach(() => !DeepLinkHandler.isChangingPassword, 600);
+        LogIn("forgot@account.test", "newpass99");
+        Reach(() => Scene == "MenuHouses", 3000);
     }
 
     [Fact]
     public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
         LoggedIn("edit@account.test");
-        var section = UnityEngine.Object.FindObjectOfType<UIMenuHouses>().parentsSection;
-        section.TouchSaveParent("Eve", "Stone", 1985);
+        var section = PetParentJobsTests.ParentsArea();
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().TouchTabAccount();
+        var fields = section.accountFields; // first name, last name, birth year, ...
+        Assert.Equal(new[] { "Eva", "Silva", "1990" }, fields.GetRange(0, 3).ConvertAll(f => f.inputField.text));
+        fields[0].Touch(); fields[0].inputField.text = "Eve";
+        fields[1].Touch(); fields[1].inputField.text = "Stone";
+        section.TouchSaveParent();
         EngineLoop.Run(30);
         Dm.openUser.parent.firstName = "";
         FromServer();
-        Assert.Equal("Eve", Dm.openUser.parent.firstName);
+        Assert.Equal("Eve Stone 1990", Dm.openUser.parent.firstName + " " + Dm.openUser.parent.lastName + " " + Dm.openUser.parent.yearOfBirth);
         section.TouchLogout();
         Reach(Offered, 3000);
         Assert.False(Dm.UserLogged());

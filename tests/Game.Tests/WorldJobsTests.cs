@@ -68,7 +68,7 @@ public class WorldJobsTests
     }
 
     // A portal tile of the world, as the world's portal prefab carries it, leading to the given activity.
-    static void EnterPortal(string site)
+    static TilePortal Portal(string site)
     {
         var portal = new GameObject("portal");
         portal.SetActive(false);
@@ -77,7 +77,13 @@ public class WorldJobsTests
         SceneFields.Fill(portal);
         portal.GetComponent<TilePortal>().iconPortal.AddComponent<ObjectLookAtCamera>();
         portal.SetActive(true);
-        portal.GetComponent<TilePortal>().StartCoroutine(portal.GetComponent<TilePortal>().GoToSite());
+        return portal.GetComponent<TilePortal>();
+    }
+
+    static void EnterPortal(string site)
+    {
+        var portal = Portal(site);
+        portal.StartCoroutine(portal.GoToSite());
     }
 
     static System.Text.Json.Nodes.JsonNode ServerJson(string path) => System.Text.Json.Nodes.JsonNode.Parse(ServerGet(path));
@@ -130,13 +136,16 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void WorldCreatesTheLandsOfItsFileAndSendsCoinsEveryFive()
+    public void WorldCreatesTheLandsTilesAndPortalsOfItsFileAndSendsCoinsEveryFive()
     {
         ParentMenu("coins@home.test");
         PlayWorld();
         Assert.Equal("PK_LIN_World", World._instance.worldData.id);
         Assert.True(WorldManager.instance.worldCreated);
-        Assert.Equal(World._instance.worldData.lands.Count, WorldManager.instance.landsInWorld.Count);
+        var lands = World._instance.worldData.lands;
+        Assert.Equal(lands.Count, WorldManager.instance.landsInWorld.Count);
+        Assert.Equal(lands.Sum(l => l.tilesBasic.Count + l.tilesPortal.Count), UnityEngine.Object.FindObjectsOfType<TileLand>().Length);
+        Assert.Equal(lands.SelectMany(l => l.tilesPortal).Select(p => p.stg).OrderBy(s => s), WorldManager.instance.portals.Select(p => p.tilePortals.siteToGo).OrderBy(s => s));
         int before = ServerCoins();
         for (int i = 0; i < 4; i++) ActivityManager.instance.coins.AddCoinsFromWorld(1);
         EngineLoop.Run(60);
@@ -151,6 +160,12 @@ public class WorldJobsTests
     {
         ParentMenu("portal@home.test");
         PlayWorld();
+        // A portal with no activity yet: the companion walks to it and the "incoming" window opens; its button closes it.
+        var empty = Portal("MYACTIVITYID");
+        empty.DisplayQuestion();
+        CompanionWorldCore.instance.m_companionWorldAgent.SetAgentDestination(empty.transform.position, empty.gameObject);
+        Assert.True(EngineLoop.RunUntil(() => UIWorldView.displayedIncoming, 300));
+        UnityEngine.Object.FindObjectOfType<UIWorldView>().HideWindowsIncomingActivity();
         var passed = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
         PlayActivity("PK3_LLV_DVU", true, false);
@@ -192,11 +207,13 @@ public class WorldJobsTests
     {
         ParentMenu("quit@home.test");
         PlayWorld();
-        PlayActivity("PK3_LLV_DVU", true);
+        // The coding world builds its board and puts its player on the start tile.
+        PlayActivity("S1G7_MLV_PR1", true);
+        Assert.True(EngineLoop.RunUntil(() => CodingManager.instance.worldCreator.playerInstance != null, 600));
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_ACTIVITY);
         Assert.True(Reach("World"));
-        Assert.True(EngineLoop.RunUntil(() => ServerActivity("PK3_LLV_DVU") != null, 600));
-        Assert.Equal(0, (int)ServerActivity("PK3_LLV_DVU")["completed"]);
+        Assert.True(EngineLoop.RunUntil(() => ServerActivity("S1G7_MLV_PR1") != null, 600));
+        Assert.Equal(0, (int)ServerActivity("S1G7_MLV_PR1")["completed"]);
     }
 
     [Fact]
@@ -267,15 +284,30 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void PassportShowsOneRowOfGamesPerIntelligence()
+    public void PassportShowsOneRowOfGamesPerIntelligenceAndThePlayedGamesStars()
     {
         ParentMenu("passport@home.test");
         PlayWorld();
-        ViewManager.instance.ShowWindowsPassport(true);
+        PlayActivity("PK3_LLV_DVU", true, true);
+        ActivityManager.instance.DisplayFinishView();
+        Assert.True(Reach("NewActivityCompleted"));
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+        EngineLoop.Run(120);
         var grid = ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>();
+        // Closed with its back button, the passport is built again from the progress on the next opening.
+        grid.TouchBack();
+        EngineLoop.Step();
+        ViewManager.instance.ShowWindowsPassport(true);
         Assert.Equal(1f, ViewManager.instance.contWindowsPassport.alpha);
         Assert.True(grid.createdActivitiesGrid);
         Assert.Equal(8, grid.contentScrollTabGames.childCount);
+        var played = grid.contentScrollTabGames.GetComponentsInChildren<UIPassportBookActivity>(true).Single(b => b.generateInGrid);
+        Assert.Equal("PK3_LLV_DVU", played.infoHandler.slugAct);
+        Assert.Equal(3, played.stars.Count(star => star.activeSelf));
+        // The portals still lead to their activities.
+        grid.TouchBack();
+        PlayActivity("PK3_LLV_DVU");
     }
 
     [Fact]
@@ -304,7 +336,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void SeasonFileFromTheServerDecidesWhetherTheWorldHasEggs()
+    public void SeasonFileFromTheServerDecidesWhetherTheWorldHasEggsThatTheEasterWindowRedeems()
     {
         ParentMenu("season@home.test");
         dm.CallInfoSeason();
@@ -313,16 +345,29 @@ public class WorldJobsTests
         PlayWorld();
         EngineLoop.Run(600);
         Assert.False(dm.specialEvents.runGenerationEggs);
-        // An Easter season switched on: the world draws a new round of eggs.
-        dm.specialEvents.dataSeason[0].enabled = true;
-        dm.specialEvents.CheckSeasonData();
-        Assert.True(dm.specialEvents.IsEaster());
+        // The server's Easter season switched on: the world draws a new round of eggs on its tiles.
+        GameHost.Server.SetSeason("easter", true);
+        try
+        {
+            dm.CallInfoSeason();
+            Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.IsEaster(), 600));
+        }
+        finally { GameHost.Server.SetSeason("easter", false); }
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
         Assert.True(Reach("MenuHouses"));
         EngineLoop.Run(30);
         PlayWorld();
-        Assert.True(EngineLoop.RunUntil(() => dm.specialEvents.runGenerationEggs, 900));
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TileEgg>() != null, 900));
         Assert.True(dm.specialEvents.generateEggsByNew);
+        // The companion touches an egg (the trigger the engine's physics sends); the Easter window, opened, redeems it for 3 coins.
+        UnityEngine.Object.FindObjectOfType<TileEgg>().SendMessage("OnTriggerEnter", CompanionWorldCore.instance.GetComponent<Collider>());
+        int coins = ServerCoins();
+        var window = ViewManager.instance.GetComponentInChildren<UIWindowsSeasonEaster>(true);
+        window.gameObject.SetActive(true);
+        window.SetViewInitial();
+        window.TouchRedeem();
+        Assert.True(EngineLoop.RunUntil(() => !window.gameObject.activeSelf, 600));
+        Assert.Equal(coins + 3, ServerCoins());
     }
 
     // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
@@ -357,5 +402,7 @@ public class WorldJobsTests
         }
         output.WriteLine($"{scenes.Count} scenes ({activities.Count} activities, {stories.Count} stories); Awake/Start throw from blank scene data in {throwing.Count}: {string.Join(", ", throwing)}");
         Assert.True(activities.Count >= 40 && stories.Count == 8);
+        // The rest stop where only art or inspector data would go on (models, prefabs' children, bundles, story scripts).
+        Assert.InRange(throwing.Count, 0, 28);
     }
 }
