@@ -165,6 +165,20 @@ namespace Player
                     finish.gradients = new[] { new ActivityCompletedController.ActivityCompletedGradient() };
                     UnityEngine.Host.SceneFields.Fill(done);
                     break;
+                case "Story":
+                    // The story's canvas and the frame of its cover image, which a page without a cover hides; with the frame laid
+                    // out too, the page's other parts (bars, containers) are blank objects of their own, not the canvas.
+                    var story = UI("Canvas", "Story").GetComponent<Story>();
+                    var frame = new GameObject("titleFrame", typeof(RectTransform));
+                    frame.transform.SetParent(story.transform, false);
+                    UnityEngine.Host.SceneFields.Fill(story.gameObject);
+                    story.titleImage.transform.SetParent(frame.transform, false);
+                    story.passPageSound.clip = new AudioClip(); // the page-turn sound
+                    // The image options' grid.
+                    story.uiQuestionMultiImage.optionsContainer.gameObject.AddComponent<StaticGridLayout>();
+                    // No bundle is served, so the story reads its script in its testLang: the language in use.
+                    story.testLang = DataManager.lang;
+                    break;
                 case "PetView":
                 case "PetView_BAK":
                 case "PetViewVR":
