@@ -402,7 +402,7 @@ public class WorldJobsTests
         }
         output.WriteLine($"{scenes.Count} scenes ({activities.Count} activities, {stories.Count} stories); Awake/Start throw from blank scene data in {throwing.Count}: {string.Join(", ", throwing)}");
         Assert.True(activities.Count >= 40 && stories.Count == 8);
-        // The rest stop where only art or inspector data would go on (models, prefabs' children, bundles, story scripts).
-        Assert.InRange(throwing.Count, 0, 28);
+        // The rest stop where only art or inspector data would go on (models, prefabs' children, bundles).
+        Assert.Equal(18, throwing.Count);
     }
 }
