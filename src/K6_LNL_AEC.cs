@@ -769,7 +769,7 @@ public class K6_LNL_AEC : LearningActivity{
 
 	private void WrongAnswer() {
 		// The attempt is recorded against the animal being asked, not the one that was tapped.
-		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.modelId, true);
+		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.modelId, false);
 		ActivityManager.instance.SetOptionInCard (false, currentOption.acchievementId, currentOption.modelId);
 		handHint.HideHand();
 		handHint.EnableAgainHint();

@@ -175,13 +175,15 @@ public class UIParentsSection : MonoBehaviour
         }
     }
 
-    /// <summary>The child picked on its card plays from now on, as ChildrenManager.SetFirstOpenChildUser opens the first.</summary>
+    /// <summary>The child picked on its card plays from now on with its own pet, as ChildrenManager.SetFirstOpenChildUser opens the first.</summary>
     public void ChooseChild(OpenChild child)
     {
         string childId = child.childId.ToString();
         PlayerPrefs.SetString(DataManager.OPEN_CHILD_SET, childId);
         DataManager.OPEN_CHILD_SET_APP = childId;
         ChildrenManager.instance.currentOpenChild = child;
+        ChildrenManager.instance.SetOpenPetActived();
+        FindObjectOfType<UIMenuHousesSwipe>().Set3DPetSelected();
         DataManager.instance.LoadPetCatalog();
         LoadChildFields(child);
         ViewManager.instance.uIMain.RefreshUIMain();

@@ -91,6 +91,7 @@ public class UIPetSelectorView : MonoBehaviour
     {
         ViewManager.instance.bannerCompanion.HideMessageNow();
         ViewManager.instance.LoadScene(ViewManager.SCENE.PetView);
+        Destroy(gameObject);
     }
 
     public void CallUpdatePetsChildByNew(int chilId, List<OpenPet> pets)

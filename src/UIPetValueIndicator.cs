@@ -173,8 +173,6 @@ public class UIPetValueIndicator : MonoBehaviour
         ChildrenManager.instance.LessItemInInventory(UIPetItemOption.currentItem, 1);
         if (petItem != null)
         {
-            // SLEEP has no case here, so an ENERGY item used from the sleep indicator is removed
-            // without changing any value.
             switch (valueIndicator)
             {
                 case INDICATOR.PLAY:
@@ -184,6 +182,10 @@ public class UIPetValueIndicator : MonoBehaviour
                 case INDICATOR.HUNGRY:
                     ChildrenManager.instance.currentOpenPet.AddFood((int)petItem.effect);
                     ChangeValueFilled(ChildrenManager.instance.currentOpenPet.hungry);
+                    break;
+                case INDICATOR.SLEEP:
+                    ChildrenManager.instance.currentOpenPet.AddEnergy((int)petItem.effect);
+                    ChangeValueFilled(ChildrenManager.instance.currentOpenPet.sleep);
                     break;
             }
         }

@@ -168,7 +168,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 			listHandler.Add(name);
 		}
 
-		// AddOptions appends, so calling SetInfo twice lists every country twice.
+		dropdown.ClearOptions();
 		dropdown.AddOptions(listHandler);
 	}
 

@@ -247,7 +247,7 @@ namespace Player
             ["S1G7_LIE_ANV"] = new[] { "Companion_System_Common" },
             ["S2G9_GME_ALB"] = new[] { "Companion_System_Common", "ALB_Enviro" },
             ["K5_LML_IST"] = new[] { "optionButtonReference:SimpleButton" },
-            ["K6_LNL_AEC"] = new[] { "optionButtonReference:SimpleButton" },
+            ["K6_LNL_AEC"] = new[] { "optionButtonReference:SimpleButton AnimateScaleUpDown", "buttonNext:FadingUI" },
             ["K5_MVL_VPR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
             ["K5_MVL_VCR"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI" },
             ["K7_LIA_CEM"] = new[] { "threeButtonsValues:FadingUI", "fourButtonsValues:FadingUI", "sixButtonsValues:FadingUI", "dialogueCloudText:FadingUI" },

@@ -257,6 +257,8 @@ public class AccountJobsTests : IDisposable
         // The country list, the stored country chosen; the parent picks another.
         Lsu.lsuCountry.TouchNameCountry();
         var list = ViewManager.instance.uIWindowsCountrySelector;
+        for (int i = 0; i < 2; i++) { list.TouchContainer(); Lsu.lsuCountry.TouchNameCountry(); } // opened three times
+        Assert.Equal(list.listHandler, list.dropdown.options.ConvertAll(o => o.text));
         Assert.Equal("Norway", list.dropdown.options[list.dropdown.value].text);
         list.dropdown.value = list.listHandler.IndexOf("Iraq");
         list.DropdownChangeIndex(list.dropdown.value);

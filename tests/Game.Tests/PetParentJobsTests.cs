@@ -80,13 +80,13 @@ public class PetParentJobsTests : IDisposable
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
         EngineLoop.Run(60);
-        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(9);
-        UIMenuHousesButtonPlay.instance.Touch();
-        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetSelectorView>() != null, 120));
+        PetHouse();
+        var selector = Selector();
         cm.currentPetSelected = "pet_cat_1";
-        UnityEngine.Object.FindObjectOfType<UIPetSelectorView>().TouchButtonContinue();
+        selector.TouchButtonContinue();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         EngineLoop.Run(300);
+        Assert.True(selector == null); // the selector went with the houses menu
         Assert.Equal("pet_cat_1", cm.currentOpenPet.petType.name);
         var pets = ServerChild().pets;
         Assert.Equal(2, pets.Count);
@@ -138,25 +138,36 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J18_PetGetsHungryOverTimeAndFoodFeedsItAndItStaysOnTheServer()
+    public void J18_PetGetsHungryAndTiredOverTimeAndFoodAndAPillowRestoreItOnTheServer()
     {
         var view = PetHome("feed@petparent.test");
         EngineLoop.Run(160 * 60 + 60);
         Assert.Equal(99f, cm.currentOpenPet.hungry);
         Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
-        for (int i = 0; i < 2; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
+        for (int i = 0; i < 7; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
         view.BuildStoreView();
-        Card(view, "food_all_apple").DisplayWindows();
-        view.BuyPetItem();
-        Assert.True(EngineLoop.RunUntil(() => cm.HaveItemInInventory("food_all_apple"), 600));
-        UIPetItemOption.currentItem = "food_all_apple";
-        view.uIPetValueIndicators[1].DoneItem();
+        // An item bought in the store, then given on its bar (0 play, 1 hunger, 2 sleep).
+        void BuyAndUse(string item, int bar)
+        {
+            Card(view, item).DisplayWindows();
+            view.BuyPetItem();
+            Assert.True(EngineLoop.RunUntil(() => cm.HaveItemInInventory(item), 600));
+            UIPetItemOption.currentItem = item;
+            view.uIPetValueIndicators[bar].DoneItem();
+        }
+        BuyAndUse("food_all_apple", 1);
         Assert.True(EngineLoop.RunUntil(() => cm.currentOpenPet.hungry == 100f, 600));
         EngineLoop.Run(120);
         var child = ServerChild();
         Assert.Equal(100f, child.pets.Find(p => p.active).hungry);
         Assert.DoesNotContain(child.items, i => i.quantity > 0);
+        // The sleep bar takes an energy item: the pillow rests the pet.
+        Assert.Equal(99f, cm.currentOpenPet.sleep);
+        BuyAndUse("energy_all_pillow", 2);
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenPet.sleep == 100f, 600));
+        EngineLoop.Run(120);
+        Assert.Equal(100f, ServerChild().pets.Find(p => p.active).sleep);
         EngineLoop.Run(2 * 160 * 60);
         Assert.Equal(98f, ServerChild().pets.Find(p => p.active).hungry);
         NoException();
@@ -173,14 +184,31 @@ public class PetParentJobsTests : IDisposable
         return menu.parentsSection;
     }
 
+    // The pet house of the houses menu: the selector for a child without a pet, else the pet view.
+    static void PetHouse()
+    {
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(9);
+        UIMenuHousesButtonPlay.instance.Touch();
+    }
+
+    static UIPetSelectorView Selector()
+    {
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetSelectorView>() != null, 120));
+        return UnityEngine.Object.FindObjectOfType<UIPetSelectorView>();
+    }
+
     [Fact]
-    public void J25_ChildPickedOnItsCardInTheParentsAreaPlaysAndIsOpenedAgainById()
+    public void J25_ChildPickedOnItsCardInTheParentsAreaPlaysWithItsOwnPetAndIsOpenedAgainById()
     {
         Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
+        cm.currentPetSelected = "pet_cat_1"; // Ana has a cat
+        Screen<UIPetSelectorView>().TouchButtonContinue();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        EngineLoop.Run(60);
         var cards = ParentsArea().childCards; // the area opens on the profiles tab
         Assert.False(cards[2].gameObject.activeSelf);
         Assert.Equal("Bruno", cards[1].textName.text);
@@ -189,6 +217,16 @@ public class PetParentJobsTests : IDisposable
         Assert.Equal(children[1].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
         Assert.Same(children[1], cm.GetOpenChildById(DataManager.OPEN_CHILD_SET_APP));
         Assert.Null(cm.GetOpenChildById("999999"));
+        // Bruno has no pet: the pet house offers him the selector; Ana, chosen again, finds her cat.
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().HideParentSection();
+        PetHouse();
+        Selector().TouchButtonExit();
+        Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
+        cards[0].OnTouchChoose();
+        PetHouse();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
+        Assert.Equal("pet_cat_1", cm.currentOpenPet.petType.name);
+        Assert.Contains(cm.currentOpenPet, children[0].pets);
         NoException();
     }
 

@@ -216,6 +216,33 @@ public class WorldJobsTests
         Assert.Equal(0, (int)ServerActivity("S1G7_MLV_PR1")["completed"]);
     }
 
+    // The ecosystems activity, tapped as a child taps it: in each landscape the options once read out, one wrong
+    // option the first time, the animal that lives there, then Next, up to the finish view.
+    [Fact]
+    public void EcosystemsActivityPlaysToItsFinishAndAWrongTapReachesTheServerAsWrong()
+    {
+        ParentMenu("ecosystems@home.test");
+        PlayWorld();
+        PlayActivity("K6_LNL_AEC");
+        var game = UnityEngine.Object.FindObjectOfType<K6_LNL_AEC>();
+        var tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        for (int round = 0; Scene == "K6_LNL_AEC"; round++)
+        {
+            Assert.True(round < 10, "more landscapes than its ten questions");
+            Assert.True(EngineLoop.RunUntil(() => game.optionsButtonsContainer.childCount > 1, 6000), string.Join("\n", EngineLoop.Errors));
+            EngineLoop.Run(300); // the names are read out, then the options answer
+            var options = game.optionsButtonsContainer.GetComponentsInChildren<SimpleButton>();
+            if (round == 0) options.First(o => o.onWrongAnswer != null).OnPointerClick(tap);
+            options.First(o => o.onCorrectAnswer != null).OnPointerClick(tap);
+            Assert.True(EngineLoop.RunUntil(() => game.buttonNext.GetComponent<CanvasGroup>().blocksRaycasts, 600));
+            game.buttonNext.onClick.Invoke();
+            EngineLoop.Run(30);
+        }
+        Assert.True(Reach("NewActivityCompleted"));
+        EngineLoop.Run(120);
+        Assert.Equal(0.9, (double)ServerActivity("K6_LNL_AEC")["performance"], 3); // nine right, one wrong
+    }
+
     [Fact]
     public void BackButtonOrTheHouseLeavesTheWorldForTheHousesMenu()
     {
@@ -371,7 +398,7 @@ public class WorldJobsTests
     }
 
     // Every scene of ViewManager.SCENE, every activity of ActivityManager.pkActivities that has a class of its name and
-    // every story: loading it creates its class, and the engine runs its Awake and Start.
+    // every story: loading it creates its class, and the engine runs its Awake and Start, after which an activity is still active.
     [Fact]
     public void EverySceneActivityAndStoryIsInTheSceneTable()
     {
@@ -397,6 +424,7 @@ public class WorldJobsTests
             var find = typeof(UnityEngine.Object).GetMethod("FindObjectOfType", Type.EmptyTypes).MakeGenericMethod(game.GetType(cls));
             Assert.True(find.Invoke(null, null) != null, scene + " has no " + cls);
             EngineLoop.Run(2);
+            Assert.True(!activities.Contains(scene) || find.Invoke(null, null) != null, scene + " put itself away in its Start");
             if (EngineLoop.Errors.Any(e => e.Contains($" {cls}.Awake(") || e.Contains($" {cls}.Start(") || e.Contains($" {cls}.<Start>") || e.Contains($" {cls}.Start()+")))
                 throwing.Add(story ?? scene);
         }

@@ -102,11 +102,12 @@ namespace UnityEngine.Host
                     var prefab = new GameObject(fieldName, true, type == typeof(RectTransform) || owner.transform is RectTransform) { placeholder = true };
                     return type == typeof(GameObject) ? prefab : typeof(Transform).IsAssignableFrom(type) ? prefab.transform : (object)prefab.AddComponent(type);
                 }
-                if (type != typeof(GameObject) && !fresh)
+                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && !fresh)
                 {
                     // A blank engine component made for one field (a text, an image) is not another field's, nor is a blank
                     // game script that a script holds in several fields or a list (an input, an option, a button);
-                    // any other game script made blank is the scene's one instance of it.
+                    // any other game script made blank is the scene's one instance of it. A transform field, like a GameObject
+                    // field, is an object of its own, since every object has a transform.
                     var same = SceneObjects(owner).Where(g => !g.blank || type.Assembly != Serial.Engine && !Several(type)).SelectMany(g => g.components).Where(c => !c.destroyed && c != self && type.IsInstanceOfType(c)).Take(2).ToList();
                     if (same.Count == 1) return same[0];
                 }

@@ -166,6 +166,12 @@ namespace UnityEngine.UI
         {
             foreach (string option in options) this.options.Add(new OptionData(option));
         }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            current = 0;
+        }
     }
 
     public class ScrollRect : UIBehaviour
