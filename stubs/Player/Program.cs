@@ -47,6 +47,7 @@ namespace Player
             UnityEngine.Purchasing.TestStore.Prices[IAPManager.productIDSubsAnuallyProDiscount] = 23.99m;
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.Host.SceneFields.LeaveUnset = Scenes.OwnScene;
+            UnityEngine.Host.SceneFields.LeaveFieldUnset = Scenes.UnsetField;
             EngineLoop.SceneNames = new[] { "LoginSignUpAccount", "MainApp", "MenuHouses", "Tutorial", "World", "Loader", "Synchronization", "NewActivityCompleted", "PetView", "PetView_BAK", "PetViewArCore", "PetViewArFallback", "PetViewArKit", "PetViewVR", "WorldAR" };
             SceneManager.LoadScene("MainApp");
         }

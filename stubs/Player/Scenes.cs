@@ -60,16 +60,21 @@ namespace Player
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
                     Root("ActivityManager", "ActivityManager");
                     // The world's prefabs, blank art kept in an inactive holder as assets are: the resource lists hold the
-                    // palette's tiles (a basic tile; a portal with the parts its script reads), the world manager its egg.
+                    // palette's tiles, each with a one-unit box collider (a basic tile, the start tile tagged as its name; a portal
+                    // with the parts its script reads; the house that leads to the houses menu), the world manager its egg and coin.
                     var handler = Root("HandlerResources", "HandlerResources").GetComponent<HandlerResources>();
                     var prefabs = new GameObject("Prefabs");
                     prefabs.SetActive(false);
                     prefabs.transform.SetParent(handler.transform, false);
-                    Root("WorldManager", "WorldManager").GetComponent<WorldManager>().egg = Prefab(prefabs, "egg", "TileEgg");
+                    var worldManager = Root("WorldManager", "WorldManager").GetComponent<WorldManager>();
+                    worldManager.egg = Prefab(prefabs, "egg", "TileEgg");
+                    worldManager.coin = Prefab(prefabs, "coin", "TileCoin");
                     UnityEngine.Host.SceneFields.Fill(handler.gameObject);
                     var palette = Resources.Load<TilesOptions>(WorldAssistant.PATH_TILES_OPTIONS);
-                    handler.basic.AddRange(palette.basic.Select(t => Prefab(prefabs, t.namePrefab, "TileBasic")));
-                    handler.portals.AddRange(palette.portal.Select(t => Prefab(prefabs, t.namePrefab, "TilePortals", "TilePortal")));
+                    handler.basic.AddRange(palette.basic.Select(t => Prefab(prefabs, t.namePrefab, "TileBasic", "BoxCollider")));
+                    handler.basic.Find(t => t.name == "LTBPOS").tag = "LTBPOS";
+                    handler.portals.AddRange(palette.portal.Select(t => Prefab(prefabs, t.namePrefab, "TilePortals", "TilePortal", "BoxCollider")));
+                    handler.house.AddRange(palette.house.Select(t => Prefab(prefabs, t.namePrefab, "TileHouse", "HouseGoToMenu", "BoxCollider")));
                     foreach (var portal in handler.portals.Select(p => p.GetComponent<TilePortal>()))
                     {
                         portal.iconPortal.AddComponent<ObjectLookAtCamera>();
@@ -148,10 +153,10 @@ namespace Player
                 case "WorldAR":
                 case "Tutorial":
                     Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant", "HintSystemManager");
-                    // The companion: CompanionWorldCore finds its parts on its own object.
-                    Root("Companion", "Rigidbody", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
+                    // The companion, tagged and with its collider: CompanionWorldCore finds its parts on its own object.
+                    Root("Companion", "Rigidbody", "SphereCollider", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
                         "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
-                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
+                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding").tag = "COMPANION";
                     GameObject.Find("Main Camera").AddComponent<CharCamera>();
                     UI("CanvasWorld", "UIWorldView");
                     break;
@@ -277,6 +282,10 @@ namespace Player
 
         /// <summary>The classes that run a scene of their own: a reference to one elsewhere stays unset, as in the scene files.</summary>
         public static bool OwnScene(Type type) => SceneClasses.Contains(type.FullName);
+
+        /// <summary>The fields the scene files leave unset: the world assistant's root object, which the game takes from each
+        /// World scene as it builds that world's lands.</summary>
+        public static bool UnsetField(FieldInfo field) => field.DeclaringType == typeof(WorldAssistant) && field.Name == nameof(WorldAssistant.worldObject);
 
         static readonly HashSet<string> SceneClasses = new HashSet<string> { "MainApp", "VideoIntro", "Loader", "Synchronization", "LsuManager",
             "UIMenuHouses", "World", "UIWorldView", "CompanionWorldCore", "CompanionWorldOnBoarding", "ActivityCompletedController", "NewActivityLevelCompleted", "UIPetView", "Story" };

@@ -113,6 +113,21 @@ public class WorldJobsTests
         foreach (bool right in answers) ActivityManager.instance.AddAttempt("U1", "concept_" + slug, right);
     }
 
+    // The world built from its file: its lands only, their tiles and portals.
+    static void AssertWorldOfItsFile(string id)
+    {
+        Assert.Equal(id, World._instance.worldData.id);
+        Assert.True(WorldManager.instance.worldCreated);
+        var lands = World._instance.worldData.lands;
+        Assert.Equal(lands.Select(l => l.id), UnityEngine.Object.FindObjectsOfType<Land>().Select(l => l.id));
+        Assert.Equal(lands.Sum(l => l.tilesBasic.Count + l.tilesPortal.Count + l.tilesHouse.Count), UnityEngine.Object.FindObjectsOfType<TileLand>().Length);
+        Assert.Equal(lands.SelectMany(l => l.tilesPortal).Select(p => p.stg).OrderBy(s => s), WorldManager.instance.portals.Select(p => p.tilePortals.siteToGo).OrderBy(s => s));
+    }
+
+    // The coins of the lands' rows that each stand on a tile of their own (a second coin on a tile goes away).
+    static TileCoin[] CoinsOnTiles() => UnityEngine.Object.FindObjectsOfType<TileCoin>().Where(c => c.tileBasic && c.tileBasic.withCoin)
+        .GroupBy(c => c.tileBasic).Where(g => g.Count() == 1).Select(g => g.Single()).ToArray();
+
     [Fact]
     public void HousesMenuPlayOpensTheChosenWorld()
     {
@@ -121,6 +136,10 @@ public class WorldJobsTests
         PlayWorld();
         Assert.Equal("PK_LIN_World", dm.worldToLoad);
         Assert.Equal(UIMenuHousesSwipe.indexSwipe, PlayerPrefs.GetInt(DataManager.INDEX_WORLD_OPEN));
+        // A first visit puts the companion in front of the world's start tile.
+        var start = GameObject.FindGameObjectWithTag("LTBPOS").transform.position;
+        Assert.True(Vector3.Distance(start + new Vector3(0f, 0f, 0.6f), CompanionWorldCore.instance.transform.position) < 0.01f);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("SetPositionCompanion"));
     }
 
     [Fact]
@@ -136,23 +155,29 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void WorldCreatesTheLandsTilesAndPortalsOfItsFileAndSendsCoinsEveryFive()
+    public void WorldCreatesTheLandsTilesAndPortalsOfItsFileAndSendsTheTouchedCoinsEveryFive()
     {
         ParentMenu("coins@home.test");
         PlayWorld();
-        Assert.Equal("PK_LIN_World", World._instance.worldData.id);
-        Assert.True(WorldManager.instance.worldCreated);
-        var lands = World._instance.worldData.lands;
-        Assert.Equal(lands.Count, WorldManager.instance.landsInWorld.Count);
-        Assert.Equal(lands.Sum(l => l.tilesBasic.Count + l.tilesPortal.Count), UnityEngine.Object.FindObjectsOfType<TileLand>().Length);
-        Assert.Equal(lands.SelectMany(l => l.tilesPortal).Select(p => p.stg).OrderBy(s => s), WorldManager.instance.portals.Select(p => p.tilePortals.siteToGo).OrderBy(s => s));
+        AssertWorldOfItsFile("PK_LIN_World");
+        // The lands' rows of coins stand on their tiles; the companion touches them (the trigger the engine's physics sends).
+        Assert.True(EngineLoop.RunUntil(() => CoinsOnTiles().Length >= 5, 1800));
+        var coins = CoinsOnTiles();
+        var companion = CompanionWorldCore.instance.GetComponent<Collider>();
         int before = ServerCoins();
-        for (int i = 0; i < 4; i++) ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        for (int i = 0; i < 4; i++) coins[i].SendMessage("OnTriggerEnter", companion);
         EngineLoop.Run(60);
         Assert.Equal(before, ServerCoins());
-        ActivityManager.instance.coins.AddCoinsFromWorld(1);
+        coins[4].SendMessage("OnTriggerEnter", companion);
         EngineLoop.Run(60);
         Assert.Equal(before + 5, ServerCoins());
+        // The next house's world, from the houses menu: its own lands only.
+        UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(60);
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(1);
+        PlayWorld();
+        AssertWorldOfItsFile("PK_MAT_World");
     }
 
     [Fact]
@@ -168,7 +193,13 @@ public class WorldJobsTests
         UnityEngine.Object.FindObjectOfType<UIWorldView>().HideWindowsIncomingActivity();
         var passed = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
-        PlayActivity("PK3_LLV_DVU", true, false);
+        // The portals wake five seconds into the world; the companion standing on the world's portal of the activity is
+        // found by the portal, which leads it in.
+        Assert.True(EngineLoop.RunUntil(() => Time.timeSinceLevelLoad > 5f, 600));
+        CompanionWorldCore.instance.transform.position = WorldManager.instance.portals.Single(p => p.tilePortals.siteToGo == "PK3_LLV_DVU").transform.position;
+        Assert.True(Reach("PK3_LLV_DVU", 900));
+        EngineLoop.Run(60);
+        foreach (bool right in new[] { true, false }) ActivityManager.instance.AddAttempt("U1", "concept_PK3_LLV_DVU", right);
         Assert.Equal(new[] { "Loader", "Synchronization", "PK3_LLV_DVU" }, passed);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<PK3_LLV_DVU>());
         Assert.Equal("PK3_LLV_DVU", ActivityManager.activityToPlay);
@@ -180,6 +211,8 @@ public class WorldJobsTests
         Assert.Equal(0.5, (double)la["performance"], 3);
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
         Assert.True(Reach("World"));
+        // Back within the coin round that the first land (L0) began, the world's coins come from the world saved at the portal.
+        Assert.True(EngineLoop.RunUntil(() => WorldManager.instance.generateCoinsByFile, 600));
     }
 
     [Fact]
@@ -225,7 +258,7 @@ public class WorldJobsTests
         Assert.True(Reach("MenuHouses"));
         EngineLoop.Run(60);
         PlayWorld();
-        new GameObject("house", typeof(HouseGoToMenu)).SendMessage("OnMouseDown"); // the world's house, clicked
+        UnityEngine.Object.FindObjectOfType<HouseGoToMenu>().SendMessage("OnMouseDown"); // the world's house, clicked
         Assert.True(Reach("MenuHouses"));
     }
 
@@ -357,10 +390,12 @@ public class WorldJobsTests
         Assert.True(Reach("MenuHouses"));
         EngineLoop.Run(30);
         PlayWorld();
-        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TileEgg>() != null, 900));
+        // Eggs stay on their tiles past their first frames.
+        TileEgg egg = null;
+        Assert.True(EngineLoop.RunUntil(() => (egg = UnityEngine.Object.FindObjectsOfType<TileEgg>().FirstOrDefault(e => e.tileBasic && e.tileBasic.withEgg)) != null, 900));
         Assert.True(dm.specialEvents.generateEggsByNew);
-        // The companion touches an egg (the trigger the engine's physics sends); the Easter window, opened, redeems it for 3 coins.
-        UnityEngine.Object.FindObjectOfType<TileEgg>().SendMessage("OnTriggerEnter", CompanionWorldCore.instance.GetComponent<Collider>());
+        // The companion touches the egg (the trigger the engine's physics sends); the Easter window, opened, redeems it for 3 coins.
+        egg.SendMessage("OnTriggerEnter", CompanionWorldCore.instance.GetComponent<Collider>());
         int coins = ServerCoins();
         var window = ViewManager.instance.GetComponentInChildren<UIWindowsSeasonEaster>(true);
         window.gameObject.SetActive(true);

@@ -12,6 +12,8 @@ namespace UnityEngine.Host
         const int MaxDepth = 8;
         // Set by the host: component types that belong to a scene of their own, so no blank one is made elsewhere.
         public static Func<Type, bool> LeaveUnset;
+        // Set by the host: fields the scene files leave unset, for the game to set at run time.
+        public static Func<FieldInfo, bool> LeaveFieldUnset;
 
         public static void Fill(GameObject root)
         {
@@ -73,6 +75,7 @@ namespace UnityEngine.Host
                 if (f.GetValue(target) != null) continue;
                 // A reference hidden from the inspector is never set in a scene: the game assigns it at run time.
                 if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && f.IsDefined(typeof(HideInInspector), false)) continue;
+                if (LeaveFieldUnset != null && LeaveFieldUnset(f)) continue;
                 try
                 {
                     var v = Make(f.FieldType, f.Name, owner, depth, target);

@@ -55,11 +55,11 @@ namespace UnityEngine.AI
         void Update()
         {
             if (!pathSet || stopped) return;
-            // Walks straight on, braking to a halt at the stopping distance.
+            // Walks straight on, braking to a halt at the stopping distance (there exactly, so that it has arrived).
             Vector3 to = target - transform.position;
             float left = to.magnitude - stoppingDistance, step = speed * Time.deltaTime;
             if (left <= 0f) return;
-            transform.position += to.normalized * Mathf.Min(step, left);
+            transform.position = step < left ? transform.position + to.normalized * step : target - to.normalized * stoppingDistance;
         }
     }
 }
