@@ -59,25 +59,17 @@ public class AccountJobsTests : IDisposable
     }
 
     // The parent as the server now holds it (GET /parent), into the game's session.
-    internal static void FromServer() => Assert.Equal(1, Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
-
-    static int Call(Func<Action<int>, IEnumerator> wfr)
-    {
-        int code = -1;
-        Dm.StartCoroutine(wfr(c => code = c));
-        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-        return code;
-    }
+    internal static void FromServer() => Assert.Equal(1, GameHost.Call(done => Dm.apiParent.WFR_GET_Parent(Dm.apiParent.GET_Parent(Dm.openUser.parent.parentId.ToString()), done)));
 
     // An account made through the server's own endpoints by the game's API classes (credentials, then the parent).
     static void Account(string mail)
     {
         var p = Dm.apiParent;
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
-        Assert.Equal(1, Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
         Dm.childDTO = new ChildDTO { name = "Ana", age = 6, gender = "F", colorAvatar = "16CC92", primaryLanguage = new LanguageDTO(Dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(Dm.GetLanguageIdByIsocode("ES")), childPreferences = new System.Collections.Generic.List<ChildPreferenceDTO>() };
         var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
     }
 
     // A store receipt the server knows, sent for the parent as the game sends it.
@@ -85,7 +77,7 @@ public class AccountJobsTests : IDisposable
     {
         GameHost.Server.RegisterReceipt("receipt-" + mail);
         var subs = new ParentSubscriptionDTO { email = mail, receiptData = "receipt-" + mail, source = "android", renewalType = "monthly" };
-        Assert.Equal(1, Call(done => Dm.apiParent.WFR_PUT_Parent_Signup_Subscription(Dm.apiParent.PUT_Parent_Signup_Subscription(subs), done)));
+        Assert.Equal(1, GameHost.Call(done => Dm.apiParent.WFR_PUT_Parent_Signup_Subscription(Dm.apiParent.PUT_Parent_Signup_Subscription(subs), done)));
     }
 
     // A purchase with the store paid: it answers on a later frame with a receipt the game stores.

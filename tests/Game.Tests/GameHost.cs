@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using UnityEngine.Host;
+using Xunit;
 
 /// <summary>
 /// What the tests share: one game server stand-in for the whole run, and a clean engine with a fresh data
@@ -31,6 +33,15 @@ public static class GameHost
         UIMenuHouses.parentsAreaOpened = false;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         Environment.SetEnvironmentVariable("GAME_WEB_BASE_URL", Server.Url);
+    }
+
+    /// <summary>Runs one of the game's request coroutines (WFR_…) on the DataManager and gives the code it answers.</summary>
+    public static int Call(Func<Action<int>, IEnumerator> wfr)
+    {
+        int code = -1;
+        DataManager.instance.StartCoroutine(wfr(c => code = c));
+        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
+        return code;
     }
 
     /// <summary>Starts the game from MainApp, as the Player does.</summary>

@@ -189,21 +189,13 @@ public class OwnClassesTests
     }
 
     // Runs one of the game's API calls as its screens do and gives its result code.
-    static int Call(System.Func<System.Action<int>, System.Collections.IEnumerator> call)
-    {
-        int code = -1;
-        DataManager.instance.StartCoroutine(call(c => code = c));
-        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-        return code;
-    }
-
     static void LogIn(string email)
     {
         var api = DataManager.instance.apiParent;
-        Call(a => api.WFR_PUT_Parent_Credentials(api.PUT_Parent_Credentials(email, "pass-1234"), a));
-        Assert.Equal(1, Call(a => api.WFR_POST_Parent_Login(api.POST_Parent_Login(email, "pass-1234"), a)));
+        GameHost.Call(a => api.WFR_PUT_Parent_Credentials(api.PUT_Parent_Credentials(email, "pass-1234"), a));
+        Assert.Equal(1, GameHost.Call(a => api.WFR_POST_Parent_Login(api.POST_Parent_Login(email, "pass-1234"), a)));
         var inte = DataManager.instance.apiInte;
-        Assert.Equal(1, Call(a => inte.WFR_GET_Intelligences(inte.GET_Intelligences(), a)));
+        Assert.Equal(1, GameHost.Call(a => inte.WFR_GET_Intelligences(inte.GET_Intelligences(), a)));
         DataManager.instance.SaveInfoBasentelligencesData();
         DataManager.instance.SetUserLogged(true);
     }

@@ -22,14 +22,6 @@ public class PetParentJobsTests : IDisposable
     static DataManager dm => DataManager.instance;
     static ChildrenManager cm => ChildrenManager.instance;
 
-    static int Call(Func<Action<int>, IEnumerator> wfr)
-    {
-        int code = -1;
-        dm.StartCoroutine(wfr(c => code = c));
-        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-        return code;
-    }
-
     // The game started; a parent signed up through the game's API classes with the given children; the first child open.
     static void Family(string mail, params string[] children)
     {
@@ -38,15 +30,15 @@ public class PetParentJobsTests : IDisposable
         GameHost.StartGame();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoginSignUpAccount", 900));
         var p = dm.apiParent;
-        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), a)));
-        Assert.Equal(1, Call(a => p.WFR_GET_Languages(p.GET_Languages(), a)));
+        Assert.Equal(1, GameHost.Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), a)));
+        Assert.Equal(1, GameHost.Call(a => p.WFR_GET_Languages(p.GET_Languages(), a)));
         dm.childDTO = new ChildDTO { name = children[0], age = 6, gender = "F", colorAvatar = "16CC92", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
         var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
-        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), a)));
+        Assert.Equal(1, GameHost.Call(a => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), a)));
         for (int i = 1; i < children.Length; i++)
         {
             var c = new OpenChild { name = children[i], age = 7, gender = "M", primaryLanguage = new Language("EN"), secondaryLanguage = new Language("ES") };
-            Assert.Equal(1, Call(a => dm.apiChild.WFR_POST_Child(dm.apiChild.POST_Child(c, dm.openUser.parent.parentId), a)));
+            Assert.Equal(1, GameHost.Call(a => dm.apiChild.WFR_POST_Child(dm.apiChild.POST_Child(c, dm.openUser.parent.parentId), a)));
             dm.openUser.parent.children.Add(API_Child.childParse);
         }
         dm.SetUserLogged(true);
@@ -68,7 +60,7 @@ public class PetParentJobsTests : IDisposable
 
     static OpenChild ServerChild()
     {
-        Assert.Equal(1, Call(a => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), a)));
+        Assert.Equal(1, GameHost.Call(a => dm.apiChild.WFR_GET_Children(dm.apiChild.GET_Children(), a)));
         return API_Child.childrenParse.Find(c => c.childId == cm.currentOpenChild.childId);
     }
 
@@ -98,7 +90,7 @@ public class PetParentJobsTests : IDisposable
     static UIPetView PetHome(string mail)
     {
         Family(mail, "Ana");
-        Assert.Equal(1, Call(a => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), a)));
+        Assert.Equal(1, GameHost.Call(a => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), a)));
         dm.SaveInfoBaseItemsData();
         // Subscribed, through MainApp as every start goes: its synchronization reads the parent's children from the server again.
         AccountJobsTests.Subscribe(mail);
@@ -275,7 +267,7 @@ public class PetParentJobsTests : IDisposable
         Assert.Equal("TK123", dm.GetCarrierBillingToken());
         dm.SavePurchaseDataToWelvelorServer();
         var p = dm.apiParent;
-        Assert.True(EngineLoop.RunUntil(() => Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
+        Assert.True(EngineLoop.RunUntil(() => GameHost.Call(a => p.WFR_GET_Parent(p.GET_Parent(dm.openUser.parent.parentId.ToString()), a)) == 1
             && dm.openUser.parent.subscription.source == "dh_carrier_billing", 20));
     }
 
@@ -337,7 +329,7 @@ public class PetParentJobsTests : IDisposable
         section.TouchDeleteAccount();
         Assert.True(EngineLoop.RunUntil(() => !dm.UserLogged(), 600));
         var p = dm.apiParent;
-        Assert.NotEqual(1, Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@petparent.test", "secret1"), a)));
+        Assert.NotEqual(1, GameHost.Call(a => p.WFR_POST_Parent_Login(p.POST_Parent_Login("tabs@petparent.test", "secret1"), a)));
     }
 
     [Fact]
@@ -345,7 +337,7 @@ public class PetParentJobsTests : IDisposable
     {
         AccountJobsTests.FirstRun();
         var p = dm.apiParent;
-        Assert.Equal(1, Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@petparent.test", "secret1"), a)));
+        Assert.Equal(1, GameHost.Call(a => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials("head@petparent.test", "secret1"), a)));
         School made = null;
         dm.apiSchool.POST_School(new School { name = "Sun School", slug = "sun", accessCode = "SUN1" }, s => made = s, (c, m) => { });
         Assert.True(EngineLoop.RunUntil(() => made != null, 600));

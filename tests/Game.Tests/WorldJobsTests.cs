@@ -30,14 +30,6 @@ public class WorldJobsTests
         EngineLoop.Run(60);
     }
 
-    static int Call(Func<Action<int>, IEnumerator> wfr)
-    {
-        int code = -1;
-        dm.StartCoroutine(wfr(c => code = c));
-        Assert.True(EngineLoop.RunUntil(() => code != -1, 600));
-        return code;
-    }
-
     // The start, then a parent's account made through the game's API classes as the sign-up views make it
     // (credentials, languages, personal data with the first child, the item catalogue) and the houses menu opened.
     static void ParentMenu(string mail)
@@ -46,12 +38,12 @@ public class WorldJobsTests
         Assert.True(Reach("LoginSignUpAccount"));
         EngineLoop.Run(120);
         var p = dm.apiParent;
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
-        Assert.Equal(1, Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_PUT_Parent_Credentials(p.PUT_Parent_Credentials(mail, "secret1"), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_GET_Languages(p.GET_Languages(), done)));
         dm.childDTO = new ChildDTO { name = "Ana", age = 6, gender = "F", colorAvatar = "blue", primaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("EN")), secondaryLanguage = new LanguageDTO(dm.GetLanguageIdByIsocode("ES")), childPreferences = new List<ChildPreferenceDTO>() };
         var me = new Parent { email = mail, firstName = "Eva", lastName = "Silva", yearOfBirth = 1990, language = new Language("EN"), secondaryLanguage = new Language("ES") };
-        Assert.Equal(1, Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
-        Assert.Equal(1, Call(done => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), done)));
+        Assert.Equal(1, GameHost.Call(done => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), done)));
+        Assert.Equal(1, GameHost.Call(done => dm.apiItem.WFR_GET_ItemCatalogList(dm.apiItem.GET_ItemCatalogList(), done)));
         dm.SaveInfoBaseItemsData();
         dm.SetFreeMode(false);
         ChildrenManager.instance.SetFirstOpenChildUser();
