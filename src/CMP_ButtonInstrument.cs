@@ -64,7 +64,7 @@ public class CMP_ButtonInstrument : MonoBehaviour, IPointerDownHandler, IPointer
         {
             K5_GME_CMP.instance.SetPatternIcon(patternPosition, transform.name, patternName, null);
             audioSourceComp.Play();
-            // Only the first successful placement, per the shared static played flag, records the
+            // Only the first successful placement of a play, per the played flag, records the
             // coins and the attempt.
             if(!K5_GME_CMP.played) {
                 K5_GME_CMP.played = true;

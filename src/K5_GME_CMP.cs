@@ -20,7 +20,7 @@ public class K5_GME_CMP : LearningActivity
     #region VARIABLES
     public static K5_GME_CMP instance;
     /// <summary>
-    /// Static, so its value outlives this instance and is shared with any other instance.
+    /// Set by the first placed instrument of a play; Awake clears it, so each play records once.
     /// </summary>
     [HideInInspector] public static bool played;
     /// <summary>
@@ -141,6 +141,7 @@ public class K5_GME_CMP : LearningActivity
     {
         //#################################### COMPANION - INIT ################################
         instance = this;
+        played = false;
         // Init companion banner in white
         ViewManager.instance.bannerCompanion.SetBannerWhite();
         // The pause button starts hidden so only Play is offered until playback begins.

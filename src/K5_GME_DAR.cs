@@ -310,7 +310,7 @@ public class K5_GME_DAR : LearningActivity
 			played = true;
 
 			ActivityManager.instance.coins.coinsTotalWon = 5; //acticity coin rewards
-			ActivityManager.instance.SetOptionInCard ( true, cards.UAC_PDAR.ToString (), LABEL_PAINTED_3D );
+			ActivityManager.instance.SetOptionInCard ( true, cards.UAC_PDAR.ToString (), LABEL_PAINTED_3D, false );
 			ActivityManager.instance.AddAttempt ( cards.UAC_PDAR.ToString (), K5_GME_DAR.LABEL_PAINTED_3D, true ); //Add attempt
 		}
 	}

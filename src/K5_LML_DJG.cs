@@ -660,7 +660,7 @@ public class K5_LML_DJG : LearningActivity {
 		switch (musicalStudyCaseType)
 		{
 			case MusicalStudyCaseType.GENRE:
-				ActivityManager.instance.SetOptionInCard(true, currentOption.achievementID, currentOption.genreNameId);
+				ActivityManager.instance.SetOptionInCard(true, currentOption.achievementID, currentOption.genreNameId, false);
 				ActivityManager.instance.AddAttempt(currentOption.achievementID, currentOption.genreNameId, true);
 			break;
 
@@ -668,10 +668,10 @@ public class K5_LML_DJG : LearningActivity {
 	
 				if(currentOption.musicalTone == MusicalTone.High)
 				{
-					ActivityManager.instance.SetOptionInCard(true, cards.UAC_RSAGU.ToString(), currentOption.genreNameId);
+					ActivityManager.instance.SetOptionInCard(true, cards.UAC_RSAGU.ToString(), currentOption.genreNameId, false);
 					ActivityManager.instance.AddAttempt(cards.UAC_RSAGU.ToString(), currentOption.genreNameId, true);
 				}else{
-					ActivityManager.instance.SetOptionInCard(true, cards.UAC_RSGRA.ToString(), currentOption.genreNameId);
+					ActivityManager.instance.SetOptionInCard(true, cards.UAC_RSGRA.ToString(), currentOption.genreNameId, false);
 					ActivityManager.instance.AddAttempt(cards.UAC_RSGRA.ToString(), currentOption.genreNameId, true);
 				}
 
@@ -726,7 +726,7 @@ public class K5_LML_DJG : LearningActivity {
 		switch (musicalStudyCaseType)
 		{
 			case MusicalStudyCaseType.GENRE:
-				ActivityManager.instance.SetOptionInCard(false, currentOption.achievementID, currentOption.genreNameId);
+				ActivityManager.instance.SetOptionInCard(false, currentOption.achievementID, currentOption.genreNameId, false);
 				ActivityManager.instance.AddAttempt(currentOption.achievementID, currentOption.genreNameId, false);
 			break;
 
@@ -734,10 +734,10 @@ public class K5_LML_DJG : LearningActivity {
 	
 				if(currentOption.musicalTone == MusicalTone.High)
 				{
-					ActivityManager.instance.SetOptionInCard(false, cards.UAC_RSAGU.ToString(), currentOption.genreNameId);
+					ActivityManager.instance.SetOptionInCard(false, cards.UAC_RSAGU.ToString(), currentOption.genreNameId, false);
 					ActivityManager.instance.AddAttempt(cards.UAC_RSAGU.ToString(), currentOption.genreNameId, false);
 				}else{
-					ActivityManager.instance.SetOptionInCard(false, cards.UAC_RSGRA.ToString(), currentOption.genreNameId);
+					ActivityManager.instance.SetOptionInCard(false, cards.UAC_RSGRA.ToString(), currentOption.genreNameId, false);
 					ActivityManager.instance.AddAttempt(cards.UAC_RSGRA.ToString(), currentOption.genreNameId, false);
 				}
 

@@ -407,7 +407,7 @@ new Level4(),
 	{
 		ActivityManager.instance.bar.Increase();
 		handHint.HideHand();
-		ActivityManager.instance.SetOptionInCard(true, trashTypeIdCard, trashNameSelected);
+		ActivityManager.instance.SetOptionInCard(true, trashTypeIdCard, trashNameSelected, false);
 		ActivityManager.instance.AddAttempt(trashTypeIdCard, trashNameSelected, true);
 		remainingResidues--;
 		correct_sound.Play();
@@ -444,7 +444,7 @@ new Level4(),
 
 	IEnumerator IncorrectContainer()
 	{
-		ActivityManager.instance.SetOptionInCard(false, trashTypeIdCard, trashNameSelected);
+		ActivityManager.instance.SetOptionInCard(false, trashTypeIdCard, trashNameSelected, false);
 		ActivityManager.instance.AddAttempt(trashTypeIdCard, trashNameSelected, false);
 		incorrect_sound.Play();
 		yield return new WaitForSeconds(incorrect_sound.clip.length);

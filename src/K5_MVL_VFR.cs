@@ -242,15 +242,15 @@ public class K5_MVL_VFR : MonoBehaviour {
 
     void AttemptRegister (bool success) {
         if (currentColor != ""){
-            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REC.ToString (), currentColor);
+            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REC.ToString (), currentColor, false);
             ActivityManager.instance.AddAttempt (cards.UAC_REC.ToString (), currentColor, success);
         }
         if (currentShape != "") {
-            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REF.ToString(), currentShape);
+            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REF.ToString(), currentShape, false);
             ActivityManager.instance.AddAttempt (cards.UAC_REF.ToString (), currentShape, success);
         }
         if (currentPattern != ""){
-            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REP.ToString (), currentPattern);
+            ActivityManager.instance.SetOptionInCard (success, cards.UAC_REP.ToString (), currentPattern, false);
             ActivityManager.instance.AddAttempt (cards.UAC_REP.ToString (), currentPattern, success);
         }
     }

@@ -188,7 +188,7 @@ public class K6_GME_LBR: MonoBehaviour
 
     IEnumerator WinSeq()
     {
-        ActivityManager.instance.SetOptionInCard(true, "UAC_MAZ", "completed_maze");
+        ActivityManager.instance.SetOptionInCard(true, "UAC_MAZ", "completed_maze", false);
         ActivityManager.instance.AddAttempt("UAC_MAZ", "completed_maze", true);
 
         paused = true;
@@ -360,7 +360,7 @@ public class K6_GME_LBR: MonoBehaviour
     {
         if(newWaze)
         {
-            ActivityManager.instance.SetOptionInCard(false, "UAC_MAZ", "completed_maze");
+            ActivityManager.instance.SetOptionInCard(false, "UAC_MAZ", "completed_maze", false);
             ActivityManager.instance.AddAttempt("UAC_MAZ", "completed_maze", false);
             newWaze = false;
         }

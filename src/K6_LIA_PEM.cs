@@ -315,7 +315,7 @@ public class K6_LIA_PEM : LearningActivity
         // card.
         foreach (var cardName in cardsList)
         {
-            ActivityManager.instance.SetOptionInCard(correct, cardName.ToString(), btnId);
+            ActivityManager.instance.SetOptionInCard(correct, cardName.ToString(), btnId, false);
             ActivityManager.instance.AddAttempt(cardName.ToString(), btnId, correct);
         }
 

@@ -1179,7 +1179,7 @@ public class K6_LIE_RRH : LearningActivity
 
     void RegisterAC(string value, bool correct)
     {
-        ActivityManager.instance.SetOptionInCard(correct, "" + cards.UAC_RSACS, value);
+        ActivityManager.instance.SetOptionInCard(correct, "" + cards.UAC_RSACS, value, false);
 
         ActivityManager.instance.AddAttempt("" + cards.UAC_RSACS, value, correct);
     }

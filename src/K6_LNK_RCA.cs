@@ -499,7 +499,7 @@ public class K6_LNK_RCA : LearningActivity
 
         if (!isMiniGame)
         {
-            ActivityManager.instance.SetOptionInCard(true, currentAC, answer);
+            ActivityManager.instance.SetOptionInCard(true, currentAC, answer, false);
             ActivityManager.instance.AddAttempt(currentAC, answer, true);
 
         }
@@ -1286,7 +1286,7 @@ public class K6_LNK_RCA : LearningActivity
 
     void AddCorrectOxygenCorrect()
     {
-        ActivityManager.instance.SetOptionInCard(true, cards_K6_GME_ROX.UAC_RITOX.ToString(), IDOptionOxygen.collected_in_time.ToString());
+        ActivityManager.instance.SetOptionInCard(true, cards_K6_GME_ROX.UAC_RITOX.ToString(), IDOptionOxygen.collected_in_time.ToString(), false);
         ActivityManager.instance.AddAttempt(cards_K6_GME_ROX.UAC_RITOX.ToString(), IDOptionOxygen.collected_in_time.ToString(), true);
         ActivityManager.instance.coins.coinsWonByPlay++;
     }

@@ -728,7 +728,7 @@ public class K6_LNL_AEC : LearningActivity{
 
 	private void CorrectAnswer() {
 		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.modelId, true);
-		ActivityManager.instance.SetOptionInCard (true, currentOption.acchievementId, currentOption.modelId);
+		ActivityManager.instance.SetOptionInCard (true, currentOption.acchievementId, currentOption.modelId, false);
 		handHint.HideHand();
 		StartCoroutine(AnimateCorrectAnswer());
 		// Difficulty goes up only on correct answers and stops at the last layout index, 8.
@@ -770,7 +770,7 @@ public class K6_LNL_AEC : LearningActivity{
 	private void WrongAnswer() {
 		// The attempt is recorded against the animal being asked, not the one that was tapped.
 		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.modelId, false);
-		ActivityManager.instance.SetOptionInCard (false, currentOption.acchievementId, currentOption.modelId);
+		ActivityManager.instance.SetOptionInCard (false, currentOption.acchievementId, currentOption.modelId, false);
 		handHint.HideHand();
 		handHint.EnableAgainHint();
 		StartCoroutine(AnimateWrongAnswer());

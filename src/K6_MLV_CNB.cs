@@ -132,7 +132,7 @@ public class K6_MLV_CNB : LearningActivity
     /// </summary>
     public void IncorrectSum(GameObject bubble)
     {
-        ActivityManager.instance.SetOptionInCard(false, "UAC_CNPS" + targetValue.ToString(), targetValue.ToString());
+        ActivityManager.instance.SetOptionInCard(false, "UAC_CNPS" + targetValue.ToString(), targetValue.ToString(), false);
         ActivityManager.instance.AddAttempt("UAC_CNPS" + targetValue.ToString(), targetValue.ToString(), false);
         wrongAudio.Play();
         Spawn(int.Parse(bubble.GetComponentInChildren<TextMesh>().text), levelId + 1, bubble);
@@ -299,7 +299,7 @@ public class K6_MLV_CNB : LearningActivity
 
         ActivityManager.instance.bar.Increase();
 
-        ActivityManager.instance.SetOptionInCard(true, "UAC_CNPS" + targetValue.ToString(), targetValue.ToString());
+        ActivityManager.instance.SetOptionInCard(true, "UAC_CNPS" + targetValue.ToString(), targetValue.ToString(), false);
         ActivityManager.instance.AddAttempt("UAC_CNPS" + targetValue.ToString(), targetValue.ToString(), true);
 
         opId++;

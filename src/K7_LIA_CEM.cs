@@ -324,7 +324,7 @@ public class K7_LIA_CEM : LearningActivity {
 
 		Debug.Log (" = CORRECT: " + currentOption.acchievementId + " - " + currentOption.faceID.ToString());
 
-		ActivityManager.instance.SetOptionInCard(true, currentOption.acchievementId, currentOption.faceID.ToString());
+		ActivityManager.instance.SetOptionInCard(true, currentOption.acchievementId, currentOption.faceID.ToString(), false);
 		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.faceID.ToString(), true);
 		// Stops an earlier run so two drops in a row do not both advance the counters.
 		if (animatingCorrect != null) {
@@ -421,7 +421,7 @@ public class K7_LIA_CEM : LearningActivity {
 		handHint.HideHand();
 
 		Debug.Log (" = WRONG: " + currentOption.acchievementId + " - " + currentOption.faceID.ToString() );
-		ActivityManager.instance.SetOptionInCard(false, currentOption.acchievementId, currentOption.faceID.ToString());
+		ActivityManager.instance.SetOptionInCard(false, currentOption.acchievementId, currentOption.faceID.ToString(), false);
 		ActivityManager.instance.AddAttempt (currentOption.acchievementId, currentOption.faceID.ToString(), false);
 
 		StartCoroutine (AnimateWrongAnswer());

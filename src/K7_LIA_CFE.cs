@@ -399,7 +399,7 @@ public class K7_LIA_CFE : LearningActivity
 
             // add attempt and update ui in accoridion card
             ActivityManager.instance.AddAttempt(matchedEmotionElement.acchievementId, matchedEmotionElement.faceID.ToString(), true);
-            ActivityManager.instance.SetOptionInCard(true, matchedEmotionElement.acchievementId, matchedEmotionElement.faceID.ToString());
+            ActivityManager.instance.SetOptionInCard(true, matchedEmotionElement.acchievementId, matchedEmotionElement.faceID.ToString(), false);
         }
 
         else
@@ -457,7 +457,7 @@ public class K7_LIA_CFE : LearningActivity
 
             // add attempt and update ui in accoridion card
             ActivityManager.instance.AddAttempt(wrongEmotionElement.acchievementId, wrongEmotionElement.faceID.ToString(), false);
-            ActivityManager.instance.SetOptionInCard(false, wrongEmotionElement.acchievementId, wrongEmotionElement.faceID.ToString());
+            ActivityManager.instance.SetOptionInCard(false, wrongEmotionElement.acchievementId, wrongEmotionElement.faceID.ToString(), false);
         }
 
         else

@@ -449,12 +449,12 @@ public class PK3_MLN_SN5_OptionTouch : MonoBehaviour
             if (currentTextual.correct)
             {
                 ActivityManager.instance.AddAttempt(PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString(), true);
-                ActivityManager.instance.SetOptionInCard(true, PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString());
+                ActivityManager.instance.SetOptionInCard(true, PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString(), false);
             }
             else
             {
                 ActivityManager.instance.AddAttempt(PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString(), false);
-                ActivityManager.instance.SetOptionInCard(false, PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString());
+                ActivityManager.instance.SetOptionInCard(false, PK3_MLN_SN5.cards.UAC_RCN.ToString(), PK3_MLN_SN5.nchoosed.ToString(), false);
             }
         }
     }

@@ -267,7 +267,7 @@ public class PK3_MLV_ROS : LearningActivity
             string relationID = dynamicRelation.relations[0].achievementCardID;
             Debug.Log(" - CORRECT - RELATION CONNECTED " + relationID);
 
-            ActivityManager.instance.SetOptionInCard(true, relationID, GetNameOptionByAC(relationID));
+            ActivityManager.instance.SetOptionInCard(true, relationID, GetNameOptionByAC(relationID), false);
             ActivityManager.instance.AddAttempt(relationID, GetNameOptionByAC(relationID), true);
         };
 
@@ -285,7 +285,7 @@ public class PK3_MLV_ROS : LearningActivity
             string relationID = dynamicRelation.relations[0].achievementCardID;
             Debug.Log(" - INCORRECT - RELATION CONNECTED " + relationID);
             
-            ActivityManager.instance.SetOptionInCard(false, relationID, GetNameOptionByAC(relationID));
+            ActivityManager.instance.SetOptionInCard(false, relationID, GetNameOptionByAC(relationID), false);
             ActivityManager.instance.AddAttempt(relationID, GetNameOptionByAC(relationID), false);
 
             PlayWrongSound();

@@ -574,7 +574,7 @@ public class PK4_MLN_DFK : LearningActivity  {
 
 		if (i.option.type == rightIngredient) {
 			Debug.Log ("- Right ingredient selected");
-			ActivityManager.instance.SetOptionInCard(true, currentOption.acID.ToString(), currentOption.type);
+			ActivityManager.instance.SetOptionInCard(true, currentOption.acID.ToString(), currentOption.type, false);
 			ActivityManager.instance.AddAttempt(currentOption.acID.ToString(), currentOption.type, true);
 
 			handHint.HideHand ();
@@ -648,7 +648,7 @@ public class PK4_MLN_DFK : LearningActivity  {
 			}
 		} else {
 			Debug.Log ("- Wrong ingredient selected");
-			ActivityManager.instance.SetOptionInCard(false, currentOption.acID.ToString(), currentOption.type);
+			ActivityManager.instance.SetOptionInCard(false, currentOption.acID.ToString(), currentOption.type, false);
 			ActivityManager.instance.AddAttempt(currentOption.acID.ToString(), currentOption.type, false);
 
 

@@ -264,6 +264,11 @@ public class WorldJobsTests
             EngineLoop.Run(30);
         }
         Assert.True(Reach("NewActivityCompleted"));
+        // The activity's cards hold each animal asked: one success each, the first one also its wrong answer.
+        var asked = ActivityManager.instance.cardsUnique.SelectMany(c => c.questionsCard).ToList();
+        Assert.Equal(9, asked.Count);
+        Assert.All(asked, q => Assert.Equal(1, q.success));
+        Assert.Equal(10, asked.Sum(q => q.attempts));
         EngineLoop.Run(120);
         Assert.Equal(0.9, (double)ServerActivity("K6_LNL_AEC")["performance"], 3); // nine right, one wrong
     }
