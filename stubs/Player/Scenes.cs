@@ -36,6 +36,14 @@ namespace Player
                     var hud = UI("UIMain", "UIMain");
                     hud.transform.SetParent(view.transform, false);
                     UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
+                    // Its language buttons, one for each of the game's four languages.
+                    foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.EN, DataManager.LANGUAGE.AR, DataManager.LANGUAGE.PT })
+                    {
+                        var button = UI("ButtonLang" + lang, "UIButtonLang").GetComponent<UIButtonLang>();
+                        button.transform.SetParent(hud.transform, false);
+                        button.uiMain = hud.GetComponent<UIMain>();
+                        button.myLang = lang;
+                    }
                     UnityEngine.Host.SceneFields.Fill(view);
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
@@ -89,6 +97,7 @@ namespace Player
                     UI("Canvas", "MainApp", "VideoIntro");
                     // The buy-subscription window shows its two plans (monthly, yearly); its code input has the input look.
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIWindowsBuySubscription.gameObject, 2);
+                    Plans(view.GetComponent<ViewManager>().uIWindowsBuySubscription.plansModeDH);
                     view.GetComponent<ViewManager>().uIWindowsBuySubscription.inputSerial.gameObject.AddComponent<UIInputField>();
                     // The parents' gate has four digits, as the sign-up gate.
                     UnityEngine.Host.SceneFields.FillLists(view.GetComponent<ViewManager>().uIParentsAccess.accessMatrix.gameObject, 4);
@@ -105,9 +114,14 @@ namespace Player
                         "LsuSubscription", "LsuUiElements", "LsuUserData", "LsuView", "LsuStart", "LsuCampaign");
                     UI("Api", "LsuApiBaseItems", "LsuApiIntelligences", "LsuApiLanguage", "LsuApiLogin",
                         "LsuApiPassword", "LsuApiSchool", "LsuApiUser").transform.SetParent(canvas.transform, false);
-                    // The screen's views, options and buttons: twelve blank ones in each list.
+                    // The screen's views, options and buttons: twelve blank ones in each list; the goal buttons no field points at.
+                    Goals(canvas);
                     UnityEngine.Host.SceneFields.Fill(canvas);
                     UnityEngine.Host.SceneFields.FillLists(canvas, 12);
+                    // Of them, two plans (monthly, yearly), the ages and the colours.
+                    Plans(canvas.GetComponent<LsuSubscription>().plansModeDH);
+                    Ages(canvas.GetComponent<LsuRegister>().ageOptions);
+                    Colours(canvas.GetComponent<LsuRegister>().colorOptions);
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuUiElements>().uIPreviewActivities.gameObject, 6);
                     // Each preview column belongs to the previews it is listed in.
                     var previews = canvas.GetComponent<LsuUiElements>().uIPreviewActivities;
@@ -116,12 +130,14 @@ namespace Player
                         UnityEngine.Object.DestroyImmediate(column.mainScript.gameObject);
                         column.mainScript = previews;
                     }
-                    // The language views offer the game's four languages; the code input has its input look; the gate has four digits.
+                    // The language views offer the game's four languages, the native row the UI's; the code input has its input
+                    // look; the gate has four digits.
                     var languages = canvas.GetComponent<LsuLanguage>();
                     foreach (var options in new[] { languages.languageOptionsNative, languages.languageOptionsExtra })
                     {
                         options.RemoveRange(4, options.Count - 4);
                         for (int i = 0; i < 4; i++) options[i].optionLang = (DataManager.LANGUAGE)(i + 1);
+                        options.ForEach(o => o.primaryRow = options == languages.languageOptionsNative);
                     }
                     canvas.GetComponent<LsuSubscription>().inputSerial.gameObject.AddComponent<UIInputField>();
                     UnityEngine.Host.SceneFields.FillLists(canvas.GetComponent<LsuSubscription>().accessMatrix.gameObject, 4);
@@ -144,6 +160,9 @@ namespace Player
                     // account tab's fields in their types' order).
                     UnityEngine.Host.SceneFields.FillLists(menu.parentsSection.gameObject, 6);
                     for (int i = 0; i < 6; i++) menu.parentsSection.accountFields[i].typeField = (UIAccountField.TypeAccountField)i;
+                    Ages(menu.parentsSection.ageOptions);
+                    Colours(menu.parentsSection.colorOptions);
+                    Goals(menu.parentsSection.gameObject);
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
                     swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
                     foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
@@ -261,6 +280,45 @@ namespace Player
             ["K6_LIA_PEM"] = new[] { "companion:CharacterMovementSimple RotateTowards ArrowHintSimple CompanionBehavior", "companionMa:RotateTowards Speak",
                 "oldman:RotateTowards", "companionBubbleDialogue:AnimateScaleUpDown BubbleDialogue3D" },
         };
+
+        // The plan buttons: the monthly plan, then the yearly one.
+        static void Plans(List<UIButtonSubscriptionDH> plans)
+        {
+            plans.RemoveRange(2, plans.Count - 2);
+            plans[0].mode = planMode.Monthly;
+            plans[1].mode = planMode.Annually;
+        }
+
+        // The age options, 3 to 8 years in order.
+        static void Ages(List<UIAgeOption> ages)
+        {
+            ages.RemoveRange(6, ages.Count - 6);
+            for (int i = 0; i < 6; i++) ages[i].age = i + 3;
+        }
+
+        // The colour options, each its own colour, in the order of their names.
+        static void Colours(List<UIColorOption> colours)
+        {
+            var rgb = new[] { "FF0000", "FF8000", "FFD700", "16CC92", "1E90FF", "8A2BE2", "800080", "FF69B4", "000000", "808080", "FFFFFF", "8B4513" };
+            for (int i = 0; i < colours.Count; i++)
+            {
+                colours[i].colorID = (UIColorOption.colorOption)i;
+                ColorUtility.TryParseHtmlString("#" + rgb[i], out var colour);
+                colours[i].imgColor.color = colour;
+            }
+        }
+
+        // The goal buttons of a screen, one for each intelligence with its cloud message; the screen's fill gives them their parts.
+        static void Goals(GameObject screen)
+        {
+            foreach (SlugIntelligences slug in Enum.GetValues(typeof(SlugIntelligences)))
+            {
+                var goal = UI("Goal" + slug, "UIGoalIntelligenceOption").GetComponent<UIGoalIntelligenceOption>();
+                goal.transform.SetParent(screen.transform, false);
+                goal.slugIntelligence = slug;
+                goal.cloudMessage = (CloudMsgGoals)slug;
+            }
+        }
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
 

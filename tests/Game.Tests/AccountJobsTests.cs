@@ -148,20 +148,23 @@ public class AccountJobsTests : IDisposable
         Assert.False(Dm.HaveSubscriptionActived());
     }
 
+    // A parents' gate: the digit buttons of the birth year of someone that old, then its Continue.
+    internal static void Gate(UIButtonNumberAccessMatrix gate, int age, Action touchContinue)
+    {
+        foreach (char d in (DateTime.Now.Year - age).ToString()) gate.AddNumber(d - '0');
+        touchContinue();
+    }
+
     [Fact]
     public void J3_GatePassesAdultsOnlyThenShowsTheStorePrices()
     {
         FirstRun();
-        var gate = Lsu.lsuSubscription.accessMatrix;
-        int year = DateTime.Now.Year;
-        foreach (int bad in new[] { year - 10, year - 100 })
+        foreach (int age in new[] { 10, 100 })
         {
-            foreach (char d in bad.ToString()) gate.AddNumber(d - '0');
-            Lsu.lsuSubscription.TouchButtonContinueNumberAccess();
+            Gate(Lsu.lsuSubscription.accessMatrix, age, Lsu.lsuSubscription.TouchButtonContinueNumberAccess);
             Assert.Equal(0, Lsu.lsuView.indexViewSubscription);
         }
-        foreach (char d in (year - 30).ToString()) gate.AddNumber(d - '0');
-        Lsu.lsuSubscription.TouchButtonContinueNumberAccess();
+        Gate(Lsu.lsuSubscription.accessMatrix, 30, Lsu.lsuSubscription.TouchButtonContinueNumberAccess);
         Assert.Equal(1, Lsu.lsuView.indexViewSubscription);
         Assert.Equal("4.99 USD", Lsu.lsuSubscription.plansModeDH[0].textNumberPrice.text);
         Assert.Equal("39.99 USD", Lsu.lsuSubscription.plansModeDH[1].textNumberPrice.text);
@@ -179,7 +182,7 @@ public class AccountJobsTests : IDisposable
     }
 
     // A parent with a subscription logged in on the login view, in the houses menu.
-    static void LoggedIn(string mail)
+    internal static void LoggedIn(string mail)
     {
         FirstRun();
         Account(mail);
@@ -335,11 +338,14 @@ public class AccountJobsTests : IDisposable
     public void J5_ParentSignsUpThroughTheViewsAndPlays()
     {
         FirstRun();
-        // J3 with the store paid: PurchaseDone keeps the receipt keys, then sign-up opens at the email view.
-        UIButtonSubscriptionDH.planSelected = planMode.Annually;
+        // J3 with the store paid, the yearly plan touched, then the monthly one: PurchaseDone keeps the receipt keys, then
+        // sign-up opens at the email view.
+        Gate(Lsu.lsuSubscription.accessMatrix, 30, Lsu.lsuSubscription.TouchButtonContinueNumberAccess);
+        Lsu.lsuSubscription.plansModeDH[1].TouchButtonPlanMode();
+        Lsu.lsuSubscription.plansModeDH[0].TouchButtonPlanMode();
         PaidPurchase(Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH);
-        Assert.Equal("annually", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
-        Assert.Equal(IAPManager.productIDSubsAnually, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
+        Assert.Equal("monthly", PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RENEWAL_TYPE));
+        Assert.Equal(IAPManager.productIDSubsMonthly, PlayerPrefs.GetString(DataManager.SUBSCRIPTION_PRODUCT_ID));
         Assert.Equal(LsuView.modeView.SIGN_UP, Lsu.lsuView.currentModeView);
         Assert.Equal(1, Lsu.lsuView.indexView);
         GameHost.Server.RegisterReceipt(PlayerPrefs.GetString(DataManager.SUBSCRIPTION_RECEIPT_DATA));
@@ -353,12 +359,14 @@ public class AccountJobsTests : IDisposable
         r.inputLastNameParent.field.text = "Silva"; r.ReviewLastNameParent();
         r.inputDateParent.field.text = "1990"; r.ReviewDateParent();
         Touch(r.TouchButtonContinue);
-        r.TouchButtonContinue(); // languages as chosen
+        Lsu.lsuLanguage.languageOptionsNative[3].TouchLanguageOption(); // Portuguese spoken: the UI changes to it
+        Assert.Equal(DataManager.LANGUAGE.PT, DataManager.lang);
+        r.TouchButtonContinue();
         Assert.Equal(4, Lsu.lsuView.indexView);
         r.inputNameChild.field.text = "Ana"; r.ReviewNameChild();
-        r.ageOptions[3].age = 6; r.ageOptions[3].SetModeSelected();
+        r.ageOptions[3].Touch();
         r.TouchButtonContinue();
-        r.goalsSelected.Add(1); r.ReviewGoalsChild();
+        Array.Find(UnityEngine.Object.FindObjectsOfType<UIGoalIntelligenceOption>(), g => g.slugIntelligence == SlugIntelligences.MAT).Touch();
         r.TouchButtonContinue();
         Assert.Equal(6, Lsu.lsuView.indexView);
         r.TouchButtonContinue();
@@ -370,6 +378,10 @@ public class AccountJobsTests : IDisposable
         FromServer();
         Assert.True(Dm.HaveSubscriptionActived());
         Assert.Equal(1990, Dm.openUser.parent.yearOfBirth);
+        Assert.Equal("PT", Dm.openUser.parent.language.isoCode);
+        var ana = Assert.Single(Dm.openUser.parent.children);
+        Assert.Equal(6, ana.age);
+        Assert.Equal("MAT", Assert.Single(ana.childPreferences).intelligence.slug);
     }
 
     [Fact]
