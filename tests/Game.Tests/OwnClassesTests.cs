@@ -232,26 +232,28 @@ public class OwnClassesTests
     [Fact]
     public void ChildAddedAndEditedInTheParentsAreaComesBackFromTheServer()
     {
-        Started();
-        LogIn("ana@example.org");
-        var section = Screen<UIParentsSection>();
-        section.ageChild = 5;
-        section.colorSelected = Color.red;
-        section.goalsSelected.Add(DataManager.instance.apiInte.intelligencesInfoBase[0].slug);
-        section.TouchAddChild("Ana");
+        AccountJobsTests.LoggedIn("ana@example.org"); // Ana's parent, in the houses menu
+        var section = PetParentJobsTests.ParentsArea();
+        // A new child of 5 with the first colour (red) and the linguistic goal, on the area's options and goal button.
+        section.ageOptions[2].Touch();
+        section.colorOptions[0].TouchColorOption();
+        System.Array.Find(Object.FindObjectsOfType<UIGoalIntelligenceOption>(), g => g.slugIntelligence == SlugIntelligences.LIN).Touch();
+        section.TouchAddChild("Bo");
         var parent = DataManager.instance.openUser.parent;
-        Assert.True(EngineLoop.RunUntil(() => parent.children.Exists(c => c.name == "Ana"), 600));
+        Assert.True(EngineLoop.RunUntil(() => parent.children.Exists(c => c.name == "Bo"), 600));
 
-        ChildrenManager.instance.currentOpenChild = parent.children.Find(c => c.name == "Ana");
-        section.ageChild = 7;
+        // Ana, the child in play, is now 7.
+        section.ageOptions[4].Touch();
         section.TouchSaveChild();
         Assert.True(EngineLoop.RunUntil(() => ChildrenManager.instance.currentOpenChild.age == 7, 600));
 
-        LogIn("ana@example.org");
-        var child = DataManager.instance.openUser.parent.children.Find(c => c.name == "Ana");
-        Assert.Equal(7, child.age);
-        Assert.Equal("FF0000", child.colorAvatar);
-        Assert.Equal(section.goalsSelected[0], child.childPreferences[0].intelligence.slug);
+        AccountJobsTests.FromServer();
+        var children = DataManager.instance.openUser.parent.children;
+        var bo = children.Find(c => c.name == "Bo");
+        Assert.Equal(5, bo.age);
+        Assert.Equal("FF0000", bo.colorAvatar);
+        Assert.Equal("LIN", Assert.Single(bo.childPreferences).intelligence.slug);
+        Assert.Equal(7, children.Find(c => c.name == "Ana").age);
     }
 
     [Fact]

@@ -170,9 +170,7 @@ public class PetParentJobsTests : IDisposable
     {
         var menu = UnityEngine.Object.FindObjectOfType<UIMenuHouses>();
         menu.ShowAccessParent();
-        var gate = ViewManager.instance.uIParentsAccess;
-        foreach (char d in (DateTime.Now.Year - 30).ToString()) gate.accessMatrix.AddNumber(d - '0');
-        gate.TouchButtonContinue();
+        AccountJobsTests.Gate(ViewManager.instance.uIParentsAccess.accessMatrix, 30, ViewManager.instance.uIParentsAccess.TouchButtonContinue);
         return menu.parentsSection;
     }
 
@@ -242,17 +240,19 @@ public class PetParentJobsTests : IDisposable
     public void J26_LanguageChosenInGameLoadsItsTexts()
     {
         Family("lang@petparent.test", "Ana");
-        var ui = ViewManager.instance.uIMain;
-        ui.SetLang(DataManager.LANGUAGE.EN);
+        // The HUD's language buttons.
+        var buttons = UnityEngine.Object.FindObjectsOfType<UIButtonLang>();
+        void Touch(DataManager.LANGUAGE lang) => Array.Find(buttons, b => b.myLang == lang).SetLang();
+        Touch(DataManager.LANGUAGE.EN);
         foreach (var lang in new[] { DataManager.LANGUAGE.ES, DataManager.LANGUAGE.PT, DataManager.LANGUAGE.AR })
         {
-            ui.SetLang(lang);
+            Touch(lang);
             Assert.Equal(lang, DataManager.lang);
             Assert.Equal(lang.ToString(), PlayerPrefs.GetString(DataManager.USER_LANG_IN_USE));
             Assert.True(DataManager.isTextAppReady);
         }
         Assert.Equal(DataManager.LANGUAGE.EN, DataManager.lang_ext);
-        ui.SetLang(DataManager.LANGUAGE.EN);
+        Touch(DataManager.LANGUAGE.EN);
         NoException();
     }
 
