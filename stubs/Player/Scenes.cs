@@ -36,6 +36,14 @@ namespace Player
                     var hud = UI("UIMain", "UIMain");
                     hud.transform.SetParent(view.transform, false);
                     UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
+                    // The HUD's pet selector, a prefab kept in an inactive holder: its two avatars, the dog and the cat.
+                    var hudPrefabs = new GameObject("Prefabs");
+                    hudPrefabs.SetActive(false);
+                    hudPrefabs.transform.SetParent(hud.transform, false);
+                    var petSelector = Prefab(hudPrefabs, "ViewPetSelection", "UIPetSelectorView").GetComponent<UIPetSelectorView>();
+                    UnityEngine.Host.SceneFields.FillLists(petSelector.gameObject, 2);
+                    petSelector.selectors[1].petToRepresent = UIPetAvatarSelector.PET.pet_cat_1;
+                    hud.GetComponent<UIMain>().prefabViewPetSelection = petSelector;
                     UnityEngine.Host.SceneFields.Fill(view);
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
@@ -144,6 +152,12 @@ namespace Player
                     // account tab's fields in their types' order).
                     UnityEngine.Host.SceneFields.FillLists(menu.parentsSection.gameObject, 6);
                     for (int i = 0; i < 6; i++) menu.parentsSection.accountFields[i].typeField = (UIAccountField.TypeAccountField)i;
+                    // The account tab's break-time option, its checkmark of type BREAK_TIME (the enum's first); the school window is the area's.
+                    var breakTime = Prefab(menu.parentsSection.accountSection.gameObject, "BreakTime", "UIItemAccountExtended").GetComponent<UIItemAccountExtended>();
+                    breakTime.typeItem = TYPE_FUCTION_ACCOUT.TIME_LIMIT;
+                    breakTime.checkmark.AddComponent<UICheckmarkEnabled>();
+                    UnityEngine.Host.SceneFields.Fill(breakTime.checkmark);
+                    menu.parentsSection.uIWindowsCCL.uIParentsSection = menu.parentsSection;
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
                     swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
                     foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();
@@ -195,6 +209,17 @@ namespace Player
                     foreach (var f in new[] { "uiPetAvatar", "rowContainer", "uiPetItemStore", "uiPetItemStoreFill", "uiPetItemActived", "objUIPetItemOption", "uiItemInvObj", "rowContItemsInv" })
                         typeof(UIPetView).GetField(f).SetValue(pet, Resources.Load<GameObject>("Pets/UI/" + f));
                     pet.catalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
+                    // The pet art, blank prefabs named as the game loads them: the selector's pets (a copy carries the pet script the
+                    // game asks for), and the catalog's food, toy and energy items, each item's script naming its item.
+                    Resources.Folders["Pets/Prefabs/Pets"] = Enum.GetNames(typeof(UIPetAvatarSelector.PET));
+                    foreach (var (folder, kind) in new[] { ("Food", ClassPetItem.FOOD), ("Toys", ClassPetItem.TOY), ("Energy", ClassPetItem.ENERGY) })
+                    {
+                        var ids = pet.catalog.itemsDog.Concat(pet.catalog.itemsCat).Concat(pet.catalog.itemsAll).Where(i => i.classPetItem == kind).Select(i => i.id).ToArray();
+                        Resources.Folders["Pets/Prefabs/Items/" + folder] = ids;
+                        foreach (var id in ids) Resources.Load<GameObject>("Pets/Prefabs/Items/" + folder + "/" + id).GetComponent<PetObjectItem>().referenceItemName = id;
+                    }
+                    // The camera walks in the pet's world.
+                    GameObject.Find("Main Camera").AddComponent<PetCameraWalker>();
                     // The AR/VR mode icon sits in its own button, which the view hides on the desktop.
                     var modeButton = UI("ButtonModeView");
                     modeButton.transform.SetParent(pet.transform, false);

@@ -68,14 +68,10 @@ public class PetParentJobsTests : IDisposable
     public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
         Family("adopt@petparent.test", "Ana");
-        // The pet house of the houses menu: a child without a pet gets the selector, a copy of the HUD's prefab.
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
         EngineLoop.Run(60);
-        PetHouse();
-        var selector = Selector();
-        cm.currentPetSelected = "pet_cat_1";
-        selector.TouchButtonContinue();
+        var selector = AdoptCat();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         EngineLoop.Run(300);
         Assert.True(selector == null); // the selector went with the houses menu
@@ -86,7 +82,7 @@ public class PetParentJobsTests : IDisposable
         NoException();
     }
 
-    // The family's child adopts a cat (with the item catalog the sign-up chain saves) and is in the pet view.
+    // The family's child adopts a cat (with the item catalog the sign-up chain saves) and is in the pet view, the cat in its world.
     static UIPetView PetHome(string mail)
     {
         Family(mail, "Ana");
@@ -97,11 +93,12 @@ public class PetParentJobsTests : IDisposable
         AccountJobsTests.FromServer();
         ViewManager.instance.LoadScene(ViewManager.SCENE.MainApp);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 3000));
-        cm.currentPetSelected = "pet_cat_1";
-        Screen<UIPetSelectorView>().TouchButtonContinue();
+        EngineLoop.Run(60);
+        AdoptCat();
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPetView>() != null, 900));
         EngineLoop.Run(60);
         Assert.Equal("PetView", SceneManager.GetActiveScene().name);
+        Assert.Equal("pet_cat_1", PetsManager.instance.petActiveInWorld.name);
         return UnityEngine.Object.FindObjectOfType<UIPetView>();
     }
 
@@ -114,7 +111,7 @@ public class PetParentJobsTests : IDisposable
         var view = PetHome("shop@petparent.test");
         for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
-        view.BuildStoreView();
+        view.ShowPetStore();
         var collar = Card(view, "other_dog_collar"); // 30 coins: greyed out, no purchase offered
         Assert.False(collar.enableToBuy);
         collar.DisplayWindows();
@@ -138,15 +135,20 @@ public class PetParentJobsTests : IDisposable
         Assert.Equal(99f, ServerChild().pets.Find(p => p.active).hungry);
         for (int i = 0; i < 7; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
         EngineLoop.Run(120);
-        view.BuildStoreView();
-        // An item bought in the store, then given on its bar (0 play, 1 hunger, 2 sleep).
+        // An item bought in the store, listed by its bar's touch (0 play, 1 hunger, 2 sleep), put in the world by its option,
+        // then dragged and let go for the pet.
         void BuyAndUse(string item, int bar)
         {
+            view.ShowPetStore();
             Card(view, item).DisplayWindows();
             view.BuyPetItem();
             Assert.True(EngineLoop.RunUntil(() => cm.HaveItemInInventory(item), 600));
-            UIPetItemOption.currentItem = item;
-            view.uIPetValueIndicators[bar].DoneItem();
+            view.CloseViewsStoreInventory();
+            view.optionsBar[bar].TouchOption();
+            view.optionsBar[bar].GetComponent<UIPetValueIndicator>().Touch();
+            Array.Find(view.listPetItemOptions.GetComponentsInChildren<UIPetItemOption>(), o => o.petItem.id == item).TouchItemOption();
+            var thing = Array.Find(UnityEngine.Object.FindObjectsOfType<PetObjectItem>(), o => o.name == item);
+            foreach (var touch in new[] { "OnMouseDown", "OnMouseDrag", "OnMouseUp" }) thing.SendMessage(touch);
         }
         BuyAndUse("food_all_apple", 1);
         Assert.True(EngineLoop.RunUntil(() => cm.currentOpenPet.hungry == 100f, 600));
@@ -165,15 +167,29 @@ public class PetParentJobsTests : IDisposable
         NoException();
     }
 
-    // The parents' area opened from the houses menu: its gate's digit buttons with an adult's birth year, then Continue.
+    // The parents' area opened from the houses menu through its gate.
     internal static UIParentsSection ParentsArea()
     {
         var menu = UnityEngine.Object.FindObjectOfType<UIMenuHouses>();
         menu.ShowAccessParent();
+        PassGate();
+        return menu.parentsSection;
+    }
+
+    // The parents' gate passed: an adult's birth year on its digit buttons, then Continue.
+    static void PassGate()
+    {
         var gate = ViewManager.instance.uIParentsAccess;
         foreach (char d in (DateTime.Now.Year - 30).ToString()) gate.accessMatrix.AddNumber(d - '0');
         gate.TouchButtonContinue();
-        return menu.parentsSection;
+    }
+
+    // The break-time option on the open parents' area's account tab.
+    static UIItemAccountExtended BreakTime()
+    {
+        var menu = UnityEngine.Object.FindObjectOfType<UIMenuHouses>();
+        menu.TouchTabAccount();
+        return menu.parentsSection.accountSection.GetComponentInChildren<UIItemAccountExtended>();
     }
 
     // The pet house of the houses menu: the selector for a child without a pet, else the pet view.
@@ -189,14 +205,26 @@ public class PetParentJobsTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<UIPetSelectorView>();
     }
 
+    // The pet house offers a child without a pet the selector, a copy of the HUD's prefab: the child picks the cat's avatar.
+    static UIPetSelectorView AdoptCat()
+    {
+        PetHouse();
+        var selector = Selector();
+        selector.selectors.Find(s => s.petToRepresent == UIPetAvatarSelector.PET.pet_cat_1).Touch();
+        selector.TouchButtonContinue();
+        return selector;
+    }
+
     [Fact]
     public void J25_ChildPickedOnItsCardInTheParentsAreaPlaysWithItsOwnPetAndIsOpenedAgainById()
     {
         Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
-        cm.currentPetSelected = "pet_cat_1"; // Ana has a cat
-        Screen<UIPetSelectorView>().TouchButtonContinue();
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        EngineLoop.Run(60);
+        AdoptCat(); // Ana has a cat
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
@@ -292,20 +320,22 @@ public class PetParentJobsTests : IDisposable
         PlayerPrefs.SetInt(key, 30 * 60 - 2);
         dm.TIMER.LoadChildTimes();
         EngineLoop.Step();
-        Screen<UICheckmarkEnabled>().TouchOption();
-        Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        ParentsArea();
+        BreakTime().TouchButton(); // on
+        Assert.Equal(1, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
         var advice = ViewManager.instance.uIWindowsTimeLimitAdvice;
-        ViewManager.instance.uIParentsAccess.TouchButtonClose();
         Assert.True(EngineLoop.RunUntil(() => UIParentsAccess.isOpeningTimeLimit, 900));
         Assert.Equal("MenuHouses", SceneManager.GetActiveScene().name);
         Assert.Equal(30 * 60, PlayerPrefs.GetInt(key));
         advice.TouchButtonContinue();
         Assert.Equal(1, ViewManager.instance.uIParentsAccess.canvasWindowsAccessParent.alpha);
 
-        var check = Screen<UICheckmarkEnabled>();
-        check.SetEnabled();
-        check.TouchOption();
+        // The gate passed, the parents' area opens, and the option turns the limit off.
+        PassGate();
+        EngineLoop.Run(120);
+        BreakTime().TouchButton();
         Assert.Equal(2, PlayerPrefs.GetInt(DataManager.USER_TIME_LIMIT));
         dm.TIMER.Reset();
         dm.TIMER.Play();
@@ -317,13 +347,12 @@ public class PetParentJobsTests : IDisposable
     public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
     {
         Family("tabs@petparent.test", "Ana");
-        var section = Screen<UIParentsSection>();
-        foreach (var tab in new[] { "progressSection", "profilesSection", "accountSection" })
-            typeof(UIParentsSection).GetField(tab).SetValue(section, new GameObject(tab).AddComponent<CanvasGroup>());
-        section.ShowProfilesSection(true);
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        var section = ParentsArea(); // it opens on the profiles tab
         Assert.Equal(1, section.profilesSection.alpha);
         Assert.Equal(cm.currentOpenChild.age, section.ageChild);
-        section.ShowAccountSection(true);
+        UnityEngine.Object.FindObjectOfType<UIMenuHouses>().TouchTabAccount();
         Assert.Equal(0, section.profilesSection.alpha);
         Assert.Equal(1, section.accountSection.alpha);
         section.TouchDeleteAccount();
@@ -349,8 +378,6 @@ public class PetParentJobsTests : IDisposable
 
         var section = ParentsArea();
         var win = section.uIWindowsCCL;
-        // The window as the scene wires it: the section it belongs to.
-        win.uIParentsSection = section;
         win.SetModeAddLevel();
         win.uiInputFieldName.field.text = "Level 1";
         win.TouchButtonAdd();

@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+        // Set by the host: the names of the assets a folder of missing art holds, each a blank placeholder.
+        public static readonly Dictionary<string, string[]> Folders = new Dictionary<string, string[]>();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -25,8 +27,9 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            // Art that does not exist: one blank placeholder stands for the folder's assets.
-            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(Object)) return new[] { Load<T>(path) };
+            // Art that does not exist: the placeholders the host names for the folder, else one blank placeholder stands for its assets.
+            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(Object))
+                return Folders.TryGetValue(path, out var names) ? names.Select(n => Load<T>(path + "/" + n)).ToArray() : new[] { Load<T>(path) };
             var dir = Path.Combine(Root, path);
             if (!Directory.Exists(dir)) return new T[0];
             return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)
