@@ -235,7 +235,11 @@ public class UIParentsSection : MonoBehaviour
         else
             children.Add(API_Child.childParse);
         if (!added)
+        {
             ChildrenManager.instance.currentOpenChild = API_Child.childParse;
+            // The child's companion, shown in the houses menu, takes the colour and keeps it in the child's avatar profile.
+            FindObjectOfType<UIMenuHouses>().avatarProfileInMenu.SetBodyColorByHexa(API_Child.childParse.colorAvatar);
+        }
         DataManager.instance.SaveOpenUserData();
         ViewManager.instance.uIMain.RefreshUIMain();
     }

@@ -177,6 +177,8 @@ namespace Player
                     breakTime.checkmark.AddComponent<UICheckmarkEnabled>();
                     UnityEngine.Host.SceneFields.Fill(breakTime.checkmark);
                     menu.parentsSection.uIWindowsCCL.uIParentsSection = menu.parentsSection;
+                    // The child's companion in the menu has its body parts, as the world's.
+                    menu.avatarProfileInMenu.gameObject.AddComponent<AvatarBodyParts>();
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
                     swipe.intelligencesColor = Enumerable.Repeat(Color.white, 10).ToArray();
                     foreach (var house in swipe.housesContainer) house.AddComponent<UIMenuHousesContainer>();

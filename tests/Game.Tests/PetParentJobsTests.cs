@@ -46,16 +46,6 @@ public class PetParentJobsTests : IDisposable
         EngineLoop.Errors.Clear(); // the start's own errors are the start's tests' concern
     }
 
-    static T Screen<T>() where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var screen = go.AddComponent<T>();
-        SceneFields.Fill(go);
-        go.SetActive(true);
-        return screen;
-    }
-
     static void NoException() => Assert.True(!EngineLoop.Errors.Exists(e => e.StartsWith("Exception")), string.Join("\n", EngineLoop.Errors));
 
     static OpenChild ServerChild()
@@ -68,9 +58,7 @@ public class PetParentJobsTests : IDisposable
     public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
         Family("adopt@petparent.test", "Ana");
-        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
-        EngineLoop.Run(60);
+        Menu();
         var selector = AdoptCat();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
         EngineLoop.Run(300);
@@ -216,14 +204,10 @@ public class PetParentJobsTests : IDisposable
         Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
         Assert.Equal(children[0].childId, cm.currentOpenChild.childId);
-        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
-        EngineLoop.Run(60);
+        Menu();
         AdoptCat(); // Ana has a cat
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PetView", 900));
-        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
-        EngineLoop.Run(60);
+        Menu();
         var cards = ParentsArea().childCards; // the area opens on the profiles tab
         Assert.False(cards[2].gameObject.activeSelf);
         Assert.Equal("Bruno", cards[1].textName.text);
@@ -248,17 +232,31 @@ public class PetParentJobsTests : IDisposable
     [Fact]
     public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
     {
-        Family("avatar@petparent.test", "Ana");
-        var first = Screen<AvatarProfile>();
-        EngineLoop.Step();
-        Assert.Equal("16CC92", ColorUtility.ToHtmlStringRGB(first.bodyColor));
-        first.SetBodyColorByHexa("FF0000");
+        AccountJobsTests.LoggedIn("avatar@petparent.test"); // Ana's parent, in the houses menu
+        // The parents' area gives Ana its first colour (red); her companion in the world wears it and keeps it in her profile.
+        var section = ParentsArea();
+        section.colorOptions[0].TouchColorOption();
+        section.TouchSaveChild();
+        Assert.True(EngineLoop.RunUntil(() => cm.currentOpenChild.colorAvatar == "FF0000", 600));
         string id = cm.currentOpenChild.childId.ToString();
-        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.GetPathFolderChild(id), "avatar_profile_" + id + ".json")));
-        var again = Screen<AvatarProfile>();
-        EngineLoop.Step();
-        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(again.bodyColor));
+        for (int visit = 0; visit < 2; visit++)
+        {
+            Menu();
+            UIMenuHousesButtonPlay.instance.Touch();
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "World", 900));
+            EngineLoop.Run(60);
+            Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(UnityEngine.Object.FindObjectOfType<AvatarProfile>().bodyColor));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dm.GetPathFolderChild(id), "avatar_profile_" + id + ".json")));
+        }
         NoException();
+    }
+
+    // The houses menu, loaded and settled.
+    static void Menu()
+    {
+        ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MenuHouses", 900));
+        EngineLoop.Run(60);
     }
 
     [Fact]
