@@ -37,6 +37,8 @@ namespace Player
                     hud.transform.SetParent(view.transform, false);
                     UI("ButtonBack", "UIMainButtonBack").transform.SetParent(hud.transform, false);
                     UnityEngine.Host.SceneFields.Fill(view);
+                    // The HUD's passport book is the one the first visit's onboarding shows.
+                    view.GetComponent<ViewManager>().uIMain.passportBookActivity.fromOnboarding = true;
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
                     foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
@@ -75,6 +77,7 @@ namespace Player
                     handler.basic.Find(t => t.name == "LTBPOS").tag = "LTBPOS";
                     handler.portals.AddRange(palette.portal.Select(t => Prefab(prefabs, t.namePrefab, "TilePortals", "TilePortal", "BoxCollider")));
                     handler.house.AddRange(palette.house.Select(t => Prefab(prefabs, t.namePrefab, "TileHouse", "HouseGoToMenu", "BoxCollider")));
+                    foreach (var tile in handler.basic.Concat(handler.portals).Concat(handler.house)) tile.layer = TilesLayer;
                     foreach (var portal in handler.portals.Select(p => p.GetComponent<TilePortal>()))
                     {
                         portal.iconPortal.AddComponent<ObjectLookAtCamera>();
@@ -153,11 +156,19 @@ namespace Player
                 case "WorldAR":
                 case "Tutorial":
                     Root("World", "World", "LoadWord", "WorldCreator", "WorldAssistant", "HintSystemManager");
-                    // The companion, tagged and with its collider: CompanionWorldCore finds its parts on its own object.
-                    Root("Companion", "Rigidbody", "SphereCollider", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
+                    // The companion, tagged and with its collider: CompanionWorldCore finds its parts on its own object. A tap's ray
+                    // meets the tiles' layer.
+                    var companion = Root("Companion", "Rigidbody", "SphereCollider", "Speak", "AvatarBodyParts", "AvatarProfile", "CompanionBehavior", "CompanionWorldCore",
                         "CompanionWorldAnimation", "CompanionWorldAudio", "CompanionWorldAgent", "CompanionWorldStatuses",
-                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding").tag = "COMPANION";
-                    GameObject.Find("Main Camera").AddComponent<CharCamera>();
+                        "CompanionWorldTweens", "CompanionWorldInput", "CompanionWorldEvents", "CompanionWorldOnBoarding");
+                    companion.tag = "COMPANION";
+                    companion.GetComponent<CompanionWorldInput>().touchableMasks = 1 << TilesLayer;
+                    // The orthographic camera follows the companion from above and behind it, looking down on the land.
+                    var follow = GameObject.Find("Main Camera").AddComponent<CharCamera>();
+                    follow.GetComponent<Camera>().orthographic = true;
+                    follow.objectToFollow = companion;
+                    follow.offsetCamera = new Vector3(0f, 10f, -5f);
+                    follow.transform.rotation = Quaternion.LookRotation(-follow.offsetCamera);
                     UI("CanvasWorld", "UIWorldView");
                     break;
                 case "NewActivityCompleted":
@@ -261,6 +272,9 @@ namespace Player
             ["K6_LIA_PEM"] = new[] { "companion:CharacterMovementSimple RotateTowards ArrowHintSimple CompanionBehavior", "companionMa:RotateTowards Speak",
                 "oldman:RotateTowards", "companionBubbleDialogue:AnimateScaleUpDown BubbleDialogue3D" },
         };
+
+        // The user layer of the world's tiles, which a tap's ray meets.
+        static int TilesLayer => LayerMask.NameToLayer("Tiles");
 
         static GameObject Root(string name, params string[] classes) => new GameObject(name, Types(classes));
 

@@ -96,6 +96,31 @@ public class WorldJobsTests
         EngineLoop.Run(120);
     }
 
+    // The HUD's skip button ends the first visit's onboarding and leads back to the houses menu; the world is played again.
+    static void SkipOnboardingAndPlayWorld()
+    {
+        ViewManager.instance.SkipTutorial();
+        Assert.True(Reach("MenuHouses"));
+        EngineLoop.Run(60);
+        PlayWorld();
+    }
+
+    // The child's tap on a tile: the mouse pressed for one frame over the tile's point on the screen of the scene's camera.
+    static void Tap(GameObject tile)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(tile.transform.position);
+        Input.SetMouseButton(0, true);
+        EngineLoop.Step();
+        Input.SetMouseButton(0, false);
+    }
+
+    // The companion has walked onto the tile.
+    static bool OnTile(GameObject tile)
+    {
+        Vector3 to = tile.transform.position - CompanionWorldCore.instance.transform.position;
+        return new Vector2(to.x, to.z).magnitude < 0.5f;
+    }
+
     // The child walks into the activity's portal and plays it: one answer recorded per question.
     static void PlayActivity(string slug, params bool[] answers)
     {
@@ -120,10 +145,12 @@ public class WorldJobsTests
     static TileCoin[] CoinsOnTiles() => UnityEngine.Object.FindObjectsOfType<TileCoin>().Where(c => c.tileBasic && c.tileBasic.withCoin)
         .GroupBy(c => c.tileBasic).Where(g => g.Count() == 1).Select(g => g.Single()).ToArray();
 
+    // The first visit: the world chosen in the houses menu, its onboarding walking the companion over its two coins onto the
+    // first activity's portal, then (back from the activity) the passport shown and closed, after which the child's taps walk it.
     [Fact]
-    public void HousesMenuPlayOpensTheChosenWorld()
+    public void HousesMenuPlayOpensTheChosenWorldWhoseOnboardingRunsToItsEndAndATapWalksTheCompanion()
     {
-        FreeModeMenu();
+        ParentMenu("first@home.test");
         Assert.Equal("LIN", UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().keyHouseSwipe);
         PlayWorld();
         Assert.Equal("PK_LIN_World", dm.worldToLoad);
@@ -132,6 +159,30 @@ public class WorldJobsTests
         var start = GameObject.FindGameObjectWithTag("LTBPOS").transform.position;
         Assert.True(Vector3.Distance(start + new Vector3(0f, 0f, 0.6f), CompanionWorldCore.instance.transform.position) < 0.01f);
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("SetPositionCompanion"));
+        Assert.True(Reach("PK3_LLV_DVU", 3000));
+        EngineLoop.Run(60);
+        ActivityManager.instance.DisplayFinishView();
+        Assert.True(Reach("NewActivityCompleted"));
+        EngineLoop.Run(120);
+        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+        Assert.True(Reach("World"));
+        // The hand shows the passport button, whose touch shows the passport book; the book's touch opens the passport, whose
+        // back button sends the companion on to the games' portal.
+        var onboarding = WorldManager.instance.companionWorldOnBoarding;
+        Assert.True(EngineLoop.RunUntil(() => CompanionWorldOnBoarding.canTouchPassportWinned, 1200));
+        onboarding.SetStepOnboarding(2);
+        EngineLoop.Step();
+        Assert.True(EngineLoop.RunUntil(() => CompanionWorldOnBoarding.canTouchPassportWinned, 1200));
+        ViewManager.instance.uIMain.passportBookActivity.TouchBook();
+        EngineLoop.Run(60);
+        ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>().TouchBack();
+        Assert.True(EngineLoop.RunUntil(() => DataManager.ONBOARDING_COMPLETED_APP == 1, 1800));
+        EngineLoop.Run(180);
+        var agent = CompanionWorldCore.instance.m_companionWorldAgent;
+        var tile = GameObject.Find("basic9");
+        Tap(tile);
+        Assert.Equal(3f, agent.GetAgent().speed);
+        Assert.True(EngineLoop.RunUntil(() => OnTile(tile), 600));
     }
 
     [Fact]
@@ -152,16 +203,28 @@ public class WorldJobsTests
         ParentMenu("coins@home.test");
         PlayWorld();
         AssertWorldOfItsFile("PK_LIN_World");
-        // The lands' rows of coins stand on their tiles; the companion touches them (the trigger the engine's physics sends).
-        Assert.True(EngineLoop.RunUntil(() => CoinsOnTiles().Length >= 5, 1800));
+        SkipOnboardingAndPlayWorld();
+        // The lands' rows of coins stand on their tiles (a coin over the companion or a portal stands on none: a round left
+        // with fewer than five on tiles is drawn again at the next visit); the child taps each coin's tile and the companion,
+        // there, touches the coin (the trigger the engine's physics sends).
+        for (int visit = 1; !EngineLoop.RunUntil(() => CoinsOnTiles().Length >= 5, 1800); visit++)
+        {
+            Assert.True(visit < 4);
+            UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
+            Assert.True(Reach("MenuHouses"));
+            PlayWorld();
+        }
         var coins = CoinsOnTiles();
         var companion = CompanionWorldCore.instance.GetComponent<Collider>();
         int before = ServerCoins();
-        for (int i = 0; i < 4; i++) coins[i].SendMessage("OnTriggerEnter", companion);
-        EngineLoop.Run(60);
-        Assert.Equal(before, ServerCoins());
-        coins[4].SendMessage("OnTriggerEnter", companion);
-        EngineLoop.Run(60);
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(before, ServerCoins());
+            Tap(coins[i].tileBasic.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => OnTile(coins[i].tileBasic.gameObject), 600));
+            coins[i].SendMessage("OnTriggerEnter", companion);
+            EngineLoop.Run(60);
+        }
         Assert.Equal(before + 5, ServerCoins());
         // The next house's world, from the houses menu: its own lands only.
         UnityEngine.Object.FindObjectOfType<UIMainButtonBack>().GoBack();
@@ -177,6 +240,7 @@ public class WorldJobsTests
     {
         ParentMenu("portal@home.test");
         PlayWorld();
+        SkipOnboardingAndPlayWorld();
         // A portal with no activity yet: the companion walks to it and the "incoming" window opens; its button closes it.
         var empty = Portal("MYACTIVITYID");
         empty.DisplayQuestion();
@@ -185,10 +249,10 @@ public class WorldJobsTests
         UnityEngine.Object.FindObjectOfType<UIWorldView>().HideWindowsIncomingActivity();
         var passed = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => passed.Add(scene.name);
-        // The portals wake five seconds into the world; the companion standing on the world's portal of the activity is
-        // found by the portal, which leads it in.
+        // The portals wake five seconds into the world; the child taps the world's portal of the activity, and the companion,
+        // walked onto it, is found by the portal, which leads it in.
         Assert.True(EngineLoop.RunUntil(() => Time.timeSinceLevelLoad > 5f, 600));
-        CompanionWorldCore.instance.transform.position = WorldManager.instance.portals.Single(p => p.tilePortals.siteToGo == "PK3_LLV_DVU").transform.position;
+        Tap(WorldManager.instance.portals.Single(p => p.tilePortals.siteToGo == "PK3_LLV_DVU").gameObject);
         Assert.True(Reach("PK3_LLV_DVU", 900));
         EngineLoop.Run(60);
         foreach (bool right in new[] { true, false }) ActivityManager.instance.AddAttempt("U1", "concept_PK3_LLV_DVU", right);

@@ -73,9 +73,10 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var found = components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-            // An object of a scene built without its scene file carries the engine components its scripts ask for,
-            // and a blank placeholder for a missing prefab carries whatever components its users ask for.
-            if (found == null && (placeholder || sceneBuilt && type.Assembly == typeof(GameObject).Assembly) && typeof(Component).IsAssignableFrom(type)
+            // An object of a scene built without its scene file carries the engine components its scripts ask for (but a
+            // navigation agent, which the game's scripts add themselves), and a blank placeholder for a missing prefab carries
+            // whatever components its users ask for.
+            if (found == null && (placeholder || sceneBuilt && type.Assembly == typeof(GameObject).Assembly && type != typeof(AI.NavMeshAgent)) && typeof(Component).IsAssignableFrom(type)
                 && !type.IsAbstract && (!typeof(Transform).IsAssignableFrom(type) || placeholder && type == typeof(RectTransform)))
             {
                 if (placeholder && !isAsset) return SceneFields.Carry(this, type);
