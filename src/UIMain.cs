@@ -63,6 +63,16 @@ public class UIMain : MonoBehaviour
         passportBookActivity.gameObject.SetActive(show);
     }
 
+    /// <summary>The passport button: while the first visit's onboarding points its hand at it, the touch shows the
+    /// passport book; else it opens the passport.</summary>
+    public void TouchButtonPassport()
+    {
+        if (CompanionWorldOnBoarding.canTouchPassportWinned && ViewManager.instance.focusEffectPassport.activeSelf)
+            WorldManager.instance.companionWorldOnBoarding.SetStepOnboarding(2);
+        else
+            ViewManager.instance.ShowWindowsPassport(true);
+    }
+
     public void SetLang(DataManager.LANGUAGE lang)
     {
         switch (lang)
