@@ -163,6 +163,8 @@ public class LsuFreeMode : MonoBehaviour
         newOpenUser.parent.children.Add(child);
 		
 		DataManager.instance.openUser = newOpenUser;
+		// The guest and its child take the languages in use, as DataManager.Awake gives them to a saved guest.
+		DataManager.instance.SetLanguageUserAccount();
 		// Saved at once, as the free-mode flag is: a start before the houses menu saves it would find no guest.
 		DataManager.instance.SaveOpenUserData();
     }

@@ -175,7 +175,7 @@ public class UIParentsSection : MonoBehaviour
         }
     }
 
-    /// <summary>The child picked on its card plays from now on with its own pet, as ChildrenManager.SetFirstOpenChildUser opens the first.</summary>
+    /// <summary>The child picked on its card plays from now on with its own pet and colour, as ChildrenManager.SetFirstOpenChildUser opens the first.</summary>
     public void ChooseChild(OpenChild child)
     {
         string childId = child.childId.ToString();
@@ -186,6 +186,7 @@ public class UIParentsSection : MonoBehaviour
         FindObjectOfType<UIMenuHousesSwipe>().Set3DPetSelected();
         DataManager.instance.LoadPetCatalog();
         LoadChildFields(child);
+        FindObjectOfType<UIMenuHouses>().avatarProfileInMenu.SetBodyColorByHexa(child.colorAvatar);
         ViewManager.instance.uIMain.RefreshUIMain();
     }
 

@@ -37,7 +37,7 @@ public class PetParentJobsTests : IDisposable
         Assert.Equal(1, GameHost.Call(a => p.WFR_PUT_Parent_Personal(p.PUT_Parent_Personal(me), a)));
         for (int i = 1; i < children.Length; i++)
         {
-            var c = new OpenChild { name = children[i], age = 7, gender = "M", primaryLanguage = new Language("EN"), secondaryLanguage = new Language("ES") };
+            var c = new OpenChild { name = children[i], age = 7, gender = "M", colorAvatar = "FF0000", primaryLanguage = new Language("EN"), secondaryLanguage = new Language("ES") };
             Assert.Equal(1, GameHost.Call(a => dm.apiChild.WFR_POST_Child(dm.apiChild.POST_Child(c, dm.openUser.parent.parentId), a)));
             dm.openUser.parent.children.Add(API_Child.childParse);
         }
@@ -216,6 +216,8 @@ public class PetParentJobsTests : IDisposable
         Assert.Equal(children[1].childId.ToString(), PlayerPrefs.GetString(DataManager.OPEN_CHILD_SET));
         Assert.Same(children[1], cm.GetOpenChildById(DataManager.OPEN_CHILD_SET_APP));
         Assert.Null(cm.GetOpenChildById("999999"));
+        // The houses menu's companion wears Bruno's colour.
+        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(UnityEngine.Object.FindObjectOfType<UIMenuHouses>().avatarProfileInMenu.bodyColor));
         // Bruno has no pet: the pet house offers him the selector; Ana, chosen again, finds her cat.
         UnityEngine.Object.FindObjectOfType<UIMenuHouses>().HideParentSection();
         PetHouse();

@@ -194,6 +194,13 @@ public class WorldJobsTests
         EngineLoop.Run(120);
         Assert.Equal("MenuHouses", Scene);
         Assert.Equal(UIWindowsInfoActivation.INFO_FROM.BUTTON_PLAY, UIWindowsInfoActivation.currentInfoFrom);
+        // The linguistic house's world: the guest taps its activity's portal and is led into the activity.
+        UnityEngine.Object.FindObjectOfType<UIMenuHousesSwipe>().SetKeyIntelligence(0);
+        PlayWorld();
+        SkipOnboardingAndPlayWorld();
+        Assert.True(EngineLoop.RunUntil(() => Time.timeSinceLevelLoad > 5f, 600));
+        Tap(WorldManager.instance.portals.Single(p => p.tilePortals.siteToGo == "PK3_LLV_DVU").gameObject);
+        Assert.True(Reach("PK3_LLV_DVU", 900));
     }
 
     [Fact]
