@@ -511,13 +511,20 @@ namespace GameServer
             return Empty;
         }
 
-        // The intelligence an activity slug names in its second part: the slug itself (PK_LIN_...) or the game's
-        // three-letter code (LL = LIN, ML = MAT, ?M = MUS, ?K = KIN, ?N = NAT, ?V = VIS, ?IE = INTER, ?IA = INTRA).
+        // The games (GME) stand in the houses the game lists them under.
+        static readonly Dictionary<string, string> Games = new()
+        {
+            ["PK3_GME_SPI"] = "LIN", ["PK3_GME_RIN"] = "MAT", ["PK3_GME_RKT"] = "KIN", ["K6_GME_LBR"] = "KIN", ["K5_GME_RUN"] = "MUS", ["K5_GME_CMP"] = "MUS",
+            ["K6_GME_ROX"] = "NAT", ["K5_GME_PMC"] = "VIS", ["K5_GME_DAR"] = "VIS", ["S2G9_GME_ALB"] = "INTER", ["S1G7_GME_EPN"] = "INTRA",
+        };
+
+        // The intelligence of an activity: a game's house, else the one its slug names in its second part: the slug itself
+        // (PK_LIN_...) or the game's three-letter code (LL = LIN, ML = MAT, ?M = MUS, ?K = KIN, ?N = NAT, ?V = VIS, ?IE = INTER, ?IA = INTRA).
         Intel IntelOf(string activity)
         {
             var parts = activity.ToUpperInvariant().Split('_');
             string code = parts.Length > 1 ? parts[1] : "";
-            string slug = intelligences.Any(i => i.slug == code) ? code : code.Length != 3 ? null : code[1] switch
+            string slug = Games.TryGetValue(activity, out var house) ? house : intelligences.Any(i => i.slug == code) ? code : code.Length != 3 ? null : code[1] switch
             {
                 'L' => code[0] == 'L' ? "LIN" : code[0] == 'M' ? "MAT" : null,
                 'M' => "MUS", 'K' => "KIN", 'N' => "NAT", 'V' => "VIS",
@@ -544,7 +551,7 @@ namespace GameServer
                     intelligence = new IntelRef { intelligenceId = intel?.intelligenceId ?? 0, slug = intel?.slug ?? "" },
                     performance = answers.Count == 0 ? 0 : answers.Count(x => x.success) / (float)answers.Count,
                     completeness = asked == 0 ? 0 : right / (float)asked,
-                    timePlayed = g.Sum(a => a.duration), completed = g.Count(a => a.completed),
+                    timePlayed = g.Sum(a => a.duration), completed = g.Any(a => a.completed) ? 2 : 0, // 2: finished
                 };
             }).ToList();
             var intels = intelligences.Select(i =>

@@ -53,8 +53,10 @@ namespace Player
                     petSelector.selectors[1].petToRepresent = UIPetAvatarSelector.PET.pet_cat_1;
                     hud.GetComponent<UIMain>().prefabViewPetSelection = petSelector;
                     UnityEngine.Host.SceneFields.Fill(view);
-                    // The HUD's passport book is the one the first visit's onboarding shows.
+                    // The HUD's passport book is the one the first visit's onboarding shows, with its stars; the time-limit advice starts hidden.
                     view.GetComponent<ViewManager>().uIMain.passportBookActivity.fromOnboarding = true;
+                    Stars(view.GetComponent<ViewManager>().uIMain.passportBookActivity.gameObject);
+                    Hidden(view.GetComponent<ViewManager>().uIWindowsTimeLimitAdvice.canvasWindowsTimeLimit);
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
                     foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
@@ -64,15 +66,7 @@ namespace Player
                         template.transform.SetParent(passport.transform, false);
                         template.SetActive(false);
                         typeof(UIPassportGrid).GetField(field).SetValue(passport, template);
-                        if (!field.StartsWith("passportBook")) continue;
-                        // A book's three stars, each a shape with its filling.
-                        UnityEngine.Host.SceneFields.FillLists(template, 3);
-                        foreach (Transform star in template.transform)
-                        {
-                            var shape = new GameObject("Shape", typeof(UnityEngine.UI.Image));
-                            shape.transform.SetParent(star, false);
-                            new GameObject("Filling", typeof(UnityEngine.UI.Image)).transform.SetParent(shape.transform, false);
-                        }
+                        if (field.StartsWith("passportBook")) Stars(template);
                     }
                     // The pet catalog is the game's asset, not a blank one.
                     Root("ChildrenManager", "ChildrenManager").GetComponent<ChildrenManager>().petCatalog = Resources.Load<PetCatalog>(DataManager.PATH_PET_CATALOG);
@@ -180,6 +174,7 @@ namespace Player
                     breakTime.checkmark.AddComponent<UICheckmarkEnabled>();
                     UnityEngine.Host.SceneFields.Fill(breakTime.checkmark);
                     menu.parentsSection.uIWindowsCCL.uIParentsSection = menu.parentsSection;
+                    Hidden(menu.parentsSection.canvasAccountHelpInfo);
                     // The child's companion in the menu has its body parts, as the world's.
                     menu.avatarProfileInMenu.gameObject.AddComponent<AvatarBodyParts>();
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
@@ -266,6 +261,9 @@ namespace Player
                         bar.GetComponent<UIPetOptionBar>().mainScript = pet;
                         return bar.GetComponent<UIPetOptionBar>();
                     }).ToArray();
+                    // The store's confirmation and no-coins windows start hidden.
+                    UnityEngine.Host.SceneFields.Fill(pet.gameObject);
+                    Hidden(pet.cgWindowsConfirmation, pet.cgWindowsNotCoin);
                     break;
                 default:
                     // Stories and activities: the game class named like the scene, with the parts its code reaches.
@@ -325,6 +323,28 @@ namespace Player
             plans.RemoveRange(2, plans.Count - 2);
             plans[0].mode = planMode.Monthly;
             plans[1].mode = planMode.Annually;
+        }
+
+        // A book's three stars, each a shape with its filling.
+        static void Stars(GameObject book)
+        {
+            UnityEngine.Host.SceneFields.FillLists(book, 3);
+            foreach (var star in book.GetComponent<UIPassportBookActivity>()?.stars ?? book.GetComponent<UIPassportBookStory>().stars)
+            {
+                var shape = new GameObject("Shape", typeof(UnityEngine.UI.Image));
+                shape.transform.SetParent(star.transform, false);
+                new GameObject("Filling", typeof(UnityEngine.UI.Image)).transform.SetParent(shape.transform, false);
+            }
+        }
+
+        // Windows that only the code fades in: their scenes hold them hidden.
+        static void Hidden(params CanvasGroup[] windows)
+        {
+            foreach (var window in windows)
+            {
+                window.alpha = 0f;
+                window.interactable = window.blocksRaycasts = false;
+            }
         }
 
         // The age options, 3 to 8 years in order.

@@ -144,6 +144,11 @@ public class PetParentJobsTests : IDisposable
         var child = ServerChild();
         Assert.Equal(100f, child.pets.Find(p => p.active).hungry);
         Assert.DoesNotContain(child.items, i => i.quantity > 0);
+        // With no food left, the hunger bar's touch tells so.
+        view.optionsBar[1].TouchOption();
+        view.optionsBar[1].GetComponent<UIPetValueIndicator>().Touch();
+        EngineLoop.Run(120);
+        NoException();
         // The sleep bar takes an energy item: the pillow rests the pet.
         Assert.Equal(99f, cm.currentOpenPet.sleep);
         BuyAndUse("energy_all_pillow", 2);

@@ -166,6 +166,7 @@ public class WorldJobsTests
         EngineLoop.Run(120);
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
         Assert.True(Reach("World"));
+        int back = EngineLoop.Errors.Count; // the onboarding, from here on, logs no exception
         // The hand shows the passport button, whose touch shows the passport book; the book's touch opens the passport, whose
         // back button sends the companion on to the games' portal.
         Assert.True(EngineLoop.RunUntil(() => CompanionWorldOnBoarding.canTouchPassportWinned, 1200));
@@ -176,6 +177,7 @@ public class WorldJobsTests
         EngineLoop.Run(60);
         ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>().TouchBack();
         Assert.True(EngineLoop.RunUntil(() => DataManager.ONBOARDING_COMPLETED_APP == 1, 1800));
+        Assert.DoesNotContain(EngineLoop.Errors.Skip(back), e => e.StartsWith("Exception"));
         EngineLoop.Run(180);
         var agent = CompanionWorldCore.instance.m_companionWorldAgent;
         var tile = GameObject.Find("basic9");
@@ -416,26 +418,28 @@ public class WorldJobsTests
     {
         ParentMenu("passport@home.test");
         PlayWorld();
-        PlayActivity("PK3_LLV_DVU", true, true);
-        ActivityManager.instance.DisplayFinishView();
-        Assert.True(Reach("NewActivityCompleted"));
-        ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
-        Assert.True(Reach("World"));
-        EngineLoop.Run(120);
         var grid = ViewManager.instance.contWindowsPassport.GetComponent<UIPassportGrid>();
-        // Closed with its back button, the passport is built again from the progress on the next opening.
-        grid.TouchBack();
-        EngineLoop.Step();
-        ViewManager.instance.ShowWindowsPassport(true);
-        Assert.Equal(1f, ViewManager.instance.contWindowsPassport.alpha);
-        Assert.True(grid.createdActivitiesGrid);
-        Assert.Equal(8, grid.contentScrollTabGames.childCount);
-        var played = grid.contentScrollTabGames.GetComponentsInChildren<UIPassportBookActivity>(true).Single(b => b.generateInGrid);
-        Assert.Equal("PK3_LLV_DVU", played.infoHandler.slugAct);
-        Assert.Equal(3, played.stars.Count(star => star.activeSelf));
-        // The portals still lead to their activities.
-        grid.TouchBack();
-        PlayActivity("PK3_LLV_DVU");
+        // Played, then (the portal still leading to it) played again: each time, back in the World, the book stays played.
+        for (int play = 0; play < 2; play++)
+        {
+            PlayActivity("PK3_LLV_DVU", true, true);
+            ActivityManager.instance.DisplayFinishView();
+            Assert.True(Reach("NewActivityCompleted"));
+            ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
+            Assert.True(Reach("World"));
+            EngineLoop.Run(120);
+            // Closed with its back button, the passport is built again from the progress on the next opening.
+            grid.TouchBack();
+            EngineLoop.Step();
+            ViewManager.instance.ShowWindowsPassport(true);
+            Assert.Equal(1f, ViewManager.instance.contWindowsPassport.alpha);
+            Assert.True(grid.createdActivitiesGrid);
+            Assert.Equal(8, grid.contentScrollTabGames.childCount);
+            var played = grid.contentScrollTabGames.GetComponentsInChildren<UIPassportBookActivity>(true).Single(b => b.generateInGrid);
+            Assert.Equal("PK3_LLV_DVU", played.infoHandler.slugAct);
+            Assert.Equal(3, played.stars.Count(star => star.activeSelf));
+            grid.TouchBack();
+        }
     }
 
     [Fact]

@@ -43,12 +43,15 @@ namespace UnityEngine
             var file = DataFile(path);
             if (type.IsAssignableFrom(typeof(TextAsset)) && file != null) return new TextAsset(File.ReadAllBytes(file)) { name = last };
             if (type == typeof(TextAsset) || type.IsAbstract) return null;
+            // The game's sounds all stand in Sounds folders: an untyped load there is a clip.
+            if (type == typeof(Object) && path.Contains("Sounds/")) type = typeof(AudioClip);
             // Untyped loads are prefabs or art; a blank prefab serves the callers that keep the result as an Object or GameObject.
             if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(last, true) { placeholder = true };
             if (typeof(Component).IsAssignableFrom(type))
                 return new GameObject(last, true, type == typeof(RectTransform)) { placeholder = true }.AddComponent(type);
-            // A sprite always has a texture: a blank one named like it.
+            // A sprite always has a texture: a blank one named like it; a clip always has samples: one of silence.
             var placeholder = type == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1) { name = last }, new Rect(0f, 0f, 1f, 1f), Vector2.zero)
+                : type == typeof(AudioClip) ? new AudioClip(last, 1, 1, 44100)
                 : (Object)Activator.CreateInstance(type, true);
             placeholder.name = last;
             if (placeholder is ScriptableObject)
