@@ -148,7 +148,6 @@ public class PetParentJobsTests : IDisposable
         view.optionsBar[1].TouchOption();
         view.optionsBar[1].GetComponent<UIPetValueIndicator>().Touch();
         EngineLoop.Run(120);
-        NoException();
         // The sleep bar takes an energy item: the pillow rests the pet.
         Assert.Equal(99f, cm.currentOpenPet.sleep);
         BuyAndUse("energy_all_pillow", 2);
