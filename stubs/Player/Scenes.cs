@@ -56,7 +56,7 @@ namespace Player
                     // The HUD's passport book is the one the first visit's onboarding shows, with its stars; the time-limit advice starts hidden.
                     view.GetComponent<ViewManager>().uIMain.passportBookActivity.fromOnboarding = true;
                     Stars(view.GetComponent<ViewManager>().uIMain.passportBookActivity.gameObject);
-                    Hidden(view.GetComponent<ViewManager>().uIWindowsTimeLimitAdvice.canvasWindowsTimeLimit);
+                    view.GetComponent<ViewManager>().ActiveCanvasGroup(view.GetComponent<ViewManager>().uIWindowsTimeLimitAdvice.canvasWindowsTimeLimit, false);
                     // The passport window, its grid and the rows, banners and books it copies (inactive templates).
                     var passport = view.GetComponent<ViewManager>().contWindowsPassport.gameObject.AddComponent<UIPassportGrid>();
                     foreach (var (field, cls) in new[] { ("passportRowActivity", "UIPassportRowActivities"), ("passportRowStory", "UIPassportRowActivities"),
@@ -174,7 +174,7 @@ namespace Player
                     breakTime.checkmark.AddComponent<UICheckmarkEnabled>();
                     UnityEngine.Host.SceneFields.Fill(breakTime.checkmark);
                     menu.parentsSection.uIWindowsCCL.uIParentsSection = menu.parentsSection;
-                    Hidden(menu.parentsSection.canvasAccountHelpInfo);
+                    ViewManager.instance.ActiveCanvasGroup(menu.parentsSection.canvasAccountHelpInfo, false);
                     // The child's companion in the menu has its body parts, as the world's.
                     menu.avatarProfileInMenu.gameObject.AddComponent<AvatarBodyParts>();
                     var swipe = houses.GetComponent<UIMenuHousesSwipe>();
@@ -263,7 +263,8 @@ namespace Player
                     }).ToArray();
                     // The store's confirmation and no-coins windows start hidden.
                     UnityEngine.Host.SceneFields.Fill(pet.gameObject);
-                    Hidden(pet.cgWindowsConfirmation, pet.cgWindowsNotCoin);
+                    ViewManager.instance.ActiveCanvasGroup(pet.cgWindowsConfirmation, false);
+                    ViewManager.instance.ActiveCanvasGroup(pet.cgWindowsNotCoin, false);
                     break;
                 default:
                     // Stories and activities: the game class named like the scene, with the parts its code reaches.
@@ -334,16 +335,6 @@ namespace Player
                 var shape = new GameObject("Shape", typeof(UnityEngine.UI.Image));
                 shape.transform.SetParent(star.transform, false);
                 new GameObject("Filling", typeof(UnityEngine.UI.Image)).transform.SetParent(shape.transform, false);
-            }
-        }
-
-        // Windows that only the code fades in: their scenes hold them hidden.
-        static void Hidden(params CanvasGroup[] windows)
-        {
-            foreach (var window in windows)
-            {
-                window.alpha = 0f;
-                window.interactable = window.blocksRaycasts = false;
             }
         }
 
