@@ -561,6 +561,8 @@ public class AINPC : MonoBehaviour
             yield return StartCoroutine(AsyncExec(
                 (VoiceParams param) =>
                 {
+                    try
+                    {
                     var voco = new CrppyVocoder(24000);
                     // Shifts in place: the same array is both input and output.
                     voco.ShiftFormants(param.data, param.data, param.formantVar, param.octaveGrow, param.octaveScale);
@@ -575,10 +577,20 @@ public class AINPC : MonoBehaviour
                         param.data[i] /= amp;
                     }
                     return param.data;
+                    }
+                    catch (Exception)
+                    {
+                        return null;
+                    }
                 },
                 voiceParams,
                 (float[] data) =>
                 {
+                    if (data == null)
+                    {
+                        if (onerror != null) onerror();
+                        return;
+                    }
                     myClip.SetData(data, 0);
                     cb(myClip);
                     completed = true;
