@@ -69,7 +69,7 @@ public class AIWorldChar : MonoBehaviour
 
                     // A failed or finished path gets a new destination right away instead of
                     // waiting for the timer.
-                    if (!m_agent.hasPath)
+                    if (!m_agent.hasPath && !m_agent.pathPending)
                     {
                         this.GoAway();
                     }

@@ -34,6 +34,7 @@ namespace UnityEngine.AI
 
         public bool isOnNavMesh => isActiveAndEnabled;
         public bool hasPath => pathSet;
+        public bool pathPending => false; // a path is made at once
         public bool isStopped { get => stopped; set => stopped = value; }
         public float remainingDistance => pathSet ? Vector3.Distance(transform.position, target) : 0f;
         public Vector3 desiredVelocity => pathSet && !stopped && remainingDistance > stoppingDistance ? (target - transform.position).normalized * speed : Vector3.zero;
