@@ -90,6 +90,8 @@ public class ALB_Face : MonoBehaviour
 		if (transform.position.z < -3 * S2G9_GME_ALB.instance.camTouch.orthographicSize)
 		{
 			gameObject.SetActive(false);
+			if (!bc.enabled)
+				return;
 			if (isBad)
 			{
 				S2G9_GME_ALB.instance.SetCorrectConcept(S2G9_GME_ALB.cards.UAC_IPNRL.ToString(), idWord);
