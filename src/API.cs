@@ -278,8 +278,8 @@ public class API : MonoBehaviour {
 			UWR.SetRequestHeader (API.AUTHORIZATION, GetToken());
 
 			if (!string.IsNullOrEmpty(body)) {
-				// The body is encoded as ASCII, so non-ASCII characters are not sent as written.
-				byte[] bodyRaw = System.Text.Encoding.ASCII.GetBytes(body);
+				// The body is encoded as UTF-8, so non-ASCII characters are sent as written.
+				byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(body);
 
 				UWR.uploadHandler = new UploadHandlerRaw(bodyRaw);
 				UWR.downloadHandler = new DownloadHandlerBuffer ();
@@ -316,7 +316,7 @@ public class API : MonoBehaviour {
 			UWR.SetRequestHeader (API.AUTHORIZATION, GetToken());
 
 			if (!string.IsNullOrEmpty(body)) {
-				byte[] bodyRaw = System.Text.Encoding.ASCII.GetBytes(body);
+				byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(body);
 
 				UWR.uploadHandler = new UploadHandlerRaw(bodyRaw);
 				UWR.downloadHandler = new DownloadHandlerBuffer ();
@@ -355,7 +355,7 @@ public class API : MonoBehaviour {
 			UWR.SetRequestHeader (API.AUTHORIZATION, GetToken());
 
 			if (!string.IsNullOrEmpty(body)) {
-				byte[] bodyRaw = System.Text.Encoding.ASCII.GetBytes(body);
+				byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(body);
 
 				UWR.uploadHandler = new UploadHandlerRaw(bodyRaw);
 				UWR.downloadHandler = new DownloadHandlerBuffer ();

@@ -380,9 +380,10 @@ public class PetParentJobsTests : IDisposable
         var section = ParentsArea();
         var win = section.uIWindowsCCL;
         win.SetModeAddLevel();
-        win.uiInputFieldName.field.text = "Level 1";
+        win.uiInputFieldName.field.text = "Año 1";
         win.TouchButtonAdd();
         Assert.True(EngineLoop.RunUntil(() => dm.school.levels.Count == 1, 600));
+        Assert.Equal("Año 1", dm.school.levels[0].slug); // as the server keeps it
         win.SetModeAddCourse(dm.school.levels[0]);
         win.uiInputFieldName.field.text = "Class A";
         win.TouchButtonAdd();
