@@ -27,6 +27,10 @@ public class AchievementCardInfo
         {
             cardsInfo = GetCardsInfoActivity(ActivityManager.activityToPlay);
         }
+        if (cardsInfo == null)
+        {
+            return 0;
+        }
 
         // Each entry must have a non-empty id, because its first character is read to pick the
         // branch. Entries whose id starts with neither 'C' nor 'U' are skipped.
