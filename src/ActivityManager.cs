@@ -223,7 +223,7 @@ public class ActivityManager : MonoBehaviour
 
     /// <summary>
     /// Turns the collected answers into a single DTO and clears the list. When disconnected, or
-    /// when nothing was answered, it returns early and leaves the previous attemptDTO untouched.
+    /// when nothing was answered, it returns early and clears attemptDTO.
     /// </summary>
     public void EndAttempts()
     {
@@ -231,6 +231,7 @@ public class ActivityManager : MonoBehaviour
 
         if (API.disconnect || attempts == null || attempts.Count == 0 )
         {
+            attemptDTO = null;
             return;
         }
 
@@ -272,14 +273,13 @@ public class ActivityManager : MonoBehaviour
 
     /// <summary>
     /// Sends the last built DTO, or queues it locally when the connection check fails. Attempts for
-    /// child id 0 are dropped. attemptDTO must already exist, because its child is read before
-    /// anything else.
+    /// child id 0 are dropped. Nothing is sent when attemptDTO is null.
     /// </summary>
     public IEnumerator SendAttemps()
     {
         Debug.Log("<activitymanager> - SendAttemps()");
 
-        if (attemptDTO.child.childId != 0) {
+        if (attemptDTO != null && attemptDTO.child.childId != 0) {
             if (DataManager.instance.CheckInternetFast())
             {
                 if (!attemptEmpty) {
@@ -852,8 +852,9 @@ public class ActivityManager : MonoBehaviour
         activityData.SetProgressActivityByCards();
 
         // The percentages request runs only when the connection check passes. The normal
-        // processing below also runs offline, where SendAttemps queues the attempt.
-        if (DataManager.instance.CheckInternetFast())
+        // processing below runs only offline, where SendAttemps queues the attempt.
+        bool online = DataManager.instance.CheckInternetFast();
+        if (online)
         {
             StartCoroutine(ProcessInfoActivityForPercentages());
         }
@@ -861,7 +862,8 @@ public class ActivityManager : MonoBehaviour
         if (!DataManager.instance.InFreeMode())
         {
             Debug.Log("<attempt> - playQuestionInActivity? YES");
-            StartCoroutine(ProcessInfoActivity());
+            if (!online)
+                StartCoroutine(ProcessInfoActivity());
             SaveAchievementsCardsActivity();
         }
 
@@ -1191,7 +1193,7 @@ public class ActivityManager : MonoBehaviour
         }
         else if(aux.Length >= 4)
         {
-            string comparable = (aux[1] + aux[2]).ToString();
+            string comparable = aux.Substring(1, 2);
             switch(comparable.ToString())
             {
                 case "MA":
@@ -1492,6 +1494,7 @@ public class ActivityManager : MonoBehaviour
         {
             return true;
         }
+        learningActivityDataES = learningActivityDataEN = learningActivityDataPT = learningActivityDataAR = null;
         if (ChildrenManager.instance.inteES != null)
         {
             if (ChildrenManager.instance.inteES.learningActivities != null)
@@ -1600,6 +1603,7 @@ public class ActivityManager : MonoBehaviour
         Debug.Log("<activity><intelligence><ac> = GetPercentageOfActivity()");
         percentageBackend = 0;
         percentageNative = 0;
+        listFromBackendData = null;
 
         // The language is compared in upper case against the enum names, so "en" and "EN" both
         // select the English set.
@@ -1682,7 +1686,7 @@ public class ActivityManager : MonoBehaviour
                 // Musical Intelligence - Story + Dices + Maze (K5_LML_RMN)
                 if (slugIntelligence == "MUS")
                 {
-                    if (learning.slug.Contains("K5_LML_RMN"))
+                    if (slugActivity.Contains("K5_LML_RMN") && learning.slug.Contains("K5_LML_RMN"))
                     {
                         percentageBackend = learning.completeness * 100;
                     }

@@ -274,6 +274,7 @@ public class WorldJobsTests
         var la = ServerActivity("PK3_LLV_DVU");
         Assert.NotNull(la);
         Assert.Equal(0.5, (double)la["performance"], 3);
+        Assert.Equal(ActivityManager.instance.coins.coinsTotalWon, ServerCoins()); // the attempt was sent once
         ActivityManager.instance.CloseActivity(ActivityManager.CLOSE_ACTIVITY.IN_FINISH_VIEW);
         Assert.True(Reach("World"));
         // Back within the coin round that the first land (L0) began, the world's coins come from the world saved at the portal.
