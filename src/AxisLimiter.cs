@@ -45,7 +45,7 @@ public class AxisLimiter : MonoBehaviour
             }
 
             Vector3 cross = Vector3.Cross(referenceAxis, ta).normalized;
-            t.Rotate(cross, da);
+            t.Rotate(cross, da, Space.World);
         }
     }
 
