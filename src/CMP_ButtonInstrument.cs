@@ -58,8 +58,8 @@ public class CMP_ButtonInstrument : MonoBehaviour, IPointerDownHandler, IPointer
         if (K5_GME_CMP.instance.instructionsMode) { return; }
 
         mouseDown = false;
-        // A zero patternPosition means no trigger has been entered yet, so the drop is only
-        // accepted after touching a slot.
+        // A zero patternPosition means no slot trigger is currently touched, so the drop is only
+        // accepted while touching a slot.
         if (K5_GME_CMP.instance.CanPutInPattern(patternName) && patternPosition != Vector3.zero)
         {
             K5_GME_CMP.instance.SetPatternIcon(patternPosition, transform.name, patternName, null);
@@ -88,5 +88,14 @@ public class CMP_ButtonInstrument : MonoBehaviour, IPointerDownHandler, IPointer
     {
         patternPosition = collision.transform.position;
         patternName = collision.transform.name;
+    }
+
+    void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.transform.name == patternName)
+        {
+            patternPosition = Vector3.zero;
+            patternName = null;
+        }
     }
 }

@@ -171,6 +171,10 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
         {
             droppedIntoRecicleBin = false;
         }
+        else if (collision.transform.name == patternName)
+        {
+            patternName = null;
+        }
     }
 
     public void AnimationEffect(){
