@@ -208,6 +208,7 @@ public class CarInTheCity : MonoBehaviour
             // one is never registered twice.
             if (!Equals(trafficLightpost, tlpt.trafficLightPost) && transform.parent.GetComponent<CarTrafficCornerController>().routeLightpostValidator.Contains(other.gameObject))
             {
+                overAvoidArea = false;
                 SetLightpost(tlpt.trafficLightPost);
                 if (trafficLightpost.IsGreen())
                 {
