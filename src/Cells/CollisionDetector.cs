@@ -167,6 +167,11 @@ namespace Cells
             if (!Input.GetMouseButton(0))
             {
                 GetComponent<Collider>().isTrigger = false;
+                if (colliderPos != null && !parent.mixingCells)
+                {
+                    colliderPos = null;
+                    cellPlusSign.SetActive(false);
+                }
             }
 
             if (colliderPos != null && !parent.mixingCells)
