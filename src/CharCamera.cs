@@ -321,12 +321,16 @@ public class CharCamera : MonoBehaviour {
 		// Stops every coroutine on this camera, including SetMovementSmooth and any hint pan, so
 		// only one scripted pan runs at a time.
 		this.StopAllCoroutines ();
+		if (!displayedUI) {
+			this.StartCoroutine (ShowAgainUIMain (0));
+		}
 		this.StartCoroutine ("ShowLandCR");
 	}
 
 	/// <summary>
 	/// Pans to each unlocked land for 5 seconds, then back to the original target for 5 more. The
-	/// banner lasts 5 s per land. With no lands it just re-enables the agent.
+	/// banner lasts 5 s per land. With no lands it puts the camera back on the original target with
+	/// its normal smoothing and re-enables the agent.
 	/// </summary>
 	IEnumerator ShowLandCR(){
 		ignoreClouds = true;
@@ -345,6 +349,9 @@ public class CharCamera : MonoBehaviour {
 			}
 			objectToFollow = originalTarget;
 			yield return new WaitForSeconds (timeToShowNewLand);
+			FollowRestore ();
+		} else {
+			objectToFollow = originalTarget;
 			FollowRestore ();
 		}
 		CompanionWorldCore.instance.m_companionWorldAgent.EnableAgent ();
