@@ -260,6 +260,11 @@ public class CharacterMovementSimple : MonoBehaviour
                 // y is zeroed to match the ground-plane arrival test.
                 lastPosition = pathObjects[i].position;
                 lastPosition.y = 0;
+                if (navMeshAgent != null && navMeshAgent.isOnNavMesh)
+                {
+                    navMeshAgent.isStopped = false;
+                    navMeshAgent.SetDestination(lastPosition);
+                }
                 yield return null;
             }
         }
