@@ -136,12 +136,14 @@ public class ChildrenManager : MonoBehaviour
                 // Cuando guardamos el child_set es en el login
                 currentStudent = GetStudentInSchool(DataManager.SCHOOL_LEVEL_SET_APP, DataManager.SCHOOL_COURSE_SET_APP,
                 DataManager.OPEN_CHILD_SET_APP);
+                if (currentStudent == null) SetFirstStudent();
             }
             else
             {   
                 // Asigna el openChild correspondiente a la clave buscando en la lista de openChildren
                 // Cuando guardamos el child_set es en el login
                 currentOpenChild = GetOpenChildById(DataManager.OPEN_CHILD_SET_APP);
+                if (currentOpenChild == null) SetFirstOpenChildUser();
             }
                 
         }
@@ -164,10 +166,10 @@ public class ChildrenManager : MonoBehaviour
     {
         if (DataManager.instance.FromSchool())
         {
-            Debug.LogWarning("<pet> = GetCurrentPetsChild() - SCHOOL: " + currentStudent.pets.Count);
+            Debug.LogWarning("<pet> = GetCurrentPetsChild() - SCHOOL: " + currentStudent.pets?.Count);
             return instance.currentStudent.pets;
         }
-        Debug.LogWarning("<pet> = GetCurrentPetsChild() - CHILD: " + currentOpenChild.pets.Count);
+        Debug.LogWarning("<pet> = GetCurrentPetsChild() - CHILD: " + currentOpenChild.pets?.Count);
         return instance.currentOpenChild.pets;
     }
 
@@ -249,8 +251,8 @@ public class ChildrenManager : MonoBehaviour
     public void SetOpenPetActived()
     {
         List<OpenPet> pets = GetCurrentPetsChild();
-        // pets.Count is read here before the null check below.
-        Debug.LogWarning("<pet> = SetOpenPetActived() " + pets.Count);
+        // pets may be null here, so the count is read null-safely.
+        Debug.LogWarning("<pet> = SetOpenPetActived() " + pets?.Count);
         if(pets != null)
         {
             if(pets.Count == 0)
@@ -380,22 +382,22 @@ public class ChildrenManager : MonoBehaviour
         {
             if(!CurrenOpenPetIsNull())
             {
-                // Each check uses equality and resets its own counter to 0 after it fires. The
+                // Each check fires once the limit is reached and resets its own counter to 0. The
                 // three needs run on separate counters, so they can fire on the same tick or on
                 // different ticks.
-                if (secondsHungry == TIME_CONSUME_HUNGRY)
+                if (secondsHungry >= TIME_CONSUME_HUNGRY)
                 {
                     currentOpenPet.ConsumeFood();
                     secondsHungry = 0;
                     needRefresh = true;
                 }
-                if (secondsSleep == TIME_CONSUME_SLEEP)
+                if (secondsSleep >= TIME_CONSUME_SLEEP)
                 {
                     currentOpenPet.ConsumeEnergy();
                     secondsSleep = 0;
                     needRefresh = true;
                 }
-                if (secondsPlay == TIME_CONSUME_PLAY)
+                if (secondsPlay >= TIME_CONSUME_PLAY)
                 {
                     currentOpenPet.ConsumePlay();
                     secondsPlay = 0;
@@ -690,6 +692,7 @@ public class ChildrenManager : MonoBehaviour
             Debug.LogWarning("<ui><pet><inventory><pet> - New, we add.");
             OpenItem nItem = new OpenItem();
             nItem.itemCatalog = FoundOpenItemCatalogFromInfoBase(itemID);
+            if (nItem.itemCatalog == null) return;
             // FoundOpenItemCatalogFromInfoBase returns null for an id missing from itemCatalogs.
             nItem.quantity = nItem.itemCatalog.quantity;
             ReviewNullItemsChild();
