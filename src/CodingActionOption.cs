@@ -221,6 +221,7 @@ public class CodingActionOption : DragUI, IPointerUpHandler {
 			this.stackQtty.text = stackQtty.ToString ();
 			raycastImage.raycastTarget = false;
 		} else {
+			this.stackQtty.gameObject.SetActive (false);
 			raycastImage.raycastTarget = true;
 		}
 	}        
