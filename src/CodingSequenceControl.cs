@@ -638,6 +638,10 @@ public class CodingSequenceControl : MonoBehaviour
 				case "MOVE_LEFT":
 					player.WalkTo (player.t.position - Vector3.right * distanceToWalk);
 					break;
+
+				default:
+					walkToNextTile = true;
+					break;
 				}
 				yield return new WaitUntil (() => walkToNextTile);
 			}
