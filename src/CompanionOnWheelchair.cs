@@ -117,7 +117,7 @@ public class CompanionOnWheelchair : MonoBehaviour
 
     private void LateUpdate()
     {
-        // Once SetKinematic has run, the local X, Z and yaw are forced back every frame after
+        // From SetKinematic until SetMovibleByPhysics, the local X, Z and yaw are forced back every frame after
         // physics. Only height and pitch stay free.
         if (fixedTransform)
         {
@@ -188,7 +188,7 @@ public class CompanionOnWheelchair : MonoBehaviour
                 break; //Fix done
             }
             interpolator += Time.deltaTime / duration;
-            t.localEulerAngles = Vector3.Lerp(t.localEulerAngles, Vector3.zero, interpolator);
+            t.localRotation = Quaternion.Slerp(t.localRotation, Quaternion.identity, interpolator);
             Debug.Log("Fixing rotation");
             yield return null;
         }
@@ -279,6 +279,7 @@ public class CompanionOnWheelchair : MonoBehaviour
     //WHEN USER STOP HELPING THIS COMPANION
     public void SetMovibleByPhysics()
     {
+        fixedTransform = false;
         rb.isKinematic = false;
         // Clearing the helper makes obstacle contacts stop calling StopMovement.
         helperCharacter = null;
