@@ -51,9 +51,10 @@ public class CompanionWorldAgent : MonoBehaviour {
 				} else {
 					CompanionWorldCore.instance.m_companionBehavior.SetAnimationSpeed (1);
 					CompanionWorldCore.instance.m_companionWorldAnimation.Animate ("idle");
-					if (ignoreUserInput)
+					bool pathStillPending = startNewPath || m_agent.pathPending || IsInvoking ("SetAgentDestinationDelayed");
+					if (ignoreUserInput && !pathStillPending)
 						ignoreUserInput = false;
-					if (callbackGameObject != null) {
+					if (callbackGameObject != null && !pathStillPending) {
 						callbackGameObject.SendMessage ("Done", SendMessageOptions.DontRequireReceiver);
 						callbackGameObject = null;
 					}
@@ -92,6 +93,10 @@ public class CompanionWorldAgent : MonoBehaviour {
 			}
 		}
 
+		if (startTile == null) {
+			EnableAgent ();
+			return;
+		}
 		pos = startTile.transform.position;
 		// The companion is placed 0.6 in front of the start tile, or 3 units farther back on z in
 		// AR mode.

@@ -190,6 +190,8 @@ namespace UnityEngine.Host
             list.Add(new Entry { owner = owner, method = method, at = Time.gameTime + Math.Max(0f, time), rate = rate });
         internal static void Cancel(MonoBehaviour owner, string method) =>
             list.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
+        internal static bool Has(MonoBehaviour owner, string method) =>
+            list.Exists(e => ReferenceEquals(e.owner, owner) && e.method == method);
         internal static void Clear() => list.Clear();
 
         internal static void Run()
