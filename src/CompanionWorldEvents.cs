@@ -91,6 +91,7 @@ public class CompanionWorldEvents : MonoBehaviour
                 if (isAgentModifierActive)
                 {
                     CompanionWorldCore.instance.m_companionWorldAgent.NormalizeAgent();
+                    isAgentModifierActive = false;
                 }
                 break;
         }
