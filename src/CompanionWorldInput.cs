@@ -182,9 +182,9 @@ public class CompanionWorldInput : MonoBehaviour
                     agent.MoveAgent(raycast.point);
                     break;
                 case CompanionWorldAgent.AGENT_FLOOR.Boat:
-                    // Distance is taken on the XY plane only, and from the boat a close tap just
+                    // Distance is taken in full 3D, and from the boat a close tap just
                     // switches the agent back to land without walking.
-                    if (Vector2.Distance(transform.position, raycast.point) < 2.0f)
+                    if (Vector3.Distance(transform.position, raycast.point) < 2.0f)
                     {
                         agent.SetAgentFloor(CompanionWorldAgent.AGENT_FLOOR.Land);
                     }
