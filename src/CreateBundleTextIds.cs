@@ -12,9 +12,9 @@ public class CreateBundleTextIds : MonoBehaviour
     void Start()
     {
 
-        // OpenOrCreate does not truncate the file, so a shorter listing leaves the old trailing
-        // lines in place. It writes one bundle entry per audio clip found under directoryPath.
-        using (StreamWriter sw = new StreamWriter(File.Open(Application.dataPath + "/" + filename, FileMode.OpenOrCreate, FileAccess.ReadWrite)))
+        // Create truncates any existing file, so each run starts from an empty
+        // listing. It writes one bundle entry per audio clip found under directoryPath.
+        using (StreamWriter sw = new StreamWriter(File.Open(Application.dataPath + "/" + filename, FileMode.Create, FileAccess.ReadWrite)))
         {
             AudioClip[] clipsAudios = Resources.LoadAll<AudioClip>(directoryPath);
             foreach (AudioClip c in clipsAudios)
