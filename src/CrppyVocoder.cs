@@ -33,7 +33,7 @@ public class CrppyVocoder
         // Formants are pre-scaled by the inverse pitch ratio so that the later pitch resampling,
         // which moves both, leaves the formants at formant_change.
         ShiftFormants(data, odata, formant_change / pitch_change);        
-        ChangePitch(data, odata, pitch_change);
+        ChangePitch(odata, odata, pitch_change);
     }
     public void Vocode2(float[] data, float[] odata, float formant_change)
     {
@@ -41,7 +41,7 @@ public class CrppyVocoder
 
         // The scratch buffer only grows, to twice the needed size, so repeated calls of similar
         // length do not reallocate.
-        if (tmp.Length + 1 < odatalen)
+        if (tmp.Length < odatalen)
         {
             tmp = new float[odatalen * 2];
         }
@@ -74,7 +74,7 @@ public class CrppyVocoder
                 // smoother taper.
                 float mul = (1 - Mathf.Abs(2 * ((float)i / ((float)(wv) * E * 2)) - 1)) / E;
 
-                float x = data[(opos) + (int)(W * i / wv)] * (mul * mul);
+                float x = geta(data, (opos) + (int)(W * i / wv)) * (mul * mul);
                 tmp[Mathf.Clamp(opos + i, 0, tmp.Length - 1)] += x;
             }
             opos += W;
@@ -106,7 +106,7 @@ public class CrppyVocoder
         }
 
         odatalen = odata.Length;
-        if (tmp.Length + 1 < odatalen)
+        if (tmp.Length < odatalen)
         {
             tmp = new float[odatalen * 2];
         }
@@ -141,7 +141,7 @@ public class CrppyVocoder
                         int o2 = tmpww[ti];
                         float ww = o2 * formant_change;
 
-                        for (int j = 0; j < ww; j++)
+                        for (int j = 0; j < ww * E * 2; j++)
                         {
                             float mul = (1 - Mathf.Abs(2 * ((float)j / ((float)(ww) * E * 2)) - 1)) / E;
 
@@ -204,7 +204,7 @@ public class CrppyVocoder
             {
                 step = 1;
                 nds = (int)(data.Length * change);
-                if (tmp.Length + 1 < nds)
+                if (tmp.Length < nds + 2)
                 {
                     tmp = new float[nds * 2];
                 }
@@ -296,7 +296,7 @@ public class CrppyVocoder
         Debug.Log(data.Length);
         int nds = (int)(data.Length * change);
 
-        if (tmp.Length + 1 < nds)
+        if (tmp.Length < nds + 2)
         {
             tmp = new float[nds * 2];
         }
@@ -341,7 +341,7 @@ public class CrppyVocoder
     {
         int nds = (int)(data.Length * change);
 
-        if (tmp.Length + 1 < nds)
+        if (tmp.Length < nds + 2)
         {
             tmp = new float[nds * 2];
         }
@@ -421,7 +421,7 @@ public class CrppyVocoder
         }
 
         odatalen = data.Length;
-        if (tmp.Length + 1 < odatalen)
+        if (tmp.Length < odatalen)
         {
             tmp = new float[odatalen * 2];
         }
@@ -444,7 +444,7 @@ public class CrppyVocoder
             tmi += o;
             if (tmi > ep + maxep)
             {
-                float F0 = pitch_curve(ep);
+                float F0 = 1 / pitch_curve(ep);
                 float fp2 = tmi1;
                 int fp = tmi1;
                 if (tmi1 < ep + maxep*2 && ti < tmpww.Count)
@@ -495,7 +495,7 @@ public class CrppyVocoder
         Debug.Log(data.Length);
         int nds = (int)(odata.Length * change);
 
-        if (tmp.Length + 1 < nds)
+        if (tmp.Length < nds + 2)
         {
             tmp = new float[nds * 2];
         }
@@ -537,7 +537,7 @@ public class CrppyVocoder
     {
         int nds = (int)(data.Length * change);
 
-        if (tmp.Length + 1 < nds)
+        if (tmp.Length < nds + 2)
         {
             tmp = new float[nds * 2];
         }
