@@ -23,6 +23,8 @@ public class DailyRewardsTimer : MonoBehaviour
 
     int timeWait = 86400,timeDelay = 1800,timeDelayFirst,unixtimeOld;
     bool ready;
+    bool delayRunning;
+    float delayClaimTotal;
 
     [HideInInspector]
     public string DAILY_REWARD_LAST_UNIX_TIME = "DAILY_REWARD_LAST_UNIX_TIME";
@@ -56,6 +58,7 @@ public class DailyRewardsTimer : MonoBehaviour
 
         SetInfiteWaitTime();
         ready = false;
+        delayRunning = false;
         StartCoroutine(GetRequest("https://worldtimeapi.org/api/timezone/America/Santiago"));
     }
 
@@ -109,7 +112,7 @@ public class DailyRewardsTimer : MonoBehaviour
     {
         int lastDelayTimeClaim =  PlayerPrefs.GetInt(DAILY_REWARD_LAST_DELAY_TIME + child.childId);
 
-        PlayerPrefs.SetInt(DAILY_REWARD_LAST_DELAY_TIME + child.childId, Mathf.FloorToInt(lastDelayTimeClaim + (Time.timeSinceLevelLoad - lastDelayTimeClaim)));
+        PlayerPrefs.SetInt(DAILY_REWARD_LAST_DELAY_TIME + child.childId, Mathf.FloorToInt(lastDelayTimeClaim));
         lastDelayTimeClaim = PlayerPrefs.GetInt(DAILY_REWARD_LAST_DELAY_TIME + child.childId);
 
         float actualDelayClaim = timeDelay;
@@ -125,6 +128,8 @@ public class DailyRewardsTimer : MonoBehaviour
         Debug.Log("<daily><delay> Ya esperaste el tiempo diario, ahora debes esperar un retraso de "+ actualDelayClaim + " segundos. Esta validacion se hace entiempo real.. espera...");
 
         localTimer = actualDelayClaim - lastDelayTimeClaim;
+        delayClaimTotal = actualDelayClaim;
+        delayRunning = true;
 
         if (lastDelayTimeClaim > timeDelay)
         {
@@ -139,6 +144,7 @@ public class DailyRewardsTimer : MonoBehaviour
     {
         DailyRewardsManager.instance.canClaim = false;
         PlayerPrefs.SetInt(DAILY_REWARD_LAST_UNIX_TIME + child.childId, unixtimeOld);
+        delayRunning = false;
         PlayerPrefs.DeleteKey(DAILY_REWARD_LAST_DELAY_TIME + child.childId);
 
         SetInfiteWaitTime();
@@ -192,6 +198,12 @@ public class DailyRewardsTimer : MonoBehaviour
     public void SetInfiteWaitTime()
     {
         localTimer = 9999999;
+    }
+
+    void OnDisable()
+    {
+        if (delayRunning)
+            PlayerPrefs.SetInt(DAILY_REWARD_LAST_DELAY_TIME + child.childId, Mathf.FloorToInt(delayClaimTotal - localTimer));
     }
 
     #region CONVERSOR y TIMER
