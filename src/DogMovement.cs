@@ -78,11 +78,11 @@ public class DogMovement : MonoBehaviour
         }
     }
 
-    void LateUpdate()
+    void FixedUpdate()
     {
         if (followTarget)
         {
-            // Using fixedDeltaTime here gives the same step per frame whatever the frame time is.
+            // One fixedDeltaTime step per physics step, so speed follows real time whatever the frame rate.
             rb.MovePosition(t.position + direction * currentSpeed * Time.fixedDeltaTime);
         }
     }
