@@ -108,12 +108,17 @@ public class Drag2DWithAction : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns to the drag start, not initPos; AudioManager.instance must exist here, since it is
-	/// not null-checked.
+	/// Returns to the drag start, not initPos; no sound plays when AudioManager.instance is
+	/// missing.
 	/// </summary>
 	protected virtual void ReturnToInitialPos(string sound_type)
 	{
 		_transform.position = initDragPos;
+
+		if (AudioManager.instance == null)
+		{
+			return;
+		}
 
 		switch (sound_type)
 		{
