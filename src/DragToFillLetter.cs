@@ -296,8 +296,19 @@ public class DragToFillLetter : Drag2DWithAction
             }
         }
 
-        // Random.Range with ints excludes the upper bound, so every index is valid; an empty list,
-        // from another id or a failed load, throws here.
+        if ((gameObjectsToDrop == null || gameObjectsToDrop.Count == 0) && !string.IsNullOrEmpty(elementsToDropPath))
+        {
+            gameObjectsToDrop = Resources.LoadAll<GameObject>(elementsToDropPath).ToList();
+        }
+
+        if (gameObjectsToDrop == null || gameObjectsToDrop.Count == 0)
+        {
+            MoveToLetterPoint(hittedLetterPointTransform);
+            return;
+        }
+
+        // Random.Range with ints excludes the upper bound, so every index is valid; with nothing
+        // to drop the token itself is placed on the point instead.
         GameObject elementToDrop = gameObjectsToDrop[Random.Range(0, gameObjectsToDrop.Count)];
 
         var rotation = elementToDrop.transform.rotation.eulerAngles;
