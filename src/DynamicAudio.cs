@@ -76,7 +76,7 @@ public class DynamicAudio : Dynamic {
     {
         audioSource = GetComponent<AudioSource>();
         // Start the microphone
-        audioSource.clip = Microphone.Start("Built-in Microphone", true, 1, recognitionFrequency);
+        audioSource.clip = Microphone.Start(null, true, 1, recognitionFrequency);
         audioSource.loop = true;
         // Busy-waits on the main thread until the microphone delivers its first sample.
         while (!(Microphone.GetPosition(null) > 0))

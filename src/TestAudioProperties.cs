@@ -43,7 +43,7 @@ public class TestAudioProperties : MonoBehaviour
         aso = GetComponent<AudioSource>();
         // Records into a 1-second looping clip at 22050 Hz and plays it back, so the audio passes
         // through OnAudioFilterRead.
-        aso.clip = Microphone.Start("Built-in Microphone", true, 1, 22050);
+        aso.clip = Microphone.Start(null, true, 1, 22050);
         aso.loop = true;
         aso.Play();
         sampleRate = AudioSettings.outputSampleRate;
