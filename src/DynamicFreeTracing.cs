@@ -697,8 +697,8 @@ public class DynamicFreeTracing : Dynamic
 		public override void Update()
 		{
 			t += dynamic.animationVel * Time.deltaTime;
-			// segmentLength starts at 0, so the first frame enters this loop and computes a real
-			// segment length. Several segments can be consumed in one frame when the speed is
+			// segmentLength holds the first segment's length from Start, so segment zero is
+			// animated first. Several segments can be consumed in one frame when the speed is
 			// high.
 			while (t > segmentLength)
 			{
@@ -732,6 +732,7 @@ public class DynamicFreeTracing : Dynamic
 		public override void Start()
 		{
 			dynamic.drawingCanvas.BeginStrokeF(dynamic.pattern[strokeIndex][0]);
+			segmentLength = (dynamic.pattern[strokeIndex][1] - dynamic.pattern[strokeIndex][0]).magnitude;
 			dynamic.exampleHand.gameObject.SetActive(true);
 		}
 
@@ -802,6 +803,7 @@ public class DynamicFreeTracing : Dynamic
 		public override void Start()
 		{
 			dynamic.drawingCanvas.BeginStrokeF(dynamic.pattern[0][0]);
+			segmentLength = (dynamic.pattern[0][1] - dynamic.pattern[0][0]).magnitude;
 			dynamic.exampleHand.gameObject.SetActive(true);
 		}
 
