@@ -613,8 +613,8 @@ public class DynamicTracing : Dynamic
     };
 
     /// <summary>
-    /// Animates the pattern at animationVel canvas units per second. segmentLength starts at 0, so
-    /// the first Update steps straight into segment setup.
+    /// Animates the pattern at animationVel canvas units per second. Start sets segmentLength for
+    /// the first segment of the first stroke.
     /// </summary>
     class ExampleState : StateMachine.State
     {
@@ -680,6 +680,7 @@ public class DynamicTracing : Dynamic
         public override void Start()
         {
             dynamic.drawingCanvas.BeginStrokeF(dynamic.pattern[0][0]);
+            segmentLength = (dynamic.pattern[0][1] - dynamic.pattern[0][0]).magnitude;
             dynamic.exampleHand.gameObject.SetActive(true);
         }
 
