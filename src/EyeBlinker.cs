@@ -22,12 +22,12 @@ public class EyeBlinker : MonoBehaviour {
 	void Update () {
 		if (blink > 0f) {
 			// blink falls from 1 to 0, so |2·blink−1| scales the eyes 1→0→1. Note that it returns
-			// them to scale one rather than to the stored initial scale.
+			// them to the stored initial scale.
 			blink = Mathf.Max(0f, blink-Time.deltaTime*blinkSpeed);
 			float blf = blink*2f-1f;
 			blf = Mathf.Abs(blf);
 			for (int i = 0; i < eyes.Length; i++) {
-				eyes[i].localScale = blf*Vector3.one;
+				eyes[i].localScale = blf*iniscl[i];
 			}
 		}else{
 			timeToBink -= Time.deltaTime;
