@@ -53,11 +53,11 @@ public class FFT {
 
 	static Complex[] table = null;
 	/// <summary>
-	/// Plain O(N squared) transform in place. The table is built for the first length seen and
-	/// reused, so later calls with a different length index the wrong table.
+	/// Plain O(N squared) transform in place. The table is built for the length seen and
+	/// reused, and rebuilt when a call uses a different length.
 	/// </summary>
 	public static void compute0(Complex[] x){
-		if (table == null) {
+		if (table == null || table.Length != x.Length * x.Length) {
 			table = new Complex [x.Length * x.Length];
 			for (int i = 0; i < x.Length; i++) {
 				for (int j = 0; j < x.Length; j++) {
@@ -161,12 +161,13 @@ public class FFT {
 	public static void compute(Complex[] buffer)
 	{
 		int bits = (int)Mathf.Log(buffer.Length, 2);
-		// Only the first half is visited, so pairs whose lower index lies in the upper half stay
-		// unswapped.
-		for (int j = 1; j < buffer.Length / 2; j++)
+		// Every index is visited, and each pair is swapped only once, from its lower index.
+		for (int j = 1; j < buffer.Length; j++)
 		{
 			
 			int swapPos = BitReverse(j, bits);
+			if (swapPos <= j)
+				continue;
 			Complex temp = buffer[j];
 			buffer[j] = buffer[swapPos];
 			buffer[swapPos] = temp;
