@@ -15,6 +15,7 @@ public class FadingUI : MonoBehaviour
 	private float interpolatorTimming;
 	private CanvasGroup canvasGroup;
     private IEnumerator groupFading;
+    private IEnumerator imageFading;
 
 	void Awake()
 	{
@@ -71,7 +72,10 @@ public class FadingUI : MonoBehaviour
 	{
 		if(image==null)
 			image=GetComponent<Image>();
-		StartCoroutine(FadeInCoroutine());
+		if(imageFading!=null)
+			StopCoroutine(imageFading);
+		imageFading=FadeInCoroutine();
+		StartCoroutine(imageFading);
 	}
 
 
@@ -102,7 +106,10 @@ public class FadingUI : MonoBehaviour
 	{
 		if(image==null)
 			image=GetComponent<Image>();
-		StartCoroutine(FadeOutCoroutine());
+		if(imageFading!=null)
+			StopCoroutine(imageFading);
+		imageFading=FadeOutCoroutine();
+		StartCoroutine(imageFading);
 	}
 
     /// <summary>
@@ -140,10 +147,17 @@ public class FadingUI : MonoBehaviour
     /// </summary>
 	public void AlphaOne()
     {
-        // With a CanvasGroup only its alpha is set; the Image alpha is left untouched.
+        // With a CanvasGroup its alpha and raycasts are set; the Image alpha is left untouched.
         if (canvasGroup != null)
         {
+            if (groupFading != null)
+                StopCoroutine(groupFading);
             canvasGroup.alpha = 1f;
+            if (image != null)
+            {
+                image.raycastTarget = true;
+            }
+            canvasGroup.blocksRaycasts = true;
             return;
         }
         if (image == null)
@@ -162,6 +176,8 @@ public class FadingUI : MonoBehaviour
     {
         if(canvasGroup!=null)
         {
+            if(groupFading!=null)
+                StopCoroutine(groupFading);
             canvasGroup.alpha=0f;
             if(image!=null)
             {
@@ -223,10 +239,10 @@ public class FadingUI : MonoBehaviour
 	{
         float interpolator = 0f;
 		Color color=image.color;
+		interpolatorTimming = 1000 / milliseconds;
 		while(interpolator<1f)
 		{
-            // Uses the rate left by the last fade that ran, so FadeTo depends on an earlier fade
-            // having run.
+            // Uses the same rate as the other fades.
             interpolator += Time.deltaTime * interpolatorTimming;
             color.a = Mathf.Lerp(color.a, value, interpolator);
 			image.color=color;
