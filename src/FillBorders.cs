@@ -53,20 +53,24 @@ public class FillBorders : MonoBehaviour
         Rect rectLeftBorder = GetWorldRect(leftBorder);
         // Ratio of the wanted distance to the current distance from the pivot to the inner edge.
         // For example, a distance of 3 against a current 2 scales x by 1.5. If the inner edge sits
-        // on the pivot, this divides by zero.
+        // on the pivot, this divides by zero, so a zero or non-finite factor is not applied.
         float factor = (targetWorldRect.xMin-leftBorder.position.x)/(rectLeftBorder.xMax-leftBorder.position.x);
-        leftBorder.localScale = new Vector3(factor*leftBorder.localScale.x, leftBorder.localScale.y, leftBorder.localScale.z);
+        if (factor != 0f && !float.IsNaN(factor) && !float.IsInfinity(factor))
+            leftBorder.localScale = new Vector3(factor*leftBorder.localScale.x, leftBorder.localScale.y, leftBorder.localScale.z);
 
         Rect rectRightBorder = GetWorldRect(rightBorder);
         factor = (targetWorldRect.xMax-rightBorder.position.x)/(rectRightBorder.xMin-rightBorder.position.x);
-        rightBorder.localScale = new Vector3(factor*rightBorder.localScale.x, rightBorder.localScale.y, rightBorder.localScale.z);
+        if (factor != 0f && !float.IsNaN(factor) && !float.IsInfinity(factor))
+            rightBorder.localScale = new Vector3(factor*rightBorder.localScale.x, rightBorder.localScale.y, rightBorder.localScale.z);
 
         Rect rectTopBorder = GetWorldRect(topBorder);
         factor = (targetWorldRect.yMax-topBorder.position.y)/(rectTopBorder.yMin-topBorder.position.y);
-        topBorder.localScale = new Vector3(topBorder.localScale.x, factor*topBorder.localScale.y, topBorder.localScale.z);
+        if (factor != 0f && !float.IsNaN(factor) && !float.IsInfinity(factor))
+            topBorder.localScale = new Vector3(topBorder.localScale.x, factor*topBorder.localScale.y, topBorder.localScale.z);
 
         Rect rectBottomBorder = GetWorldRect(bottomBorder);
         factor = (targetWorldRect.yMin-bottomBorder.position.y)/(rectBottomBorder.yMax-bottomBorder.position.y);
-        bottomBorder.localScale = new Vector3(bottomBorder.localScale.x, factor*bottomBorder.localScale.y, bottomBorder.localScale.z);
+        if (factor != 0f && !float.IsNaN(factor) && !float.IsInfinity(factor))
+            bottomBorder.localScale = new Vector3(bottomBorder.localScale.x, factor*bottomBorder.localScale.y, bottomBorder.localScale.z);
     }
 }
