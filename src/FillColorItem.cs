@@ -29,15 +29,17 @@ public class FillColorItem : MonoBehaviour
     }
 
     /// <summary>
-    /// A fresh ColorBlock also resets fade duration and disabled colour to their defaults.
+    /// Starts from the default ColorBlock, so fade duration and disabled colour keep their defaults;
+    /// highlighted, pressed and selected all show the given colour.
     /// </summary>
     public void SetColor(Color c)
     {
-        var cg = new ColorBlock();
+        var cg = ColorBlock.defaultColorBlock;
 
         cg.normalColor = c;
         cg.highlightedColor = c;
         cg.pressedColor = c;
+        cg.selectedColor = c;
         cg.colorMultiplier = 1;
 
         GetComponent<Button>().colors = cg;

@@ -13,19 +13,23 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
+        public Color selectedColor { get; set; }
         public float colorMultiplier { get; set; }
+
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            normalColor = Color.white,
+            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
+            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+            colorMultiplier = 1f
+        };
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public ColorBlock colors { get; set; } = new ColorBlock
-        {
-            normalColor = Color.white,
-            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
-            colorMultiplier = 1f
-        };
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
         // The engine takes the Graphic on the control's own object when none was assigned.
         public Image image { get => targetImage != null ? targetImage : GetComponent<Image>(); set => targetImage = value; }
