@@ -38,7 +38,7 @@ public class FillHorizontalWith3DObjects : MonoBehaviour
 
 		float usedWorldSpace = 0f;
 		// Starts at 1, so slot 0 is never created here.
-		for (int i = 1; i < maxElements; i++)
+		for (int i = 1; i <= maxElements; i++)
 		{
 			// i/2 is integer division before the cast, so the ceil does nothing: i=3 gives a
 			// margin of 1 times margin.
