@@ -27,10 +27,11 @@ public class FootballPlayers : MonoBehaviour
         while (true)
         {
             var toPlayer = players[Random.Range(0, players.Count)];
-            // Redraws without yielding, so at least one player other than the owner must be
-            // listed.
+            // Redraws on the next frame, so the ball waits while no player other than the owner
+            // is listed.
             if (toPlayer == currentBallOwner)
             {
+                yield return null;
                 continue;
             }
             // currentBallOwner must be set before Start.
