@@ -191,7 +191,7 @@ public class ForDebugManager : MonoBehaviour
 	private ForDebugButton AddButton(string t, bool _story = false, string _downloadGroup = "", bool _separatorOnly = false)
 	{
 		ForDebugButton go = Instantiate(button, viewport);
-		go.SetText(t, _story, "", _separatorOnly);
+		go.SetText(t, _story, _downloadGroup, _separatorOnly);
 		// Every button grows the scroll content by 105 units, so the spacing here has to match the
 		// button prefab height.
 		viewport.sizeDelta += new Vector2(0, 105);
