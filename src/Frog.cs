@@ -22,7 +22,7 @@ public class Frog : WelveLorCharacter
 
 	public void Update()
 	{
-		if(anim.GetCurrentAnimatorStateInfo(0).fullPathHash.Equals("Frog State.idle"))
+		if(anim.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Frog State.idle") && !sounds[1].isPlaying)
 			sounds[1].PlayDelayed((float)Random.Range(0, 4));
 	}
 
