@@ -163,7 +163,7 @@ public class HintSystemManager : MonoBehaviour
                 {
                     if (portal == null)
                     {
-                        return;
+                        break;
                     }
                     if (portal.haveActivity)
                     {
