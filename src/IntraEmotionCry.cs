@@ -18,6 +18,7 @@ public class IntraEmotionCry : MonoBehaviour
     public ParticleSystem cryParticles02;
     AudioSource audioSource;
     bool isCompanionNear;
+    bool isCrying;
 
     int randomNum;
 
@@ -41,7 +42,8 @@ public class IntraEmotionCry : MonoBehaviour
             print("Its near!");
             cryParticles01.enableEmission = true;
             cryParticles02.enableEmission = true;
-            // Runs every frame while near, starting a new PlaySound coroutine each frame.
+            // Runs every frame while near, starting a new PlaySound coroutine only once the previous one has finished.
+            if (!isCrying)
             switch (randomNum)
             {
                 case 0:
@@ -69,13 +71,21 @@ public class IntraEmotionCry : MonoBehaviour
     }
 
 
+    void OnDisable()
+    {
+        StopAllCoroutines();
+        isCrying = false;
+    }
+
     IEnumerator PlaySound(AudioClip sound)
     {
+        isCrying = true;
         audioSource.clip = sound;
         audioSource.Stop();
         // PlayOneShot voices are not tied to the clip set above.
         audioSource.PlayOneShot(sound);
         yield return new WaitForSeconds(3f);
         audioSource.Stop();
+        isCrying = false;
     }
 }
