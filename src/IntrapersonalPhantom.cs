@@ -44,6 +44,8 @@ public class IntrapersonalPhantom : MonoBehaviour
             if (lockYAxis)
                 target.y = transform.position.y;
             SmoothLookAt(target);
+            if (target != Vector3.zero)
+                CompanionWorldCore.instance.m_companionWorldAnimation.Animate("celebrate", false);
             SmoothFollowAt(target);
         }
         else if(stayOnPosition)
@@ -73,9 +75,6 @@ public class IntrapersonalPhantom : MonoBehaviour
     private void SmoothFollowAt(Vector3 target)
     {
         if (target == Vector3.zero) return;
-        // Triggers the companion's celebrate animation on every follow step, including the return
-        // to initialPosition.
-        CompanionWorldCore.instance.m_companionWorldAnimation.Animate("celebrate", false);
         Vector3 target2 = target;
         posDiff = transform.position - target2;
         // Point distanceFromObject away from the target along the line back to this object; target
