@@ -195,9 +195,9 @@ public class K5_LML_RMN : LearningActivity {
         for (int i = 0; i < commands.Length; i += 2)
         {
             var kn = commands[i];
-            // float.Parse uses the current culture, so "1.5" depends on the device's decimal
-            // separator.
-            var l = float.Parse(commands[i + 1]);
+            // Durations are parsed with the invariant culture, so "1.5" reads the same on every
+            // device.
+            var l = float.Parse(commands[i + 1], System.Globalization.CultureInfo.InvariantCulture);
 
             var circle = Instantiate(noteCirclePrefab);
             circle.transform.SetParent(noteCirclesContainer, false);
@@ -230,7 +230,7 @@ public class K5_LML_RMN : LearningActivity {
         for (int i = 0; i < commands.Length; i+=2)
         {
             var kn = commands[i];
-            var l = float.Parse(commands[i + 1]);
+            var l = float.Parse(commands[i + 1], System.Globalization.CultureInfo.InvariantCulture);
 
             Keyframe k;
             k.t = t;
