@@ -28,7 +28,7 @@ public class K5_LML_XMN : LearningActivity
         "RE",
         "MI",
         "FA",
-        "SOl",
+        "SOL",
         "LA",
         "SI",
         "DO"
@@ -92,6 +92,7 @@ public class K5_LML_XMN : LearningActivity
     public AudioSource audioSource;
     int currentNote;
     bool enabledKeys;
+    bool rewarding;
 
     void Awake()
     {
@@ -294,13 +295,15 @@ public class K5_LML_XMN : LearningActivity
 
         if (createNote3D)
         {
+            rewarding = false;
             SetText3D(keys[currentNote].text);
         }
 
         // Keys unlock one second after the bar's clip ends. For example, a 1.5 s clip unlocks taps
         // 2.5 s after the start.
         yield return new WaitForSeconds(visualizer.audioVisualizer.clip.length + 1);
-        enabledKeys = true;
+        if (!rewarding)
+            enabledKeys = true;
     }
 
     IEnumerator RightNoteCR()
@@ -308,6 +311,7 @@ public class K5_LML_XMN : LearningActivity
         // Blocks further taps while the reward plays, so one correct answer cannot be counted
         // twice.
         enabledKeys = false;
+        rewarding = true;
 
         ActivityManager.instance.SetOptionInCard(true, mn.idAC, mn.keyEN, false);
         ActivityManager.instance.AddAttempt(mn.idAC, mn.keyEN, true);
