@@ -284,8 +284,6 @@ new Level4(),
 		ViewManager.instance.bannerCompanion.ShowMessage(audioSource.clip.length + 2f, false);
 
 		yield return new WaitForSeconds(audioSource.clip.length);
-
-		StartCoroutine(PlayFindWaste());
 	}
 
 	IEnumerator PlayHelpRecycle()
