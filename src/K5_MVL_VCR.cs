@@ -224,7 +224,7 @@ public class K5_MVL_VCR : LearningActivity
     private void CorrectAnswer(int colorIndex)
     {
         AudioManager.instance.PlaySuccessSound();
-        ActivityManager.instance.bar.Increase();
+        if (currentLostColors == 1) ActivityManager.instance.bar.Increase();
 
         // currentLostColors counts down from the number removed in PrepareOptionsToPlay.
         // AnimateCorrectAnswer reads it after this decrement.
