@@ -511,9 +511,9 @@ public class K5_MVL_VFR : MonoBehaviour {
 
             rt.colorId = obj.colorId;
             rt.shapeId = obj.shapes;
-            // Every instance gets the target's pattern, so the pattern check in Update passes for
-            // any object whose shape and colour match.
-            rt.patternId = mainObj.pattern;
+            // Every instance keeps its own pattern, so the pattern check in Update tells apart
+            // objects whose shape and colour match.
+            rt.patternId = obj.pattern;
 
             if (obj.colorId == -1){
                 rt.colorId = Random.Range (0, colors.Length);
