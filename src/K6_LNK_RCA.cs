@@ -1369,6 +1369,7 @@ public class K6_LNK_RCA : LearningActivity
         cameraInitialRotationAnimation.RestartToInitialRotationAnimated(toLastPositionDuration);
         yield return new WaitForSeconds((int)toLastPositionDuration);
         CleanBasket();
+        level = 0;
 
         CleanAllWasteOfOcean();
 
