@@ -370,7 +370,7 @@ public class K6_MLV_CNB : LearningActivity
         // the opening option.
         if (targetValue == 2)
         {
-            StartCoroutine(ShowHint(CellsContainer.transform.GetChild(0), CellsContainer.transform.GetChild(2)));
+            StartCoroutine(ShowHint(CellsContainer.transform.GetChild(0), CellsContainer.transform.GetChild(1)));
         }
         yield break;
     }
