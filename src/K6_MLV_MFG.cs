@@ -488,9 +488,8 @@ public class K6_MLV_MFG : LearningActivity
 
             RaycastHit hit;
 
-            // The integer passed here is the ray distance, not a layer mask, so every layer is
-            // hit.
-            if (Physics.Raycast(ray, out hit, (int)layers))
+            // The ray has no distance limit and only hits colliders on the given layers.
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, layers))
             {
                 if (startPointFound)
                 {
