@@ -186,9 +186,9 @@ public class KIN_VIS_Runner_Player : MonoBehaviour
                                         }
                                     }
 
-                                    // Unlike the Up key, a swipe jump is not checked against
-                                    // grounded, so it can restart a jump in mid-air.
-                                    if (swipeType.y != 0 && swipeType.y > 0)
+                                    // Like the Up key, a swipe jump is checked against
+                                    // grounded, so it cannot restart a jump in mid-air.
+                                    if (swipeType.y != 0 && swipeType.y > 0 && grounded)
                                     {
                                         Jump();
                                     }
