@@ -130,16 +130,17 @@ public class K_LLV_SPC : LearningActivity
             if (DataManager.lang.Equals(DataManager.LANGUAGE.AR)) {                
                 arabvfs.AddLocation("/" + DataManager.instance.openUser.parent.secondaryLanguage.isoCode + "/");                
             }
-            else {
-                vfs.AddLocation("AssetBundle/K_LLV_SPC/");
-                vfs.AddLocation("AssetBundle/Companion/Instructions/Sounds/" + DataManager.lang + "/");
-                vfs.AddLocation("AssetBundle/Letters Yellow 3D/Models/Prefabs/");
-                vfs.AddLocation("AssetBundle/SpaceLetters/Prefabs/");
-                vfs.AddLocation("AssetBundle/SpaceLetters/Images/Letters/");
-                vfs.AddLocation("AssetBundle/Cards/Letters/");
-                vfs.AddLocation("AssetBundle/Letters/Sounds/" + this.GetLetterLang() + "/");
-                vfs.AddLocation("AssetBundle/Experiences/Sounds/" + DataManager.lang + "/");
-            }
+        }
+        else
+        {
+            vfs.AddLocation("AssetBundle/K_LLV_SPC/");
+            vfs.AddLocation("AssetBundle/Companion/Instructions/Sounds/" + DataManager.lang + "/");
+            vfs.AddLocation("AssetBundle/Letters Yellow 3D/Models/Prefabs/");
+            vfs.AddLocation("AssetBundle/SpaceLetters/Prefabs/");
+            vfs.AddLocation("AssetBundle/SpaceLetters/Images/Letters/");
+            vfs.AddLocation("AssetBundle/Cards/Letters/");
+            vfs.AddLocation("AssetBundle/Letters/Sounds/" + this.GetLetterLang() + "/");
+            vfs.AddLocation("AssetBundle/Experiences/Sounds/" + DataManager.lang + "/");
         }
 
         //GENERAL 
@@ -852,7 +853,7 @@ public class K_LLV_SPC : LearningActivity
     }
     
     Vector3 randv() {
-        return new Vector3(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1));
+        return new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
     }
             
     List<char> acents = new List<char>()
