@@ -148,9 +148,9 @@ public class Land : MonoBehaviour
 
         if (tilesCount > 0)
         {
-            // Each call places at most one egg; a tile already holding an egg is redrawn, so with
-            // every eligible tile occupied and the cap not reached this loop does not end.
-            while (currentEggs < MAX_EGGS)
+            // Each call places at most one egg; a tile already holding an egg is redrawn while some
+            // eligible tile is still free.
+            while (currentEggs < MAX_EGGS && tilesEnablesEggs.Exists(t => t != null && t.withEgg == false))
             {
                 int numTile = UnityEngine.Random.Range(0, tilesCount);
                 TileLand tile = null;
