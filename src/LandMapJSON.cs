@@ -77,9 +77,9 @@ public class LandMapJSON
                 tilesDecoLin.Add(tj);
 
                 var matObj = t.GetComponent<TileObjectSaveMaterial>();
-                // Unlike the other Set methods, this does not check for a null material before
+                // Like the other Set methods, this checks for a null material before
                 // reading its name.
-                if (matObj)
+                if (matObj && matObj.material != null)
                 {
                     TileObjectSaveMaterialJSON objSaveMatJson = new TileObjectSaveMaterialJSON();
                     objSaveMatJson.id = tj.id;
