@@ -82,7 +82,7 @@ public class LangHelper
 		// In AR mode, the word language comes from the parent's secondary language instead of the
 		// UI language.
 		if (DataManager.lang.Equals (DataManager.LANGUAGE.AR)) {
-			r = DataManager.instance.openUser.parent.secondaryLanguage.isoCode.ToString ();
+			r = Convert.ToString (DataManager.instance.openUser.parent.secondaryLanguage.isoCode);
 			// A secondary language that is missing or the text "null" falls back to lang_ext.
 			if (string.IsNullOrEmpty (r) || r == "null")
 				r = DataManager.lang_ext.ToString ();
