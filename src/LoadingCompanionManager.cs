@@ -14,6 +14,8 @@ public class LoadingCompanionManager : MonoBehaviour
         //random value
         int rand = PlayerPrefs.GetInt("loading_order");
         Transform event_ = null;
+        if (events.Length == 0) return;
+        if (rand >= events.Length) rand = 0;
         event_ = events[rand];
 
         //have event?
