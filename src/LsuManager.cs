@@ -85,6 +85,8 @@ public class LsuManager : MonoBehaviour
     public float height;
     public bool isTablet;
 
+    private bool initDone;
+
     #region Generic
     /// <summary>
     /// Awake is called when the script instance is being loaded.
@@ -174,6 +176,7 @@ public class LsuManager : MonoBehaviour
         DataManager.instance.LogScreen("menu_initial_view");
         // The login/sign-up flow starts only after every part has been initialized.
         lsuStart.StartLoginSignUpProcess();
+        initDone = true;
     }
     #endregion
     #region Update
@@ -186,11 +189,15 @@ public class LsuManager : MonoBehaviour
         // before acting so it runs once.
         if (DeepLinkHandler.needReview)
         {
+            // Waits for the delayed Start to finish; until then no lower-priority action runs.
+            if (!initDone)
+                return;
+
             Debug.Log("<deeplink> - Need Review from login sign up");
             DeepLinkHandler.needReview = false;
 
-            // Stops the manager's own coroutines, including the delayed Start if it is still
-            // waiting, before the token check takes over the screen.
+            // Stops the manager's own coroutines, once the delayed Start has finished, before the
+            // token check takes over the screen.
             StopAllCoroutines();
             lsuLogin.ContinueRecoverProcess();
         }

@@ -434,6 +434,17 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
+    public void J7_RecoveryLinkThatOpensTheGameIsCheckedOnceTheLoginScreenIsReady()
+    {
+        Clean();
+        GameHost.StartGame();
+        Reach(() => UnityEngine.Object.FindObjectOfType<DeepLinkHandler>() != null, 600);
+        UnityEngine.Object.FindObjectOfType<DeepLinkHandler>().ProcessDeepLink("https://app.example/recovery?hash=forged");
+        Reach(() => Lsu != null && ViewManager.instance.uILoginSignUp == Lsu && !DeepLinkHandler.needReview, 3000);
+        Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
+    }
+
+    [Fact]
     public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
         LoggedIn("edit@account.test");
