@@ -237,8 +237,8 @@ public class LsuSubscription : MonoBehaviour
             wNA = wNAV * 1.1f;
             hNA = wNAV / 3.5f;
         }
-        rectNumbersAccessViewer.sizeDelta = new Vector2(wNA, hNA);
-        rectNumbersAccess.sizeDelta = new Vector2(wNAV, hNAV);
+        rectNumbersAccessViewer.sizeDelta = new Vector2(wNAV, hNAV);
+        rectNumbersAccess.sizeDelta = new Vector2(wNA, hNA);
     }
 
     public void SetSizeView3SV()
