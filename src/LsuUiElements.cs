@@ -122,22 +122,22 @@ public class LsuUiElements : MonoBehaviour
     }
 
     /// <summary>
-    /// This activates the landscape circles, but the animators are still taken from the portrait
-    /// objects. Those objects are then deactivated.
+    /// This activates the landscape circles and takes the animators from them. The portrait
+    /// objects are then deactivated.
     /// </summary>
     public void SetCirclesLandscape()
     {
         crl.SetActive(true);
-        animCircleRed = crp.GetComponent<Animator>();
+        animCircleRed = crl.GetComponent<Animator>();
 
         cyl.SetActive(true);
-        animCircleYellow = cyp.GetComponent<Animator>();
+        animCircleYellow = cyl.GetComponent<Animator>();
 
         cpl.SetActive(true);
-        animCirclePurple = cpp.GetComponent<Animator>();
+        animCirclePurple = cpl.GetComponent<Animator>();
 
         cgl.SetActive(true);
-        animCircleGreen = cgp.GetComponent<Animator>();
+        animCircleGreen = cgl.GetComponent<Animator>();
 
         crp.SetActive(false);
         cyp.SetActive(false);
