@@ -153,8 +153,9 @@ public class MFG_Shape : MonoBehaviour
     {
         K6_MLV_MFG.instance.mfgList = new List<MFG_NumberSphere>();
 
-        // drawDots is never cleared here, so calling Init again on the same shape adds the
+        // drawDots is rebuilt here, so calling Init again on the same shape does not add the
         // children again.
+        drawDots.Clear();
         for (int i = 0; i < transform.childCount; i++)
         {
             transform.GetChild(i).name = (i + 1).ToString();
