@@ -44,6 +44,7 @@ public class MaskedInputField : MonoBehaviour
 				boilerPlateText = boilerPlateText.Substring(0, pos) + input[i] + boilerPlateText.Substring(pos + 1);
 			}
 		}
+		pos = boilerPlateText.IndexOf("#");
 		if (pos >= 0)
 		{
 			// Keeps everything up to and including the first empty slot; for "12" that gives

@@ -52,7 +52,7 @@ public class UiTests
         var field = masked.GetComponent<InputField>();
         field.onValueChanged.AddListener(masked.OnValueChanged); // the scene's listener
         field.text = "1203";
-        Assert.Equal("12/03", masked.GetComponentInChildren<Text>().text);
+        Assert.Equal("12/03/#", masked.GetComponentInChildren<Text>().text);
     }
 
     [Fact]
