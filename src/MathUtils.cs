@@ -199,11 +199,13 @@ public class MeshSize{
 		foreach (MeshRenderer child in meshRenderers)
 		{
 			if (child.bounds.min.x < minX) minX = child.bounds.min.x;
-			if (child.bounds.max.x < maxX) maxX = child.bounds.max.x;
+			if (child.bounds.max.x > maxX) maxX = child.bounds.max.x;
 			if (child.bounds.min.y < minY) minY = child.bounds.min.y;
-			if (child.bounds.max.y < maxY) maxY = child.bounds.max.y;
+			if (child.bounds.max.y > maxY) maxY = child.bounds.max.y;
 		}
 
+		coordenates[0] = maxX - minX;
+		coordenates[1] = maxY - minY;
 		return coordenates;
 	}
 }
