@@ -228,8 +228,11 @@ public class MazeGenerator {
         }
         int edge = Random.Range(0, 4);
         Vector2Int startpos = randomEdgePos(edge);
-        // Moves the chosen border cell one step inward so the walk starts inside the carved area.
+        // Moves the chosen border cell inward so the walk starts inside the carved area.
         startpos = Dsp(startpos, -1);
+        if (!Valid(startpos)) {
+            startpos = Dsp(startpos, -1);
+        }
 
         Vector2Int visiting = startpos;
         List<Vector2Int> path = new List<Vector2Int>();
