@@ -88,6 +88,7 @@ public class MonsterOfCookies : MonoBehaviour {
 
     // Sets the looping idle clip that Stop and Play around each reaction pause and resume.
     PlayIdleSound();
+    update = true;
   }
 
   /// <summary>
