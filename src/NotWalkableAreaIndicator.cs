@@ -9,6 +9,12 @@ public class NotWalkableAreaIndicator : MonoBehaviour {
 
     private void Start() {
         companion = WorldManager.instance.GetCompanion();
+        if (companion != null) {
+            CharacterMovementSimple companionMvmt = companion.GetComponent<CharacterMovementSimple>();
+            if (companionMvmt != null) {
+                movementIndicator = companionMvmt.groundMovementIndicator;
+            }
+        }
     }
 
     private void OnMouseUp() {
@@ -21,7 +27,7 @@ public class NotWalkableAreaIndicator : MonoBehaviour {
 
         Physics.Raycast(ray, out groundHit, raycastLimit);
 
-        // movementIndicator is never assigned here, so it stays null and no marker is shown.
+        // movementIndicator comes from the companion; without it no marker is shown.
         if (groundHit.collider != null && movementIndicator != null) {
             movementIndicator.ShowGroundIndicator(groundHit.point, false);
         }
