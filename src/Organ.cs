@@ -15,15 +15,15 @@ public class Organ : WelveLorCharacter
 			// Key names are numbered 01 to 04; one digit suits four keys only.
 			obj = gameObject.transform.Find("keys_white_top").transform.Find("key_white_top_0"+i).gameObject;
 			AddOrganComponents(obj);
-			// Top keys use clips 1 to 4.
-			AddOrganKeySound(obj, i, 0);
+			// Top keys use clips 0 to 3.
+			AddOrganKeySound(obj, i, -1);
 		}
 
 		for (int i = 1; i <= 4; i++) 
 		{
 			obj = gameObject.transform.Find("keys_white_bottom").transform.Find("keys_white_bottom_0"+i).gameObject;
 			AddOrganComponents(obj);
-			// Bottom keys use clips 4 to 7, so clip 4 is shared and clips must hold at least
+			// Bottom keys use clips 4 to 7, so clips must hold at least
 			// eight.
 			AddOrganKeySound(obj, i, 3);
 		}
