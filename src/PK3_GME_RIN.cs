@@ -559,15 +559,19 @@ public class PK3_GME_RIN : LearningActivity
 
 		Debug.Log(" === " + _total);
 
-		// Each pass lowers every value by 1 (not below 0) and the total by quantity; e.g. 8,6
+		// Each pass lowers every value by 1 (not below 0, and only if the lower value is not
+		// already chosen) and the total by 1 for each lowered value; e.g. 8,6
 		// gives 16, then 15 and 13 after one pass... so 7,5 gives 14, then 6,4 gives 12, then 5,3
-		// gives 10 and stops. Values can repeat after this.
+		// gives 10 and stops. Values stay distinct.
 		while(_total > maxTowerSumTotal)
 		{
 			for(int i = 0; i < _chosen.Count; i++)
 			{
-				_chosen[i] = _chosen[i] > 0 ? _chosen[i]-1 : _chosen[i];
-				_total --;
+				if(_chosen[i] > 0 && !_chosen.Contains(_chosen[i]-1))
+				{
+					_chosen[i] = _chosen[i]-1;
+					_total --;
+				}
 			}
 		}
 		
