@@ -635,9 +635,9 @@ public class PK3_GME_RKT : LearningActivity
                         // This is where the frame's movement segment crosses the ring's plane: 0
                         // is the last position and 1 is the current one. The 0.1 margins allow for
                         // small overshoot.
-                        float distMul = -Vector3.Dot(spos - xrpos, xrn) / Vector3.Dot(mo, xrn);
+                        float distMul = -Vector3.Dot(lmo - xrpos, xrn) / Vector3.Dot(mo, xrn);
 
-                        if (distMul >= -0.1 && distMul <= 1.1 && (spos + mo * distMul - xrpos).sqrMagnitude < ringRadius * ringRadius) {
+                        if (distMul >= -0.1 && distMul <= 1.1 && (lmo + mo * distMul - xrpos).sqrMagnitude < ringRadius * ringRadius) {
                             xr.Take();
                             Debug.Log(" - Ring taked");
                             PlayEffectRingTaked();
