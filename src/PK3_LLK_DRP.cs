@@ -788,7 +788,15 @@ public class PK3_LLK_DRP : LearningActivity {
         yield return new WaitForSeconds(audioSource.clip.length);
       }
 
-      audioSource.clip = instructionsCompanion[7];
+      string translatedObjectName = DataManager.instance.GetTextNameCharacter(currentObjectToMove);
+      if (translatedObjectName[translatedObjectName.Length - 1].Equals('a'))
+      {
+        audioSource.clip = instructionsCompanion[7];
+      }
+      else
+      {
+        audioSource.clip = instructionsCompanion[8];
+      }
       audioSource.Play();
       yield return new WaitForSeconds(audioSource.clip.length);
 
@@ -799,9 +807,18 @@ public class PK3_LLK_DRP : LearningActivity {
       DisplayBarPosition();
       yield return new WaitForSeconds(audioSource.clip.length - 0.1f);
 
-      audioSource.clip = instructionsCompanion[7];
-      audioSource.Play();
-      yield return new WaitForSeconds(audioSource.clip.length);
+      if (currentObjectReference == "chair" || currentObjectReference == OBJ_TABLE || currentObjectReference == OBJ_BED || currentObjectToMove == OBJ_LAMP)
+      {
+        audioSource.clip = instructionsCompanion[11];
+        audioSource.Play();
+        yield return new WaitForSeconds(audioSource.clip.length);
+      }
+      else if (currentObjectToMove == OBJ_AIRPL || currentObjectToMove == OBJ_BALLP || currentObjectToMove == OBJ_CLOCK || currentObjectToMove == OBJ_ELPHT || currentObjectToMove == OBJ_UCORN)
+      {
+        audioSource.clip = instructionsCompanion[10];
+        audioSource.Play();
+        yield return new WaitForSeconds(audioSource.clip.length);
+      }
 
       PlayNameObject(currentObjectReference);
       yield return new WaitForSeconds(audioSource.clip.length);
