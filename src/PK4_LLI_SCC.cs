@@ -308,8 +308,8 @@ public class PK4_LLI_SCC : LearningActivity
             if (button.buttonOption == currentOption)
             {
                 correctButton = button.GetButton();
-                // The correct listener removes itself so a second tap can't score twice or start
-                // another CorrectOption.
+                // The correct listener removes the listeners of every option so a second tap can't
+                // score twice, start another CorrectOption or count as wrong.
                 correctButton.onClick.AddListener(() =>
                 {
                     button.PlayButtonName();
@@ -326,7 +326,8 @@ public class PK4_LLI_SCC : LearningActivity
                         StopCoroutine(correctAnswerRtn);
                     correctAnswerRtn = CorrectOption(clipLength, button);
                     StartCoroutine(correctAnswerRtn);
-                    correctButton.onClick.RemoveAllListeners();
+                    foreach (WelvelorUIButton optionButton in buttons)
+                        optionButton.GetButton().onClick.RemoveAllListeners();
                     handHint.HideHand();
                 });
             }
