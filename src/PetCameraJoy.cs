@@ -50,7 +50,7 @@ public class PetCameraJoy : MonoBehaviour
         forward.y = 0;
         if (Vector3.Distance(spawnPosition, cam.position) < 8)
         {
-            cam.Translate(forward * moveSpeed * Time.deltaTime);
+            cam.Translate(forward * moveSpeed * Time.deltaTime, Space.World);
         }
         else
         {
