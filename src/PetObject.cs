@@ -299,6 +299,7 @@ public class PetObject : MonoBehaviour
             {
                 if (MoveTo(targetWalk))
                 {
+                    wasWalkingToSleep = false;
                     StopAllMovements("idle");
                 }
             }
