@@ -105,6 +105,7 @@ public class PetPoo : MonoBehaviour
         catch(FormatException fEx)
         {
             Debug.LogWarning("Fecha incorrecta para los Poo : " + fEx.Message);
+            SaveTime();
             if (cleanPooTimers)
             {
                 Debug.Log("Desmarca cleanPooTimers para evitar que siga apareciendo este mensaje");
