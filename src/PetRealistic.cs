@@ -196,6 +196,9 @@ public class PetRealistic : MonoBehaviour
             m_animator.SetBool("walk", false);
             m_animator.SetBool("is_walking", false);
             isWalkingDelay = 0;
+            if (walking)
+                m_animator.speed = 1;
+            walking = false;
             Animate_Random();
         }
     }
