@@ -157,6 +157,7 @@ public class PetsManager : MonoBehaviour
             fxPetLove.transform.SetParent(null);
             petHint.balloonParent.transform.SetParent(null);
             Destroy(petActiveInWorld.gameObject);
+            petActiveInWorld = null;
         }
 
         // Objects tagged PetObject and every item in the history are removed, so a new pet starts
@@ -374,10 +375,12 @@ public class PetsManager : MonoBehaviour
                 // In AR the house sits at the stored floor height yAR and turns about Y only to
                 // face the pet, because lookPos uses the house's own height.
                 housePosition.y = yAR;
-                iT.transform.position = housePosition;
-                Vector3 lookPos = petActiveInWorld.transform.position;
-                lookPos.y = iT.transform.position.y;
-                iT.transform.LookAt(lookPos);
+                if(petLastItem != null && petLastItem.name == iT.referenceItemName) {
+                    petLastItem.transform.position = housePosition;
+                    Vector3 lookPos = petActiveInWorld.transform.position;
+                    lookPos.y = petLastItem.transform.position.y;
+                    petLastItem.transform.LookAt(lookPos);
+                }
                 
             }
             else {
