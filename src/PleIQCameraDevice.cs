@@ -104,7 +104,8 @@ public class PleIQCameraDevice : MonoBehaviour
     public void StopCam()
     {
         camAvailable = false;
-        // Throws if no back camera was found, because backCam is then null.
-        backCam.Stop();
+        // Nothing to stop if no back camera was found, because backCam is then null.
+        if (backCam != null)
+            backCam.Stop();
     }
 }
