@@ -27,11 +27,11 @@ public class PositionateScreenBorder3D : MonoBehaviour
 	
 		switch (screenPosition) {
 			case ScreenPositions.LEFT:{
-				t.position=new Vector3(Camera.main.ViewportToWorldPoint(new Vector3(0,0,Camera.main.transform.position.z-t.position.z)).x,t.position.y,t.position.z);
+				t.position=new Vector3(Camera.main.ViewportToWorldPoint(new Vector3(0,0,Vector3.Dot(t.position-Camera.main.transform.position,Camera.main.transform.forward))).x,t.position.y,t.position.z);
 				break;
 			}
 			case ScreenPositions.RIGHT:{
-				t.position=new Vector3(Camera.main.ViewportToWorldPoint(new Vector3(1,0,Camera.main.transform.position.z-t.position.z)).x,t.position.y,t.position.z);
+				t.position=new Vector3(Camera.main.ViewportToWorldPoint(new Vector3(1,0,Vector3.Dot(t.position-Camera.main.transform.position,Camera.main.transform.forward))).x,t.position.y,t.position.z);
 				break;
 			}
 		}
