@@ -112,6 +112,7 @@ public class RIN_Ring : MonoBehaviour
 			else
 			{
 				niceTrow = false;
+				targetTower = null;
 				journeyTime = journeyTimeInitial * 4;
 				// A miss lands on the floor, offset in x by the rotation quaternion's y component
 				// times 10.
