@@ -130,9 +130,9 @@ public class RUN_Notes : MonoBehaviour
     /// </summary>
     void CreateSong()
     {
-        // Splitting on '\n' alone leaves '\r' on CRLF files, which is why every line is trimmed. A
-        // trailing newline yields an empty final line, which is not a dictionary key.
-        string[] noteList = playlist[UnityEngine.Random.Range(0, playlist.Count)].text.Split('\n');
+        // Splitting on '\n' alone leaves '\r' on CRLF files, which is why every line is trimmed.
+        // Trailing whitespace is removed first so a trailing newline does not yield an empty final line.
+        string[] noteList = playlist[UnityEngine.Random.Range(0, playlist.Count)].text.TrimEnd().Split('\n');
 
         int i = 0;
         foreach (var item in noteList)
