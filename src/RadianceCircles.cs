@@ -112,6 +112,7 @@ public class RadianceCircles : MonoBehaviour
         Vector2 toAnchorMax = new Vector2(1 + addPercentageValue, 1 + addPercentageValue);
 
         var circleImage = circle.GetComponent<Image>();
+        circleImage.color = fromColor;
         Vector2 anchorCenter = new Vector2(0.5f, 0.5f);
 
         while (interpolator < 1)
