@@ -73,7 +73,7 @@ public class RandomMovement : MonoBehaviour {
 				// space, applied after snapping it to the target.
 				Vector3 vec = new Vector3(Random.Range(minRange.x, maxRange.x), Random.Range(minRange.y, maxRange.y), Random.Range(minRange.z, maxRange.z));
 				targetPositioner.position = target.position;
-				targetPositioner.localPosition = vec;
+				targetPositioner.localPosition += vec;
 				toPos = targetPositioner.position;
 			} else {
 				toPos = new Vector3(Random.Range(minRange.x, maxRange.x), Random.Range(minRange.y, maxRange.y), Random.Range(minRange.z, maxRange.z));
