@@ -182,8 +182,9 @@ public class RecyclerCompanion : MonoBehaviour {
 			var rc = parent;
 
 			// Before the animator has entered the named state its hash also differs. The trigger
-			// check stops the state from ending before the trigger has been consumed.
-			if (rc.anim.GetCurrentAnimatorStateInfo (0).nameHash != stat) {
+			// check stops the state from ending before the trigger has been consumed, and the
+			// transition check while the animator is still blending into the state.
+			if (rc.anim.GetCurrentAnimatorStateInfo (0).shortNameHash != stat && !rc.anim.IsInTransition (0)) {
 				if (!rc.anim.GetBool (trig)) {
 					parent.states.PopState ();
 					if (rcb != null) {

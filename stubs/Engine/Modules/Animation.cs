@@ -35,6 +35,7 @@ namespace UnityEngine
         internal string stateName;
         public int fullPathHash => stateName == null ? 0 : Animator.StringToHash(FullName);
         public int nameHash => fullPathHash;
+        public int shortNameHash => stateName == null ? 0 : Animator.StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
         public bool IsName(string name) => stateName != null && (name == FullName || name == stateName.Substring(stateName.LastIndexOf('.') + 1));
         string FullName => stateName.Contains('.') ? stateName : "Base Layer." + stateName;
     }
@@ -77,6 +78,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value);
         public bool GetBool(string name) => Get<bool>(name);
+        public bool IsInTransition(int layerIndex) => false; // no controller, so no transitions
         public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
         public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
