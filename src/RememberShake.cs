@@ -80,7 +80,7 @@ public class RememberShake : MonoBehaviour
 		{
 			// Each time a limit is reached the direction flips and counts as one shake; the first
 			// one also spawns the wave effect and sound.
-			if (_transform.rotation.eulerAngles.y <= antiClockwiseRotation.eulerAngles.y || _transform.rotation.eulerAngles.y >= clockwiseRotation.eulerAngles.y)
+			if (Mathf.DeltaAngle(antiClockwiseRotation.eulerAngles.y, _transform.rotation.eulerAngles.y) <= 0f || Mathf.DeltaAngle(clockwiseRotation.eulerAngles.y, _transform.rotation.eulerAngles.y) >= 0f)
 			{
 				clockwise = !clockwise;
 				i = 0;
