@@ -590,6 +590,8 @@ public class S1G7_GME_EPN : LearningActivity
 
     totalEmotions = initialEmotions;
 
+    ResetCooldown();
+
     StartCoroutine(PlayIntro());
 
     robot.enabled = true;
