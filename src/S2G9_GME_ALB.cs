@@ -322,6 +322,10 @@ public class S2G9_GME_ALB : MonoBehaviour {
 
         // Level 3 is the last; only then is the score given as coins and the congrats view shown.
         if (currentLevel == 3) {
+            if (spawnFacesRoutine != null) {
+                StopCoroutine(spawnFacesRoutine);
+                spawnFacesRoutine = null;
+            }
             DisablePooling();
 
             ActivityManager.instance.coins.coinsWonByPlay = score;
