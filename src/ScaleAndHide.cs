@@ -17,6 +17,7 @@ public class ScaleAndHide : MonoBehaviour
 	/// </summary>
 	public void Play()
 	{
+		Start();
 		for (int i = 0; i < elms.Length; i++)
 		{
 			ecolors[i] = elms[i].color;
