@@ -202,12 +202,12 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     }
 
     /// <summary>
-    /// A tap on the index last targeted (0 before any tap) raises selectionClicked instead of
+    /// A tap on the selected (centred) card raises selectionClicked instead of
     /// moving.
     /// </summary>
     public void MoveToChildAtIndex(int childIndex)
 	{        
-        if(!clickSelectedIndex.Equals(childIndex))
+        if(!itemSelectedIndex.Equals(childIndex))
         {
             clickSelectedIndex = childIndex;
             moveToClickedItem = true;
