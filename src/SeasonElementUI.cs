@@ -55,5 +55,6 @@ public class SeasonElementUI : MonoBehaviour
     public void SetSprite(Sprite sp)
     {
         spriteImg = sp;
+        GetComponent<Image>().sprite = sp;
     }
 }
