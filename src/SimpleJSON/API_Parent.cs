@@ -355,11 +355,15 @@ namespace SimpleJSON
                         }
                         break;
                     case 422:
-                        // This branch invokes the callback only when DataManager.selectMethodCode
-                        // is set, and then with 10.
+                        // A 422 maps to 10 only when DataManager.selectMethodCode is set.
+                        // Otherwise it maps to the generic failure code 0.
                         if (DataManager.selectMethodCode)
                         {
                             action(10);
+                        }
+                        else
+                        {
+                            action(0);
                         }
                         break;
 
@@ -608,8 +612,8 @@ namespace SimpleJSON
          * -------------------------------------------------- */
         public UnityWebRequest POST_Parent_ResetPassword(string email)
         {
-            // The email is appended to the query string as given, with no URL encoding.
-            string urlAux = urlServer + "/parent/reset-password?email=" + email;
+            // The email is URL-encoded before it is appended to the query string.
+            string urlAux = urlServer + "/parent/reset-password?email=" + Uri.EscapeDataString(email);
 
             Debug.Log("<api> - urlAux " + urlAux);
 

@@ -404,12 +404,12 @@ public class AccountJobsTests : IDisposable
     public void J7_RecoverPasswordRefusesABadLinkAndTheMailedLinkSetsTheNewPassword()
     {
         FirstRun();
-        Account("forgot@account.test");
-        Subscribe("forgot@account.test");
+        Account("forgot+kid@account.test");
+        Subscribe("forgot+kid@account.test");
         var login = Lsu.lsuLogin;
         login.TouchSingIn();
         login.TouchForgetPassword();
-        login.inputLoginEmailRecover.field.text = "forgot@account.test";
+        login.inputLoginEmailRecover.field.text = "forgot+kid@account.test";
         login.ReviewLoginEmailRecover();
         login.TouchButtonLoginSendEmailRecover();
         Reach(() => Lsu.lsuView.indexView == 3, 600);
@@ -420,7 +420,7 @@ public class AccountJobsTests : IDisposable
         Reach(() => ViewManager.instance.audioSource.clip != null && ViewManager.instance.audioSource.clip.name == "general_was_a_error", 600);
         Assert.NotEqual(CloudMsgLogin.login_set_up_new_password.ToString(), UICloudMessages.lastMsg);
         // The mailed link: the two new passwords must match, then the new one logs in.
-        link.ProcessDeepLink(GameHost.Server.LastMail("forgot@account.test"));
+        link.ProcessDeepLink(GameHost.Server.LastMail("forgot+kid@account.test"));
         Reach(() => UICloudMessages.lastMsg == CloudMsgLogin.login_set_up_new_password.ToString(), 600);
         login.inputLoginNewPasswordOne.field.text = "newpass99"; login.ReviewLoginPasswordOne();
         login.inputLoginNewPasswordTwo.field.text = "newpass98"; login.ReviewLoginPasswordTwo();
@@ -429,7 +429,7 @@ public class AccountJobsTests : IDisposable
         Assert.True(login.buttonContinuePassword.buttonContinue.enabled);
         login.TouchButtonLoginUpdatePassword();
         Reach(() => !DeepLinkHandler.isChangingPassword, 600);
-        LogIn("forgot@account.test", "newpass99");
+        LogIn("forgot+kid@account.test", "newpass99");
         Reach(() => Scene == "MenuHouses", 3000);
     }
 
