@@ -3,6 +3,7 @@ using UnityEngine;
 public class SkinnedMeshCollider : MonoBehaviour {
 	private SkinnedMeshRenderer meshRenderer;
 	private MeshCollider col;
+	private Mesh bakedMesh;
 
 	void Awake () {
 		meshRenderer = GetComponent<SkinnedMeshRenderer>();
@@ -20,5 +21,7 @@ public class SkinnedMeshCollider : MonoBehaviour {
 		meshRenderer.BakeMesh(colliderMesh);
 		col.sharedMesh = null;
 		col.sharedMesh = colliderMesh;
+		if (bakedMesh != null) Destroy(bakedMesh);
+		bakedMesh = colliderMesh;
 	}
 }
