@@ -108,7 +108,7 @@ public class Story : MonoBehaviour {
 		{
 			// Inverting a ascending length comparison yields descending order, so longer keywords
 			// sort first. A 3-word phrase is therefore matched before a single word it contains.
-			return -y.word.Length.CompareTo(x.word.Length);
+			return -x.word.Length.CompareTo(y.word.Length);
 		}
 	}
 	
@@ -657,10 +657,10 @@ public class Story : MonoBehaviour {
 						}
 						i = i + w.word.Length;
 					}
-					// Upper-casing found occurrences in the lower-cased copy stops shorter
-					// keywords from matching them again. Keywords are processed longest first.
-					low=low.Replace(w.word,w.word.ToUpper());
 				}
+				// Upper-casing found occurrences in the lower-cased copy stops shorter
+				// keywords from matching them again. Keywords are processed longest first.
+				low=low.Replace(w.word,w.word.ToUpper());
 				wordid++;
 			}
 			ranges.Sort();
@@ -957,8 +957,10 @@ public class Story : MonoBehaviour {
 	}
 
 	void Update() {
-		if(audioSource.isPlaying && audioSource.time > 1e-06f)
+		if(audioSource.isPlaying && audioSource.time > 1e-06f) {
 			text.gameObject.SetActive(true);
+			audioStarted = true;
+		}
 		TMP_TextInfo textInfo = text.textInfo;
 		try {
 		if(textInfo.characterCount > 0 && (audioSource.isPlaying || lasti < textInfo.characterCount)) { // check for last so it always finish
@@ -968,7 +970,7 @@ public class Story : MonoBehaviour {
 			visibleCharacters = Mathf.Min(visibleCharacters, textInfo.characterCount-1);
 			// Once narration has stopped after starting, the whole text is revealed.
 			if(!audioSource.isPlaying && audioStarted) {
-				visibleCharacters = targetText.Length - 1;
+				visibleCharacters = textInfo.characterCount - 1;
 			}
 			
 			bool mod = false;
@@ -1019,6 +1021,9 @@ public class Story : MonoBehaviour {
 					ReverseText(textInfo);
 				}
 			}
+			// Fully shown after narration stopped: the next frame reports the finish.
+			if(!audioSource.isPlaying && audioStarted)
+				lasti = textInfo.characterCount;
 		} else {
 			// Narration finishing is reported only once per page; LoadPage re-arms readingPage.
 			if(readingPage) {
