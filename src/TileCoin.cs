@@ -159,8 +159,8 @@ public class TileCoin : MonoBehaviour
     void ChangeScale(float seconds)
     {
         // The scale shrinks by one unit per 'seconds'; with 0.4 a scale of 1 reaches 0 in 0.4 s,
-        // then goes negative until EndLaunch destroys the coin.
-        float newScale = transform.localScale.x - (1 * (Time.deltaTime / seconds));
+        // then stays at 0 until EndLaunch destroys the coin.
+        float newScale = Mathf.Max(0f, transform.localScale.x - (1 * (Time.deltaTime / seconds)));
         transform.localScale = new Vector3(newScale, newScale, newScale);
     }
 

@@ -148,7 +148,7 @@ public class TileEgg : MonoBehaviour
 
     private void ChangeScale(float seconds)
     {
-        float newScale = this.transform.localScale.x - 1 * (Time.deltaTime / seconds);
+        float newScale = Mathf.Max(0f, this.transform.localScale.x - 1 * (Time.deltaTime / seconds));
         this.transform.localScale = new Vector3(newScale, newScale, newScale);
     }
 
