@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class TileSpeakerDance : MonoBehaviour
@@ -10,7 +11,7 @@ public class TileSpeakerDance : MonoBehaviour
         audioSource = GetComponent<AudioSource>();
     }
 
-    void Start()
+    IEnumerator Start()
     {
         List<AudioClip> audioList;
 
@@ -25,6 +26,9 @@ public class TileSpeakerDance : MonoBehaviour
         }
         else
         {
+            // Waits one frame, so the Start of LMSPDA1, which may run after this one, has chosen
+            // the track before it is copied.
+            yield return null;
             GameObject lmspda1 = GameObject.Find("LMSPDA1");
             // Without LMSPDA1 in the scene, this speaker stays silent.
             if(lmspda1 != null)
