@@ -182,9 +182,15 @@ public class TileTeleporter : MonoBehaviour
             CharCamera.instance.FollowRestore();
         }
 
-        // Runs even when no destination was found, so a missing ID fails here with a null
-        // reference after the error log.
-        travelToTileTeleporter.OutsideWalk(fromFront);
+        // When no destination was found, the companion walks back out of this tile on the side
+        // it entered from, and this tile ignores it for 2 seconds so it is not taken in again.
+        if (travelToTileTeleporter != null)
+            travelToTileTeleporter.OutsideWalk(fromFront);
+        else
+        {
+            waitAfterTeleport = Time.time + 2;
+            OutsideWalk(!fromFront);
+        }
 
         isEntering = false;
 
