@@ -37,11 +37,13 @@ public class UICoinsIndicator : MonoBehaviour {
         if (DataManager.instance.FromSchool ()) { //SCHOOL MODE
             if (ChildrenManager.instance.currentStudent != null ){
                 RefreshCoins ();
+            } else {
+                return;
             }
         } else if(ChildrenManager.instance.currentOpenChild != null){ //NORMAL MODE
             RefreshCoins ();
         }
-        // Set even when no student or child was found, so Update never retries after this call.
+        // Not reached in school mode without a student, so Update retries until one is loaded.
         doneSet = true;
     }
 
@@ -82,10 +84,10 @@ public class UICoinsIndicator : MonoBehaviour {
             // adds 20 to the width and shifts x by 3, so seven characters add 40 and 6.
             if ((ActivityManager.instance.coins + "").Length > 5) {
                 int dif = (ActivityManager.instance.coins + "").Length - 5;
-                // Grows from the current width, so repeated calls with the same long value keep
-                // widening the counter.
-                coinCounter.sizeDelta = new Vector2 (coinCounter.rect.width + (numberWidthMeasure * dif), coinCounter.rect.height);
-                coinCounter.anchoredPosition = new Vector2 (coinCounter.anchoredPosition.x + (numberPosXMeasure * dif), coinCounter.anchoredPosition.y);
+                // Grows from the initial width and position, so repeated calls with the same long
+                // value give the same size.
+                coinCounter.sizeDelta = new Vector2 (initWidthCoinCounter + (numberWidthMeasure * dif), coinCounter.rect.height);
+                coinCounter.anchoredPosition = new Vector2 (initPosXCoinCounter + (numberPosXMeasure * dif), coinCounter.anchoredPosition.y);
             } else if ((ActivityManager.instance.coins + "").Length <= 5) {
                 coinCounter.sizeDelta = new Vector2 (initWidthCoinCounter, coinCounter.rect.height); 
                 coinCounter.anchoredPosition = new Vector2 (initPosXCoinCounter, initPosYCoinCounter);
