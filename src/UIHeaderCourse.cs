@@ -117,7 +117,10 @@ public class UIHeaderCourse : MonoBehaviour
         UIParentsSection.courseOpened = courseSelected = courseInfo.courseId;
         banner.color = greenSelected;
         textName.color = Color.white;
-        arrow.color = greenSelected;
+        if (arrow != null)
+        {
+            arrow.color = greenSelected;
+        }
 
         trashDelete.color = Color.white;
         pencilEdit.color = Color.white;
