@@ -54,6 +54,10 @@ public class UIImageDownload : MonoBehaviour
         byte[] fileData = File.ReadAllBytes(Application.persistentDataPath + "/Resources/" + nameFile);
         if(fileData != null) {
             // LoadImage replaces these starting dimensions with the image's own.
+            if(texture != null) {
+                if(imageView.sprite != null && imageView.sprite.texture == texture) Destroy(imageView.sprite);
+                Destroy(texture);
+            }
             texture = new Texture2D(1537,2048);
             texture.LoadImage(fileData);
             texture.filterMode = FilterMode.Point;// If you are dealing with a pixeled game, this will prevent the noisy image you would get otherwise.
