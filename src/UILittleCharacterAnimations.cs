@@ -38,6 +38,7 @@ public class UILittleCharacterAnimations : MonoBehaviour {
 		float upDuration = 0.25f, downDuration = 0.5f;
 		float a = 0;
 		while (true) {
+			interpolator = 0;
 			// Interpolator can overshoot 1 on the last frame; the ease functions receive that
 			// value unclamped.
 			while (interpolator < 1) {
@@ -47,9 +48,8 @@ public class UILittleCharacterAnimations : MonoBehaviour {
 				t.localScale = Vector2.Lerp (baseScale, jumpScale, a);
 				yield return null;
 			}
-			// Reset before the down phase; the up phase resets to 0 at the bottom of the outer
-			// loop only through this line on the next pass, which is why the value is zeroed
-			// again.
+			// Reset before the down phase; the up phase is reset to 0 at the top of the outer
+			// loop.
 			interpolator = 0;
 			while (interpolator < 1) {
 				interpolator += Time.deltaTime / downDuration;
@@ -70,6 +70,7 @@ public class UILittleCharacterAnimations : MonoBehaviour {
 		float upDuration = 0.25f, downDuration = 0.25f;
 		float a = 0;
 		while (true) {
+			interpolator = 0;
 			while (interpolator < 1) {
 				interpolator += Time.deltaTime / upDuration;
 				a = LerpUtils.EaseOut (interpolator);
