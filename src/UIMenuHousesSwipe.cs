@@ -91,6 +91,8 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 			SetKeyIntelligence( indexSwipe );
 		}
 
+		indexColor = indexSwipe;
+
 		uIMenuHouses.SetParametersCloud();
 
 		SetHouseByIndex();
