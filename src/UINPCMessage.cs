@@ -42,6 +42,7 @@ public class UINPCMessage : MonoBehaviour
     public bool wasHided = false;
 
     private Coroutine lastShowMessageRunnig;
+    private Coroutine lastFadeRunning;
 
     void Start()
     {
@@ -189,6 +190,12 @@ public class UINPCMessage : MonoBehaviour
         if (lastShowMessageRunnig != null) {
             StopCoroutine(lastShowMessageRunnig);
         }
+        // A new message also cancels a fade out still in progress.
+        if (lastFadeRunning != null) {
+            StopCoroutine(lastFadeRunning);
+            lastFadeRunning = null;
+            iTween.Stop(gameObject);
+        }
 
         if (!msgDisplayed)
         {
@@ -236,7 +243,7 @@ public class UINPCMessage : MonoBehaviour
         MoveBottom(secondsToHide);
         msgDisplayed = false;
         wasHided = false;
-        StartCoroutine(ViewManager.instance.FadeOutCanvasGroup(canvasGroup,secondsToHide));
+        lastFadeRunning = StartCoroutine(ViewManager.instance.FadeOutCanvasGroup(canvasGroup,secondsToHide));
     }
 
     #endregion
