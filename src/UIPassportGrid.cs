@@ -234,7 +234,7 @@ public class UIPassportGrid : MonoBehaviour
         hBanner = wBanner / 6;
         pBannerX = hBanner * 80 / 100;
 
-        sizeBookStory = wRA * 55 / 100;
+        sizeBookStory = hRA * 55 / 100;
 
         if (hRS == 0)
         {
