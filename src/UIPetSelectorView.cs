@@ -136,6 +136,12 @@ public class UIPetSelectorView : MonoBehaviour
                         }
                     }));
                 }
+                else
+                {
+                    // Disconnected mode: the choice is already saved locally, as in free mode.
+                    buttonContinue.EnableLoader(false);
+                    GoToPetView();
+                }
             }
             else
             {
