@@ -1155,6 +1155,8 @@ public class UIPetView : MonoBehaviour {
 			// The build flag is reset only when cards existed, so an empty store is not marked for
 			// rebuild here.
 			doneStoreView = false;
+			listUIItemsStore.Clear();
+			listPricesItemsStore.Clear();
 		}
 	}
 	
@@ -1396,7 +1398,7 @@ public class UIPetView : MonoBehaviour {
 			HaveCoinsToBuy(ui, (int)itemCatalog.price);
 
 			// Each card and its price are added at the same index, so RefreshEnableItemsStore can
-			// pair them. The lists are never cleared, so a rebuilt store keeps the old entries.
+			// pair them. The lists are cleared with the store, so a rebuilt store starts fresh.
 			listUIItemsStore.Add(ui);
 			listPricesItemsStore.Add((int)itemCatalog.price);
 
@@ -1626,6 +1628,10 @@ public class UIPetView : MonoBehaviour {
 		int r = 0;
 
 		listPetItemActives.anchoredPosition = new Vector2(0, 0);
+
+		foreach (Transform child in contentListItemsInv.transform) {
+			GameObject.Destroy(child.gameObject);
+		}
 
 		int auxRowsCreated = 0;
 
