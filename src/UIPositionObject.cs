@@ -25,13 +25,20 @@ public class UIPositionObject : MonoBehaviour
     void Start()
     {
         ViewManager.instance.ReviewSizeDevice();
-        // Only the Android value replaces the default; percentageiOS is read but never applied.
+        // On iOS the iOS value, elsewhere the Android value, replaces the default when it is set.
         if (percentageiOS != 0f || percentageAndroid != 0f)
         {
+#if UNITY_IOS
+            if (percentageiOS != 0f)
+            {
+                percentage = percentageiOS;
+            }
+#else
             if (percentageAndroid != 0f)
             {
                 percentage = percentageAndroid;
             }
+#endif
         }
 
         rect = gameObject.GetComponent<RectTransform>();
