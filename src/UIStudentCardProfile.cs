@@ -37,7 +37,7 @@ public class UIStudentCardProfile : MonoBehaviour
         checkmark.SetActive(true);
 
         //reseta a antiga/ativa para que não fique desbloqueada
-        if(lastCardSelected != null && lastCardSelected.gameObject.activeInHierarchy)
+        if(lastCardSelected != null && lastCardSelected != this && lastCardSelected.gameObject.activeInHierarchy)
         {
             lastCardSelected.SetUnselected();
         }
