@@ -198,7 +198,7 @@ public class UIWindowsControlCourseLevel : MonoBehaviour
                     {
                         ViewManager.instance.bannerCompanion.ShowErrorMessage();
                     }
-                    else if (errorCode == 41) // 401 - ERROR TOKEN EXPIRED
+                    else if (errorCode == 401) // 401 - ERROR TOKEN EXPIRED
                     {
                         ViewManager.instance.ShowWindowAdviceExpiredSession(true);
                     }
@@ -249,7 +249,7 @@ public class UIWindowsControlCourseLevel : MonoBehaviour
                     {
                         ViewManager.instance.bannerCompanion.ShowErrorMessage();
                     }
-                    else if (errorCode == 41) // 401 - ERROR TOKEN EXPIRED
+                    else if (errorCode == 401) // 401 - ERROR TOKEN EXPIRED
                     {
                         ViewManager.instance.ShowWindowAdviceExpiredSession(true);
                     }
@@ -305,7 +305,7 @@ public class UIWindowsControlCourseLevel : MonoBehaviour
                     {
                         ViewManager.instance.bannerCompanion.ShowErrorMessage();
                     }
-                    else if (errorCode == 41) // 401 - ERROR TOKEN EXPIRED
+                    else if (errorCode == 401) // 401 - ERROR TOKEN EXPIRED
                     {
                         ViewManager.instance.ShowWindowAdviceExpiredSession(true);
                     }
@@ -361,7 +361,7 @@ public class UIWindowsControlCourseLevel : MonoBehaviour
                     {
                         ViewManager.instance.bannerCompanion.ShowErrorMessage();
                     }
-                    else if (errorCode == 41) // 401 - ERROR TOKEN EXPIRED
+                    else if (errorCode == 401) // 401 - ERROR TOKEN EXPIRED
                     {
                         ViewManager.instance.ShowWindowAdviceExpiredSession(true);
                     }
@@ -408,7 +408,7 @@ public class UIWindowsControlCourseLevel : MonoBehaviour
                 {
                     ViewManager.instance.bannerCompanion.ShowErrorMessage();
                 }
-                else if (errorCode == 41) // 401 - ERROR TOKEN EXPIRED
+                else if (errorCode == 401) // 401 - ERROR TOKEN EXPIRED
                 {
                     ViewManager.instance.ShowWindowAdviceExpiredSession(true);
                 }
