@@ -150,6 +150,7 @@ public class UIWindowsSeasonEaster : MonoBehaviour
         // In free mode the coins are applied locally without a server call.
         if (DataManager.instance.InFreeMode())
         {
+            canTouchRedeem = true;
             ProccessCoinEaster(coins);
         }
         else
@@ -198,9 +199,14 @@ public class UIWindowsSeasonEaster : MonoBehaviour
                         }
                     });
                 }
+                else
+                {
+                    canTouchRedeem = true;
+                }
             }
             else
             {
+                canTouchRedeem = true;
                 ViewManager.instance.bannerCompanion.ShowNeedInternetMessage();
             }
         }
