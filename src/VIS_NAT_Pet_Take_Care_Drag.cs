@@ -31,4 +31,12 @@ public class VIS_NAT_Pet_Take_Care_Drag : MonoBehaviour
     {
         trigger = collision.transform;
     }
+
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        if (trigger == collision.transform)
+        {
+            trigger = null;
+        }
+    }
 }
