@@ -703,15 +703,14 @@ public class ViewManager : MonoBehaviour
     }
 
     /// <summary>
-    /// alpha is clamped to 1 and can never exceed it, so this loop never exits on its own; the
-    /// coroutine runs until it is stopped.
+    /// alpha is clamped to 1 and can never exceed it, so this loop exits once alpha reaches 1.
     /// </summary>
     public IEnumerator FadeInView(CanvasGroup cg)
     {
         cg.alpha = 0f;
         float speed = 1.3f;
         
-        while(cg.alpha<=1f)
+        while(cg.alpha<1f)
         {
             cg.alpha += Time.deltaTime*speed;
             yield return null;
