@@ -44,16 +44,17 @@ public class VoiceSeq
         if (this.clip != null && this.clip.loadState== AudioDataLoadState.Loaded)
         {
             this.loaded = true;
-            // Channels are interleaved here, so with more than one channel the index computed in
-            // GetValue does not match a single channel's sample.
+            // Channels are interleaved here; each frame keeps its loudest channel so the index
+            // computed in GetValue matches one value per frame.
             float[] clipSampleData = new float[clip.samples * clip.channels];
             clip.GetData(clipSampleData, 0);
-            this.animation = new float[clip.samples * clip.channels];
+            this.animation = new float[clip.samples];
             float max = 0.0f;
             for (int i = 0; i < clipSampleData.Length; ++i)
             {
-                animation[i] = Mathf.Abs(clipSampleData[i]);
-                max = Mathf.Max(max, animation[i]);
+                int frame = i / clip.channels;
+                animation[frame] = Mathf.Max(animation[frame], Mathf.Abs(clipSampleData[i]));
+                max = Mathf.Max(max, animation[frame]);
             }
             // Normalise so the loudest sample is 1; silent clips stay all zero.
             if (max > 0.0f)
