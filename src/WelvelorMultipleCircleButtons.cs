@@ -63,7 +63,7 @@ public class WelvelorMultipleCircleButtons : MonoBehaviour
         // Even and odd counts use different starting offsets to keep the row centred.
         if(quantity % 2 == 0)
         {
-            buttonsPlace = -(buttonsX / 2 + space + buttonDiameter);
+            buttonsPlace = -(buttonsX / 2 + space + buttonDiameter * (quantity - 2) / 2);
         }
         else
         {
