@@ -45,8 +45,9 @@ public class WorldAssistant : MonoBehaviour
     public void LoadWorldData()
     {
         // A World component is added only if none exists. If one already exists, the world field
-        // is not set here.
-        if (!gameObject.GetComponent<World>())
+        // is set to it.
+        world = gameObject.GetComponent<World>();
+        if (!world)
         {
             world = gameObject.AddComponent<World>();
         }
