@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Account jobs (J1-J10) and the start, from the Player's start through the game's own classes; the test calls
+// Account jobs and the start, from the Player's start through the game's own classes; the test calls
 // the handler a scene's button would call.
 public class AccountJobsTests : IDisposable
 {
@@ -103,7 +103,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J1_FirstRunPlaysTheVideosThenTheLoginScreenOffersTheSubscription()
+    public void FirstRunPlaysTheVideosThenTheLoginScreenOffersTheSubscription()
     {
         FirstRun();
         Assert.Equal(1, PlayerPrefs.GetInt("DH_FIRST_OPEN"));
@@ -156,7 +156,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J3_GatePassesAdultsOnlyThenShowsTheStorePrices()
+    public void GatePassesAdultsOnlyThenShowsTheStorePrices()
     {
         FirstRun();
         foreach (int age in new[] { 10, 100 })
@@ -171,7 +171,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J3_UnpaidStoreTakesTheProblemPathAndStoresNoReceipt()
+    public void UnpaidStoreTakesTheProblemPathAndStoresNoReceipt()
     {
         FirstRun();
         Lsu.lsuSubscription.TouchButtonStartYourFreeTrialSubscriptionDH();
@@ -192,7 +192,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J6_LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
+    public void LogInWithAnActiveSubscriptionGoesToTheHousesMenu()
     {
         LoggedIn("login@account.test");
         Assert.True(Dm.UserLogged());
@@ -202,7 +202,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J6_WrongPasswordOrUnknownMailStaysOnTheLoginView()
+    public void WrongPasswordOrUnknownMailStaysOnTheLoginView()
     {
         FirstRun();
         Account("wrong@account.test");
@@ -216,7 +216,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J8_FreeModeOpensTheHousesMenuAsAGuestWithNoServerCallAlsoAtTheNextStart()
+    public void FreeModeOpensTheHousesMenuAsAGuestWithNoServerCallAlsoAtTheNextStart()
     {
         FirstRun();
         Lsu.lsuFreeMode.TouchButtonX();
@@ -238,7 +238,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J2_StoredCountryOffersTheOperatorsPhoneSubscriptionAndTheListChangesIt()
+    public void StoredCountryOffersTheOperatorsPhoneSubscriptionAndTheListChangesIt()
     {
         Clean();
         GameHost.Fresh();
@@ -285,7 +285,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J4_ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
+    public void ActivationCodeRenewsTheSubscriptionAndTheGameStartsAgainInTheHousesMenu()
     {
         var window = ExpiredParentSeesTheBuyWindow("code@account.test");
         GameHost.Server.RegisterActivationCode("ABC-DEF-GHI");
@@ -298,7 +298,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J4_UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
+    public void UnknownCodeIsRefusedAndTheParentStaysUnsubscribed()
     {
         var window = ExpiredParentSeesTheBuyWindow("nocode@account.test");
         TypeCode(window, "zzzyyyxxx");
@@ -309,7 +309,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J9_ParentWhoseSubscriptionEndedBuysFromTheWindowAtTheNextStartAndPlays()
+    public void ParentWhoseSubscriptionEndedBuysFromTheWindowAtTheNextStartAndPlays()
     {
         // Saved on the device as subscribed, no longer so on the server: the start's synchronisation offers the window.
         LoggedParentStartsAgain("renew@account.test", false, true);
@@ -324,7 +324,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J9_NotBuyingLogsOutToTheLoginScreen()
+    public void NotBuyingLogsOutToTheLoginScreen()
     {
         ExpiredParentSeesTheBuyWindow("later@account.test");
         ViewManager.instance.MakeLogoutAfterNotBuy();
@@ -335,10 +335,10 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J5_ParentSignsUpThroughTheViewsAndPlays()
+    public void ParentSignsUpThroughTheViewsAndPlays()
     {
         FirstRun();
-        // J3 with the store paid, the yearly plan touched, then the monthly one: PurchaseDone keeps the receipt keys, then
+        // The store gate with the store paid, the yearly plan touched, then the monthly one: PurchaseDone keeps the receipt keys, then
         // sign-up opens at the email view.
         Gate(Lsu.lsuSubscription.accessMatrix, 30, Lsu.lsuSubscription.TouchButtonContinueNumberAccess);
         Lsu.lsuSubscription.plansModeDH[1].TouchButtonPlanMode();
@@ -385,7 +385,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J5_ExistingAccountIsNotCreatedAgain()
+    public void ExistingAccountIsNotCreatedAgain()
     {
         FirstRun();
         Account("twice@account.test");
@@ -401,7 +401,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J7_RecoverPasswordRefusesABadLinkAndTheMailedLinkSetsTheNewPassword()
+    public void RecoverPasswordRefusesABadLinkAndTheMailedLinkSetsTheNewPassword()
     {
         FirstRun();
         Account("forgot+kid@account.test");
@@ -434,7 +434,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J7_RecoveryLinkThatOpensTheGameIsCheckedOnceTheLoginScreenIsReady()
+    public void RecoveryLinkThatOpensTheGameIsCheckedOnceTheLoginScreenIsReady()
     {
         Clean();
         GameHost.StartGame();
@@ -445,7 +445,7 @@ public class AccountJobsTests : IDisposable
     }
 
     [Fact]
-    public void J10_ParentEditsTheProfileLogsOutAndDeletesTheAccount()
+    public void ParentEditsTheProfileLogsOutAndDeletesTheAccount()
     {
         LoggedIn("edit@account.test");
         var section = PetParentJobsTests.ParentsArea();

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The game's own classes written for the build (issues 9, 10, 12, 13), each through the game code that uses it.
+// The game's own classes written for the build, each through the game code that uses it.
 public class OwnClassesTests
 {
     // A 100x100 drawing area on screen from (0,0); the template's opaque part is the band of rows 50-59.

@@ -6,7 +6,7 @@ using UnityEngine.Host;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs J17-J27: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
+// Pet and parent jobs: the pet, the avatar, the parents' area, school mode, profiles, languages and links, from the Player's start.
 public class PetParentJobsTests : IDisposable
 {
     // The game's static state these tests change goes back to a first run's.
@@ -55,7 +55,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J17_AdoptedCatIsSavedOnTheServerAndOpensThePetView()
+    public void AdoptedCatIsSavedOnTheServerAndOpensThePetView()
     {
         Family("adopt@petparent.test", "Ana");
         Menu();
@@ -94,7 +94,7 @@ public class PetParentJobsTests : IDisposable
         Array.Find(view.listPetItemStore.GetComponentsInChildren<UIPetItemStore>(true), c => c.itemCatalog.name == item);
 
     [Fact]
-    public void J19_ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
+    public void ItemBoughtInTheStoreCostsItsPriceAndIsInTheInventory()
     {
         var view = PetHome("shop@petparent.test");
         for (int i = 0; i < 5; i++) ActivityManager.instance.coins.AddCoinsFromWorld(5);
@@ -115,7 +115,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J18_PetGetsHungryAndTiredOverTimeAndFoodAndAPillowRestoreItOnTheServer()
+    public void PetGetsHungryAndTiredOverTimeAndFoodAndAPillowRestoreItOnTheServer()
     {
         var view = PetHome("feed@petparent.test");
         EngineLoop.Run(160 * 60 + 60);
@@ -203,7 +203,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J25_ChildPickedOnItsCardInTheParentsAreaPlaysWithItsOwnPetAndIsOpenedAgainById()
+    public void ChildPickedOnItsCardInTheParentsAreaPlaysWithItsOwnPetAndIsOpenedAgainById()
     {
         Family("kids@petparent.test", "Ana", "Bruno");
         var children = dm.openUser.parent.children;
@@ -236,7 +236,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J20_AvatarColourIsSavedForTheChildAndLoadedAgain()
+    public void AvatarColourIsSavedForTheChildAndLoadedAgain()
     {
         AccountJobsTests.LoggedIn("avatar@petparent.test"); // Ana's parent, in the houses menu
         // The parents' area gives Ana its first colour (red); her companion in the world wears it and keeps it in her profile.
@@ -266,7 +266,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J26_LanguageChosenInGameLoadsItsTexts()
+    public void LanguageChosenInGameLoadsItsTexts()
     {
         Family("lang@petparent.test", "Ana");
         // The HUD's language buttons.
@@ -286,7 +286,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J27_DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
+    public void DynamicLinkKeepsTheCampaignAndPaysWithTheCarrierToken()
     {
         Family("link@petparent.test", "Ana");
         GameHost.Server.RegisterReceipt("TK123");
@@ -301,7 +301,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J27_LinksOnTheDesktop_LoginOpensTheLoginView_RecoveryGivesTheTokenToChangeThePassword()
+    public void LinksOnTheDesktop_LoginOpensTheLoginView_RecoveryGivesTheTokenToChangeThePassword()
     {
         GameHost.StartGame();
         Assert.True(EngineLoop.RunUntil(() => LsuManager.instance != null && LsuManager.instance.lsuView.currentModeView == LsuView.modeView.BUY_SUBSCRIPTION, 3000));
@@ -314,7 +314,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J23_TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
+    public void TimeLimitReachedInTheHousesMenuOpensTheParentsGate()
     {
         Family("time@petparent.test", "Ana");
         string key = DataManager.USER_TIME_LIMIT + cm.currentOpenChild.childId;
@@ -345,7 +345,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J23_ParentsAreaTabsShowTheChildAndDeleteTheAccount()
+    public void ParentsAreaTabsShowTheChildAndDeleteTheAccount()
     {
         Family("tabs@petparent.test", "Ana");
         ViewManager.instance.LoadScene(ViewManager.SCENE.MenuHouses);
@@ -363,7 +363,7 @@ public class PetParentJobsTests : IDisposable
     }
 
     [Fact]
-    public void J24_SchoolAccountLogsInToItsSchoolWhereLevelsAndCoursesAreAddedAndDeleted()
+    public void SchoolAccountLogsInToItsSchoolWhereLevelsAndCoursesAreAddedAndDeleted()
     {
         AccountJobsTests.FirstRun();
         var p = dm.apiParent;
