@@ -45,7 +45,7 @@ public class ABCWorldAnalytics : MonoBehaviour{
 		if (runUnity) {
 			// Unity events all share one name and carry the real event, label, language and mode
 			// as parameters; the category and n are not sent to Unity.
-			string fbEventName = "abcworld_event";
+			string unityEventName = "abcworld_event";
 			Dictionary<string, object> moreDicValues = new Dictionary<string, object>{
 				{ "name_event", this.GetString(_event) },
 				{ "name_label", this.GetString(_label) },
@@ -53,7 +53,7 @@ public class ABCWorldAnalytics : MonoBehaviour{
 				{ "mode_app", modeStr}
 			};
 
-			AnalyticsEvent.Custom (fbEventName, moreDicValues);
+			AnalyticsEvent.Custom (unityEventName, moreDicValues);
 		}
 
 		if (EnabledFB() && runFirebase) {

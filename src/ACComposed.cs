@@ -32,41 +32,41 @@ public class ACComposed : AchievementCard
     public static void ProcessComposedAchievementPercentage()
     {
         List < ACComposed > c = ActivityManager.instance.cardsComposed;
-        int NticPC      = c.Count;
-        int NticPU      = ActivityManager.instance.cardsUnique.Count;//Needed when the composed has unique cards' data as input
+        int composedCount = c.Count;
+        int uniqueCount   = ActivityManager.instance.cardsUnique.Count;//Needed when the composed has unique cards' data as input
 
         ACComposed      ct      = null;                                  //Shortwriting compound card
         List<string>    cartsID = null;                                 //cardsId is also referenceable.       
         float           sum     = 0;                                    //The sum result is referenceable
-        int             NticLC  = 0;                                    //CardsId count for the compound card
+        int             cardIdCount = 0;                                //CardsId count for the compound card
 
-        for (int i = 0; i < NticPC; i++)                                   //Run through list of compound cards
+        for (int i = 0; i < composedCount; i++)                            //Run through list of compound cards
         {
             ct = c[i];                                                  //Current compound card
             cartsID = ct.cardsId;                                       //Shortwriting the ids list in the compound card
-            NticLC = cartsID.Count;                                     //Knowing how many id cards has the compound card
+            cardIdCount = cartsID.Count;                                //Knowing how many id cards has the compound card
             Debug.Log("<ac> = ProcessComposedAchievementPercentage() - Card Composed ID " + ct.id);
 
             sum = 0;                                                        //Initializing the sum to 0
-            for (int j = 0; j < NticLC; j++)                                //Walk your card list par ciard                              
+            for (int j = 0; j < cardIdCount; j++)                           //Walk your card list par ciard                              
             {
                 // The first character is case sensitive here while the id match below ignores
                 // case; an empty id throws.
                 if (cartsID[j][0].Equals('C'))                              //If a compound card is needed...
                 {
-                    for (int k = 0; k < NticPC; k++)                        //Runs throug the compound list list to find the desired operating data     
+                    for (int k = 0; k < composedCount; k++)                 //Runs throug the compound list list to find the desired operating data     
                     {   
                         // There is no break in this loop, so a composed id that matches several
                         // cards adds each of them.
                         if(cartsID[j].Equals(c[k].id,StringComparison.OrdinalIgnoreCase))//The only way is to do a linear comparison of cards
                         {
                             sum += c [k].achievementPercentage;//Accumulates the result of the percentage cards
-                            Debug.LogWarning("+" + c[k].achievementPercentage + "    "+cartsID[j]+ " count: "+NticLC);
+                            Debug.LogWarning("+" + c[k].achievementPercentage + "    "+cartsID[j]+ " count: "+cardIdCount);
                         }
                     }
                 }else if(cartsID[j][0].Equals('U'))                          //If the card is a unique card...
                 {   
-                    for (int k = 0; k < NticPU; k++)                        //Runs the unique cards list to find the desired operating data
+                    for (int k = 0; k < uniqueCount; k++)                   //Runs the unique cards list to find the desired operating data
                     {   
                         if(cartsID[j].Equals(ActivityManager.instance.cardsUnique[k].id,StringComparison.OrdinalIgnoreCase))//The only way is to do a linear comparison of cards
                         {
@@ -89,8 +89,8 @@ public class ACComposed : AchievementCard
             }
             // Unmatched ids count as 0, e.g. ids with 80 and 40 plus one unmatched give 120/3 =
             // 40. An empty cardsId gives 0/0, which is NaN in float.
-            ct.achievementPercentage =  sum/NticLC;//Getting the final value
-            Debug.LogWarning("<ac> = FINAL PROGRESS FOR "+ct.id+" Sum: "+sum+ " Count: "+NticLC+ " aP: "+ct.achievementPercentage);
+            ct.achievementPercentage =  sum/cardIdCount;//Getting the final value
+            Debug.LogWarning("<ac> = FINAL PROGRESS FOR "+ct.id+" Sum: "+sum+ " Count: "+cardIdCount+ " aP: "+ct.achievementPercentage);
         }
     }
 }

@@ -53,7 +53,7 @@ public class ACUnique : AchievementCard
             //check if question is cleared by current game stats, obtained success
             if(questionsCard.Count > 0)
             {
-                bool regcQuestion = false;
+                bool consideredQuestionFound = false;
 
                 for (int i = 0; i < questionsCard.Count; i++)
                 {
@@ -63,11 +63,11 @@ public class ACUnique : AchievementCard
                         // rte is only valid if RefreshCalculations ran on this question; it is not
                         // serialized.
                         this.achievementPercentage = questionsCard[i].rte;
-                        regcQuestion = true;
+                        consideredQuestionFound = true;
                     }
                 }
 
-                if(!regcQuestion)
+                if(!consideredQuestionFound)
                 {
                     this.achievementPercentage = 0;
                 }

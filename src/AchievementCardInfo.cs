@@ -59,12 +59,12 @@ public class AchievementCardInfo
                         {
                             for (int j = 0; j < count; j++)
                             {
-                                CardInfo cardActual2 = cardActual.participantCards[j];
+                                CardInfo participantCard = cardActual.participantCards[j];
                                 // Example: in "K6_MLV_MFG", looking up "UAC_RTS20" passes the
                                 // group "CAC_RTSFG" and returns 3 from its participant.
-                                if (cardActual2.id == namecard)
+                                if (participantCard.id == namecard)
                                 {
-                                    return (cardActual2.questionsInCard);
+                                    return (participantCard.questionsInCard);
                                 }
                             }
                         }

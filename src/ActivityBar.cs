@@ -53,13 +53,13 @@ public class ActivityBar : MonoBehaviour
     public GameObject ringPrefab;
     public GameObject ringsParent;
     RectTransform thisRect;
-    Image rectBarFilledProceduralImage;
+    Image rectBarFilledImage;
 
     void Awake()
     {
         thisRect = GetComponent<RectTransform>();
 
-        rectBarFilledProceduralImage = rectBarFilled.GetComponent<Image>();
+        rectBarFilledImage = rectBarFilled.GetComponent<Image>();
     }
 
     // Use this for initialization
@@ -265,7 +265,7 @@ public class ActivityBar : MonoBehaviour
         }
 
         Color32 color = new Color32(76, 145, 255, 255);
-        rectBarFilledProceduralImage.color = color;
+        rectBarFilledImage.color = color;
 
         while (t < timeFinal)
         {

@@ -61,7 +61,7 @@ public class ActivityCompletedController : MonoBehaviour
     int oldStars;
     int obtainedStars;
 
-    int newStars;
+    int starsDifference;
 
 
     float percentage;
@@ -89,10 +89,10 @@ public class ActivityCompletedController : MonoBehaviour
         cameraGradient      = cameraTransform.GetComponent<Talteto.GradientSkyCamera>();
 
         // Picks one sky gradient and its matching ground colour so both stay paired.
-        int ramIndex        = Random.Range(0, gradients.Length);
+        int gradientIndex   = Random.Range(0, gradients.Length);
 
-        cameraGradient.gradient     = gradients[ramIndex].gradient;
-        ground.color                = gradients[ramIndex].groundColor;
+        cameraGradient.gradient     = gradients[gradientIndex].gradient;
+        ground.color                = gradients[gradientIndex].groundColor;
         // Companion starts at zero scale so ScaleUpCompanion can grow it in.
         companionTransform.localScale = Vector3.zero;
 
@@ -155,26 +155,26 @@ public class ActivityCompletedController : MonoBehaviour
         if(!string.IsNullOrEmpty(ActivityManager.activityToPlay))
         {
             // Stars are stored per activity and child.
-            string x = ActivityManager.activityToPlay + " " + ChildrenManager.instance.currentOpenChild.childId.ToString();
+            string starsPrefsKey = ActivityManager.activityToPlay + " " + ChildrenManager.instance.currentOpenChild.childId.ToString();
 
-            oldStars            = PlayerPrefs.GetInt(x);
+            oldStars            = PlayerPrefs.GetInt(starsPrefsKey);
             obtainedStars       = ActivityManager.instance.GetStartsByPercentage(percentage);
 
 
             // Absolute difference between stored and new stars; a lower score also shows the
             // passport and overwrites the stored value.
-            newStars = oldStars - obtainedStars;
+            starsDifference = oldStars - obtainedStars;
 
-            if (newStars < 0)
+            if (starsDifference < 0)
             {
-                newStars *= -1;
+                starsDifference *= -1;
             }
 
-            Debug.Log("<passport><activity> newStars: " + newStars.ToString() + " oldStars: " + oldStars.ToString() + " for " + ActivityManager.activityToPlay);
+            Debug.Log("<passport><activity> newStars: " + starsDifference.ToString() + " oldStars: " + oldStars.ToString() + " for " + ActivityManager.activityToPlay);
 
-            if (newStars >= 1)
+            if (starsDifference >= 1)
             {
-                PlayerPrefs.SetInt(x, obtainedStars);
+                PlayerPrefs.SetInt(starsPrefsKey, obtainedStars);
                 showPassportView = true;
             }
             else
@@ -252,7 +252,7 @@ public class ActivityCompletedController : MonoBehaviour
             passportAnimator.gameObject.SetActive(true);
 
       
-            uIPassportBookActivity.AnimateStars(oldStars, newStars);
+            uIPassportBookActivity.AnimateStars(oldStars, starsDifference);
 
             yield return new WaitForSeconds(5f);
         }

@@ -128,11 +128,11 @@ public class AircraftOnSky : MonoBehaviour
         }
 
         //Choose a random point on radius circle, which will be initial position of aircraft 
-        float ran = Random.Range(0, 360);
+        float angleDegrees = Random.Range(0, 360);
         // Example: with skyRadius 10 and 90 degrees, the start is (10, skyPosition, 0) and the end
         // is (-10, skyPosition, 0).
-        float xPos = skyRadius * Mathf.Sin(ran * _radian);
-        float zPos = skyRadius * Mathf.Cos( ran * _radian); 
+        float xPos = skyRadius * Mathf.Sin(angleDegrees * _radian);
+        float zPos = skyRadius * Mathf.Cos( angleDegrees * _radian); 
 
         aircraftInitialPosition = new Vector3(xPos, skyPosition , zPos);
         

@@ -36,13 +36,13 @@ public class Animator2dObjectsRot : MonoBehaviour
 		rect.GetWorldCorners(cornels);
 		if (Random.value > 0.5f)
 		{
-			Vector3[] n2 = new Vector3[4];
+			Vector3[] reversedCorners = new Vector3[4];
 			for (int i = 0; i < 4; i++)
 			{
 				// Reversing the corner order makes the item travel the rectangle the other way.
-				n2[i] = cornels[4 - i - 1];
+				reversedCorners[i] = cornels[4 - i - 1];
 			}
-			cornels = n2;
+			cornels = reversedCorners;
 		}
 		X = transform.position;
 		// The rectangle's diagonal sets the speed scale, so speed is relative to its size.

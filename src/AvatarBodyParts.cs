@@ -64,8 +64,8 @@ public class AvatarBodyParts : MonoBehaviour
    /// </summary>
    public void LoadColors()
    {
-      float defaultColorBody = PlayerPrefs.GetFloat(DataManager.AVATAR_COLOR_BODY);
-      if (defaultColorBody > 0)
+      float savedBodyHue = PlayerPrefs.GetFloat(DataManager.AVATAR_COLOR_BODY);
+      if (savedBodyHue > 0)
       {
          // Each setter also writes its hue back to PlayerPrefs, so loading rewrites the same
          // values.

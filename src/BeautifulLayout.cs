@@ -22,11 +22,11 @@ public class BeautifulLayout : MonoBehaviour
       if (rectTransform.childCount == 0)
         return;
         
-      RectTransform rectTransform1 = rectTransform.GetChild(0).GetComponent<RectTransform>();
+      RectTransform firstChild = rectTransform.GetChild(0).GetComponent<RectTransform>();
       // The first child's width plus margin is taken as the size every child needs.
-      elementSize = rectTransform1.rect.size.x + margin;
+      elementSize = firstChild.rect.size.x + margin;
       Debug.Log(elementSize);
-      var maxD = float.PositiveInfinity;
+      var minDistance = float.PositiveInfinity;
       for (int i = 0; i < rectTransform.childCount; i++)
       {
           var a = rectTransform.GetChild(i);
@@ -34,18 +34,18 @@ public class BeautifulLayout : MonoBehaviour
           {
               var b = rectTransform.GetChild(j);
               var distance = (a.localPosition - b.localPosition).sqrMagnitude;
-              if (distance < maxD)
-                  maxD = distance;
+              if (distance < minDistance)
+                  minDistance = distance;
           }
       }
 
-      maxD = Mathf.Sqrt(maxD);
+      minDistance = Mathf.Sqrt(minDistance);
       
       // Children only ever shrink. With fewer than two children the distance stays infinite, and
       // coincident children give 0, so the scale is left unchanged.
-      if (maxD > 0 && maxD < elementSize)
+      if (minDistance > 0 && minDistance < elementSize)
       {
-          var scale = maxD / elementSize;
+          var scale = minDistance / elementSize;
           for (int i = 0; i < rectTransform.childCount; i++)
           {
               var a = rectTransform.GetChild(i);

@@ -15,9 +15,9 @@ public class BirdFly : MonoBehaviour
         t = transform;
         // Horizontal and vertical directions are randomized in sign, while z is always forward at
         // its full value.
-        float absX = (Random.Range(0f, 1f) > 0.5f)? maxAbsDistance.x : - maxAbsDistance.x;
-        float absY = (Random.Range(0f, 1f) > 0.5f) ? maxAbsDistance.y : -maxAbsDistance.y;
-        direction = new Vector3(absX, absY, maxAbsDistance.z);
+        float dirX = (Random.Range(0f, 1f) > 0.5f)? maxAbsDistance.x : - maxAbsDistance.x;
+        float dirY = (Random.Range(0f, 1f) > 0.5f) ? maxAbsDistance.y : -maxAbsDistance.y;
+        direction = new Vector3(dirX, dirY, maxAbsDistance.z);
     }
 
     void Update()

@@ -16,13 +16,13 @@ public class CMP_ButtonInstrument : MonoBehaviour, IPointerDownHandler, IPointer
     Vector3 initialPosition;
     Vector3 patternPosition;
     string patternName;
-    private Image spriteRenderer;
+    private Image iconImage;
     private int sortingOrderInitial;
     private AudioSource audioSourceComp;
     private LayoutElement m_layoutElement;
     void Awake()
     {
-        spriteRenderer = GetComponent<Image>();
+        iconImage = GetComponent<Image>();
         audioSourceComp = GetComponent<AudioSource>();
         m_layoutElement = GetComponent<LayoutElement>();
     }

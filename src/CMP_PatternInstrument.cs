@@ -19,20 +19,20 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
     private int sortingOrderInitial;
     private bool droppedIntoRecicleBin = false;
 
-    private Image spriteRenderer;
+    private Image iconImage;
     private Animation anima;
 
     public void Init(Sprite instrumentSprite, Vector3 pos, string initPatternName)
     {
-        spriteRenderer.sprite = instrumentSprite;
-        spriteRenderer.preserveAspect = true;
+        iconImage.sprite = instrumentSprite;
+        iconImage.preserveAspect = true;
         // z = -1 keeps the icon in front of the slot.
         pos.z = -1;
         transform.position = pos;
         lastPosition = pos;
         lastPatternName = initPatternName;
 
-        RectTransform m_rectTransform = spriteRenderer.GetComponent<RectTransform>();
+        RectTransform m_rectTransform = iconImage.GetComponent<RectTransform>();
 
         // The child image is inset by 5 units on each side in portrait and outset by 5 in
         // landscape.
@@ -56,7 +56,7 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
 
     void Awake()
     {
-        spriteRenderer = transform.GetChild(0).GetComponent<Image>();
+        iconImage = transform.GetChild(0).GetComponent<Image>();
         anima = transform.GetChild(0).GetComponent<Animation>();
     }
 
@@ -124,11 +124,11 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
             transform.position = position;
             // While the icon is over the bin it is drawn at alpha 150 as a hint that releasing
             // will delete it.
-            spriteRenderer.color = droppedIntoRecicleBin ? new Color32(255, 255, 255, 150) : new Color32(255, 255, 255, 255);
+            iconImage.color = droppedIntoRecicleBin ? new Color32(255, 255, 255, 150) : new Color32(255, 255, 255, 255);
         }
         else
         {
-            spriteRenderer.color = Color.white;
+            iconImage.color = Color.white;
         }
 
         if (droppedIntoRecicleBin)

@@ -19,16 +19,16 @@ public class CameraAspectRationFixer : MonoBehaviour
         // Too wide: width is narrowed to height / aspect_ratio, centered horizontally.
         if(ratio < aspect_ratio) {
             float center = (x1 + x0) * 0.5f;
-            float hg = (y1 - y0) / aspect_ratio;
-            x1 = center + hg /2;
-            x0 = center - hg / 2;
+            float newWidth = (y1 - y0) / aspect_ratio;
+            x1 = center + newWidth /2;
+            x0 = center - newWidth / 2;
         } else {
             float center = (y0 + y1) * 0.5f;
             // Otherwise height becomes width times aspect_ratio; for 1000x500 and 0.5 it stays
             // 500.
-            float wd = (x1 - x0) *aspect_ratio;
-            y0 = center - wd /2;
-            y1 = center + wd/2;
+            float newHeight = (x1 - x0) *aspect_ratio;
+            y0 = center - newHeight /2;
+            y1 = center + newHeight/2;
         }
         
         // Converts pixel bounds back to normalized viewport coordinates.

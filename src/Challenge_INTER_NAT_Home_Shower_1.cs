@@ -71,7 +71,7 @@ public class Challenge_INTER_NAT_Home_Shower_1 : MonoBehaviour
    ParticleSystem m_psShower;
    VFS vfs;
    VFS soundsVfs;
-   private ProceduralImageGroup pig;
+   private ProceduralImageGroup proceduralImageGroup;
    private AudioPlayer m_audioPlayer;
    private float blockSize;
    private float widthCanvas;
@@ -91,7 +91,7 @@ public class Challenge_INTER_NAT_Home_Shower_1 : MonoBehaviour
    void Awake()
    {
       instance = this;
-      pig = GetComponent<ProceduralImageGroup>();
+      proceduralImageGroup = GetComponent<ProceduralImageGroup>();
       m_audioPlayer = GetComponent<AudioPlayer>();
       anvWelveLor = GetComponent<Companion_System_Common>();
    }
@@ -180,7 +180,7 @@ public class Challenge_INTER_NAT_Home_Shower_1 : MonoBehaviour
       gridContainerOptions.cellSize = Vector2.one * blockSize * 1.2f;
       gridContainerOptions.spacing = (Vector2.one * blockSize) / 10f;
 
-      pig.Set(blockSize / 30f, blockSize / 10f);
+      proceduralImageGroup.Set(blockSize / 30f, blockSize / 10f);
       optionText.fontSize = Mathf.RoundToInt(blockSize / 7f);
       m_cursor.sizeDelta = Vector2.one * blockSize;
 

@@ -286,9 +286,9 @@ public class Challenge_VIS_NAT_Pet_Take_Care_1 : MonoBehaviour
                 {
                     GameObject prefabDropClone = Instantiate(prefabDrop, glgDropOptions.transform);
                     prefabDropClone.name = p.point.ToString();
-                    Text tPorDropClone = prefabDropClone.transform.GetChild(0).GetComponent<Text>();
-                    tPorDropClone.text = DataManager.instance.GetTextNameCharacter(p.point.ToString().ToLower());
-                    tPorDropClone.fontSize = Mathf.RoundToInt(blockSize / 5);
+                    Text tPrefabDropClone = prefabDropClone.transform.GetChild(0).GetComponent<Text>();
+                    tPrefabDropClone.text = DataManager.instance.GetTextNameCharacter(p.point.ToString().ToLower());
+                    tPrefabDropClone.fontSize = Mathf.RoundToInt(blockSize / 5);
                     prefabDropClone.SetActive(true);
                     prefabDropClone.GetComponent<BoxCollider2D>().size = glgDropOptions.cellSize;
                 }

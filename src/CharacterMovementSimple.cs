@@ -25,7 +25,7 @@ public class CharacterMovementSimple : MonoBehaviour
     public bool listenClicks = true;
 
     private int layerMask;
-    private Vector3 lastPosition;
+    private Vector3 targetPosition;
     private bool move = false;
     public System.Action onSequenceFinished;
     public System.Action onMove;
@@ -65,7 +65,7 @@ public class CharacterMovementSimple : MonoBehaviour
             RaycastHit hit = new RaycastHit();
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100.0f, layerMask))
             {
-                lastPosition = hit.point;
+                targetPosition = hit.point;
                 if (navMeshAgent != null)
                 {
                     if (navMeshAgent.isOnNavMesh)
@@ -74,7 +74,7 @@ public class CharacterMovementSimple : MonoBehaviour
                         // before a new path is set, since the body can be moved by other code.
                         navMeshAgent.Warp(t.position);
                         navMeshAgent.isStopped = false;
-                        navMeshAgent.SetDestination(lastPosition);
+                        navMeshAgent.SetDestination(targetPosition);
                     }
                 }
                 AnimateMovement();
@@ -93,12 +93,12 @@ public class CharacterMovementSimple : MonoBehaviour
             {
                 // Without a NavMeshAgent, the character steers itself on the XZ plane and
                 // FixedUpdate moves the Rigidbody along direction.
-                direction = (lastPosition - t.position);
+                direction = (targetPosition - t.position);
                 direction.y = 0.0f;
                 direction = direction.normalized;
                 // Turning stops within 0.25 units so LookRotation does not swing around wildly
                 // near the target.
-                if (Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(lastPosition.x, lastPosition.z)) > 0.25f)
+                if (Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(targetPosition.x, targetPosition.z)) > 0.25f)
                 {
                     Vector3 euler = Quaternion.LookRotation(direction).eulerAngles + rotationFix;
                     t.rotation = Quaternion.Slerp(t.rotation, Quaternion.Euler(euler), Time.deltaTime * rotationSpeed);
@@ -126,7 +126,7 @@ public class CharacterMovementSimple : MonoBehaviour
 
             // Arrival is tested on XZ only, because path and tap targets have y set to 0 while the
             // character may not.
-            if (Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(lastPosition.x, lastPosition.z)) < MIN_DISTANCE)
+            if (Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(targetPosition.x, targetPosition.z)) < MIN_DISTANCE)
             {
                 Debug.Log("Position placed");
                 SetIdleAnimation();
@@ -250,20 +250,20 @@ public class CharacterMovementSimple : MonoBehaviour
         {
             Debug.Log("Animating Sequence Path");
             Debug.Log("Current path index: " + (i));
-            lastPosition = pathObjects[i].position;
-            lastPosition.y = 0;
+            targetPosition = pathObjects[i].position;
+            targetPosition.y = 0;
 
             AnimateMovement();
 
             while (move)
             {
                 // y is zeroed to match the ground-plane arrival test.
-                lastPosition = pathObjects[i].position;
-                lastPosition.y = 0;
+                targetPosition = pathObjects[i].position;
+                targetPosition.y = 0;
                 if (navMeshAgent != null && navMeshAgent.isOnNavMesh)
                 {
                     navMeshAgent.isStopped = false;
-                    navMeshAgent.SetDestination(lastPosition);
+                    navMeshAgent.SetDestination(targetPosition);
                 }
                 yield return null;
             }
@@ -290,7 +290,7 @@ public class CharacterMovementSimple : MonoBehaviour
         {
             t = transform;
         }
-        lastPosition = t.position;
+        targetPosition = t.position;
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -378,7 +378,7 @@ public class CharacterMovementSimple : MonoBehaviour
 
     public Vector3 GetMovementTargetPosition()
     {
-        return lastPosition;
+        return targetPosition;
     }
 
     /// <summary>
@@ -387,8 +387,8 @@ public class CharacterMovementSimple : MonoBehaviour
     /// </summary>
     public void WalkTo(Vector3 pos)
     {
-        lastPosition = pos;
-        lastPosition.y = 0;
+        targetPosition = pos;
+        targetPosition.y = 0;
         AnimateMovement();
         if (rotationScr != null)
             rotationScr.enabled = false;
@@ -396,7 +396,7 @@ public class CharacterMovementSimple : MonoBehaviour
         {
             if (navMeshAgent.isOnNavMesh && navMeshAgent.isStopped) navMeshAgent.isStopped = false;
             if (!navMeshAgent.enabled) navMeshAgent.enabled = true;
-            navMeshAgent.SetDestination(lastPosition);
+            navMeshAgent.SetDestination(targetPosition);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Cells
     /// </summary>
     public class CollisionDetector : MonoBehaviour
     {
-        GameObject colliderPos;
+        GameObject otherCell;
         float dist;
         float initialScale;
 
@@ -109,7 +109,7 @@ namespace Cells
             while (t < 1)
             {
                 yield return new WaitForEndOfFrame();
-                float d = Vector3.Distance(colliderPos.gameObject.transform.position, transform.position);
+                float d = Vector3.Distance(otherCell.gameObject.transform.position, transform.position);
 
                 // Squaring eases in: the lerp factor starts near 0 and reaches 1 after about half
                 // a second, since t grows by twice deltaTime.
@@ -117,7 +117,7 @@ namespace Cells
 
                 transform.position = Vector3.Lerp(
                         transform.position,
-                        colliderPos.gameObject.transform.position,
+                        otherCell.gameObject.transform.position,
                         progress);
 
                 transform.localScale = Vector3.Lerp(
@@ -135,12 +135,12 @@ namespace Cells
             cellNumber.text = (currentNumber + colliderNumber).ToString();
             Debug.Log(cellNumber.text);
 
-            // Must run before colliderPos is cleared, because it kills the cell that colliderPos
+            // Must run before otherCell is cleared, because it kills the cell that otherCell
             // points to.
             WaitAndMerge();
             parent.mixingCells = false;
             GetComponent<Mover>().enabled = true;
-            colliderPos = null;
+            otherCell = null;
 
             // A sum above the target is reported as an error; otherwise the parent checks the
             // remaining cells.
@@ -167,24 +167,24 @@ namespace Cells
             if (!Input.GetMouseButton(0))
             {
                 GetComponent<Collider>().isTrigger = false;
-                if (colliderPos != null && !parent.mixingCells)
+                if (otherCell != null && !parent.mixingCells)
                 {
-                    colliderPos = null;
+                    otherCell = null;
                     cellPlusSign.SetActive(false);
                 }
             }
 
-            if (colliderPos != null && !parent.mixingCells)
+            if (otherCell != null && !parent.mixingCells)
             {
 
-                dist = Vector3.Distance(colliderPos.gameObject.transform.position, transform.position);
+                dist = Vector3.Distance(otherCell.gameObject.transform.position, transform.position);
 
 
                 // The plus sign appears a little before the merge distance of 1.7, midway between
                 // the two cells.
                 if (dist < 2.2f)
                 {
-                    cellPlusSign.transform.position = Vector3.Lerp(transform.position, colliderPos.gameObject.transform.position, 0.5f);
+                    cellPlusSign.transform.position = Vector3.Lerp(transform.position, otherCell.gameObject.transform.position, 0.5f);
 
                     cellPlusSign.SetActive(true);
                 }
@@ -213,18 +213,18 @@ namespace Cells
 
             GetComponent<Collider>();
 
-            colliderPos = col.gameObject;
-            currentObjects.Add(colliderPos);
+            otherCell = col.gameObject;
+            currentObjects.Add(otherCell);
             cellNumber = GetComponentInChildren<TextMesh>();
             // Numbers are read back from the label text, so the text must always hold a plain
             // integer.
             currentNumber = int.Parse(cellNumber.text);
-            colliderNumber = int.Parse(colliderPos.GetComponentInChildren<TextMesh>().text);
+            colliderNumber = int.Parse(otherCell.GetComponentInChildren<TextMesh>().text);
         }
 
         public void WaitAndMerge()
         {
-            colliderPos.GetComponent<CollisionDetector>().Kill();
+            otherCell.GetComponent<CollisionDetector>().Kill();
             mixingCellsSuccess = true;
             UpdateColor();
         }
