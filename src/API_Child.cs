@@ -470,7 +470,7 @@ public class API_Child : API
     /// </summary>
     public UnityWebRequest DELETE_Child(string id)
     {
-        string urlAux = urlServer + "/child/" + id.ToString();
+        string urlAux = urlServer + "/child/" + id;
         Debug.Log($"<api> = DELETE_Child - urlAux: {urlAux}");
 
         // Delete creates no download handler, so one is added to let the response text be read.

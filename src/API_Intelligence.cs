@@ -59,7 +59,7 @@ public class API_Intelligence : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);
@@ -130,7 +130,7 @@ public class API_Intelligence : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);
@@ -185,7 +185,7 @@ public class API_Intelligence : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);

@@ -132,7 +132,7 @@ public class API_Item : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);
@@ -200,7 +200,7 @@ public class API_Item : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);
@@ -267,7 +267,7 @@ public class API_Item : API
                     action(0);
                     break;
                 case (long)503:
-                    action((int)503);
+                    action(503);
                     break;
                 default:
                     action(0);

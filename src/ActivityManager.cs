@@ -1194,7 +1194,7 @@ public class ActivityManager : MonoBehaviour
         else if(aux.Length >= 4)
         {
             string comparable = aux.Substring(1, 2);
-            switch(comparable.ToString())
+            switch(comparable)
             {
                 case "MA":
                     return "MAT";

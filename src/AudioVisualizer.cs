@@ -41,7 +41,7 @@ public class AudioVisualizer : MonoBehaviour {
 			audioVisualizer.GetSpectrumData (samples, 0, fftWindow);
 
 			for (int i = 0; i < audioSpectrumObjects.Length; i++) {
-				RectTransform a = (RectTransform)audioSpectrumObjects [i];
+				RectTransform a = audioSpectrumObjects [i];
 
 				float value = GetSizeByDpi(samples [i] * mult*100);
 				// With lerpTime 1 the bar jumps straight to the new height. Smaller values smooth
