@@ -48,9 +48,6 @@ public class AircraftOnSky : MonoBehaviour
     //Y position of all objects
     public float skyPosition;
 
-    //Angle to radians
-    const float _radian = 0.017453292f;
-
     //Current active aircraft
     GameObject aircraft;
     Transform aircraftTransform;
@@ -131,8 +128,8 @@ public class AircraftOnSky : MonoBehaviour
         float angleDegrees = Random.Range(0, 360);
         // Example: with skyRadius 10 and 90 degrees, the start is (10, skyPosition, 0) and the end
         // is (-10, skyPosition, 0).
-        float xPos = skyRadius * Mathf.Sin(angleDegrees * _radian);
-        float zPos = skyRadius * Mathf.Cos( angleDegrees * _radian); 
+        float xPos = skyRadius * Mathf.Sin(angleDegrees * Mathf.Deg2Rad);
+        float zPos = skyRadius * Mathf.Cos( angleDegrees * Mathf.Deg2Rad); 
 
         aircraftInitialPosition = new Vector3(xPos, skyPosition , zPos);
         

@@ -17,13 +17,13 @@ public class AxisLimiter : MonoBehaviour
         float d = Vector3.Dot(referenceAxis, ta);
         // This is the angle in degrees between the reference axis and the world-space target axis,
         // from 0 to 180; it assumes referenceAxis has unit length.
-        float a = Mathf.Acos(d) * 180 / Mathf.PI;
+        float a = Mathf.Acos(d) * Mathf.Rad2Deg;
 
         currentAngle = a;
 
         Vector3 ra = t.localToWorldMatrix.MultiplyVector(referenceAxis).normalized;
         float d2 = 0;
-        float a2 = Mathf.Atan2(d2, d) * 180 / Mathf.PI;
+        float a2 = Mathf.Atan2(d2, d) * Mathf.Rad2Deg;
 
         currentAngle2 = a2;
 
