@@ -322,8 +322,7 @@ public class AINPC : MonoBehaviour
                         // clip ends.
                         timeToSpeak += audioSource.clip.length;
                         ViewManager.instance.bannerNPC.SetLinesByLeght(phrase.GetText());
-                        float time = audioSource.clip.length;
-                        ViewManager.instance.bannerNPC.ShowMessage(time);
+                        ViewManager.instance.bannerNPC.ShowMessage(audioSource.clip.length);
                         return;
                     }
             }

@@ -119,8 +119,7 @@ public class ANV_Leaf : MonoBehaviour
     if (touched)
     {
       Vector3 cursorDelta = Camera.main.ScreenToWorldPoint(Input.mousePosition) - startMousePos;
-      Vector3 final = startPos + cursorDelta;
-      transform.position = final;
+      transform.position = startPos + cursorDelta;
       // A drag counts once the leaf is more than 1 world unit from where it was grabbed; pulling a
       // good leaf is recorded as wrong and it snaps back to the ant.
       if(cursorDelta.magnitude>1f){

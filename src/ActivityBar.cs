@@ -139,8 +139,7 @@ public class ActivityBar : MonoBehaviour
         float oldFillWidth = widthBar / toWin * winned;
         toWin = newTimesToWin;
         float newFillWidth = widthBar / toWin * winned;
-        float diff = -(oldFillWidth - newFillWidth);
-        fillWidth = diff;
+        fillWidth = -(oldFillWidth - newFillWidth);
         increase = true;
         Debug.Log("New To Win: " + toWin.ToString());
         SetProgress();

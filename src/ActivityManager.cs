@@ -1193,8 +1193,7 @@ public class ActivityManager : MonoBehaviour
         }
         else if(aux.Length >= 4)
         {
-            string comparable = aux.Substring(1, 2);
-            switch(comparable)
+            switch(aux.Substring(1, 2))
             {
                 case "MA":
                     return "MAT";

@@ -46,8 +46,7 @@ public class AudioVisualizer : MonoBehaviour {
 				float value = GetSizeByDpi(samples [i] * mult*100);
 				// With lerpTime 1 the bar jumps straight to the new height. Smaller values smooth
 				// it over frames.
-				float lerpValue = Mathf.Lerp(a.sizeDelta.y, value, lerpTime);
-				a.sizeDelta = new Vector2 (a.sizeDelta.x, lerpValue);
+				a.sizeDelta = new Vector2 (a.sizeDelta.x, Mathf.Lerp(a.sizeDelta.y, value, lerpTime));
 			}
 		}
 	}

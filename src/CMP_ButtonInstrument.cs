@@ -31,9 +31,7 @@ public class CMP_ButtonInstrument : MonoBehaviour, IPointerDownHandler, IPointer
     {
         if (mouseDown)
         {
-            Vector3 diff = Input.mousePosition - startMousePos;
-            Vector3 position = startPos + diff;
-            transform.position = position;
+            transform.position = startPos + (Input.mousePosition - startMousePos);
         }
     }
 

@@ -119,9 +119,7 @@ public class CMP_PatternInstrument : MonoBehaviour, IPointerDownHandler, IPointe
     {
         if (mouseDown)
         {
-            Vector3 diff = Input.mousePosition - startMousePos;
-            Vector3 position = startPos + diff;
-            transform.position = position;
+            transform.position = startPos + (Input.mousePosition - startMousePos);
             // While the icon is over the bin it is drawn at alpha 150 as a hint that releasing
             // will delete it.
             iconImage.color = droppedIntoRecicleBin ? new Color32(255, 255, 255, 150) : new Color32(255, 255, 255, 255);

@@ -88,10 +88,8 @@ public class CarInTheCity : MonoBehaviour
 
         trafficLightpostChangeEvent = TrafficLightListener;
 
-        CarLargeDistanceTrigger tmp = GetComponentInChildren<CarLargeDistanceTrigger>();
-        tmp.carScr = this;
-        CarShortDistanceTrigger tmpsd = GetComponentInChildren<CarShortDistanceTrigger>();
-        tmpsd.carScr = this;
+        GetComponentInChildren<CarLargeDistanceTrigger>().carScr = this;
+        GetComponentInChildren<CarShortDistanceTrigger>().carScr = this;
 
         // The body stays dynamic for the first second so it can settle, then becomes kinematic and
         // is moved only by MovePosition and MoveRotation.

@@ -479,9 +479,8 @@ public class Challenge_KIN_VIS_Runner_Pets_1 : MonoBehaviour
 	/// </summary>
 	private float GetEmptySpace(float notIn)
 	{
-		float[] arr = xPositions;
 		var rnd = new System.Random();
-		foreach (var x in arr.OrderBy(x => rnd.Next()).ToArray())
+		foreach (var x in xPositions.OrderBy(x => rnd.Next()).ToArray())
 		{
 			if (x != notIn)
 			{
@@ -552,14 +551,12 @@ public class Challenge_KIN_VIS_Runner_Pets_1 : MonoBehaviour
 	public void PlayJumpSound()
 	{
 		sounds[1].Stop();
-		AudioClip _sound = soundsVfs.Get<AudioClip>("jumping");
-		sounds[1].PlayOneShot(_sound);
+		sounds[1].PlayOneShot(soundsVfs.Get<AudioClip>("jumping"));
 	}
 	
 	public void PlayMoveSound()
 	{
-		AudioClip _sound = soundsVfs.Get<AudioClip>("moving");
-		sounds[1].PlayOneShot(_sound);
+		sounds[1].PlayOneShot(soundsVfs.Get<AudioClip>("moving"));
 	}
 
 	public void PlayCrashSound()
@@ -568,8 +565,7 @@ public class Challenge_KIN_VIS_Runner_Pets_1 : MonoBehaviour
 		StopAllCoroutines();
 	
 		sounds[1].Stop();
-		AudioClip _sound = soundsVfs.Get<AudioClip>("impact");
-		sounds[1].PlayOneShot(_sound);
+		sounds[1].PlayOneShot(soundsVfs.Get<AudioClip>("impact"));
 		
 		RestoreCoinCombo();
 		sounds[0].pitch = sfxCoinPitch;
