@@ -2454,22 +2454,22 @@ public class DataManager : MonoBehaviour
         {
             Debug.Log("<language> - SetLanguageByDefault() - SET LANG BY DEFAULT");
 
-            Language l = new Language();
-            l.SetLanguageES();
+            Language spanish = new Language();
+            spanish.SetLanguageES();
 
-            Language ll = new Language();
-            ll.SetLanguageEN();
+            Language english = new Language();
+            english.SetLanguageEN();
 
-            Language lll = new Language();
-            lll.SetLanguagePT();
+            Language portuguese = new Language();
+            portuguese.SetLanguagePT();
 
-            Language llll = new Language();
-            llll.SetLanguageAR();
+            Language arabic = new Language();
+            arabic.SetLanguageAR();
 
-            languages.Add(l);
-            languages.Add(ll);
-            languages.Add(lll);
-            languages.Add(llll);
+            languages.Add(spanish);
+            languages.Add(english);
+            languages.Add(portuguese);
+            languages.Add(arabic);
         }
     }
 

@@ -348,11 +348,11 @@ public class DragDiscToDJMixer : MonoBehaviour, IPointerDownHandler, IDragHandle
         Vector3 discDropPosition = discInstanceTransform.position;
         // The disc goes to whichever of leftDiscPosition and rightDiscPosition is nearer to where
         // it was dropped. On a tie it goes to leftDiscPosition.
-        float distanceFromRight = Vector3.Distance(discDropPosition, leftDiscPosition.position);
-        float distanceFromLeft = Vector3.Distance(discDropPosition, rightDiscPosition.position);
+        float distanceToLeft = Vector3.Distance(discDropPosition, leftDiscPosition.position);
+        float distanceToRight = Vector3.Distance(discDropPosition, rightDiscPosition.position);
         Vector3 discPosition = leftDiscPosition.position;
 
-        if (distanceFromLeft < distanceFromRight)
+        if (distanceToRight < distanceToLeft)
             discPosition = rightDiscPosition.position;
 
         // DJDisc is enabled only after a correct drop. A disc being dragged stays inert.

@@ -228,10 +228,10 @@ public class DragWasteObject : MonoBehaviour
                 float interpolatedZ = Mathf.Lerp(inputDistanceToCam, basketDistaceToCam, interpolator);
                 lastInputPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, interpolatedZ);
 
-                Vector3 result2 = cam.ScreenToWorldPoint(lastInputPos);
+                Vector3 pointerWorldPos = cam.ScreenToWorldPoint(lastInputPos);
                 Debug.Log(lastInputPos);
 
-                t.position = result2;
+                t.position = pointerWorldPos;
                 RefreshScale();
             }
 
@@ -283,9 +283,9 @@ public class DragWasteObject : MonoBehaviour
 
             lastInputPos.z = cam.WorldToScreenPoint(basket.position).z;
 
-            Vector3 result2 = cam.ScreenToWorldPoint(lastInputPos);
+            Vector3 pointerWorldPos = cam.ScreenToWorldPoint(lastInputPos);
 
-            t.position = Vector3.Lerp(droppedPos, result2, interpolator);
+            t.position = Vector3.Lerp(droppedPos, pointerWorldPos, interpolator);
             RefreshScale();
 
             yield return null;

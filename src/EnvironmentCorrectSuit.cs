@@ -108,11 +108,11 @@ public class EnvironmentCorrectSuit : MonoBehaviour
 
             if (groundPrefabPath != "")
             {
-                GameObject tmpSkySubject = Resources.Load(groundPrefabPath) as GameObject;
+                GameObject groundPrefab = Resources.Load(groundPrefabPath) as GameObject;
                 // The ground keeps the prefab's own world position and is parented without
                 // following groundTransform's position, unlike the sky, which is placed at
                 // skyTransform.
-                groundSubject = Instantiate(tmpSkySubject, tmpSkySubject.transform.position, tmpSkySubject.transform.rotation, groundTransform);
+                groundSubject = Instantiate(groundPrefab, groundPrefab.transform.position, groundPrefab.transform.rotation, groundTransform);
             }
 
             if (backgroundAudioClipPath != "")
@@ -132,8 +132,8 @@ public class EnvironmentCorrectSuit : MonoBehaviour
 
             if (groundPrefab_assetBundleName != "")
             {
-                GameObject tmpSkySubject = ABManager.GetInstance().GetAsset<GameObject>("prefabs/environment/" + groundPrefab_assetBundleName, "context_" +  groundPrefab_assetBundleName);
-                groundSubject = Instantiate(tmpSkySubject, tmpSkySubject.transform.position, tmpSkySubject.transform.rotation, groundTransform);
+                GameObject groundPrefab = ABManager.GetInstance().GetAsset<GameObject>("prefabs/environment/" + groundPrefab_assetBundleName, "context_" +  groundPrefab_assetBundleName);
+                groundSubject = Instantiate(groundPrefab, groundPrefab.transform.position, groundPrefab.transform.rotation, groundTransform);
             }
 
             if (backgroundAudioClip_assetBundleName != "")

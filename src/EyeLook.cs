@@ -72,13 +72,13 @@ public class EyeLook : MonoBehaviour
 
             //get the angle between transform.forward and target delta
 
-            float dot = Mathf.Acos(Vector3.Dot(vec, tv));
-            if (dot > 0.0f)
+            float angleRad = Mathf.Acos(Vector3.Dot(vec, tv));
+            if (angleRad > 0.0f)
             {
                     Vector3 n = Vector3.Cross(vec, tv).normalized;
                 // A look_speed of zero snaps fully onto the target in one frame; otherwise the eye
                 // turns a deltaTime * look_speed fraction of the remaining angle.
-                transform.Rotate(n, dot * (180.0f / Mathf.PI) * (look_speed == 0.0f ? 1.0f : Time.deltaTime * look_speed));
+                transform.Rotate(n, angleRad * (180.0f / Mathf.PI) * (look_speed == 0.0f ? 1.0f : Time.deltaTime * look_speed));
             }
 
             //angle test

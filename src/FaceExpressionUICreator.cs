@@ -41,7 +41,7 @@ public class FaceExpressionUICreator : MonoBehaviour, IPointerClickHandler
     private ProceduralImage proceduralImage;
     private Image image;
     private int shape;
-    private AudioClip emotionClipName;
+    private AudioClip emotionClip;
 
     VFS vfs;
 
@@ -84,7 +84,7 @@ public class FaceExpressionUICreator : MonoBehaviour, IPointerClickHandler
         SetColor();
         StartCoroutine(SetAnimation());
         SetViewDirection();
-        SetEmotionClipName();
+        SetEmotionClip();
 
     }
 
@@ -217,16 +217,16 @@ public class FaceExpressionUICreator : MonoBehaviour, IPointerClickHandler
         transform.localScale = new Vector2(Random.Range(0, 1.0f) > 0.5f? 1:-1, 1);
     }
 
-    private void SetEmotionClipName()
+    private void SetEmotionClip()
     {
         // The sound is looked up by the same lower-case emotion name, in the language folder when
         // one was added.
-        emotionClipName = vfs.Get<AudioClip>(faceId.ToString().ToLower());
+        emotionClip = vfs.Get<AudioClip>(faceId.ToString().ToLower());
     }
 
     void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
     {
-        AudioManager.instance.PlayClip(emotionClipName);
+        AudioManager.instance.PlayClip(emotionClip);
         
 
     }

@@ -23,14 +23,14 @@ public class Fading2D : MonoBehaviour {
     protected IEnumerator FadeInCoroutine(SpriteRenderer spriteRenderer, float milliseconds) {
         Color color = spriteRenderer.color;
 
-        // Despite its name this is a rate in alpha per second: 1000 ms gives 1, 500 ms gives 2.
+        // This is a rate in alpha per second: 1000 ms gives 1, 500 ms gives 2.
         // Zero milliseconds divides to infinity and completes in one frame.
-        float duration = 1000/milliseconds;
+        float alphaPerSecond = 1000/milliseconds;
 
         // Alpha overshoots past 1 on the last frame; the colour is written anyway, so the final
         // value may exceed 1.
         while (color.a < 1) {
-            color.a += Time.deltaTime*duration;
+            color.a += Time.deltaTime*alphaPerSecond;
             spriteRenderer.color = color;
             yield return null;
         }
@@ -39,11 +39,11 @@ public class Fading2D : MonoBehaviour {
     protected IEnumerator FadeOutCoroutine(SpriteRenderer spriteRenderer, float milliseconds) {
         Color color = spriteRenderer.color;
 
-        float duration = 1000/milliseconds;
+        float alphaPerSecond = 1000/milliseconds;
 
         // Likewise alpha can end slightly below 0 on the last step.
         while (color.a > 0) {
-            color.a -= Time.deltaTime*duration;
+            color.a -= Time.deltaTime*alphaPerSecond;
             spriteRenderer.color = color;
             yield return null;
         }

@@ -12,7 +12,7 @@ public class FadingUI : MonoBehaviour
 	private Image image;
 	public float milliseconds;
 	public float initAlpha = 1f;
-	private float interpolatorTimming;
+	private float fadeRate;
 	private CanvasGroup canvasGroup;
     private IEnumerator groupFading;
     private IEnumerator imageFading;
@@ -204,10 +204,10 @@ public class FadingUI : MonoBehaviour
 		Color color=image.color;
 		// The rate is in alpha units per second; 250 milliseconds gives 4, so a fade from 0 to 1
 		// takes a quarter second.
-		interpolatorTimming=1000/milliseconds ;
+		fadeRate=1000/milliseconds ;
 		while (color.a < 1.0f) 
 		{
-			color.a += Time.deltaTime*interpolatorTimming;
+			color.a += Time.deltaTime*fadeRate;
 			image.color=color;
 			yield return null;
 		}
@@ -222,10 +222,10 @@ public class FadingUI : MonoBehaviour
 	{
 		image.raycastTarget=false;
 		Color color=image.color;
-        interpolatorTimming = 1000 / milliseconds;
+        fadeRate = 1000 / milliseconds;
         while (color.a >0f) 
 		{
-			color.a -= Time.deltaTime*interpolatorTimming;
+			color.a -= Time.deltaTime*fadeRate;
 			image.color=color;
 			yield return null;
 		}
@@ -239,11 +239,11 @@ public class FadingUI : MonoBehaviour
 	{
         float interpolator = 0f;
 		Color color=image.color;
-		interpolatorTimming = 1000 / milliseconds;
+		fadeRate = 1000 / milliseconds;
 		while(interpolator<1f)
 		{
             // Uses the same rate as the other fades.
-            interpolator += Time.deltaTime * interpolatorTimming;
+            interpolator += Time.deltaTime * fadeRate;
             color.a = Mathf.Lerp(color.a, value, interpolator);
 			image.color=color;
 			yield return null;
@@ -259,11 +259,11 @@ public class FadingUI : MonoBehaviour
         // alpha is from the target.
         float canvasAlpha = canvasGroup.alpha;
         float interpolator = 0f;
-        interpolatorTimming = 1000 / milliseconds;
+        fadeRate = 1000 / milliseconds;
 
         while (interpolator<1f)
         {
-            interpolator += Time.deltaTime * interpolatorTimming;
+            interpolator += Time.deltaTime * fadeRate;
             canvasGroup.alpha = Mathf.Lerp(canvasAlpha, toValue, interpolator);
             yield return null;
         }

@@ -135,8 +135,8 @@ namespace DynamicRelations
             foreach (RelationPair rp in relations)
             {
                 //AnchorMin and AnchorMax for every reltion
-                float anchorMinY = relationAIndex[relationCount] * distanceBetweenRelations + topPadding;
-                float anchorMaxY = relationBIndex[relationCount] * distanceBetweenRelations + topPadding;
+                float leftAnchorY = relationAIndex[relationCount] * distanceBetweenRelations + topPadding;
+                float rightAnchorY = relationBIndex[relationCount] * distanceBetweenRelations + topPadding;
 
                 //Create parent to support all this point relation
                 GameObject relationParent = new GameObject("relation" + relationCount);
@@ -160,8 +160,8 @@ namespace DynamicRelations
                 // Offsets are copied from the prefab because they may not survive reparenting.
                 leftRT.offsetMin = relationPointPrefab.GetComponent<RectTransform>().offsetMin;
                 leftRT.offsetMax = relationPointPrefab.GetComponent<RectTransform>().offsetMax;
-                leftRT.anchorMin = new Vector2(leftRT.anchorMin.x, anchorMinY);
-                leftRT.anchorMax = new Vector2(leftRT.anchorMin.x, anchorMinY);
+                leftRT.anchorMin = new Vector2(leftRT.anchorMin.x, leftAnchorY);
+                leftRT.anchorMax = new Vector2(leftRT.anchorMin.x, leftAnchorY);
 
                 RectTransform leftWorldPosition = leftRT.Find("3DObjectPosition") as RectTransform;
 
@@ -178,8 +178,8 @@ namespace DynamicRelations
 
                 // Right points mirror the prefab anchors horizontally so the same prefab serves
                 // both columns.
-                rightRT.anchorMin = new Vector2(1.0f - rightRT.anchorMin.x, anchorMaxY);
-                rightRT.anchorMax = new Vector2(1.0f - rightRT.anchorMax.x, anchorMaxY);
+                rightRT.anchorMin = new Vector2(1.0f - rightRT.anchorMin.x, rightAnchorY);
+                rightRT.anchorMax = new Vector2(1.0f - rightRT.anchorMax.x, rightAnchorY);
 
                 RectTransform rightWorldPosition = rightRT.Find("3DObjectPosition") as RectTransform;
                 rightWorldPosition.anchorMin = new Vector2(1.0f - rightWorldPosition.anchorMin.x, rightWorldPosition.anchorMin.y);
