@@ -284,7 +284,7 @@ public class CodingSequenceControl : MonoBehaviour
 	{
 		Transform slotToPlaceOption = dragScr.targetDropped.transform;
 
-		GameObject go = (GameObject)Instantiate (objToCreate);
+		GameObject go = Instantiate (objToCreate);
 		CodingActionOption option = go.GetComponent<CodingActionOption> ();
 		// Fill these in from the dragged option only when the clone has none.
 		if (option.m_EventSystem == null)

@@ -18,32 +18,32 @@ public class CompanionFixedAnimation : MonoBehaviour
         switch (fixedAnimation)
         {
             case CompanionAnimations.idle:
-                animator.SetTrigger(CompanionConstants.IDLE_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.IDLE_ANIM);
                 break;
             case CompanionAnimations.celebrate:
-                animator.SetTrigger(CompanionConstants.CELEBRATE_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.CELEBRATE_ANIM);
                 break;
             case CompanionAnimations.reach:
-                animator.SetTrigger(CompanionConstants.REACH_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.REACH_ANIM);
                 break;
             case CompanionAnimations.sad:
-                animator.SetTrigger(CompanionConstants.SAD_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.SAD_ANIM);
 
                 break;
             case CompanionAnimations.say_hello:
-                animator.SetTrigger(CompanionConstants.HELLO_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.HELLO_ANIM);
                 break;
             case CompanionAnimations.shaking:
-                animator.SetTrigger(CompanionConstants.SHAKING.ToString());
+                animator.SetTrigger(CompanionConstants.SHAKING);
                 break;
             case CompanionAnimations.sleep:
-                animator.SetTrigger(CompanionConstants.SLEEP_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.SLEEP_ANIM);
                 break;
             case CompanionAnimations.transform:
-                animator.SetTrigger(CompanionConstants.TRANSFORM_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.TRANSFORM_ANIM);
                 break;
             case CompanionAnimations.walk:
-                animator.SetTrigger(CompanionConstants.WALK_ANIM.ToString());
+                animator.SetTrigger(CompanionConstants.WALK_ANIM);
                 break;
             case CompanionAnimations.run:
             case CompanionAnimations.WithUmbrella:

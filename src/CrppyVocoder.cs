@@ -72,7 +72,7 @@ public class CrppyVocoder
             {
                 // Triangular window peaking at the grain centre; squaring it below gives a
                 // smoother taper.
-                float mul = (1 - Mathf.Abs(2 * ((float)i / ((float)(wv) * E * 2)) - 1)) / E;
+                float mul = (1 - Mathf.Abs(2 * ((float)i / (wv * E * 2)) - 1)) / E;
 
                 float x = geta(data, (opos) + (int)(W * i / wv)) * (mul * mul);
                 tmp[Mathf.Clamp(opos + i, 0, tmp.Length - 1)] += x;
@@ -143,11 +143,11 @@ public class CrppyVocoder
 
                         for (int j = 0; j < ww * E * 2; j++)
                         {
-                            float mul = (1 - Mathf.Abs(2 * ((float)j / ((float)(ww) * E * 2)) - 1)) / E;
+                            float mul = (1 - Mathf.Abs(2 * ((float)j / (ww * E * 2)) - 1)) / E;
 
                             // Fractional read position; Lerp between neighbouring samples avoids
                             // stepping artefacts when the grain is stretched.
-                            float R = iarr + fp + o2 * j / (float)ww;
+                            float R = iarr + fp + o2 * j / ww;
                             int RIg = (int)R;
                             float RIf = R - RIg;
                             float x = Mathf.Lerp(data[Mathf.Clamp(RIg, 0, data.Length - 1)], data[Mathf.Clamp(RIg + 1, 0, data.Length - 1)], RIf);
@@ -458,7 +458,7 @@ public class CrppyVocoder
 
                         for (int j = 0; j < ww; j++)
                         {
-                            float x = data[(fp) + (int)(o2 * j / (float)ww)];
+                            float x = data[(fp) + (int)(o2 * j / ww)];
                             tmp[Mathf.Clamp(tmi1 + j, 0, tmp.Length - 1)] += x;
                         }
                         fp2 += o2 * F0;

@@ -22,7 +22,7 @@ public class DynamicAudioInputCounter : MonoBehaviour
         // Needs an Animator with a "wrong" trigger on this object.
         GetComponent<Animator>().SetTrigger("wrong");
 
-        GameObject backO = (GameObject)Instantiate(ringRedPrefab);
+        GameObject backO = Instantiate(ringRedPrefab);
         backO.transform.SetParent(ringsParent, false);
 
     }
@@ -31,7 +31,7 @@ public class DynamicAudioInputCounter : MonoBehaviour
     {
         count++;
 
-        GameObject backO = (GameObject)Instantiate(ringPrefab);
+        GameObject backO = Instantiate(ringPrefab);
         backO.transform.SetParent(ringsParent, false);
 
     }
