@@ -211,9 +211,9 @@ public class CodingSequenceControl : MonoBehaviour
 	private void SetOneLineActionsSequence ()
 	{
 		slots = new List<Transform> ();
-		slots = allActionsSlots.Take (5).ToList ();
+		slots = allActionsSlots.Take (ACTIONS_PER_LINE).ToList ();
 
-		for (int i = 5; i < allActionsSlots.Count; i++)
+		for (int i = ACTIONS_PER_LINE; i < allActionsSlots.Count; i++)
 			allActionsSlots [i].gameObject.SetActive (false);
 
 		sequenceActionsRect.anchorMax = new Vector2 (.5f, .35f);
@@ -240,9 +240,9 @@ public class CodingSequenceControl : MonoBehaviour
 	private void SetTwoLinesActionsSequence ()
 	{
 		slots = new List<Transform> ();
-		slots = allActionsSlots.Take (10).ToList ();
+		slots = allActionsSlots.Take (ACTIONS_PER_LINE * 2).ToList ();
 
-		for (int i = 5; i < allActionsSlots.Count; i++)
+		for (int i = ACTIONS_PER_LINE; i < allActionsSlots.Count; i++)
 			allActionsSlots [i].gameObject.SetActive (true);
 
 		sequenceActionsRect.anchorMax = new Vector2 (.5f, .7f);

@@ -130,9 +130,9 @@ public class CompassJNI : MonoBehaviour
 
             // Converts radians to degrees; X and Z are swapped into yRot and xRot, so the static
             // angles do not match the Java getter names.
-            yRot = mainActivity.CallStatic<float>("getRotX") * 180.0f / 3.1415927f;
-            zRot = mainActivity.CallStatic<float>("getRotY") * 180.0f / 3.1415927f;
-            xRot = mainActivity.CallStatic<float>("getRotZ") * 180.0f / 3.1415927f;
+            yRot = mainActivity.CallStatic<float>("getRotX") * Mathf.Rad2Deg;
+            zRot = mainActivity.CallStatic<float>("getRotY") * Mathf.Rad2Deg;
+            xRot = mainActivity.CallStatic<float>("getRotZ") * Mathf.Rad2Deg;
         }
 
         // R is a row-major 3x3 matrix, so these pick its third and second columns as forward and

@@ -78,13 +78,13 @@ public class EyeLook : MonoBehaviour
                     Vector3 n = Vector3.Cross(vec, tv).normalized;
                 // A look_speed of zero snaps fully onto the target in one frame; otherwise the eye
                 // turns a deltaTime * look_speed fraction of the remaining angle.
-                transform.Rotate(n, angleRad * (180.0f / Mathf.PI) * (look_speed == 0.0f ? 1.0f : Time.deltaTime * look_speed));
+                transform.Rotate(n, angleRad * Mathf.Rad2Deg * (look_speed == 0.0f ? 1.0f : Time.deltaTime * look_speed));
             }
 
             //angle test
 
             Vector3 n2_local =transform.worldToLocalMatrix.MultiplyVector(transform.parent.localToWorldMatrix.MultiplyVector(pvec));
-            float angle_computed = Mathf.Acos(Vector3.Dot(n2_local, vec)) * (180.0f / Mathf.PI);
+            float angle_computed = Mathf.Acos(Vector3.Dot(n2_local, vec)) * Mathf.Rad2Deg;
             // Acos never returns a negative value, so Abs changes nothing; the excess beyond angle
             // is rotated back.
             if (Mathf.Abs(angle_computed) > angle)
