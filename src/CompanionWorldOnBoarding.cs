@@ -308,8 +308,7 @@ public class CompanionWorldOnBoarding : MonoBehaviour
         float audioL = cwc.m_companionWorldAudio.GetAudioLength();
         ViewManager.instance.bannerCompanion.ShowMessage(audioL, false);
 
-        float awaitTime = audioL + 1f;
-        return awaitTime;
+        return audioL + 1f;
     }
 
     private float ActionTalkAndShow(string msg, GameObject obj)

@@ -57,8 +57,7 @@ public class CompassJNI : MonoBehaviour
         using (AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         using (AndroidJavaObject major = up.GetStatic<AndroidJavaObject>("currentActivity")) {
             AndroidJavaClass mainActivity = new AndroidJavaClass(activityStr);
-            bool v = mainActivity.CallStatic<bool>("supportsGyroscope");
-            return v;
+            return mainActivity.CallStatic<bool>("supportsGyroscope");
         }
     }
     public static bool requestWakeLook()
@@ -68,8 +67,7 @@ public class CompassJNI : MonoBehaviour
             using (AndroidJavaObject major = up.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 AndroidJavaClass mainActivity = new AndroidJavaClass(activityStr);
-                bool v = mainActivity.CallStatic<bool>("requestWakeLook");
-                return v;
+                return mainActivity.CallStatic<bool>("requestWakeLook");
             }
         }
         catch (Exception e)
@@ -86,8 +84,7 @@ public class CompassJNI : MonoBehaviour
             using (AndroidJavaObject major = up.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 AndroidJavaClass mainActivity = new AndroidJavaClass(activityStr);
-                bool v = mainActivity.CallStatic<bool>("requestCamera");
-                return v;
+                return mainActivity.CallStatic<bool>("requestCamera");
             }
         }
         catch (Exception e) {
@@ -103,8 +100,7 @@ public class CompassJNI : MonoBehaviour
             using (AndroidJavaObject major = up.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 AndroidJavaClass mainActivity = new AndroidJavaClass(activityStr);
-                bool v = mainActivity.CallStatic<bool>("supportsCompass");
-                return v;
+                return mainActivity.CallStatic<bool>("supportsCompass");
             }
         }
         catch (Exception e) {

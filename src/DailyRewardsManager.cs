@@ -237,9 +237,7 @@ public class DailyRewardsManager : MonoBehaviour
 
     public DailyRewardList GetSavedDailyRewardData()
     {
-        DailyRewardList json = JsonUtility.FromJson<DailyRewardList>(PlayerPrefs.GetString(DAILY_REWARD_LOCAL_REWARDS_LIST + child.childId));
-
-        return json;
+        return JsonUtility.FromJson<DailyRewardList>(PlayerPrefs.GetString(DAILY_REWARD_LOCAL_REWARDS_LIST + child.childId));
     }
 
     public void Claim()

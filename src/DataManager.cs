@@ -980,10 +980,8 @@ public class DataManager : MonoBehaviour
 
         string path = Path.Combine(DIR_ROOT, NAME_USER_LOGS_COINS_FILE);
 
-        List<ChildCoinDTO> lcc = logsCoins;        
-
         SaveEncrypted(Path.Combine(DIR_ROOT, NAME_USER_LOGS_COINS_FILE),
-                     JsonHelper.ToJson(lcc.ToArray(), PRETTY_FORMAT_JSON));
+                     JsonHelper.ToJson(logsCoins.ToArray(), PRETTY_FORMAT_JSON));
     }
 
     public void LoadLogsCoinsWon()
@@ -1053,10 +1051,8 @@ public class DataManager : MonoBehaviour
 
         string path = Path.Combine(DIR_ROOT, NAME_USER_LOGS_ATTEMPT_FILE);
 
-        List<OpenConceptAttemptDTO> lcc = logsAttemps;
-
         SaveEncrypted(Path.Combine(DIR_ROOT, NAME_USER_LOGS_ATTEMPT_FILE),
-                     JsonHelper.ToJson(lcc.ToArray(), PRETTY_FORMAT_JSON));
+                     JsonHelper.ToJson(logsAttemps.ToArray(), PRETTY_FORMAT_JSON));
     }
 
     public void LoadLogsAttemps()
@@ -1819,9 +1815,7 @@ public class DataManager : MonoBehaviour
 
         string filepath = Path.Combine(path, file);
 
-        string auxJSON = JsonUtility.ToJson(avatarProfileJSON, PRETTY_FORMAT_JSON);
-
-        SaveEncrypted(filepath, auxJSON);
+        SaveEncrypted(filepath, JsonUtility.ToJson(avatarProfileJSON, PRETTY_FORMAT_JSON));
     }
 
     public AvatarProfileJSON LoadAvatarProfileData(string childID)
@@ -3612,11 +3606,8 @@ public class DataManager : MonoBehaviour
         Debug.LogWarning("<school><data> = SaveSchoolData()");
         if (school != null)
         {
-            School s = new School();
-            s = school;
-
             SaveEncrypted(Path.Combine(DIR_ROOT, NAME_SCHOOL_DATA),
-                JsonUtility.ToJson(s, PRETTY_FORMAT_JSON));
+                JsonUtility.ToJson(school, PRETTY_FORMAT_JSON));
         }
         else
         {
@@ -3631,9 +3622,7 @@ public class DataManager : MonoBehaviour
 
         if (File.Exists(path))
         {
-            School s = JsonUtility.FromJson<School>(LoadEncrypted(path));
-
-            school = s;
+            school = JsonUtility.FromJson<School>(LoadEncrypted(path));
             existUserData = true;
         }
         else
