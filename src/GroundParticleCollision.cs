@@ -23,10 +23,10 @@ public class GroundParticleCollision : MonoBehaviour
     /// </summary>
     void OnParticleCollision(GameObject other)
     {
-        // Count of events copied into the field list; this local hides that field's name.
-        var collisionEvents = pSystem.GetCollisionEvents(other, this.collisionEvents);
+        // Count of events copied into the field list.
+        var eventCount = pSystem.GetCollisionEvents(other, this.collisionEvents);
  
-        for (int i = 0; i < collisionEvents; i++)
+        for (int i = 0; i < eventCount; i++)
         {
             var intersection = this.collisionEvents[i].intersection;
  

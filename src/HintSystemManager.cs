@@ -386,7 +386,7 @@ public class HintSystemManager : MonoBehaviour
     Transform GetClosestCoin()
     {
         GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
-        Transform btm = null;
+        Transform closestCoin = null;
         float distance = Mathf.Infinity;
 
         foreach (GameObject itemCoin in coins)
@@ -397,13 +397,13 @@ public class HintSystemManager : MonoBehaviour
                 float dist = Vector3.Distance(itemCoin.transform.position, transform.position);
                 if (dist < distance)
                 {
-                    btm = itemCoin.transform;
+                    closestCoin = itemCoin.transform;
                     distance = dist;
                 }
             }
         }
 
-        return btm;
+        return closestCoin;
     }
 
     /// <summary>
@@ -411,7 +411,7 @@ public class HintSystemManager : MonoBehaviour
     /// </summary>
     HintWorld GetClosestHint(List<HintWorld> hints)
     {
-        HintWorld btm = null;
+        HintWorld closestHint = null;
         float distance = Mathf.Infinity;
 
         foreach (HintWorld item in hints)
@@ -419,12 +419,12 @@ public class HintSystemManager : MonoBehaviour
             float dist = Vector3.Distance(item.target.position, transform.position);
             if (dist < distance)
             {
-                btm = item;
+                closestHint = item;
                 distance = dist;
             }
         }
 
-        return btm;
+        return closestHint;
     }
 
     // -------------------------------------------------------------------------------------------

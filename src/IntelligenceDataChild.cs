@@ -37,19 +37,19 @@ public class IntelligenceDataChild
             intelligences = new List<Intelligence>();
         }
 
-        bool add = false;
+        bool found = false;
         foreach (Intelligence intelligence in intelligences)
         {
             if (intelligence.intelligenceId == inte.intelligenceId)
             {
                 intelligence.completeness += inte.completeness;
                 intelligence.performance += inte.performance;
-                add = true;
+                found = true;
                 break;
             }
         }
 
-        if (!add)
+        if (!found)
         {
             // A new id stores inte itself, so later merges change the caller's object.
             intelligences.Add(inte);

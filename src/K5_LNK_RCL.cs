@@ -242,12 +242,12 @@ new Level4(),
 	}
 	void DisableCompanion()
 	{
-		var thumb = this.companionBehavior.gameObject.transform.GetChild(0).transform.Find("body_controller")
+		var magnifyingGlass = this.companionBehavior.gameObject.transform.GetChild(0).transform.Find("body_controller")
 		.gameObject.transform.Find("body").gameObject.transform.Find("cc_accessory_body_magnifying_glass(Clone)").gameObject;
 
-		if (thumb != null)
+		if (magnifyingGlass != null)
 		{
-			thumb.SetActive(false);
+			magnifyingGlass.SetActive(false);
 		}
 	}
 

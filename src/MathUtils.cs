@@ -142,12 +142,12 @@ public class MathUtils {
 	{
 		var worldDir = transform.localToWorldMatrix.MultiplyVector(source).normalized;
 		var axis = Vector3.Cross (worldDir, target);
-		var angle = Vector3.Dot (worldDir, target);
+		var cos = Vector3.Dot (worldDir, target);
 		// The clamp keeps Acos defined when rounding pushes the dot product just past ±1.
-		var dot = Mathf.Min(maxRot, Mathf.Acos(Mathf.Clamp(angle,-0.99999f,0.99999f))*180/Mathf.PI);
+		var angle = Mathf.Min(maxRot, Mathf.Acos(Mathf.Clamp(cos,-0.99999f,0.99999f))*180/Mathf.PI);
 		// Parallel or opposite directions give no usable axis, so no rotation is applied then.
 		if( axis.sqrMagnitude > 1e-11f){
-			transform.Rotate(axis.normalized, dot,Space.World);
+			transform.Rotate(axis.normalized, angle,Space.World);
 		}
 	}
 

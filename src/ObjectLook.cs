@@ -20,7 +20,7 @@ public class ObjectLook : MonoBehaviour
 	[Range(0f, 1f)]
 	public float velocity = 0;
 	Animator anim;
-	float tw=0f;
+	float delayTimer=0f;
 	float current_angle;
 	Vector3 lax;
 
@@ -62,8 +62,7 @@ public class ObjectLook : MonoBehaviour
 			d2 = d2 - axis * Vector3.Dot(axis, d2);
 
 			float mag = d2.magnitude;
-			// This local tw is the animator layer weight, separate from the this.tw delay timer.
-			float tw = 0.0f;
+			float layerWeight = 0.0f;
 
 			// Targets within 0.2 units are ignored, since the direction to them is unstable.
 			if (mag > 0.2f)
@@ -79,27 +78,27 @@ public class ObjectLook : MonoBehaviour
 					if (Mathf.Abs(ang) > 0.6f)
 					{
 						transform.Rotate(Vector3.Cross(d2, vec).normalized, -ang * velocity);
-						tw = Mathf.Min(1, Mathf.Abs(ang) / 30.0f);
+						layerWeight = Mathf.Min(1, Mathf.Abs(ang) / 30.0f);
 					}
 					else
 					{
 						fix = false;
-						this.tw = 0f;
+						this.delayTimer = 0f;
 					}
 				}
 				else
 				{
 					if (Mathf.Abs(ang) > angle)
 					{
-						this.tw += Time.deltaTime;
-						if (this.tw > delay) fix = true;
+						this.delayTimer += Time.deltaTime;
+						if (this.delayTimer > delay) fix = true;
 					}
 					else
-						this.tw = 0f;
+						this.delayTimer = 0f;
 				}
 			}
 
-			if (anim) anim.SetLayerWeight(0, tw);
+			if (anim) anim.SetLayerWeight(0, layerWeight);
 
 			// Realigns axis with where it pointed before the turn, so only the rotation about axis
 			// stays.
