@@ -240,7 +240,7 @@ public class K5_GME_CMP : LearningActivity
             // icons. Others add no height.
             if (spriteName.Contains("atlas") && !spriteName.Contains("atlas1024"))
             {
-                GameObject instrumentIn = (GameObject)Instantiate(prefabInstrument);
+                GameObject instrumentIn = Instantiate(prefabInstrument);
                 instrumentIn.name = spriteName;
                 instrumentIn.GetComponent<Image>().sprite = spritesInstruments[i]; //Asignamos el sprite
                 Transform instrumentTransform = instrumentIn.transform;
@@ -266,7 +266,7 @@ public class K5_GME_CMP : LearningActivity
         {
             for (int j = 0; j < columnas; j++)
             {
-                GameObject notePlace = (GameObject)Instantiate(prefabNotePlace);
+                GameObject notePlace = Instantiate(prefabNotePlace);
                 Transform notePlaceTransform = notePlace.transform;
                 notePlaceTransform.SetParent(containerNotes);
                 // Children are added row by row, four per row. PlaySongCR relies on this order
@@ -388,7 +388,7 @@ public class K5_GME_CMP : LearningActivity
             if (isOnPattern == null)
             {
                 pos.z = -1;
-                GameObject instrumentPatternObj = (GameObject)Instantiate(prefabInstrumentPattern);
+                GameObject instrumentPatternObj = Instantiate(prefabInstrumentPattern);
                 instrumentPatternObj.name = instrumentName;
                 instrumentPatternObj.transform.SetParent(containerChildNotes);
                 instrumentPatternObj.transform.localScale = scaleOnDrop; //add size when dropped on the circles

@@ -783,7 +783,7 @@ new Level4(),
 		for (int i = 0; i < cons.Length; ++i)
 		{
 			Container c = cons[i];
-			GameObject larrow = Instantiate(link_prefab) as GameObject;
+			GameObject larrow = Instantiate(link_prefab);
 			Arrow25D arr = larrow.GetComponent<Arrow25D>();
 			arr.SetPoints(tr_2d.transform.position, c.arrow_target.position, 0.35f);
 			arr.transform.SetParent(arp.transform);

@@ -180,9 +180,9 @@ public class K5_MVL_VCR : LearningActivity
     {
         this.instructionsCompanion = new List<AudioClip>();
 
-        AudioClip introClip = (AudioClip) vfs.Get<AudioClip>(INTRO_CLIP);
+        AudioClip introClip = vfs.Get<AudioClip>(INTRO_CLIP);
         instructionsCompanion.Add(introClip);
-        AudioClip distributeClip = (AudioClip) vfs.Get<AudioClip>(QUESTION_1_CLIP);
+        AudioClip distributeClip = vfs.Get<AudioClip>(QUESTION_1_CLIP);
         instructionsCompanion.Add(distributeClip);
     }
 

@@ -328,9 +328,9 @@ public class K7_LIA_CFE : LearningActivity
         // Waits one frame so the banner and managers set up during Start are ready before the
         // intro plays.
         yield return null;
-        ShowCompanionBanner(instructionsCompanion[(int)INTRO_CLIP_INDEX], DataManager.instance.GetTextActivities(INTRO_CLIP), 0f);
+        ShowCompanionBanner(instructionsCompanion[INTRO_CLIP_INDEX], DataManager.instance.GetTextActivities(INTRO_CLIP), 0f);
         // Waits for the intro length plus one second before the first round starts.
-        yield return new WaitForSeconds(instructionsCompanion[(int)INTRO_CLIP_INDEX].length + 1f);
+        yield return new WaitForSeconds(instructionsCompanion[INTRO_CLIP_INDEX].length + 1f);
         SetNewOption();
     }
 
@@ -353,23 +353,23 @@ public class K7_LIA_CFE : LearningActivity
             case 0:
             case 3: // Dificultad extra
                 instructionKey = QUESTION_3_CLIP;
-                instructionIndex = (int)QUESTION_3_CLIP_INDEX;
+                instructionIndex = QUESTION_3_CLIP_INDEX;
                 break;
             case 1:
                 instructionKey = QUESTION_1_CLIP;
-                instructionIndex = (int)QUESTION_1_CLIP_INDEX;
+                instructionIndex = QUESTION_1_CLIP_INDEX;
                 break;
             case 2:
                 instructionKey = QUESTION_2_CLIP;
-                instructionIndex = (int)QUESTION_2_CLIP_INDEX;
+                instructionIndex = QUESTION_2_CLIP_INDEX;
                 break;
         }
 
         string instructionsMsg = DataManager.instance.GetTextActivities(instructionKey);
         // The banner stays up 3 seconds longer than the clip, and the relations are created once
         // the clip ends.
-        ShowCompanionBanner(instructionsCompanion[instructionIndex], instructionsMsg, instructionsCompanion[(int)instructionIndex].length + 3f);
-        yield return new WaitForSeconds(instructionsCompanion[(int)instructionIndex].length);
+        ShowCompanionBanner(instructionsCompanion[instructionIndex], instructionsMsg, instructionsCompanion[instructionIndex].length + 3f);
+        yield return new WaitForSeconds(instructionsCompanion[instructionIndex].length);
         CreateRelations();
     }
 

@@ -57,7 +57,7 @@ public class MatrixObjectCount : MonoBehaviour {
 		// Only the first tap adds a checkmark and takes the next number clip, so tapping the same
 		// box twice never counts it twice. Later taps replay the same number.
 		if(!checkAdded){
-			GameObject checkMark = Instantiate(mainScript.circularCheck) as GameObject;
+			GameObject checkMark = Instantiate(mainScript.circularCheck);
 			checkMark.transform.SetParent(this.gameObject.transform, false);
 			// Uses the shared counter, not this box's position, so boxes are numbered in the order
 			// they are tapped. The counter must be reset each round, or the index can pass the 10

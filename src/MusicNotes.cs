@@ -31,7 +31,7 @@ public class MusicNotes : MonoBehaviour{
 	// Use this for initialization
 	private void Start (){
 
-		particles = GetComponent<ParticleSystem>() as ParticleSystem;
+		particles = GetComponent<ParticleSystem>();
 	}
 	
 	// Update is called once per frame

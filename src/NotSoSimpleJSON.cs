@@ -66,11 +66,11 @@ public class NotSoSimpleJSON : MonoBehaviour
         }
         if (t == typeof(bool))
         {
-            return (bool)json.AsBool;
+            return json.AsBool;
         }
         if (t == typeof(int))
         {
-            return (int)json.AsInt;
+            return json.AsInt;
         }
         if (t == typeof(long))
         {
@@ -79,11 +79,11 @@ public class NotSoSimpleJSON : MonoBehaviour
         }
         if (t == typeof(float))
         {
-            return (float)json.AsFloat;
+            return json.AsFloat;
         }
         if (t == typeof(double))
         {
-            return (double)json.AsDouble;
+            return json.AsDouble;
         }
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
         {

@@ -440,7 +440,7 @@ public class PK3_GME_RKT : LearningActivity
         ViewManager.instance.bannerCompanion.SetBannerWhite();
 
 		// Motion control gives no touch input for long stretches, so the screen must not dim.
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		ArrowIndicatorRenderer.enabled = false;	//ocultar materiales 3D
 		centerRectRenderer.enabled = false;
