@@ -5,11 +5,6 @@ using UnityEngine;
 /// </summary>
 public class GyroRadialPosition : MonoBehaviour
 {
-	/// <summary>
-	/// Degrees-to-radians factor, the same as Mathf.Deg2Rad.
-	/// </summary>
-	private const float _radian = 0.017453292f;
-
 	Transform t;
 	public float radius;
 
@@ -25,8 +20,8 @@ public class GyroRadialPosition : MonoBehaviour
 		float degreeAngle = t.localEulerAngles.y;
 
 		// A yaw of 0 puts the object at z=radius; 90 degrees puts it at x=radius.
-		float xPos = radius * Mathf.Sin (degreeAngle * _radian);
-		float zPos = radius * Mathf.Cos (degreeAngle * _radian);
+		float xPos = radius * Mathf.Sin (degreeAngle * Mathf.Deg2Rad);
+		float zPos = radius * Mathf.Cos (degreeAngle * Mathf.Deg2Rad);
 
 		t.localPosition = new Vector3 (xPos, t.localPosition.y , zPos);
 	}

@@ -455,7 +455,7 @@ public class K5_LNL_CVP : LearningActivity
 		}
 		// Indexed by option id minus one, so its length of 4 must match the highest option
 		// constant, SUN.
-		optionsClips = new AudioClip[4];
+		optionsClips = new AudioClip[SUN];
 
 
 
@@ -467,10 +467,10 @@ public class K5_LNL_CVP : LearningActivity
 		ViewManager.instance.ReviewSizeDevice();
 
 		// Counts only steps whose action is 1 to 4, the real choices, so the progress bar fills
-		// once per correct pick; the literal 5 is WAIT.
+		// once per correct pick.
 		int resourcesCount = 0;
 		foreach (Step s in steps)
-			if (s.action > 0 && s.action < 5)
+			if (s.action > 0 && s.action < WAIT)
 				resourcesCount++;
 		ActivityManager.instance.bar.SetInfo(resourcesCount);
 

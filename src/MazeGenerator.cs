@@ -197,7 +197,7 @@ public class MazeGenerator {
     /// </summary>
     public int Sample(Vector2Int p) {
         if(!Valid2(p)) {
-            return -1;
+            return UNVISITED;
         }
         return grid[p.x, p.y];
     }
