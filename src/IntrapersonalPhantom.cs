@@ -75,11 +75,10 @@ public class IntrapersonalPhantom : MonoBehaviour
     private void SmoothFollowAt(Vector3 target)
     {
         if (target == Vector3.zero) return;
-        Vector3 target2 = target;
-        posDiff = transform.position - target2;
+        posDiff = transform.position - target;
         // Point distanceFromObject away from the target along the line back to this object; target
         // at origin, self at (4,0,0), distance 1 gives (1,0,0).
-        targetPositionOffset = target2 + posDiff.normalized * distanceFromObject;
+        targetPositionOffset = target + posDiff.normalized * distanceFromObject;
         transform.position = Vector3.Lerp(transform.position, targetPositionOffset, followSpeed * Time.deltaTime);
     }
 

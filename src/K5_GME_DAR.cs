@@ -515,8 +515,7 @@ public class K5_GME_DAR : LearningActivity
 		// ScreenToWorldPoint reads z as the distance from the camera, so input maps onto a plane
 		// zDistFromPlayer (plus the extra) in front of it.
 		touchPos.z = touchPos.z + zDistFromPlayer + zAxisAdition;
-		Vector3 playerPos = Camera.main.ScreenToWorldPoint ( touchPos );
-		return playerPos;
+		return Camera.main.ScreenToWorldPoint ( touchPos );
 	}
 
 	//Call from UI

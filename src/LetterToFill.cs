@@ -118,9 +118,7 @@ public class LetterToFill : MonoBehaviour
 
 	public LetterDraggingPoint[] GetPointsColliders()
 	{
-		LetterDraggingPoint[] letterCollidersAvailable = GetComponentsInChildren<LetterDraggingPoint> ().Where (col => col.GetComponent<LetterDraggingPoint> ().inUse == false).ToArray ();
-
-		return letterCollidersAvailable;
+		return GetComponentsInChildren<LetterDraggingPoint> ().Where (col => col.GetComponent<LetterDraggingPoint> ().inUse == false).ToArray ();
 	}
 
 }

@@ -60,11 +60,9 @@ public class LinearProgressBar : MonoBehaviour
            
             textComponent.text = "  " + ((int) currentAmount).ToString() + " %";
 
-            float percenage = currentAmount;
-
             // At 60% and above the text turns white, presumably to stay readable over the filled
             // bar.
-            if (percenage >= 60)
+            if (currentAmount >= 60)
             {
                 textComponent.color = Color.white;
             }
