@@ -93,10 +93,10 @@ public class PK3_LLV_DVL : LearningActivity
             List<Color> colors = ViewManager.instance.GetBackgroundColors();
             // Picks a random background colour; the drawing base colour below uses the next entry
             // (wrapping with modulo), so the two always differ when the list holds more than one
-            // colour. Example: 4 colours, convID 3 gives base index 0.
-            int convID = Random.Range(0, colors.Count);
-            backgroundCamera.backgroundColor = colors[convID];
-            int i = (convID + 1) % colors.Count;
+            // colour. Example: 4 colours, backgroundColorIndex 3 gives base index 0.
+            int backgroundColorIndex = Random.Range(0, colors.Count);
+            backgroundCamera.backgroundColor = colors[backgroundColorIndex];
+            int i = (backgroundColorIndex + 1) % colors.Count;
 
 
             // Fill and outline textures are looked up by the lowercase vowel, e.g. 'E' loads the

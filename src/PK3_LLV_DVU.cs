@@ -136,9 +136,9 @@ public class PK3_LLV_DVU : LearningActivity
                 indexOpt = 0;
             currentOption = options[indexOpt];
             List<Color> colors = ViewManager.instance.GetBackgroundColors();
-            int convID = Random.Range(0, colors.Count);
-            backgroundCamera.backgroundColor = colors[convID];
-            int i = (convID + 1) % colors.Count;
+            int backgroundColorIndex = Random.Range(0, colors.Count);
+            backgroundCamera.backgroundColor = colors[backgroundColorIndex];
+            int i = (backgroundColorIndex + 1) % colors.Count;
 
 
             // Uses the uppercase templates, named by the lowercase vowel, e.g. "..._uppercase_a".

@@ -21,7 +21,7 @@ public class PK3_LLV_MAC : LearningActivity
     private const int COOKIES_PER_LEVEL = 5;
     private const int COOKIES_TO_EAT_BY_LEVEL = 2;
     private const int LEVELS_BY_LETTER = 3;
-    private const int STAR_3_MIN_PERCENTAGE_TO_ACTIVATE = 50;
+    private const int MAX_PLACEMENT_ATTEMPTS = 50;
 
     private int level = 1;
     private int cookiesEatenOnLevel = 0;
@@ -677,9 +677,9 @@ public class PK3_LLV_MAC : LearningActivity
                     }
                 }
                 intentos++;
-            } while (!foundSpace && intentos < STAR_3_MIN_PERCENTAGE_TO_ACTIVATE);
+            } while (!foundSpace && intentos < MAX_PLACEMENT_ATTEMPTS);
 
-            if (intentos < STAR_3_MIN_PERCENTAGE_TO_ACTIVATE)
+            if (intentos < MAX_PLACEMENT_ATTEMPTS)
             {
 
                 int indexSprite = Random.Range(0, cookiesPrefabs.Length);
@@ -1050,7 +1050,7 @@ public class PK3_LLV_MAC : LearningActivity
                 }
             }
             iterations++;
-        }while(!foundEmptySpace && iterations < STAR_3_MIN_PERCENTAGE_TO_ACTIVATE);
+        }while(!foundEmptySpace && iterations < MAX_PLACEMENT_ATTEMPTS);
 
         // After 50 failed tries, the last candidate is returned even if it overlaps a cookie.
         return emptySpace;

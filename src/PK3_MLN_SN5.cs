@@ -278,17 +278,17 @@ public class PK3_MLN_SN5 : LearningActivity
         // it further below.
         var opts = MathUtils.RandomPermut(5);
 
-        var wrongrepeteated = false;
+        var answerAmongOptions = false;
         for (int e = 0; e < options.Length; e++)
         {
             var valor = opts[e];
             options[e].text.text = valor.ToString();
             if (valor == nchoosed)
-                wrongrepeteated = true;
+                answerAmongOptions = true;
             options[e].correct = valor == nchoosed;
         }
 
-        if (!wrongrepeteated)
+        if (!answerAmongOptions)
         {
             var rndopt = Random.Range(0, options.Length);
             options[rndopt].correct = true;

@@ -11,14 +11,14 @@ public class PetHint : MonoBehaviour
     public Transform balloonChild;
     public MeshRenderer balloonIcon;
 
-    MeshRenderer balloonParentMesh;
+    MeshRenderer balloonChildMesh;
     Vector3 camPos;
 
     private void Awake()
     {
         instance = this;
         // The tint is applied to the child mesh that holds the balloon.
-        balloonParentMesh = balloonChild.GetComponent<MeshRenderer>();
+        balloonChildMesh = balloonChild.GetComponent<MeshRenderer>();
     }
 
     void Start()
@@ -59,12 +59,12 @@ public class PetHint : MonoBehaviour
         {
             // Alpha 100 of 255 makes the balloon see-through when it is within 1.5 units, so it
             // does not block the view.
-            balloonParentMesh.material.color= new Color32(255, 255, 255, 100);
+            balloonChildMesh.material.color= new Color32(255, 255, 255, 100);
             balloonIcon.material.color = new Color32(255, 255, 255, 100);
         }
         else
         {
-            balloonParentMesh.material.color = new Color32(255, 255, 255, 255);
+            balloonChildMesh.material.color = new Color32(255, 255, 255, 255);
             balloonIcon.material.color = new Color32(255, 255, 255, 255);
         }
 

@@ -29,7 +29,7 @@ public class PetObject : MonoBehaviour
     public float scaleModifierForCostumes = 0.1f;
     public GameObject clothes;
     private float idleWaitTime = 5, chaseWaitTime = 1, sleepWaitTime = 30;
-    private float sleepAmount = 100, healthAmount = 100;
+    private float sleepAmount = 100, playAmount = 100;
 
     private bool isSleeping, wasWalkingToSleep;
     private float sleepTimeAmount;
@@ -71,7 +71,7 @@ public class PetObject : MonoBehaviour
         }
 
         sleepAmount = ChildrenManager.instance.currentOpenPet.sleep;
-        healthAmount = ChildrenManager.instance.currentOpenPet.play;
+        playAmount = ChildrenManager.instance.currentOpenPet.play;
         if (sleepAmount < PetsManager.instance.minSleepRequired)
         {
             if (isSleeping == false)
@@ -127,7 +127,7 @@ public class PetObject : MonoBehaviour
             }
             else
             {
-                if (healthAmount < PetsManager.instance.minLoveRequired)
+                if (playAmount < PetsManager.instance.minLoveRequired)
                 {
                     PetHint.instance.ShowHint(PetsManager.instance.iconHeart);
                 }
@@ -581,7 +581,7 @@ public class PetObject : MonoBehaviour
         // 5 play.
         if (petTouchCount > 5)
         {
-            if (healthAmount < PetsManager.instance.minLoveRequired)
+            if (playAmount < PetsManager.instance.minLoveRequired)
             {       
                 PetsManager.instance.PlaySound("touched");
                 PetsManager.instance.fxPetLove.Stop();

@@ -76,13 +76,13 @@ public class PetPoo : MonoBehaviour
             // elapsed hours.
             TimeSpan timeSpan = currentDate.Subtract(DateTime.Now);
 
-            double msSinceLastPoo = timeSpan.TotalHours;
+            double hoursSinceLastPoo = timeSpan.TotalHours;
 
             // With 4 h per dropping, 9 h away gives ceil(9/4) = 3 new droppings, capped at 10 per
             // check.
-            if ((msSinceLastPoo * -1) > pooEveryHour)
+            if ((hoursSinceLastPoo * -1) > pooEveryHour)
             {
-                int amount = Mathf.CeilToInt((float)(msSinceLastPoo * -1) / pooEveryHour);
+                int amount = Mathf.CeilToInt((float)(hoursSinceLastPoo * -1) / pooEveryHour);
                 amount = amount > maxPoopsAtSameTime ? maxPoopsAtSameTime : amount;
 
                 for (int i = 0; i < amount; i++)
@@ -99,7 +99,7 @@ public class PetPoo : MonoBehaviour
             }
             else
             {
-                Debug.Log("<pet> PetPoo.cs POO Spawn not required yet. " + (pooEveryHour - Math.Round(msSinceLastPoo * -1)).ToString() + " hours left.");
+                Debug.Log("<pet> PetPoo.cs POO Spawn not required yet. " + (pooEveryHour - Math.Round(hoursSinceLastPoo * -1)).ToString() + " hours left.");
             }
         }
         catch(FormatException fEx)

@@ -20,7 +20,7 @@ public class PlayObjectSound : MonoBehaviour
     private AudioSource audioSource;
     private AudioClip soundClip;
     private string originalName;
-    private string lastLanguage = null;
+    private string lastSoundPath = null;
     private void Awake()
     {
         // Instantiated copies keep the plain name for the sound path.
@@ -99,9 +99,9 @@ public class PlayObjectSound : MonoBehaviour
             string path = "World/Sounds/" + nameWorldSelected + "/" + DataManager.lang.ToString() + "/" + originalName;
 
             // The clip is reloaded only when world or language changes the path.
-            if (lastLanguage != path)
+            if (lastSoundPath != path)
             {
-                lastLanguage = path;
+                lastSoundPath = path;
                 soundClip = Resources.Load<AudioClip>(path);
             }
 

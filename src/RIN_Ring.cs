@@ -71,12 +71,12 @@ public class RIN_Ring : MonoBehaviour
 			Vector3 _center = (companionTransform.position + targetPostion) * 0.5F;
 			_center -= new Vector3(0,1,0);
 
-			Vector3 riskCenter = companionTransform.position - _center;
+			Vector3 startRelCenter = companionTransform.position - _center;
 			Vector3 targetCenter = targetPostion - _center;
 
 			float fracComplete = (Time.time - startTime) / journeyTime;
 
-			transform.position = Vector3.Slerp(riskCenter, targetCenter, fracComplete);
+			transform.position = Vector3.Slerp(startRelCenter, targetCenter, fracComplete);
 			
 			transform.position += _center;
 

@@ -376,7 +376,7 @@ public class S2G8_LIE_INC : LearningActivity
                 optionsStartPosition = fourButtons;
                 break;
         }
-        List<CitizenValue> goodValuesForCurrentLevel = GetCitizenValuesForLevel();
+        List<CitizenValue> valuesForCurrentLevel = GetCitizenValuesForLevel();
         currentButtons = new List<GameObject>();
         float screenWidth = Screen.width;
         for ( int i = 0; i < optionsAmount; i++)
@@ -385,7 +385,7 @@ public class S2G8_LIE_INC : LearningActivity
             DragUI auxDragUIScr = auxCloudGo.GetComponent<DragUI>();
             auxDragUIScr.m_EventSystem = eventSystems;
             auxDragUIScr.m_Raycaster = graphicRaycaster;
-            auxDragUIScr.id = goodValuesForCurrentLevel[i].name;
+            auxDragUIScr.id = valuesForCurrentLevel[i].name;
             auxDragUIScr.actionDroppedOnTarget = (DragUI dragUIScr) => {
                 Debug.Log("Dropped on land");
                 OptionDroppedOnLand(dragUIScr);
@@ -397,20 +397,20 @@ public class S2G8_LIE_INC : LearningActivity
             string textOnButton = "";
             // Arabic text is used as it is, without capitalisation.
             if (DataManager.lang == DataManager.LANGUAGE.AR) {
-                textOnButton = DataManager.instance.GetTextWords(goodValuesForCurrentLevel[i].name);
+                textOnButton = DataManager.instance.GetTextWords(valuesForCurrentLevel[i].name);
             } else {
-                textOnButton = GetCapitalizedCitizenValueName(goodValuesForCurrentLevel[i]);
+                textOnButton = GetCapitalizedCitizenValueName(valuesForCurrentLevel[i]);
             }
 
-            Debug.Log("<VALUE>" + goodValuesForCurrentLevel[i].name);
+            Debug.Log("<VALUE>" + valuesForCurrentLevel[i].name);
 
             auxCloudGo.GetComponentInChildren<Text>().text = textOnButton;
             // The audio clip name is the value id in lower case without the "value_" prefix.
-            AudioClip auxClip = vfs.Get<AudioClip>(goodValuesForCurrentLevel[i].name.ToLower().Replace("value_", ""));
+            AudioClip auxClip = vfs.Get<AudioClip>(valuesForCurrentLevel[i].name.ToLower().Replace("value_", ""));
             auxDragUIScr.audioClip = auxClip;
             UIInfoCloudOption cloudInfo = auxCloudGo.AddComponent<UIInfoCloudOption>();
-            cloudInfo.id = goodValuesForCurrentLevel[i].name;
-            cloudInfo.card = goodValuesForCurrentLevel[i].acchievementID;
+            cloudInfo.id = valuesForCurrentLevel[i].name;
+            cloudInfo.card = valuesForCurrentLevel[i].acchievementID;
             currentButtons.Add(auxCloudGo);
             currentClouds.Add(cloudInfo);
             Transform auxTransform = auxCloudGo.transform;

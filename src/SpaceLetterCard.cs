@@ -11,7 +11,7 @@ public class SpaceLetterCard : MonoBehaviour
     public float Sk = 0.1f;
     public float Sd = 0.3f;
     public float Tr = 0.5f;
-    private float v, wsize, sv;
+    private float v, startDelay, sv;
     public Sprite filled_image;
     public Sprite outline_image;
 
@@ -25,16 +25,16 @@ public class SpaceLetterCard : MonoBehaviour
         // The card starts invisible and waits a random delay of up to Tr seconds before springing
         // in, so cards pop in staggered.
         this.transform.localScale = new Vector3(0, 0, 0);
-        wsize = UnityEngine.Random.Range(0, Tr);
+        startDelay = UnityEngine.Random.Range(0, Tr);
         this.GetComponent<Image>().overrideSprite = outline_image;
     }
 
     private float P;
 
     void FixedUpdate () {
-        if (wsize > 0)
+        if (startDelay > 0)
         {
-            wsize -= Time.fixedDeltaTime;
+            startDelay -= Time.fixedDeltaTime;
         } else
         {
             // Damped spring toward scaler. Sk is the pull per step and Sd the fraction of velocity

@@ -666,7 +666,7 @@ public class Story : MonoBehaviour {
 			ranges.Sort();
 			
 			int last = 0;
-			string monative = targetText;
+			string plainText = targetText;
 			targetText = "";
 			foreach(KRange range in ranges) {
 				KRange r = range;
@@ -674,15 +674,15 @@ public class Story : MonoBehaviour {
 				// Ranges overlapping an already emitted keyword are dropped, so tags never nest.
 				if(r.start >= last) {
 					if(last != r.start) {
-						targetText += monative.Substring(last, r.start-last);
+						targetText += plainText.Substring(last, r.start-last);
 					}
 					// Each keyword is wrapped in a link carrying its index in the keyword list;
 					// LateUpdate parses that id back for ClickWord.
-					targetText += "<link=\"" + r.wordid + "\"><mark=#" + markhexa + "><#" + colHexa + ">" + monative.Substring(r.start, r.end-r.start) + "</color></mark></link>";
+					targetText += "<link=\"" + r.wordid + "\"><mark=#" + markhexa + "><#" + colHexa + ">" + plainText.Substring(r.start, r.end-r.start) + "</color></mark></link>";
 					last = r.end;
 				}
 			}
-			targetText += monative.Substring(last);
+			targetText += plainText.Substring(last);
 		}
 
 		Debug.Log("====== ARAB STRING ===== READ FROM RIGHT TO LEFT AND COMPARE TO THE ROUND DOCS ========");
