@@ -477,7 +477,7 @@ public class PK3_LLK_DRP : LearningActivity {
             // The toys are spread evenly across the origin platform at the centres of equal
             // slices. For example, 3 toys with start=0 sit at fractions 1/6, 3/6 and 5/6 of its
             // width. The y component places them on the platform's bottom face.
-            obj.transform.position = -posObj + ogPlat.transform.localToWorldMatrix.MultiplyPoint(new Vector3(-ogPlat.size.x*0.5f+(float)ogPlat.size.x*((float)(i-start)+0.5f)/(opt.place.n-start), -ogPlat.size.y*0.5f, 0)+ogPlat.center);
+            obj.transform.position = -posObj + ogPlat.transform.localToWorldMatrix.MultiplyPoint(new Vector3(-ogPlat.size.x*0.5f+ogPlat.size.x*((float)(i-start)+0.5f)/(opt.place.n-start), -ogPlat.size.y*0.5f, 0)+ogPlat.center);
             obj.transform.rotation = (ogPlat.transform.rotation);
 
             var drag = obj.GetComponent<DragToArea>();

@@ -234,17 +234,17 @@ public class PK4_MLN_DFK : LearningActivity  {
 		ingredientNumberPrefab = vfs.Get<GameObject>("IngredientNumber");
 		shadowPrefab = vfs.Get<GameObject>("CircleShadow");
 		platePrefab = vfs.Get<GameObject>("plate");
-		plates = new GameObject[(int)plateCount];
-		for (int i = 0; i < (int)plateCount; i++)
+		plates = new GameObject[plateCount];
+		for (int i = 0; i < plateCount; i++)
 		{
 			// Plates sit 2π/16 apart, one every 22.5 degrees on a circle of circleRadius around
 			// circleCenter, all at the same height.
-			float a = 2 * Mathf.PI * i / (int)plateCount;
+			float a = 2 * Mathf.PI * i / plateCount;
 			GameObject plate = Instantiate(platePrefab);
 			plate.transform.position = new Vector3(Mathf.Cos(a), 0, Mathf.Sin(a)) * circleRadius + circleCenter;
 			plates[i] = plate;
 		}
-		currentIngredients = new GameObject[(int)plateCount];
+		currentIngredients = new GameObject[plateCount];
 
 		PlayHelpMePrepareFood();
 		ActivityManager.instance.PlayTimer ();
@@ -278,22 +278,22 @@ public class PK4_MLN_DFK : LearningActivity  {
 			// exactly one ingredient. A larger total wraps around through the modulo and
 			// overwrites earlier plates. A smaller total leaves null entries that fail further
 			// down.
-			Option[] ingredientsInPlates = new Option[(int)plateCount];
+			Option[] ingredientsInPlates = new Option[plateCount];
 			int index = 0;
 			foreach (var opt in levels[level].options)
 				for (int i = 0; i < opt.count; i++)
-					ingredientsInPlates[(index++) % (int)plateCount] = opt;
+					ingredientsInPlates[(index++) % plateCount] = opt;
 			// Sixteen random pair swaps. They can swap a slot with itself, so the mix is not
 			// guaranteed to be uniform.
-			for (int i = 0; i < (int)plateCount; i++)
+			for (int i = 0; i < plateCount; i++)
 			{
-				int i1 = UnityEngine.Random.Range(0, (int)plateCount);
-				int i2 = UnityEngine.Random.Range(0, (int)plateCount);
+				int i1 = UnityEngine.Random.Range(0, plateCount);
+				int i2 = UnityEngine.Random.Range(0, plateCount);
 				Option tmp = ingredientsInPlates[i1];
 				ingredientsInPlates[i1] = ingredientsInPlates[i2];
 				ingredientsInPlates[i2] = tmp;
 			}
-			for (int i = 0; i < (int)plateCount; i++)
+			for (int i = 0; i < plateCount; i++)
 			{
 				Option o = ingredientsInPlates[i];
 				Debug.Log(" - " + o.type + " " + o.clip.name + " " + o.clip_single);

@@ -186,7 +186,7 @@ public class PetsManager : MonoBehaviour
                 // The spawn height is one unit above the last tracked pet position; in both modes
                 // the position is then overwritten right after Instantiate.
                 petLastPosition.y+=1;
-                GameObject temp = (GameObject)Instantiate(pet, petLastPosition, Quaternion.identity);
+                GameObject temp = Instantiate(pet, petLastPosition, Quaternion.identity);
                 petActiveInWorld = temp.GetComponent<PetObject>();
                 temp.name = prefabNameOfPet;
 
@@ -211,7 +211,7 @@ public class PetsManager : MonoBehaviour
                 if(petItem.classPetItem == ClassPetItem.OTHER) {
                     foreach(PetObjectItem c in costumeList) {
                         if(c.referenceItemName == petItem.id) {
-                            GameObject temp = (GameObject)Instantiate(c.gameObject);
+                            GameObject temp = Instantiate(c.gameObject);
                             temp.name = c.name;
                             temp.SetActive(false);
                             costumeListActive.Add(temp.GetComponent<PetObjectItem>());
@@ -313,7 +313,7 @@ public class PetsManager : MonoBehaviour
             }
         }
 
-        itemTemp = (PetObjectItem)Instantiate(item,
+        itemTemp = Instantiate(item,
                 GetCamLookDirection(),
                 Quaternion.identity);
 

@@ -21,7 +21,7 @@ public class PrintAllComponents : MonoBehaviour
         {
             Dictionary<string,bool> dic = new Dictionary<string, bool>();
             MonoBehaviour[] activeLoggers =
-            UnityEngine.Object.FindObjectsOfType<MonoBehaviour>() as MonoBehaviour[];
+            UnityEngine.Object.FindObjectsOfType<MonoBehaviour>();
 
             // Iterate over all MonoBehaviour components of unique types
             // printing the name of each type.

@@ -226,7 +226,7 @@ public class S1G7_GME_EPN : LearningActivity
       // Fill goes from 1 down to 0 over initialCooldown seconds; for example with 30 seconds and
       // 12 seconds left the fill is 0.4. It can drop slightly below 0 for one frame before the
       // reset.
-      timerImage.fillAmount = (float)cooldown / (float)initialCooldown;
+      timerImage.fillAmount = cooldown / initialCooldown;
     }
   }
 

@@ -91,14 +91,14 @@ public class S1G7_LIE_ANV : MonoBehaviour
 			switch (anim.name)
 			{
 				case "ant_environment":
-					GameObject antManager = Instantiate(anim, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject antManager = Instantiate(anim, Vector3.zero, Quaternion.identity);
 					anvPaths = antManager.GetComponent<ANV_Paths>();
 					break;
 				case "animal_ant_animation":
 					// AddPool Ants
 					for (int i = 0; i < 50; i++)
 					{
-						GameObject clone = Instantiate(anim, new Vector3(0, 10, 0), Quaternion.identity) as GameObject;
+						GameObject clone = Instantiate(anim, new Vector3(0, 10, 0), Quaternion.identity);
 						clone.name = "little_ant";
 						clone.SetActive(false);
 						ANV_Ant ant = clone.GetComponent<ANV_Ant>();
