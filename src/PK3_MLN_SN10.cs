@@ -192,7 +192,7 @@ public class PK3_MLN_SN10 : LearningActivity
   
 			// Draws two distinct positions; the loop would never end on a list with fewer than two
 			// entries.
-			while (listRandInt.Count < 2) {
+			while (listRandInt.Count < OPTIONS_BY_LVS) {
 				int rand = UnityEngine.Random.Range (0, l.Count);
 				if (listRandInt.Contains (rand))
 					continue;
