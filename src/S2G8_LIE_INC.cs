@@ -162,8 +162,7 @@ public class S2G8_LIE_INC : LearningActivity
         List<CitizenValue> auxList = new List<CitizenValue>();
         foreach (string citizenValue in dictValues)
         {
-            string auxCard = card;
-            CitizenValue cv = new CitizenValue(citizenValue, auxCard);
+            CitizenValue cv = new CitizenValue(citizenValue, card);
             auxList.Add(cv);
         }
 

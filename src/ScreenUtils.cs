@@ -28,10 +28,8 @@ public class ScreenUtils : System.Object
     {
         // An orthographic size of 5 on a 0.5 ratio screen gives a width of 5 world units.
         float screenRatio = (float) Screen.width / (float) Screen.height;
-        float camSize = Camera.main.orthographicSize;
 
-        float height = camSize;
-        float width = screenRatio * height;
+        float width = screenRatio * Camera.main.orthographicSize;
         return 2f * width;
     }
 }
