@@ -9,7 +9,7 @@ public class Tiger : WelveLorCharacter {
 	int idle = Animator.StringToHash("Tiger State.tiger_idle");
 	int walking = Animator.StringToHash("Tiger State.tiger_walking");
 	int running = Animator.StringToHash("Tiger State.tiger_runnig");
-	int handUp = Animator.StringToHash("Tiger State.tiger_attack");
+	int attack = Animator.StringToHash("Tiger State.tiger_attack");
 
 	bool InIdle = true;
 	bool InAttack = true;
@@ -27,7 +27,7 @@ public class Tiger : WelveLorCharacter {
 		{
 			stateInfo = anim.GetCurrentAnimatorStateInfo(0);
 			// InIdle makes the attack sound play once per attack.
-			if (stateInfo.fullPathHash == handUp && InIdle)
+			if (stateInfo.fullPathHash == attack && InIdle)
 			{
 				anim.SetBool("attack", false);
 				InIdle = false;

@@ -21,7 +21,7 @@ public class TileTrafficLightpost : MonoBehaviour
 
     // private
     public float time = 6;
-    private bool green;
+    private bool redOn;
 
     // others
     public UnityEvent lightsChangeEvent;
@@ -36,10 +36,10 @@ public class TileTrafficLightpost : MonoBehaviour
         // The starting colour is picked at random, 50/50.
         if ( UnityEngine.Random.Range(0,2) == 0)
         {
-            green = true;
+            redOn = true;
         }else
         {
-            green = false;
+            redOn = false;
         }
     }
     #endregion
@@ -70,11 +70,9 @@ public class TileTrafficLightpost : MonoBehaviour
     #region FUNCTIONS
     private void ToggleLight()
     {
-        // green is inverted relative to the lamp: when the flag becomes false the green lamp is
-        // lit, which is why IsGreen returns its negation.
-        if (green)
+        if (redOn)
         {
-            green = false;
+            redOn = false;
             SetGreenOn();
 
             if (greenTimerText != null)
@@ -88,7 +86,7 @@ public class TileTrafficLightpost : MonoBehaviour
         }
         else
         {
-            green = true;
+            redOn = true;
             SetRedOn();
 
             if (greenTimerText != null)
@@ -121,18 +119,18 @@ public class TileTrafficLightpost : MonoBehaviour
 
     private void PlayLight()
     {
-        if (green)
+        if (redOn)
             SetGreenOn();
         else
             SetRedOn();
     }
 
     /// <summary>
-    /// True while the green lamp is lit, given the inverted flag.
+    /// True while the green lamp is lit.
     /// </summary>
     public bool IsGreen()
     {
-        return !green;
+        return !redOn;
     }
     #endregion
 }
