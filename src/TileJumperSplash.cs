@@ -84,7 +84,7 @@ public class TileJumperSplash : MonoBehaviour
             pos.y = pos.y - 0.48f;
 
             // A new splash is cloned on every landing, so splashes accumulate.
-            MeshRenderer mesh = Instantiate<MeshRenderer>(paintSplash) as MeshRenderer;
+            MeshRenderer mesh = Instantiate<MeshRenderer>(paintSplash);
             mesh.transform.position = pos;
             mesh.gameObject.SetActive(true); // Enable again
 

@@ -126,7 +126,7 @@ public class TracingBackgroundAnimator : MonoBehaviour
             {
                 t = Instantiate(letterPrefab);
 
-                TextMesh textComp = t.transform.GetChild(0).gameObject.GetComponent<TextMesh>() as TextMesh;
+                TextMesh textComp = t.transform.GetChild(0).gameObject.GetComponent<TextMesh>();
                 Debug.Log(fonts.Length);
                 if (!textComp)
                 {

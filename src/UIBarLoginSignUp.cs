@@ -38,7 +38,7 @@ public class UIBarLoginSignUp : MonoBehaviour
                     go = false;
                     // Snaps to the exact target so an overshoot from a large frame step never
                     // shows.
-                    currentAmount = (float)targetAmount;
+                    currentAmount = targetAmount;
                 }
             }
             else if (currentAmount > targetAmount)
@@ -48,7 +48,7 @@ public class UIBarLoginSignUp : MonoBehaviour
                 if (currentAmount <= targetAmount)
                 {
                     go = false;
-                    currentAmount = (float)targetAmount;
+                    currentAmount = targetAmount;
                 }
             }
             // Text turns grey once the fill reaches 60% and stays white below it.
