@@ -56,8 +56,7 @@ public class Tiger : WelveLorCharacter {
 	{
 		// Even odds of playing clip 0.
 		if (Random.Range (0, 2) == 1) {
-			int aux = 0;
-			sounds [1].clip = clips [aux];
+			sounds [1].clip = clips [0];
 			sounds [1].Play ();
 		}
 

@@ -84,8 +84,7 @@ public class TileJumper : MonoBehaviour
         {
             anim.Play("land_effector_jumper_pressed");
 
-            Vector3 pos = transform.position;
-            CompanionWorldCore.instance.m_companionWorldTweens.Parabola(pos, 2.5f, null);
+            CompanionWorldCore.instance.m_companionWorldTweens.Parabola(transform.position, 2.5f, null);
             yield return new WaitForSeconds(2);
             anim.Play("land_effector_jumper_press");
         }

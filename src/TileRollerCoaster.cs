@@ -46,8 +46,7 @@ public class TileRollerCoaster : MonoBehaviour
 		// The balloon holder is looked up lazily because the tagged object only exists once the
 		// world is created.
 		if (WorldManager.instance.worldCreated && baloons == null) {
-			GameObject baloonsManager = GameObject.FindGameObjectWithTag ("WorldBaloons");
-			baloons = baloonsManager.GetComponent<TileBaloon> ();
+			baloons = GameObject.FindGameObjectWithTag ("WorldBaloons").GetComponent<TileBaloon> ();
 		}
 
 

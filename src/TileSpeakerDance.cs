@@ -33,8 +33,7 @@ public class TileSpeakerDance : MonoBehaviour
             // Without LMSPDA1 in the scene, this speaker stays silent.
             if(lmspda1 != null)
             {
-                AudioSource lmspda1AudioSource = lmspda1.GetComponent<AudioSource>();
-                audioSource.clip = lmspda1AudioSource.clip;
+                audioSource.clip = lmspda1.GetComponent<AudioSource>().clip;
                 audioSource.loop = true;
                 audioSource.Play();
             }

@@ -32,9 +32,7 @@ public class TileSpinningWheel : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(collisionNode, collisionRadius);
         for (int i = 0; i < colliders.Length; i++)
         {
-            Collider coll = colliders[i];
-
-            if(coll.CompareTag("COMPANION"))
+            if(colliders[i].CompareTag("COMPANION"))
             {
                 Interaction();
                 break;

@@ -33,8 +33,7 @@ public class UIButtonExitGeneral : MonoBehaviour
             // The button moves down by three times the reported notch space, so larger notches
             // push it further.
             float spaceNotch = ViewManager.instance.GetSpaceNotch() * 3;
-            float aux = rect.anchoredPosition.y - spaceNotch;
-            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, aux);
+            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, rect.anchoredPosition.y - spaceNotch);
         }
 
         

@@ -61,8 +61,7 @@ public class UIImageDownload : MonoBehaviour
             texture = new Texture2D(1537,2048);
             texture.LoadImage(fileData);
             texture.filterMode = FilterMode.Point;// If you are dealing with a pixeled game, this will prevent the noisy image you would get otherwise.
-            Sprite sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));
-            imageView.sprite = sprite;
+            imageView.sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));
         }
     }
 

@@ -62,13 +62,7 @@ namespace Talteto
             // A separate Gradient holding copies of the keys, so later edits to gradient show up
             // as differences in Update.
             cacheGradient = new Gradient();
-            Gradient _gradient;
-            GradientColorKey[] _gck;
-            GradientAlphaKey[] _gak;
-            _gradient = gradient;
-            _gck = _gradient.colorKeys;
-            _gak = _gradient.alphaKeys;
-            cacheGradient.SetKeys(_gck, _gak);
+            cacheGradient.SetKeys(gradient.colorKeys, gradient.alphaKeys);
 
             return _mesh;
         }
