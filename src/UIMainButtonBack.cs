@@ -64,12 +64,12 @@ public class UIMainButtonBack : MonoBehaviour
 		case "PetViewArCore" :
 		case "PetViewVR" :
 			// With no recorded last scene the pet views fall back to the houses menu.
-			string lasSSS = string.IsNullOrEmpty(ViewManager.instance.lastScene) ? ViewManager.SCENE.MenuHouses.ToString() : ViewManager.instance.lastScene;
+			string sceneToLoad = string.IsNullOrEmpty(ViewManager.instance.lastScene) ? ViewManager.SCENE.MenuHouses.ToString() : ViewManager.instance.lastScene;
 			// Coming back into the world scene flags it for a refresh.
 			if (ViewManager.instance.lastScene == ViewManager.instance.GetWorldScene()){
 				WorldManager.instance.needRefreshWorld = true;
 			}
-			ViewManager.instance.LoadScene(lasSSS);
+			ViewManager.instance.LoadScene(sceneToLoad);
 			break;
 		}
 	}

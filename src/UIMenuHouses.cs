@@ -537,11 +537,11 @@ public class UIMenuHouses : MonoBehaviour
 				if (item.classPetItem == ClassPetItem.OTHER) {
 					foreach (PetObjectItem poi in costumeList) {
 						if (poi.referenceItemName == item.id) {
-							GameObject circle = Instantiate (poi.gameObject) as GameObject;
+							GameObject costume = Instantiate (poi.gameObject) as GameObject;
 							// Named after the prefab so active item ids can be matched by name.
-							circle.name = poi.name;
-							circle.SetActive(false);
-							costumeListActive.Add(circle.GetComponent<PetObjectItem>());
+							costume.name = poi.name;
+							costume.SetActive(false);
+							costumeListActive.Add(costume.GetComponent<PetObjectItem>());
 						}
 					}
 				}

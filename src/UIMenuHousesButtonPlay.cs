@@ -29,7 +29,7 @@ public class UIMenuHousesButtonPlay : MonoBehaviour
 	float duration = 0.3f;
 	float smoothness = 0.02f;
 
-	bool changeFieldOfView = false;
+	bool startWhiteFade = false;
 
 	AudioSource source {
 		get { return GetComponent<AudioSource> (); }
@@ -55,8 +55,8 @@ public class UIMenuHousesButtonPlay : MonoBehaviour
 
 	void Update ()
 	{
-		if (changeFieldOfView) {
-			changeFieldOfView = false;
+		if (startWhiteFade) {
+			startWhiteFade = false;
 			StartCoroutine (LerpColor ());
 		}
 	}
@@ -84,7 +84,7 @@ public class UIMenuHousesButtonPlay : MonoBehaviour
 		Debug.Log("<menuhouses><button><pet> WaitAndPlayScene() - nextStepToLoad: " + nextStepToLoad.ToString());
 		// For the companion step nothing happens at all.
 		if (!nextStepToLoad.Equals(TO_LOAD.Companion)) {
-			changeFieldOfView = true;
+			startWhiteFade = true;
 			uIMenuHouses.HideCloud ();
 			if (ViewManager.instance != null) {
 				ViewManager.instance.HideUIMain ();

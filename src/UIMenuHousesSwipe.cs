@@ -23,7 +23,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 	/// <summary>
 	/// Number of houses in the ring; index arithmetic below wraps modulo this value.
 	/// </summary>
-	private const int 						INTELLIGENCE_ENABLE = 10; 
+	private const int 						HOUSE_COUNT = 10; 
 	private Color 							cameraBgColor;
 	public Color[] 							intelligencesColor;
 	private bool 							firstTimeSwipe;
@@ -148,7 +148,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 	{
 		int z = 0;
 		// Wraps the next index past the last house back to 0.
-		if ((indexSwipe+1) == INTELLIGENCE_ENABLE)
+		if ((indexSwipe+1) == HOUSE_COUNT)
 		{
 			auxNext = 0;
 		}
@@ -162,7 +162,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 			// Wraps neighbours past index 9; for example index 8 with i=3 gives 8+3-10 = 1.
 			if (indexSwipe+i>9)
 			{
-				z = i + indexSwipe - INTELLIGENCE_ENABLE;
+				z = i + indexSwipe - HOUSE_COUNT;
 			}
 			else
 			{
@@ -199,7 +199,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 			if (indexSwipe-i<0)
 			{
 				// For example index 1 with i=3 gives 10+(1-3) = 8.
-				z = (INTELLIGENCE_ENABLE + (indexSwipe - i));
+				z = (HOUSE_COUNT + (indexSwipe - i));
 			}
 			else
 			{
@@ -412,7 +412,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 			if (indexSwipe>i)
 			{
 				// Distance going right across the wrap, e.g. from 8 to 1 is (10-8)+1 = 3 slots.
-				posToMove = ((INTELLIGENCE_ENABLE - indexSwipe) + i);
+				posToMove = ((HOUSE_COUNT - indexSwipe) + i);
 			}
 			else
 			{
@@ -453,7 +453,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 		if (indexSwipe<i)
 		{
 			// Distance going left across the wrap, e.g. from 1 to 8 is (10-8)+1 = 3 slots.
-			posToMove = ((INTELLIGENCE_ENABLE - i) + indexSwipe);
+			posToMove = ((HOUSE_COUNT - i) + indexSwipe);
 		}
 		else
 		{
@@ -491,7 +491,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 
 	public void HideAllHouses( int pos )
 	{
-		for(int i=0;i<INTELLIGENCE_ENABLE;i++)
+		for(int i=0;i<HOUSE_COUNT;i++)
 		{
 			if (pos!=i)
 			{
@@ -510,7 +510,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 	public void ActivedPadLocks( bool a )
 	{
 		Debug.Log("<menuhouseswipe><house> - ActivedPadLocks() "+a.ToString());
-		for(int i=0;i<INTELLIGENCE_ENABLE;i++)
+		for(int i=0;i<HOUSE_COUNT;i++)
 		{
 			UIMenuHousesContainer uIMenuHousesContainer = housesContainer[ i ].GetComponent<UIMenuHousesContainer>();
 			if ((uIMenuHousesContainer!=null) && (uIMenuHousesContainer.padlock!=null))

@@ -79,7 +79,7 @@ public class UIPassportGrid : MonoBehaviour
     float sizeBookStory;
 
     //ROW STORY
-    float wHS;
+    float wRS;
     float hRS;
     float pX;
 
@@ -238,7 +238,7 @@ public class UIPassportGrid : MonoBehaviour
 
         if (hRS == 0)
         {
-            wHS = ViewManager.instance.wWP;
+            wRS = ViewManager.instance.wWP;
             // Story rows are 1.2 times a story book's height, leaving margin around each pair.
             hRS = sizeBookStory * 1.2f;
         }
@@ -435,7 +435,7 @@ public class UIPassportGrid : MonoBehaviour
             rowStory.name = "row_" + i;
             rowStory.transform.SetParent(contentScrollTabStories.transform, false);
             rect = rowStory.GetComponent<RectTransform>();
-            rect.sizeDelta = new Vector2(wHS, hRS);
+            rect.sizeDelta = new Vector2(wRS, hRS);
             rect.anchoredPosition = new Vector2(0, pRAY);
             pRAY -= hRS;
 
@@ -456,11 +456,11 @@ public class UIPassportGrid : MonoBehaviour
                     {
                         // The left and right books sit at a quarter-ish (1/4.5) of the row width
                         // either side of centre.
-                        pBookXStory = (-wHS) / 4.5f;
+                        pBookXStory = (-wRS) / 4.5f;
                     }
                     else
                     {
-                        pBookXStory = (wHS) / 4.5f;
+                        pBookXStory = (wRS) / 4.5f;
                     }
 
                     rect.anchoredPosition = new Vector2(pBookXStory, 0);

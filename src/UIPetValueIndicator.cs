@@ -207,7 +207,7 @@ public class UIPetValueIndicator : MonoBehaviour
     {
         Debug.Log("<pet> = CallConsumeItem()");
         UnityWebRequest www = DataManager.instance.apiChild.DELETE_Consume_Item(child, item);
-        // The callback runs after the request finishes, so UIPetOptionBar.currentItem is read
+        // The callback runs after the request finishes, so UIPetItemOption.currentItem is read
         // again then and may differ from the item passed in if the selection changed meanwhile.
         DataManager.instance.apiChild.WFR(www, delegate (int code)
         {

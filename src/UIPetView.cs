@@ -390,19 +390,19 @@ public class UIPetView : MonoBehaviour {
 		ViewManager.instance.ReviewSizeDevice();	
 		
 		// Top UI
-		float sSpacing;
+		float topUIScale;
 
 		// Width 145 falls into the first branch. The second branch covers 146 to 200, and wider
 		// screens use full scale.
 		if (DataManager.instance.width <= 145) {
-			sSpacing = 0.7f;
+			topUIScale = 0.7f;
 		} else if (DataManager.instance.width >= 145 && DataManager.instance.width <= 200) {
-			sSpacing = 0.8f;
+			topUIScale = 0.8f;
 		} else {
-			sSpacing = 1f;
+			topUIScale = 1f;
 		}
 		
-			contTopRight.transform.localScale = new Vector3(sSpacing, sSpacing, sSpacing);
+			contTopRight.transform.localScale = new Vector3(topUIScale, topUIScale, topUIScale);
 		
 		// TOP
 
@@ -466,24 +466,24 @@ public class UIPetView : MonoBehaviour {
 
 		// ------------------------------------------------------------------------------------------------------------------------
 
-		float widthRectContent = 0;
+		float heightRectContent = 0;
 
 		if (!isTablet) {
-			widthRectContent = hBanner;
+			heightRectContent = hBanner;
 		} else {
-			widthRectContent = hBanner * 75 / 100;
+			heightRectContent = hBanner * 75 / 100;
 		}
 
 		float spaceSize = sOptionNormal * 80 / 100;
 		
 		float spaceInX = spaceSize / 2;
-		float spaceInY = spaceSize / 4;
+		float gapX = spaceSize / 4;
 		
 		// Content width fits one slot per matching catalog item, even though only items in the
 		// inventory get an icon.
 		float wRectPetItemOptions = spaceSize * petItemsClassSelected.Count + spaceInX * 2;
 
-		listPetItemOptions.sizeDelta = new Vector2(wRectPetItemOptions, widthRectContent);
+		listPetItemOptions.sizeDelta = new Vector2(wRectPetItemOptions, heightRectContent);
 
 		done = false;
 
@@ -506,7 +506,7 @@ public class UIPetView : MonoBehaviour {
 				rectItem.sizeDelta = new Vector2(spaceSize, spaceSize);
 				rectItem.localPosition = new Vector2(spaceInX, 0);
 
-				spaceInX += spaceSize + spaceInY;
+				spaceInX += spaceSize + gapX;
 
 				done = true;
 			}
@@ -990,7 +990,7 @@ public class UIPetView : MonoBehaviour {
 		HideWindowsNotCoin();
 		System.Collections.Generic.List<string> list = ActivityManager.instance.GetListActivitiesPlayed();
 
-		string akey = null;
+		string activityKey = null;
 
 		// When no activities have been played, a random activity is picked from the current world.
 		// If that list is null, activityToPlay is set to null.
@@ -999,12 +999,12 @@ public class UIPetView : MonoBehaviour {
 			string keyWorld = WorldManager.instance.GetCurrentWorldData().key;
 			string[] list2 = ActivityManager.instance.pkActivities[keyWorld];
 			if (list2 != null)
-				akey = list2[UnityEngine.Random.Range(0, list2.Length)];
+				activityKey = list2[UnityEngine.Random.Range(0, list2.Length)];
 		} else {
-			akey = list[UnityEngine.Random.Range(0, list.Count)];
+			activityKey = list[UnityEngine.Random.Range(0, list.Count)];
 		}
 
-		ActivityManager.activityToPlay = akey;
+		ActivityManager.activityToPlay = activityKey;
 
 		ViewManager.instance.CallLoaderActivity();
 	}
@@ -1514,10 +1514,10 @@ public class UIPetView : MonoBehaviour {
 
 		float maxSpaces = numRows * numColumns;
 
-		float nRubb = maxSpaces - nItems;
+		float nFillers = maxSpaces - nItems;
 		
-		if (nRubb != 0) {
-			for (int i = 0; i < nRubb; i++) {
+		if (nFillers != 0) {
+			for (int i = 0; i < nFillers; i++) {
 				GameObject item = Instantiate(uiPetItemStoreFill) as GameObject;
 				item.transform.SetParent(uiRow.transform, false); 
 			}
@@ -1615,7 +1615,7 @@ public class UIPetView : MonoBehaviour {
 		}
 		
 		int countItem = 0;
- 		int favItem = 0;
+ 		int itemIndex = 0;
 
 		// Slots left after the user's items. The first free slot shows the plus card and the rest
 		// show as empty. With more items than slots (over 48 in landscape or 24 in portrait), the
@@ -1661,14 +1661,14 @@ public class UIPetView : MonoBehaviour {
 
 				ui.petView = this;
 
-				// favItem and countItem rise together, so the user's items fill the grid in list
+				// itemIndex and countItem rise together, so the user's items fill the grid in list
 				// order, row by row.
 				if (countItem < numItemsOfUser) {
 					OpenItem temp;
 					if (DataManager.schoolMode) {
-						temp = ChildrenManager.instance.currentStudent.items[favItem];
+						temp = ChildrenManager.instance.currentStudent.items[itemIndex];
 					} else {
-						temp = ChildrenManager.instance.currentOpenChild.items[favItem];
+						temp = ChildrenManager.instance.currentOpenChild.items[itemIndex];
 					}
 
 					Debug.Log("<ui><pet><inventory> - " + temp.itemCatalog.name + " " + temp.itemCatalog.quantity);
@@ -1681,7 +1681,7 @@ public class UIPetView : MonoBehaviour {
 					ui.SetQuantity(temp.quantity.ToString(), sizeBar);
 
 					countItem++;
-					favItem++;
+					itemIndex++;
 				} else {
 					if (c < numSpaceFree) {
 						if (firstSpace) {
@@ -1722,12 +1722,12 @@ public class UIPetView : MonoBehaviour {
 			}
 		}
 
-		float widthRectContent = 0;
+		float heightRectContent = 0;
 
 		if (!isTablet) {
-			widthRectContent = hRowContainer;
+			heightRectContent = hRowContainer;
 		} else {
-			widthRectContent = hRowContainer * 75 / 100;
+			heightRectContent = hRowContainer * 75 / 100;
 		}
 		
 		// -----------------------------------------------------------------------------------------------------------------------		
@@ -1735,7 +1735,7 @@ public class UIPetView : MonoBehaviour {
 		float spaceSize = sizeItem * 80 / 100;
 		
 		float spaceInX = spaceSize / 2;
-		float spaceInY = sizeItem / 4;
+		float gapX = sizeItem / 4;
 		
 		float wRectPetItemActives = 0;
 		List<string> itemsAcitves = new List<string>();
@@ -1750,7 +1750,7 @@ public class UIPetView : MonoBehaviour {
 			itemsAcitves = new List<string>();
 		}
 
-		listPetItemActives.sizeDelta = new Vector2(wRectPetItemActives, widthRectContent);
+		listPetItemActives.sizeDelta = new Vector2(wRectPetItemActives, heightRectContent);
 
 		foreach (var item in itemsAcitves) {
 			GameObject itActived = Instantiate(uiPetItemActived) as GameObject;
@@ -1768,7 +1768,7 @@ public class UIPetView : MonoBehaviour {
 			rItem.sizeDelta = new Vector2(spaceSize, spaceSize);
 			rItem.anchoredPosition = new Vector2(spaceInX, 0);
 
-			spaceInX += spaceSize + spaceInY;
+			spaceInX += spaceSize + gapX;
 		}
 	}
 

@@ -125,14 +125,14 @@ public class UIStory : MonoBehaviour {
         } else {
             wWindowsKeyword = wCanvas * 50 / 100;
         }
-		xPosYWindowsKeyword = hCanvas * 50 / 100;
+		posYWindowsKeyword = hCanvas * 50 / 100;
 
 		windowsKeyword.sizeDelta = new Vector2(wWindowsKeyword, windowsKeyword.rect.height);
-		windowsKeyword.anchoredPosition = new Vector2(0, -xPosYWindowsKeyword);
+		windowsKeyword.anchoredPosition = new Vector2(0, -posYWindowsKeyword);
 	}
 
 	private float wWindowsKeyword;
-	private float xPosYWindowsKeyword;
+	private float posYWindowsKeyword;
 
 	internal void SetImagePage(Texture2D texture)
 	{

@@ -351,11 +351,11 @@ public class UIStoryQuestionOrdering : MonoBehaviour
 
             // Hit-testing uses the card's own position rather than the pointer, so the card's
             // pivot decides where it lands.
-            Vector3 relMousePosition = optionsContainer.transform.worldToLocalMatrix.MultiplyPoint(currentDrag.transform.position);
+            Vector3 relCardPosition = optionsContainer.transform.worldToLocalMatrix.MultiplyPoint(currentDrag.transform.position);
 
             UIOptionOrderSequence newOption = null;
-            if (relMousePosition.x > optionsContainer.rect.xMin && relMousePosition.x < optionsContainer.rect.xMax &&
-            relMousePosition.y > optionsContainer.rect.yMin && relMousePosition.y < optionsContainer.rect.yMax)
+            if (relCardPosition.x > optionsContainer.rect.xMin && relCardPosition.x < optionsContainer.rect.xMax &&
+            relCardPosition.y > optionsContainer.rect.yMin && relCardPosition.y < optionsContainer.rect.yMax)
             {
                 // If options overlap, the last one in the list that contains the point wins.
                 foreach (var option in options)

@@ -21,7 +21,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 	float hW;
 	float hD;
 
-	float wTextQuestionTest;
+	float wText;
 	float hTextQuestionTest;
 
 	float wB;
@@ -192,7 +192,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 			wB = w / 1.8f;
 			hB = wB / 1.4f;
 			hD= hB / 3f;
-			wTextQuestionTest = wW * 0.90f;
+			wText = wW * 0.90f;
 		}
 		else
 		{
@@ -201,7 +201,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 			wB = w / 2.5f;
 			hB = wB / 1.3f;
 			hD = hB / 3.5f;
-			wTextQuestionTest = wW * 0.90f;
+			wText = wW * 0.90f;
 		}
 
 		//Background per resolution
@@ -217,11 +217,11 @@ public class UIWindowsCountrySelector : MonoBehaviour
 		float posDescription = -hW * 0.2f;
 
 		RectTransform aux = textTitle;
-		aux.sizeDelta = new Vector2(wTextQuestionTest, hIdentification);
+		aux.sizeDelta = new Vector2(wText, hIdentification);
 		aux.anchoredPosition = new Vector2(0, posMargin);
 
 		RectTransform aux2 = textDescription.GetComponent<RectTransform>();
-		aux2.sizeDelta = new Vector2(wTextQuestionTest, (hIdentification * 2.25f));
+		aux2.sizeDelta = new Vector2(wText, (hIdentification * 2.25f));
 		aux2.anchoredPosition = new Vector2(0, posDescription);
 
 		RectTransform aux3 = textDropdown;

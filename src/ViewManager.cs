@@ -107,7 +107,7 @@ public class ViewManager : MonoBehaviour
 
     int ui= 0;
     int q = 0;
-    int qq = 0;
+    int debugTapCount = 0;
     [HideInInspector]
     public string receiptInfo;
     [HideInInspector]
@@ -120,12 +120,12 @@ public class ViewManager : MonoBehaviour
     }
     public void TouchSM1()
     {
-        qq++;
-        if (qq > 30)
+        debugTapCount++;
+        if (debugTapCount > 30)
         {
             inputFieldSM.gameObject.SetActive(true);
             inputFieldSM.text = dataSentInCall;
-            qq = 0;
+            debugTapCount = 0;
         }
     }
     #region CORE UNITY
@@ -1649,9 +1649,9 @@ public class ViewManager : MonoBehaviour
                 // nothing else is inserted.
                 if (serial[serial.Length - 1] != '-')
                 {
-                    char charry = serial[serial.Length - 1];
+                    char lastChar = serial[serial.Length - 1];
                     serial = serial.Substring(0, serial.Length - 1);
-                    inputSerial.text = serial + "-" + charry;
+                    inputSerial.text = serial + "-" + lastChar;
                     needFirstSignal = false;
                 }
             }
@@ -1662,9 +1662,9 @@ public class ViewManager : MonoBehaviour
             {
                 if (serial[serial.Length - 1] != '-')
                 {
-                    char charry = serial[serial.Length - 1];
+                    char lastChar = serial[serial.Length - 1];
                     serial = serial.Substring(0, serial.Length - 1);
-                    inputSerial.text = serial + "-" + charry;
+                    inputSerial.text = serial + "-" + lastChar;
                     needSecondSignal = false;
                 }
             }
