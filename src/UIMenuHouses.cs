@@ -537,7 +537,7 @@ public class UIMenuHouses : MonoBehaviour
 				if (item.classPetItem == ClassPetItem.OTHER) {
 					foreach (PetObjectItem poi in costumeList) {
 						if (poi.referenceItemName == item.id) {
-							GameObject costume = Instantiate (poi.gameObject) as GameObject;
+							GameObject costume = Instantiate (poi.gameObject);
 							// Named after the prefab so active item ids can be matched by name.
 							costume.name = poi.name;
 							costume.SetActive(false);

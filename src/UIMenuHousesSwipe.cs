@@ -132,7 +132,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 
 	public void SetCurrentHouses()
 	{
-		currentHouseMove = (GameObject)housesContainer[ indexSwipe ];
+		currentHouseMove = housesContainer[ indexSwipe ];
 		currentHouseMove.transform.localPosition = new Vector3(currentPosCenter, 0f, housePosZ);
 		currentHouseMove.SetActive( true );
 		uIMenuHouses.SetTextCloud( indexSwipe );
@@ -169,7 +169,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 				z = indexSwipe + i;
 			}
 
-			nextHouseMove = (GameObject)housesContainer[ z ];
+			nextHouseMove = housesContainer[ z ];
 			nextHouseMove.transform.localPosition = new Vector3(currentPosCenter + (spaceBetweenHouses * i), 0f, housePosZ);
 			if (!nextHouseMove.activeInHierarchy)
 			{
@@ -206,7 +206,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 				z = indexSwipe - i;
 			}
 
-			oldHouseMove = (GameObject)housesContainer[ z ];
+			oldHouseMove = housesContainer[ z ];
 			oldHouseMove.transform.localPosition = new Vector3( currentPosCenter - (spaceBetweenHouses * i), 0f , housePosZ);
 			if (!oldHouseMove.activeInHierarchy)
 			{
@@ -531,7 +531,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 	{
 		Debug.Log("<menuhouseswipe>  AnimateHousesRight() - currentIndexSwipe: "+indexSwipe.ToString());
 		HideAllHouses( indexSwipe );
-		currentHouse = (GameObject) housesContainer[ indexSwipe ];
+		currentHouse = housesContainer[ indexSwipe ];
 		UIMenuHousesContainer uIMenuHousesContainer = currentHouse.GetComponent<UIMenuHousesContainer>();
 		uIMenuHousesContainer.circle.DisplayCircles();
 		uIMenuHousesContainer.MoveToFront();
@@ -542,7 +542,7 @@ public class UIMenuHousesSwipe : MonoBehaviour {
 	{
 		Debug.Log("<menuhouseswipe>  AnimateHousesLeft() - currentIndexSwipe : "+indexSwipe.ToString());
 		HideAllHouses( indexSwipe );
-		currentHouse = (GameObject) housesContainer[ indexSwipe ];
+		currentHouse = housesContainer[ indexSwipe ];
 		UIMenuHousesContainer uIMenuHousesContainer = currentHouse.GetComponent<UIMenuHousesContainer>();
 		uIMenuHousesContainer.circle.DisplayCircles();
 		uIMenuHousesContainer.MoveToFront();

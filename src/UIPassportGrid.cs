@@ -264,7 +264,7 @@ public class UIPassportGrid : MonoBehaviour
 
             //ROW ACTIVITY INTELENGENCE BY WORD
             pBookXActivity = sizeBookActivity / 1.6f;
-            GameObject rowActivity = Instantiate(passportRowActivity) as GameObject;
+            GameObject rowActivity = Instantiate(passportRowActivity);
             rowActivity.name = "row_" + i;
             rowActivity.transform.SetParent(contentScrollTabGames.transform, false);
             rect = rowActivity.GetComponent<RectTransform>();
@@ -282,7 +282,7 @@ public class UIPassportGrid : MonoBehaviour
             pRAY -= hRA;
 
             // TITLE BANNER                   
-            GameObject book = Instantiate(passportBanner) as GameObject;
+            GameObject book = Instantiate(passportBanner);
             book.transform.SetParent(rowActivity.transform, false);
             passportBannerTitle = book.GetComponent<UIPassportBannerTitle>();
             passportBannerTitle.name.text = DataManager.instance.GetTextUI("ui_name_intelligence_world_" + currentSlugInte.ToLower());
@@ -302,7 +302,7 @@ public class UIPassportGrid : MonoBehaviour
             {
                 string slugAct = ActivityManager.instance.pkActivities[currentSlugInte][j];
                 //BOOK ACTIVITY    
-                GameObject bookActivity = Instantiate(passportBookActivity) as GameObject;
+                GameObject bookActivity = Instantiate(passportBookActivity);
                 bookActivity.transform.SetParent(uiPassport.contentScrollBooks.transform, false);
 
                 //IN GRID ACTIVITY
@@ -431,7 +431,7 @@ public class UIPassportGrid : MonoBehaviour
         for (int i = 0; i < rowsToCreate; i++)
         {
             //ROW STORY INTELENGENCE BY WORD
-            GameObject rowStory = Instantiate(passportRowStory) as GameObject;
+            GameObject rowStory = Instantiate(passportRowStory);
             rowStory.name = "row_" + i;
             rowStory.transform.SetParent(contentScrollTabStories.transform, false);
             rect = rowStory.GetComponent<RectTransform>();
@@ -446,7 +446,7 @@ public class UIPassportGrid : MonoBehaviour
                     PassportHandlerInfo infoHandler = storiesToBuild[indexStory];
 
                     //BOOK ACTIVITY    
-                    GameObject bookStory = Instantiate(this.passportBookStory) as GameObject;
+                    GameObject bookStory = Instantiate(this.passportBookStory);
                     bookStory.transform.SetParent(rowStory.transform, false);
 
                     rect = bookStory.GetComponent<RectTransform>();

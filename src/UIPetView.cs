@@ -491,7 +491,7 @@ public class UIPetView : MonoBehaviour {
 			// Only items the child owns get an option icon. If none are owned, the empty-inventory
 			// prompt plays instead.
 			if (ChildrenManager.instance.HaveItemInInventory(pI.id)) {
-				GameObject item = Instantiate(objUIPetItemOption) as GameObject;
+				GameObject item = Instantiate(objUIPetItemOption);
 				UIPetItemOption uiItemOption = item.GetComponent<UIPetItemOption>();
 
 				SetSprite(uiItemOption.imageItem, pI.id);
@@ -743,7 +743,7 @@ public class UIPetView : MonoBehaviour {
 
 		if (!API.disconnect) {
 			foreach (var open in ChildrenManager.instance.GetCurrentPetsChild()) {
-				GameObject newAvatar = Instantiate(uiPetAvatar) as GameObject;
+				GameObject newAvatar = Instantiate(uiPetAvatar);
 
 				newAvatar.transform.SetParent(avatarSelector.petsEnables.transform , false);
 				SetSizePetAvatarEnable(newAvatar.GetComponent<UIPetOptionBar>());
@@ -1438,12 +1438,12 @@ public class UIPetView : MonoBehaviour {
 	// ESTA SE CAPTURA AL ITERAR SOBRE LOS ITEMS 
 	// LOS INDICES DEPENDERAN DEL LAYOUT DE TABLET O PHONE
 	void ProcessInfo(PetItem petItem) {
-		GameObject item = Instantiate(uiPetItemStore) as GameObject;
+		GameObject item = Instantiate(uiPetItemStore);
 
 		// A new row container is made only when a row begins; the following items are parented to
 		// the row held in uiRow until numColumns is reached.
 		if (indexColumn == 0) {
-			uiRow = Instantiate(rowContainer) as GameObject;
+			uiRow = Instantiate(rowContainer);
 			uiRow.name = "Row_" + indexRow;
 			uiRow.transform.SetParent(listPetItemStore.transform , false);
 
@@ -1518,7 +1518,7 @@ public class UIPetView : MonoBehaviour {
 		
 		if (nFillers != 0) {
 			for (int i = 0; i < nFillers; i++) {
-				GameObject item = Instantiate(uiPetItemStoreFill) as GameObject;
+				GameObject item = Instantiate(uiPetItemStoreFill);
 				item.transform.SetParent(uiRow.transform, false); 
 			}
 		}
@@ -1636,7 +1636,7 @@ public class UIPetView : MonoBehaviour {
 		int auxRowsCreated = 0;
 
 		for (int i = 0; i < numRows; i++) {	// [1] Creamos contenedores vacios
-			uiRowInv = Instantiate(rowContainer) as GameObject;
+			uiRowInv = Instantiate(rowContainer);
 			uiRowInv.name = "Row_" + i;
 			uiRowInv.transform.SetParent(contentListItemsInv.transform , false);
 
@@ -1655,7 +1655,7 @@ public class UIPetView : MonoBehaviour {
 			}
 
 			for (int h = 0; h < numColumns; h++) { // Items
-				GameObject itemInv = Instantiate(uiItemInvObj) as GameObject;
+				GameObject itemInv = Instantiate(uiItemInvObj);
 				itemInv.name = "Item_" + h;
 				UIItemInventory ui = itemInv.GetComponent<UIItemInventory>();
 
@@ -1753,7 +1753,7 @@ public class UIPetView : MonoBehaviour {
 		listPetItemActives.sizeDelta = new Vector2(wRectPetItemActives, heightRectContent);
 
 		foreach (var item in itemsAcitves) {
-			GameObject itActived = Instantiate(uiPetItemActived) as GameObject;
+			GameObject itActived = Instantiate(uiPetItemActived);
 			UIPetItemActived uiItAcitved = itActived.GetComponent<UIPetItemActived>();
 			
 			SetSprite(uiItAcitved.imageItem, item);

@@ -45,7 +45,7 @@ public class UIPreviewActivitiesColum : MonoBehaviour
                 currentPosY = hPreview * difference / 100;
         for(int i = 0; i < previewsToShow; i++)
         {
-            GameObject go = Instantiate(prefabPreview) as GameObject;
+            GameObject go = Instantiate(prefabPreview);
             go.name = "column_preview_"+i;
             go.transform.SetParent(column.transform, false);
 

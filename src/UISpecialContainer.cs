@@ -65,7 +65,7 @@ public class UISpecialContainer : MonoBehaviour {
                     float h = Screen.height;
                     // Scales are shares of width plus height; for 1920x1080, t is 3000, so
                     // fitWidth gives 0.64 and fitHeight 0.36.
-                    float t = (float)(w + h);
+                    float t = w + h;
 
                     if(item.fitWidth && item.fitHeight) {
                         scale.x = (w / t);

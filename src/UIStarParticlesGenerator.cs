@@ -97,7 +97,7 @@ public class UIStarParticlesGenerator : MonoBehaviour {
 
         for(int i = 0; i < emission; i++) {
             // Copies come from a model that may be inactive, hence the explicit SetActive below.
-            particleInstances[i] = Instantiate(particleModel, transform) as GameObject;
+            particleInstances[i] = Instantiate(particleModel, transform);
             particleInstances[i].transform.Rotate(new Vector3(0, 0, Random.Range(0, 360)));
             particleInstances[i].SetActive(true);
 

@@ -86,7 +86,7 @@ public class UnderwaterAnimals : MonoBehaviour
             Vector3 sharkPosition = GetAnimalPosition();
             // Random.Range with int arguments gives a whole-degree yaw from 0 to 359.
             Quaternion sharkRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newShark = Instantiate(sharkPrefab, sharkPosition, sharkRotation, parent) as GameObject;
+            GameObject newShark = Instantiate(sharkPrefab, sharkPosition, sharkRotation, parent);
             newShark.transform.localScale = new Vector3(6f, 6f, 6f);
 
             RandomMovement rm = newShark.AddComponent<RandomMovement>();
@@ -114,7 +114,7 @@ public class UnderwaterAnimals : MonoBehaviour
         {
             Vector3 turtlePosition = GetAnimalPosition();
             Quaternion turtleRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newTurtle = Instantiate(turtlePrefab, turtlePosition, turtleRotation, parent) as GameObject;
+            GameObject newTurtle = Instantiate(turtlePrefab, turtlePosition, turtleRotation, parent);
             newTurtle.transform.localScale = new Vector3(2f, 2f, 2f);
 
             RandomMovement rm = newTurtle.AddComponent<RandomMovement>();
@@ -139,7 +139,7 @@ public class UnderwaterAnimals : MonoBehaviour
         {
             Vector3 fishPosition = GetAnimalPosition();
             Quaternion fishRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newFish = Instantiate(fishPrefab, fishPosition, fishRotation, parent) as GameObject;
+            GameObject newFish = Instantiate(fishPrefab, fishPosition, fishRotation, parent);
             newFish.transform.localScale = new Vector3(2f, 2f, 2f);
 
             RandomMovement rm = newFish.AddComponent<RandomMovement>();
@@ -164,7 +164,7 @@ public class UnderwaterAnimals : MonoBehaviour
         {
             Vector3 dolphinPosition = GetAnimalPosition();
             Quaternion dolphinRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newDolphin = Instantiate(dolphinPrefab, dolphinPosition, dolphinRotation, parent) as GameObject;
+            GameObject newDolphin = Instantiate(dolphinPrefab, dolphinPosition, dolphinRotation, parent);
             newDolphin.transform.localScale = new Vector3(2f, 2f, 2f);
 
             RandomMovement rm = newDolphin.AddComponent<RandomMovement>();
@@ -189,7 +189,7 @@ public class UnderwaterAnimals : MonoBehaviour
         {
             Vector3 octopusPosition = GetAnimalPosition();
             Quaternion octopusRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newOctopus = Instantiate(octopusPrefab, octopusPosition, octopusRotation, parent) as GameObject;
+            GameObject newOctopus = Instantiate(octopusPrefab, octopusPosition, octopusRotation, parent);
             Transform t = newOctopus.transform;
             t.localScale = new Vector3(2f, 2f, 2f);
 
@@ -227,7 +227,7 @@ public class UnderwaterAnimals : MonoBehaviour
             // Crabs ignore the random height and sit at a fixed depth of 1.2 below basePosition.
             crabPosition.y = y + basePosition.y;
             Quaternion crabRotation = Quaternion.Euler(new Vector3(0.00f, Random.Range(0, 360), 0.00f));
-            GameObject newCrab = Instantiate(crabPrefab, crabPosition, crabRotation, parent) as GameObject;
+            GameObject newCrab = Instantiate(crabPrefab, crabPosition, crabRotation, parent);
             newCrab.transform.localScale = new Vector3(2f, 2f, 2f);
 
             RandomMovement rm = newCrab.AddComponent<RandomMovement>();

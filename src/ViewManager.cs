@@ -552,7 +552,7 @@ public class ViewManager : MonoBehaviour
     {
         if (prevSize != Screen.width || DataManager.instance.width <= 0f)
         {
-            RectTransform rectCanvas = (RectTransform)this.canvasGeneralElementsApp.GetComponent<RectTransform>();
+            RectTransform rectCanvas = this.canvasGeneralElementsApp.GetComponent<RectTransform>();
             DataManager.instance.width = rectCanvas.rect.width;
             DataManager.instance.height = rectCanvas.rect.height;
             prevSize = Screen.width;

@@ -210,9 +210,8 @@ public class WelvelorMultipleCircleButtons : MonoBehaviour
     public void ResetAllButtons(){
         checkmark.SetActive(false);
         foreach(WelvelorUIButton child in childrenButtons){
-            Component childComponent = child as Component;
-            childComponent.GetComponent<FadingUI>().AlphaOne();
-            childComponent.transform.Find("Image").GetComponent<FadingUI>().AlphaOne();
+            child.GetComponent<FadingUI>().AlphaOne();
+            child.transform.Find("Image").GetComponent<FadingUI>().AlphaOne();
         }
     }
 

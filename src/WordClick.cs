@@ -58,7 +58,7 @@ public class WordClick : MonoBehaviour
             if (i == 0 && debugObject != null)
             {
                 debugObject.name = generatedText[i * 4] + "";
-                debugObject.transform.position = (Vector3)generator.verts[i * 4].position;
+                debugObject.transform.position = generator.verts[i * 4].position;
             }
             if (localPoint.x > minX && localPoint.x < maxX && localPoint.y > minY && localPoint.y < maxY)
             {
