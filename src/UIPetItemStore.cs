@@ -42,7 +42,7 @@ public class UIPetItemStore : MonoBehaviour
     }
 
     public Sprite SetImage(string id) {
-        return Resources.Load("Pets/Pet Store/Images/" + id, typeof(Sprite)) as Sprite;
+        return Resources.Load(UIPetView.pathSprite + id, typeof(Sprite)) as Sprite;
     }
 
     public void DisplayWindows() {

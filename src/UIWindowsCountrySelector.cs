@@ -47,7 +47,7 @@ public class UIWindowsCountrySelector : MonoBehaviour
 
 			// Stored both in prefs and in DataManager, so the choice survives a restart and
 			// applies at once.
-			PlayerPrefs.SetString("COUNTRY", countrySelected.codeCountry);
+			PlayerPrefs.SetString(DataManager.COUNTRY, countrySelected.codeCountry);
 			DataManager.COUNTRY_APP = countrySelected.codeCountry;
             ViewManager.instance.HideWindowsCountrySelector();
             if (SceneManager.GetActiveScene().name == "MainApp")
