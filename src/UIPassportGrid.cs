@@ -418,8 +418,7 @@ public class UIPassportGrid : MonoBehaviour
 
                 Debug.Log("<passport><story> - " + currentSlugInte + " " + currentSlugStory + " " + completeness + " " + dataPrimaryLanguage + " " + dataSecondaryLanguage);
 
-                PassportHandlerInfo passportInfo = new PassportHandlerInfo(currentSlugInte, currentSlugStory, completeness);
-                storiesToBuild.Add(passportInfo);
+                storiesToBuild.Add(new PassportHandlerInfo(currentSlugInte, currentSlugStory, completeness));
             }
         }
 

@@ -1410,8 +1410,7 @@ public class UIPetView : MonoBehaviour {
 
 	public void RefreshEnableItemsStore() {
 		for (int i = 0; i < listUIItemsStore.Count; i++) {
-			UIPetItemStore uiTemp = listUIItemsStore[i];
-			HaveCoinsToBuy(uiTemp, listPricesItemsStore[i]);
+			HaveCoinsToBuy(listUIItemsStore[i], listPricesItemsStore[i]);
 		}
 	}
 

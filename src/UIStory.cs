@@ -114,8 +114,7 @@ public class UIStory : MonoBehaviour {
 
 			// Text fills what is left below the picture; the picture's y offset is negative, so
 			// subtracting it adds that gap to the used height.
-			float hPage = hCanvas - (hImgPage - imagePage.anchoredPosition.y);
-			hText = hPage;
+			hText = hCanvas - (hImgPage - imagePage.anchoredPosition.y);
 			textPage.sizeDelta = new Vector2(wImgPage, hText);
 			textPage.anchoredPosition = new Vector2(0, - (hImgPage - imagePage.anchoredPosition.y));
 		}

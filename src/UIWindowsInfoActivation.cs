@@ -133,8 +133,7 @@ public class UIWindowsInfoActivation : MonoBehaviour
             RectTransform rectBut = rectButton;
             rectBut.sizeDelta = new Vector2(wB, hB / 2.5f);
             // The button is placed at 78% of window height below the anchor.
-            Vector2 posB = new Vector2(0,-hW * 78 / 100f);
-            rectBut.anchoredPosition = posB;
+            rectBut.anchoredPosition = new Vector2(0,-hW * 78 / 100f);
         }
     }
 

@@ -122,8 +122,7 @@ public class WelvelorMultipleCircleButtons : MonoBehaviour
             // The 1.4 bottom inset matches the 1.4 subtracted from the size above.
             rect.offsetMin = new Vector2(-buttonDiameter + buttonPosition, 1.4f);
 
-            WelvelorUIButton welvelorUIButton = button.GetComponent<WelvelorUIButton>();
-            childrenButtons.Add(welvelorUIButton);
+            childrenButtons.Add(button.GetComponent<WelvelorUIButton>());
 
         }
 

@@ -116,8 +116,7 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     IEnumerator ProcessLater()
     {
-        Scene currentScene = SceneManager.GetActiveScene();
-        if (currentScene.name.Equals(ViewManager.instance.GetWorldScene()))
+        if (SceneManager.GetActiveScene().name.Equals(ViewManager.instance.GetWorldScene()))
         {
             yield return new WaitForSeconds(2.5f);
             ReviewCoinsInWorld();
@@ -802,8 +801,7 @@ public class WorldManager : MonoBehaviour
         CompanionWorldCore.instance.transform.position = posInicial;
         CompanionWorldCore.instance.LookAtAxis(posFinal);
         CompanionWorldCore.instance.m_companionWorldAnimation.Animate("parachute_on", false);
-        Hashtable parameters = iTween.Hash("position", posFinal, "time", 3, "easetype", "easeOutSine");
-        iTween.MoveTo(CompanionWorldCore.instance.gameObject, parameters);
+        iTween.MoveTo(CompanionWorldCore.instance.gameObject, iTween.Hash("position", posFinal, "time", 3, "easetype", "easeOutSine"));
         // The delay matches the 3 s tween time, so the agent comes back on only after the
         // companion has landed.
         Invoke("EndParachuteLanding", 3);
