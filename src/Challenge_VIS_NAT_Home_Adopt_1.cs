@@ -162,9 +162,8 @@ public class Challenge_VIS_NAT_Home_Adopt_1 : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // The language is forced to Spanish before the asset paths are built, because every
-        // language folder below comes from it.
-        DataManager.lang = DataManager.LANGUAGE.ES;
+        // Every language folder below is the Spanish one; the language in use stays the user's.
+        DataManager.LANGUAGE lang = DataManager.LANGUAGE.ES;
 
         vfs = new VFS();
         soundsVfs = new VFS();
@@ -177,13 +176,13 @@ public class Challenge_VIS_NAT_Home_Adopt_1 : MonoBehaviour
             soundsVfs.useAB = true;
 
             vfs.AddLocation("/");
-            vfs.AddLocation($"/{DataManager.lang.ToString().ToUpper()}/");
+            vfs.AddLocation($"/{lang.ToString().ToUpper()}/");
             vfs.AddLocation("/Textures/");
             vfs.AddLocation("/Materials/");
 
-            soundsVfs.AddLocation($"/{DataManager.lang.ToString().ToUpper()}/");
-            soundsVfs.AddLocation($"/{DataManager.lang.ToString().ToUpper()}/Sounds/");
-            soundsVfs.AddLocation($"/{DataManager.lang.ToString().ToUpper()}/Sounds/Instructions/");
+            soundsVfs.AddLocation($"/{lang.ToString().ToUpper()}/");
+            soundsVfs.AddLocation($"/{lang.ToString().ToUpper()}/Sounds/");
+            soundsVfs.AddLocation($"/{lang.ToString().ToUpper()}/Sounds/Instructions/");
             soundsVfs.AddLocation("/Sounds/");
             soundsVfs.AddLocation("/");
         }
@@ -195,12 +194,12 @@ public class Challenge_VIS_NAT_Home_Adopt_1 : MonoBehaviour
 
             //Levels
             vfs.AddLocation($"AssetBundle/{slug}/");
-            vfs.AddLocation($"AssetBundle/{slug}/{DataManager.lang.ToString().ToUpper()}/");
+            vfs.AddLocation($"AssetBundle/{slug}/{lang.ToString().ToUpper()}/");
             vfs.AddLocation($"AssetBundle/{slug}/Textures/");
             vfs.AddLocation($"AssetBundle/{slug}/Materials/");         
 
-            soundsVfs.AddLocation($"AssetBundle/{slug}/{DataManager.lang.ToString().ToUpper()}/Sounds/");
-            soundsVfs.AddLocation($"AssetBundle/{slug}/{DataManager.lang.ToString().ToUpper()}/Sounds/Instructions/");
+            soundsVfs.AddLocation($"AssetBundle/{slug}/{lang.ToString().ToUpper()}/Sounds/");
+            soundsVfs.AddLocation($"AssetBundle/{slug}/{lang.ToString().ToUpper()}/Sounds/Instructions/");
             soundsVfs.AddLocation($"AssetBundle/{slug}/Sounds/");
             soundsVfs.AddLocation("AssetBundle/Sounds/Background Sound/");
         }

@@ -69,9 +69,8 @@ public class Challenge_VIS_NAT_Pet_Take_Care_1 : MonoBehaviour
     }
     IEnumerator Start()
     {
-        // The language is forced to Spanish before any path is built, since every language folder
-        // below is named from it.
-        DataManager.lang = DataManager.LANGUAGE.ES;
+        // Every language folder below is the Spanish one; the language in use stays the user's.
+        DataManager.LANGUAGE lang = DataManager.LANGUAGE.ES;
         SetGoState(cgActivity, true);
         vfs = new VFS();
         soundsVfs = new VFS();
@@ -82,10 +81,10 @@ public class Challenge_VIS_NAT_Pet_Take_Care_1 : MonoBehaviour
             vfs.useAB = true;
             soundsVfs.useAB = true;
             vfs.AddLocation("/");
-            vfs.AddLocation("/" + DataManager.lang.ToString().ToUpper() + "/");
-            soundsVfs.AddLocation("/" + DataManager.lang.ToString().ToUpper() + "/");
-            soundsVfs.AddLocation("/" + DataManager.lang.ToString().ToUpper() + "/Sounds/");
-            soundsVfs.AddLocation("/" + DataManager.lang.ToString().ToUpper() + "/Sounds/Instructions/");
+            vfs.AddLocation("/" + lang.ToString().ToUpper() + "/");
+            soundsVfs.AddLocation("/" + lang.ToString().ToUpper() + "/");
+            soundsVfs.AddLocation("/" + lang.ToString().ToUpper() + "/Sounds/");
+            soundsVfs.AddLocation("/" + lang.ToString().ToUpper() + "/Sounds/Instructions/");
         }
         else
         {
@@ -93,10 +92,10 @@ public class Challenge_VIS_NAT_Pet_Take_Care_1 : MonoBehaviour
             vfs.AddLocation("AssetBundle/Icons/Outline/");
             vfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/");
             vfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/textures/");
-            soundsVfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/" + DataManager.lang.ToString().ToUpper() + "/Sounds/");
-            soundsVfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/" + DataManager.lang.ToString().ToUpper() + "/Sounds/Instructions/");
+            soundsVfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/" + lang.ToString().ToUpper() + "/Sounds/");
+            soundsVfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/" + lang.ToString().ToUpper() + "/Sounds/Instructions/");
             soundsVfs.AddLocation("AssetBundle/VIS_NAT_Pet_Take_Care_1/Sounds/");
-            soundsVfs.AddLocation("AssetBundle/Objects Names/" + DataManager.lang.ToString().ToUpper() + "/");
+            soundsVfs.AddLocation("AssetBundle/Objects Names/" + lang.ToString().ToUpper() + "/");
         }
 
         // A short wait comes before the device size is reviewed and the canvas size is read below.
