@@ -52,8 +52,7 @@ public class SafeLog<T>
     }
   }
   /// <summary>
-  /// Any failure, including a missing file or a bad format, returns an empty list instead of
-  /// throwing.
+  /// A missing file returns an empty list; any other failure, such as a bad format, is thrown.
   /// </summary>
   public List<T> Load() {
     try {
@@ -77,7 +76,7 @@ public class SafeLog<T>
       
         Debug.Log("list: " + list.Count + " elements");
         return list;
-    } catch(Exception) {
+    } catch(FileNotFoundException) {
       return new List<T>();
     }
     
@@ -85,7 +84,7 @@ public class SafeLog<T>
 
   /// <summary>
   /// Reads, appends and rewrites the whole file, so cost grows with the log size. A load that fails
-  /// starts again from an empty list, and the save then overwrites the file.
+  /// throws before the save, so the file is kept.
   /// </summary>
   public void AddEntry(T e) {
     List<T> l = Load();

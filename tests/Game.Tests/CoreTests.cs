@@ -138,6 +138,11 @@ public class CoreTests
         var items = new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).Load();
         Assert.Equal(new[] { "hat", "ball" }, items.ConvertAll(i => i.id));
         Assert.Equal(2, items[0].quantity);
+        // A file cut off mid-write is not read as empty and overwritten by the next entry.
+        string cut = System.IO.File.ReadAllText(file)[..20];
+        System.IO.File.WriteAllText(file, cut);
+        Assert.ThrowsAny<System.Exception>(() => new SafeLog<InventoryItem>(file, SafeLogType.FMT_JSON).AddEntry(new InventoryItem { id = "cap" }));
+        Assert.Equal(cut, System.IO.File.ReadAllText(file));
     }
 
     [Fact]
