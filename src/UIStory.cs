@@ -192,7 +192,7 @@ public class UIStory : MonoBehaviour {
 
 	public void PlayKeywordSound()
 	{
-		barStory.Decrease();
+		FindObjectOfType<Story>().keywordAudioSource.Play();
 	}
 
     public void SetTouchColor() {
