@@ -106,7 +106,7 @@ new ResType ("paper", new ResidueDef[] {
 					new ResidueDef ("recycling_paper_cardboard", "paper_cardboard"),
 					new ResidueDef ("recycling_paper_news", "paper_newspaper"),
 					new ResidueDef ("recycling_paper_toilet", "paper_toilet"),
-					new ResidueDef ("recycling_paper_towel", "plastic_milk_package")
+					new ResidueDef ("recycling_paper_towel", "paper_towel")
 				})
 };
 
