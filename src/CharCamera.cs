@@ -191,6 +191,7 @@ public class CharCamera : MonoBehaviour {
 			zoomIn = true;
 		}else{
 			offsetCamera = Vector3.zero;
+			distance3Dz = distance3Dy = initialDistance3Dz = initialDistance3Dy = 0f;
 			smoothTimeMove = zoomTimeSeconds;
 		}
 	}
